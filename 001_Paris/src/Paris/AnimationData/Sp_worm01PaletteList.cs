@@ -1,0 +1,11 @@
+namespace Paris.AnimationData
+{
+    /// <summary>
+    /// Default is 0 and Flash is 1, by declaration order.
+    /// </summary>
+    public enum Sp_worm01PaletteList
+    {
+        Default,
+        Flash
+    }
+}

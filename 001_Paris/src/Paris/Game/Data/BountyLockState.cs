@@ -1,0 +1,13 @@
+namespace Paris.Game.Data
+{
+	/// <summary>
+	/// Locked is 0, the default of an unset field.
+	/// </summary>
+	public enum BountyLockState
+	{
+		Locked,
+		JustUnlocked,
+		Unlocked,
+		HardcoreUnlocked,
+	}
+}

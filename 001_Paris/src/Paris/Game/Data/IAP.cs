@@ -1,0 +1,12 @@
+namespace Paris.Game.Data
+{
+	/// <summary>
+	/// Count is 2, the number of purchase entries.
+	/// </summary>
+	public enum IAP
+	{
+		BackerKnife,
+		BackerKnifeGun,
+		Count,
+	}
+}

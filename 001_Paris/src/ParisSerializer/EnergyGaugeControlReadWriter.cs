@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.IO;
+
+using Paris;
+using Paris.System;
+using Paris.Game;
+using Paris.Serializer;
+using Paris.Game.Menu.Control;
+using Paris.Engine.Graphics;
+using Paris.Game.Data;
+using Paris.Game.General;
+using Paris.Game.GameDebug;
+using Paris.Engine;
+
+namespace ParisSerializer
+{
+    /// <summary>
+    /// EnergyGaugeControl stores nothing beyond the base fields.
+    /// </summary>
+    public class EnergyGaugeControlReadWriter : MenuObjectReadWriter
+    {
+        public override string LinkedClass()
+        {
+            return "Paris.Game.Menu.Control.EnergyGaugeControl";
+        }
+
+        /// <summary>
+        /// Only the base fields are read; the SerializingInstances block reads nothing.
+        /// </summary>
+        public override void Read(BinaryReader reader, ref object obj)
+        {
+            if (obj == null)
+            {
+                obj = new EnergyGaugeControl();
+            }
+
+            base.Read(reader, ref obj);
+            EnergyGaugeControl energygaugeControl = (EnergyGaugeControl)obj;
+            if (ParisObject.SerializingInstances)
+            {
+            }
+        }
+
+        public override void Write(BinaryWriter writer, object obj)
+        {
+            base.Write(writer, obj);
+            EnergyGaugeControl energygaugeControl = (EnergyGaugeControl)obj;
+            if (ParisObject.SerializingInstances)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Only the reader and its source file are listed.
+        /// </summary>
+        public override List<string> GetDendencies(object obj)
+        {
+            EnergyGaugeControl energygaugeControl = (EnergyGaugeControl)obj;
+            List<string> list = base.GetDendencies(obj);
+            list.Add("ParisSerializer.EnergyGaugeControlReadWriter");
+            list.Add("Paris\\Game\\ParisSerializer\\Paris\\Game\\Menu\\Control\\EnergyGaugeControlSerializer.cs");
+            return list;
+        }
+
+    }
+
+}

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.IO;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Audio;
+using Paris.Game.Actor.InGameCutscene;
+using Paris.Engine;
+using Paris.Game.Tiles;
+using ParisSerializer;
+using Paris;
+using Paris.Logging;
+
+namespace ParisSerializer
+{
+    /// <summary>
+    /// GwarlockShip adds no fields, so its stream data is exactly the Actor2d fields.
+    /// </summary>
+    public class GwarlockShipReadWriter : Actor2dReadWriter
+    {
+        public override string LinkedClass()
+        {
+            return "Paris.Game.Actor.InGameCutscene.GwarlockShip";
+        }
+
+        /// <summary>
+        /// Creates a GwarlockShip when obj is null; all reading is left to the base class.
+        /// </summary>
+        public override void Read(BinaryReader reader, ref object obj)
+        {
+            if (obj == null)
+            {
+                obj = new Paris.Game.Actor.InGameCutscene.GwarlockShip();
+            }
+
+            base.Read(reader, ref obj);
+
+            Paris.Game.Actor.InGameCutscene.GwarlockShip tObj = (Paris.Game.Actor.InGameCutscene.GwarlockShip)obj;
+
+            if (Paris.Engine.ParisObject.SerializingInstances == true)
+            {
+
+
+
+            }
+            else
+            {
+
+
+
+            }
+        }
+
+        /// <summary>
+        /// Writes only the base fields; a field added here needs a matching read at the same
+        /// position.
+        /// </summary>
+        public override void Write(BinaryWriter writer, object obj)
+        {
+            base.Write(writer, obj);
+            Paris.Game.Actor.InGameCutscene.GwarlockShip tObj = (Paris.Game.Actor.InGameCutscene.GwarlockShip)obj;
+
+            if (Paris.Engine.ParisObject.SerializingInstances == true)
+            {
+
+
+
+            }
+            else
+            {
+
+
+
+            }
+        }
+
+		/// <summary>
+		/// Lists this read-writer and its source file in addition to the base dependencies.
+		/// </summary>
+		public override List<string> GetDendencies(object obj)
+        {
+            Paris.Game.Actor.InGameCutscene.GwarlockShip tObj = (Paris.Game.Actor.InGameCutscene.GwarlockShip)obj;
+            List<string> depList = base.GetDendencies(obj);
+            depList.Add("ParisSerializer.GwarlockShipReadWriter");
+            depList.Add("Paris\\Game\\ParisSerializer\\Paris\\Game\\Actor\\InGameCutscene\\GwarlockShipSerializer.cs");
+			return depList;
+        }
+    }
+}
