@@ -5,7 +5,6 @@ using Paris;
 using Paris.Engine;
 using Paris.Game.Menu.Control;
 using Microsoft.Xna.Framework;
-using Paris.GameFlow;
 
 namespace ParisSerializer
 {

@@ -1,9 +1,7 @@
 using System.IO;
 using Paris;
-using Paris.IO;
 using System.Collections.Generic;
 using Paris.Engine;
-using Paris.Imported;
 using Paris.Game.Actor;
 using Microsoft.Xna.Framework;
 

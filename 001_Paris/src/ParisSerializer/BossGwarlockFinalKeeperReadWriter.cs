@@ -3,36 +3,13 @@ using System.Collections.Generic;
 
 using Paris;
 using Paris.Engine;
-using Paris.Content;
-using Paris.Components;
-using Paris.Graphics;
-using Paris.UI;
-using Paris.Assets;
-using Paris.Input;
-using Paris.Asset;
-using Paris.Script;
 using Paris.System;
-using Paris.Level;
-using Paris.Render;
 
-using Nuclex.UserInterface;
-using Nuclex.Graphics;
 
 using Microsoft.Xna.Framework;
 
 using Paris.Game.Data;
 using Paris.Game.Actor;
-using Paris.Game.Battle;
-using Paris.Game.Interact;
-using Paris.Game.Effect;
-using Paris.Game.Board;
-using Paris.Game.Attack;
-using Paris.Game.Level;
-using Paris.Game.Control;
-using Paris.Game.FX;
-using Paris.Game.PostFX;
-using Paris.Game.UI;
-using Paris.Game.Item;
 
 namespace ParisSerializer
 {

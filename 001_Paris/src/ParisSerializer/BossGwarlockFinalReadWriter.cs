@@ -2,10 +2,7 @@
 using System;
 using Paris;
 using System.IO;
-using Paris.IO;
-using Paris.Media;
 using ParisSerializer;
-using Paris.ObjectData;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
 

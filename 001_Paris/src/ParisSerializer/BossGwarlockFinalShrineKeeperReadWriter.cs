@@ -1,10 +1,7 @@
 #pragma warning disable
 using Paris;
 using System.IO;
-using Paris.IO;
-using Paris.Media;
 using ParisSerializer;
-using Paris.ObjectData;
 using Microsoft.Xna.Framework;
 using System.Collections.Generic;
 

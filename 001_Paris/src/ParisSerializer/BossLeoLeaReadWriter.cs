@@ -4,12 +4,8 @@ using System.Collections.Generic;
 using Paris.Game.Actor;
 using Paris;
 using Paris.Engine;
-using Paris.Event;
-using Paris.Script2;
-using Paris.ParisXml;
 using Microsoft.Xna.Framework;
 using ParisSerializer;
-using Paris.Fsm;
 
 
 

@@ -3,7 +3,6 @@ using System.IO;
 using Paris;
 using Paris.Engine;
 using Paris.Game;
-using Paris.Game.Scenes;
 using Paris.Game.Actor;
 
 

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Paris.Serializer;
-using Paris.Editor.Forms;
 using Paris.Engine;
 using Microsoft.Xna.Framework;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Deco;
-using Paris.Game.Environment;
-using Paris.Game.Environment.Tilesets;
-using Paris.Game.Environment.Tiles;
 using Paris.Game;
 using Paris.Game.Data;
 using System.IO;

@@ -6,12 +6,9 @@ using Paris;
 using Paris.Menu;
 using Paris.System;
 using Paris.Game;
-using Paris.Serializer;
 using Paris.Game.Menu.Control;
 using Paris.Engine.Graphics;
 using Paris.Game.Data;
-using Paris.Game.General;
-using Paris.Game.GameDebug;
 using Paris.Engine;
 using Microsoft.Xna.Framework;
 

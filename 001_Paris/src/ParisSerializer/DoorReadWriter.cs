@@ -3,7 +3,6 @@ namespace ParisSerializer
 	using System.IO;
 	using Paris;
 	using Paris.Game;
-	using Paris.IO;
 	using Microsoft.Xna.Framework.Graphics;
 
 	/// <summary>

@@ -6,10 +6,7 @@ namespace ParisSerializer
     using Paris.Engine;
     using Paris.Game.Actor;
     using Paris.Game.Actor.Objects;
-    using Paris.Game.AI;
     using Paris.Game.Data;
-    using Paris.Game.Scene;
-    using Paris.Game.Scene.Play;
     using Microsoft.Xna.Framework;
 
     /// <summary>

@@ -4,12 +4,9 @@ using System.IO;
 using Paris;
 using Paris.System;
 using Paris.Game;
-using Paris.Serializer;
 using Paris.Game.Menu.Control;
 using Paris.Engine.Graphics;
 using Paris.Game.Data;
-using Paris.Game.General;
-using Paris.Game.GameDebug;
 using Paris.Engine;
 
 namespace ParisSerializer

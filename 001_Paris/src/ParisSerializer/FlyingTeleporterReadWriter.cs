@@ -3,13 +3,11 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using Paris.Engine;
-using Paris.Engine.Serializer;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Graphics;
 using Paris;
 using Paris.Game;
-using Paris.Game.Texture;
 using Paris.Game.Actor;
 
 namespace ParisSerializer

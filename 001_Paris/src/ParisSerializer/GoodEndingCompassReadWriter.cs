@@ -5,10 +5,8 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Paris.Game.Actor.InGameCutscene;
 using Paris.Engine;
-using Paris.Game.Tiles;
 using ParisSerializer;
 using Paris;
-using Paris.Logging;
 
 namespace ParisSerializer
 {

@@ -1,18 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
 
-using Paris.File;
 using Paris.Engine;
-using Paris.Helpers;
-using Paris.Game.Actor.Components;
 using Paris.Game.Actor;
-using Paris.Game.World;
-using Paris.Game.UI;
 using Paris.Game;
 
 
-using AnimationStateMachine;
-using Paris.Phys;
 
 
 namespace ParisSerializer 

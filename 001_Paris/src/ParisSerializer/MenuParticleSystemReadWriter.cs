@@ -5,7 +5,6 @@ namespace ParisSerializer
 	using Paris;
 	using Paris.Game;
 	using Paris.Game.Effects;
-	using Paris.IO;
 	using Microsoft.Xna.Framework.Graphics;
 
 	/// <summary>

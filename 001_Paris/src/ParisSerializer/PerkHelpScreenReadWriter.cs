@@ -5,7 +5,6 @@ using Paris;
 using Paris.Engine;
 using Paris.Game.HUD;
 using Microsoft.Xna.Framework;
-using Paris.GameFlow;
 
 namespace ParisSerializer
 {

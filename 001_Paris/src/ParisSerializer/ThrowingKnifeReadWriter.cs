@@ -8,7 +8,6 @@ using System.Linq.Expressions;
 using Microsoft.Xna.Framework;
 
 using Paris;
-using Paris.Display;
 #endregion
 
 namespace ParisSerializer

@@ -4,7 +4,6 @@ namespace ParisSerializer
 	using Paris;
 	using Paris.Game;
 	using Paris.Game.Actor;
-	using Paris.IO;
 	using Microsoft.Xna.Framework.Graphics;
 
 	/// <summary>

@@ -1,10 +1,6 @@
 using Paris.Engine.Graphics.Animations;
 using Microsoft.Xna.Framework;
-using Paris.Engine.World;
-using Paris.Engine.PlayerControllers;
 using Microsoft.Xna.Framework.Input;
-using Paris.Game.Projectiles;
-using Paris.Game.Enemies;
 using Paris.Game.Data;
 using Paris.Engine.Audio;
 

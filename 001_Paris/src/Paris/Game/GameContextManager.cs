@@ -12,12 +12,10 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Engine.System.Localisation;
 using Paris.Engine.System;
 using Paris.Engine.Messaging;
-using Paris.Engine.System.Helper;
 using Paris.Engine.Graphics;
 using Paris.System.Input;
 using Paris.Engine;
 using Paris.Game.HUD;
-using Paris.Game.Weapons;
 
 namespace Paris.Game
 {

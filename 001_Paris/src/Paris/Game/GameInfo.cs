@@ -7,29 +7,14 @@ using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
-using Paris.Engine.Graphics.Transitions;
-using Paris.Engine.Input;
 using Paris.Engine.Scene;
 using Paris.Engine.System;
-using Paris.Engine.System.Helper;
 using Paris.Engine.System.Leaderboards;
-using Paris.Engine.UI;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Pickups;
-using Paris.Game.Camera;
-using Paris.Game.Collision;
 using Paris.Game.Data;
 using Paris.Game.Effects;
-using Paris.Game.Editor;
-using Paris.Game.Entity;
-using Paris.Game.Screen;
-using Paris.Game.UI;
-using Paris.Game.UI.Toast;
-using Paris.Game.UI.RunScreen;
-using Paris.Game.UI.StatusBar;
 using Microsoft.Xna.Framework.Input;
-using Paris.Engine.Persistent;
-using Paris.Game.Context;
 using NLog;
 
 namespace Paris.Game
@@ -1436,7 +1421,7 @@ namespace Paris.Game
 
 		private void ApplyTestVariant(Mission mission)
 		{
-			string[] args = System.Environment.GetCommandLineArgs();
+			string[] args = global::System.Environment.GetCommandLineArgs();
 			foreach (string arg in args)
 				if (arg.StartsWith("-testvariant="))
 				{

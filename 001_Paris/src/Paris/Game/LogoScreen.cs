@@ -5,7 +5,6 @@ using Paris.Engine.Context;
 using Paris.Engine.Graphics;
 using Paris.Engine.Save;
 using Paris.Engine.System.Networking;
-using Paris.Engine.Resources;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -14,10 +13,8 @@ using Microsoft.Xna.Framework.Audio;
 using Paris.System.Input;
 using Paris.System.FSM;
 
-using Paris.Engine.System.Collision2d;
 using Paris.Game.Data;
 
-using Paris.Game.AI.Pathfinding;
 using Paris.Engine.Graphics.Animations;
 
 namespace Paris.Game

@@ -5,7 +5,7 @@ namespace Paris.Game
     using Paris.AnimationData;
     using Paris.Engine;
     using Paris.Game.Data;
-    using System.IO;
+    using global::System.IO;
 
     /// <summary>
     /// Container class for mission data.

@@ -3,23 +3,12 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.System;
-using Paris.Engine.System.Actor;
-using Paris.Engine.System.Gfx;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Pickups;
 using Paris.Game.Data;
 using Paris.Game.HUD;
-using Nuclex.UserInterface.Controls;
-using Paris.Game.UI;
-using PhyRubySandbox;
 using System.Linq;
-using PhyRubySandbox.Game;
-using Paris.Game.Fx;
-using Paris.Engine.System.Helper;
 using Microsoft.Xna.Framework.Graphics;
-using Paris.Engine.Path;
-using PhyRubySandbox.Game.Cutscene;
-using PhyRubySandbox.Game.Actor.Pickups;
 
 namespace Paris.Game
 {

@@ -1,10 +1,9 @@
 namespace Paris.Game
 {
-    using System;
-    using System.Collections.Generic;
-    using System.IO;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.IO;
 
-    using Paris.Environment;
     using Paris.Game.Data;
 
     /// <summary>

@@ -7,7 +7,6 @@ using Paris.Game.Data;
 using Paris.Engine;
 using Paris.Engine.System;
 using Paris.Engine.System.Leaderboards;
-using Paris.Engine.System.Achievements;
 using Paris.Game.Actor.Pickups;
 using Paris.Engine.Save;
 

@@ -1,6 +1,5 @@
 using System;
 using Paris.Engine;
-using Paris.Engine.Scene.Components;
 using Paris.Engine.Graphics;
 using Paris.Engine.Physic;
 using Paris.Engine.Context;
@@ -8,10 +7,8 @@ using Paris.Engine.Scene;
 using System.ComponentModel;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Audio;
-using Paris.Engine.Math;
 using Paris.Engine.Messaging;
 using Paris.AnimationData;
-using Paris.Engine.Math.Geometry;
 using Microsoft.Xna.Framework;
 
 namespace Paris.Game

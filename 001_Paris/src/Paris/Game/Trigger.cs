@@ -5,14 +5,10 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Playfield;
 using System.ComponentModel;
-using Paris.Engine.Topdown;
 using Paris.Engine.Scene;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Game;
-using ParisEngine;
-using Paris.Engine.Actor;
-using Paris.Game.Save;
 
 namespace Paris.Game
 {

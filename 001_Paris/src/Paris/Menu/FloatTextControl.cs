@@ -8,7 +8,6 @@ using Paris.Engine.System.Localisation;
 using System.ComponentModel;
 using Paris.Game.Data;
 using Paris.Engine.Types;
-using Paris.Game.Data.Types;
 
 namespace Paris.Menu
 {

@@ -7,7 +7,6 @@ using Paris.Engine.Graphics;
 using Microsoft.Xna.Framework;
 using Paris.Game.Data;
 using Paris.Engine.System.Localisation;
-using Paris.Engine.ParisResource;
 
 namespace Paris.Menu
 {
@@ -33,7 +32,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Draw text with this font.")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Draw text with this font.")]
         public FontData.FontType TextFont
         {
             get;
@@ -41,7 +40,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Affects rendering of text")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Affects rendering of text")]
         public TextCase Case
         {
             get;
@@ -49,7 +48,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Text color.")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Text color.")]
         public Color TextColor
         {
             get;
@@ -57,7 +56,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Outline color.")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Outline color.")]
         public Color OutlineColor
         {
             get;
@@ -65,7 +64,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Text scale.")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Text scale.")]
         public float Scale
         {
             get;
@@ -73,7 +72,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Text to draw.")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Text to draw.")]
         public LocID Text
         {
             get;
@@ -81,7 +80,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Alignement of text.")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Alignement of text.")]
         public Renderer.Alignment TextAlignement
         {
             get;
@@ -89,7 +88,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Offset of drop shadow. (0,0 to have none")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Offset of drop shadow. (0,0 to have none")]
         public Vector2 DropShadowOffset
         {
             get;
@@ -97,7 +96,7 @@ namespace Paris.Menu
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-        [System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Drop shadow color.")]
+        [global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Drop shadow color.")]
         public Color DropShadowColor
         {
             get;

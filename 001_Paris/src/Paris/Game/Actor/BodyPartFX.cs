@@ -1,5 +1,5 @@
 namespace Paris.Game.Actor {
-    using System;
+    using global::System;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Paris.Damage;

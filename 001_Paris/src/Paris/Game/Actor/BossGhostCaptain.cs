@@ -1,4 +1,3 @@
-using Common;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Audio;
@@ -8,9 +7,7 @@ using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Messaging;
 using Paris.Engine.Scene;
 using Paris.Game.Actor.InGameCutscene;
-using Paris.Game.Component;
 using Paris.Game.Data;
-using Paris.Game.Level;
 using Paris.System.FSM;
 using System;
 using System.Collections.Generic;

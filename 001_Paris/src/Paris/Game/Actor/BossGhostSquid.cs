@@ -10,7 +10,6 @@ using Paris.Engine.Graphics;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.System.Helper;
 using Paris.Game.Actor.InGameCutscene;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Data;

@@ -9,10 +9,8 @@ namespace Paris.Game.Actor
 	using Microsoft.Xna.Framework;
 	using Paris.Damage;
 	using Paris.Engine;
-	using Paris.Engine.Animations;
 	using Paris.Engine.Audio;
 	using Paris.Engine.Context;
-	using Paris.Engine.Effects;
 	using Paris.Engine.Graphics;
 	using Paris.Engine.Physic;
 	using Paris.Engine.Scene;

@@ -1,27 +1,16 @@
 using Microsoft.Xna.Framework;
-using Paris.Data;
 using Paris.Damage;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Input;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
-using Paris.Engine.RenderEffect;
 using Paris.Engine.Scene;
-using Paris.Engine.Sprites;
-using Paris.Engine.Utils;
 using Paris.Game.Actor.Objects;
-using Paris.Game.Actor.Players;
 using Paris.Game.Actor.Projectiles;
-using Paris.Game.Context;
 using Paris.Game.Data;
-using Paris.Game.Data.Players;
-using Paris.Game.FX;
-using Paris.Game.Screens;
-using Paris.GameState;
 using Paris.System.FSM;
 using System;
 

@@ -3,23 +3,17 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.System.FSM;
-using Paris.System.Rendering;
 using Paris.Game.Data;
-using Paris.Game.Input;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.Util.Interpolation;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Graphics.Playfield;
 using Paris.Game.Effects;
-using Paris.Game.Events;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Actor.Projectiles;
-using Paris.Game.GUI.Dialogs.Scenes;
-using Paris.Game.Cheat;
 
 
 namespace Paris.Game.Actor

@@ -1,10 +1,6 @@
 using Microsoft.Xna.Framework;
-using Paris.Data;
 using Paris.Engine;
-using Paris.Engine.Display;
 using Paris.Engine.Physic;
-using Paris.Engine.Physic.Area;
-using Paris.Engine.Timing;
 using Paris.Game.Data;
 
 namespace Paris.Game.Actor

@@ -3,18 +3,10 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
-using Paris.Engine.Utils;
-using Paris.Engine.Persistency;
-using Paris.Game.Weapon;
 using System.Collections.Generic;
 using Paris.System.FSM;
-using Paris.RD;
 using System.Linq;
-using Paris.Game.SMF;
-using Paris.Game.MessageFilter;
 using Paris.System;
-using Paris.Game.UI;
-using Paris.Game.Screens;
 using Paris.Game.Effects;
 
 namespace Paris.Game.Actor

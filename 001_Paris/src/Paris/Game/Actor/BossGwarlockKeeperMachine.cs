@@ -1,5 +1,4 @@
 using System;
-using Paris.Engine.Content;
 using Paris.Engine.Physic;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine;

@@ -7,30 +7,19 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 
 using Paris.Engine;
-using Paris.Engine.Resource;
 using Paris.Engine.Scene;
 using Paris.Engine.Context;
-using Paris.Engine.LevelEditor;
 using Paris.Engine.Audio;
-using Paris.Engine.Bodies;
 using Paris.Engine.Physic;
-using Paris.Engine.Graphics.Particles;
 using Paris.Engine.Graphics;
 using Paris.Game;
 using Paris.Game.Data;
 using Paris.Game.Actor;
-using Paris.Game.Actor.Collectable;
-using Paris.Game.Actor.Player;
-using Paris.Game.Actor.Enemy;
-using Paris.Game.Actor.PModules;
 using Paris.Game.Actor.Projectiles;
-using Paris.Game.FX;
 using Paris.System.FSM;
 
-using ParisInjector;
 
 using NLog;
 using Paris.Engine.Graphics.Playfield;

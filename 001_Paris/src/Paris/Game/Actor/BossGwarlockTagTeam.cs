@@ -1,9 +1,7 @@
 using System;
-using Paris.Engine.Common;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Game.Entity;
 using Paris.Game.Effects;
 using Paris.System.FSM;
 using Microsoft.Xna.Framework;

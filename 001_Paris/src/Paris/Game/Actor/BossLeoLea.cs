@@ -9,8 +9,6 @@ using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.System.Helper;
-using Paris.Engine.System.Profiling;
 using Paris.Game.Actor.InGameCutscene;
 using Paris.Game.Data;
 using Paris.System.FSM;

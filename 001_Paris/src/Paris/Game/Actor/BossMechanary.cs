@@ -12,30 +12,18 @@ namespace Paris.Game.Actor {
 	using Paris.Engine;
 	using Paris.Engine.Audio;
 	using Paris.Engine.Context;
-	using Paris.Engine.FileManager;
 	using Paris.Engine.Graphics;
 	using Paris.Engine.Graphics.Animations;
 	using Paris.Engine.Graphics.Playfield;
-	using Paris.Engine.Graphics.Primitives2d;
-	using Paris.Engine.Graphics.Text;
-	using Paris.Engine.Graphics.Transition;
-	using Paris.Engine.Input;
 	using Paris.Engine.Messaging;
 	using Paris.Engine.Physic;
 	using Paris.Engine.Scene;
-	using Paris.Engine.Serialization;
 	using Paris.Engine.System;
-	using Paris.Engine.Unification;
-	using Paris.Engine.Utilities;
-	using Paris.Engine.Variables;
 	using Paris.Game.Actor.Objects;
 	using Paris.Game.Actor.Projectiles;
 	using Paris.Game.Data;
 	using Paris.Game.Effects;
 	using Paris.System.FSM;
-	using Paris.System.Localization;
-	using Paris.System.Persistence;
-	using Paris.System.SaveLoad;
 
 	using DrillTube = Paris.Game.Effects.BeamAnimator;
 

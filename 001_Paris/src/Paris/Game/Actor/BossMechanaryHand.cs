@@ -11,7 +11,6 @@ using ContextManager = Paris.Engine.Context.ContextManager;
 using Paris.Engine.Audio;
 using RectangleMapInfo = Paris.Data.RectangleMapInfo;
 using GameObjectPoolManager = Paris.Engine.Scene.GameObjectPoolManager;
-using Paris.Engine.Effects;
 using Paris.Damage;
 using Paris.Game.Data;
 using Paris.Engine.Scene;

@@ -15,7 +15,6 @@ using Paris.Game.Data;
 using Paris.Game.Actor.Objects;
 using Paris.System.FSM;
 using Paris.Game.Actor.Projectiles;
-using Paris.Engine.System.Helper;
 
 namespace Paris.Game.Actor
 {

@@ -1,16 +1,12 @@
 using System;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Audio;
-using Paris.Engine.Camera;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.System.FSM;
 using Paris.Damage;
-using Paris.Game.Rtti;
-using Paris.Game.Projectile;
 
 namespace Paris.Game.Actor
 {

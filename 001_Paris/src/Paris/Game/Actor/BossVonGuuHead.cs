@@ -1,13 +1,11 @@
 using Microsoft.Xna.Framework;
 using Paris.Damage;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Data;
-using Paris.Game.Rtti;
 
 namespace Paris.Game.Actor
 {

@@ -20,7 +20,6 @@ using Paris.Game.Actor.Projectiles;
 using Paris.Game.Data;
 using Paris.Game.Effects;
 using Paris.System.FSM;
-using Paris.System.Helper;
 
 namespace Paris.Game.Actor
 {

@@ -12,7 +12,6 @@ using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Engine.Messaging;
 using Paris.Game.Actor.Objects;
-using Paris.System.AI.Behavior;
 using Paris.System.FSM;
 
 namespace Paris.Game.Actor {

@@ -4,16 +4,10 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Paris.AnimationData;
 using Paris.Damage;
-using Paris.Def;
 using Paris.Engine;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.Serialization;
-using Paris.Enumerator;
-using Paris.Game.FocusEffect;
-using Paris.Game.Stage;
 using Paris.System;
-using Paris.System.Animation;
 using Paris.System.FSM;
 
 namespace Paris.Game.Actor

@@ -4,29 +4,15 @@ using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using Paris;
 using Paris.Engine;
-using Paris.Engine.AI;
-using Paris.Engine.AI.Frames;
-using Paris.Engine.AI.Steerings;
-using Paris.Engine.AI.Targeting;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Math;
-using Paris.Engine.Math.Curve;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.Tools;
-using Paris.Game.Actor.AI.Steering;
-using Paris.Game.Actor.Dialog;
-using Paris.Game.Control;
-using Paris.Game.Screens;
-using Paris.Game.Scenes;
-using Paris.Game.Tools;
 using Paris.System;
 using Paris.System.FSM;
-using Paris.System.Tools;
 
 namespace Paris.Game.Actor
 {

@@ -19,8 +19,6 @@ using Paris.Engine.Audio;
 using Paris.Game.Actor.Objects;
 using Paris.System.FSM;
 using Paris.System;
-using Paris.Game.GUI;
-using Paris.Input;
 #endregion
 #endregion
 

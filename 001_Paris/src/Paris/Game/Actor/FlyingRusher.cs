@@ -5,7 +5,6 @@ using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Animations;
 using Paris.System.FSM;
-using Paris.Game.Graphics;
 using Paris.Engine.Scene;
 using Paris.Engine.Physic;
 using Paris.Damage;

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris;
 using Paris.Damage;
-using Paris.Debugging;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;

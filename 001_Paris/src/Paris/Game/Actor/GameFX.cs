@@ -1,12 +1,11 @@
 namespace Paris.Game.Actor {
     using NLog;
-    using System;
-    using System.ComponentModel;
+    using global::System;
+    using global::System.ComponentModel;
     using Microsoft.Xna.Framework;
     using Paris.Damage;
     using Paris.Engine;
     using Paris.Engine.Context;
-    using Paris.Engine.Effects;
     using Paris.Engine.Graphics.Animations;
     using Paris.Engine.Graphics.Playfield;
     using Paris.Engine.Messaging;

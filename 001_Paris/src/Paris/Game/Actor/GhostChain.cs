@@ -2,18 +2,14 @@ using System;
 using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Paris;
-using Paris.Debug;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Messaging;
-using Paris.Engine.Model;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.Utils;
 using Paris.Game.Effects;
-using Paris.Scripting;
 using Paris.System;
 
 namespace Paris.Game.Actor

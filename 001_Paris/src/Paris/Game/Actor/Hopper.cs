@@ -1,15 +1,10 @@
 using System;
-using Paris.Display;
 using Paris.Engine;
 using Paris.Engine.Graphics;
-using Paris.Engine.Logic;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
-using Paris.Engine.Physic.FSM;
-using Paris.Engine.Physic.Triggers;
 using Paris.Engine.Scene;
 using Paris.Game.Data;
-using Paris.Handler;
 using Paris.Damage;
 using Paris.System.FSM;
 using Microsoft.Xna.Framework;

@@ -5,7 +5,6 @@ namespace Paris.Game.Actor
     using Paris.Engine.Audio;
     using Paris.Engine.Graphics.Animations;
     using Paris.Engine.Physic;
-    using Paris.Engine.Primitives;
     using Paris.Engine.Scene;
     using Paris.Game.Data;
     using Paris.System.FSM;

@@ -2,10 +2,8 @@ namespace Paris.Game.Actor
 {
     using Paris.Engine;
     using Paris.Engine.Audio;
-    using Paris.Engine.Data;
     using Paris.Engine.Graphics.Animations;
     using Paris.Engine.Physic;
-    using Paris.Engine.Primitives;
     using Paris.Engine.Scene;
     using Paris.Game.Actor.Projectiles;
     using Paris.Game.Data;

@@ -10,7 +10,6 @@ using Paris.Engine.Context;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Damage;
-using Paris.Game.AI.Pathfinding;
 using FSM = Paris.System.FSM;
 
 namespace Paris.Game.Actor

@@ -4,9 +4,7 @@ using System.Linq;
 using Paris.System.FSM;
 using Paris.Engine;
 using Paris.Engine.Physic;
-using Paris.Engine.Graphics.Sprite;
 using Paris.Engine.Graphics;
-using Paris.Engine.Graphics.Animation;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Data;
 using Paris.Damage;
@@ -17,22 +15,11 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Paris.AnimationData;
 using Paris.Engine.System;
-using Paris.System.Palette;
-using Paris.Messaging;
 using Paris.Engine.Scene;
 using Paris.Engine.Messaging;
 using Paris.Game.Cutscenes;
 using Paris.System.Input;
 using System.Xml.Serialization;
-using Paris.Engine.Graphics.Light.ShadowManager;
-using Paris.Engine.Graphics.Light.PointLight;
-using Paris.Engine.Objects.ParticleSystem.Particle;
-using Paris.Engine.Content;
-using Paris.Engine.Objects.ParticleSystem.Emitter;
-using Paris.Engine.MiscData;
-using Paris.Utils;
-using Paris.Engine.Map.Custom;
-using Paris.Engine.Objects.ParticleSystem;
 
 namespace Paris.Game.Actor
 {

@@ -7,7 +7,6 @@ using Paris.Damage;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Playfield;
-using Paris.Engine.Graphics.Playfield.GameObjectLayer;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;

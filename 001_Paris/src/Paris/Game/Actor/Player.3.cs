@@ -8,17 +8,14 @@ using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
-using Paris.Engine.Renderable;
 using Paris.Engine.Save;
 using Paris.Engine.Scene;
 using Paris.Engine.Types;
-using Paris.Game.Actor.Effects;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Actor.Projectiles;
 using Paris.Game.Data;
 using Paris.System.Input;
 using Microsoft.Xna.Framework;
-using Paris.Engine.Helpers;
 
 namespace Paris.Game.Actor
 {

@@ -2,11 +2,7 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.AnimationData;
-using Paris.Asset;
-using Paris.Component;
 using Paris.Engine.Types;
-using Paris.Message;
-using Paris.Interface;
 namespace Paris.Game.Actor
 {
     public partial class Player : Character

@@ -4,27 +4,12 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 
 using Paris;
-using Paris.IO;
-using Paris.Display;
 using Paris.AnimationData;
-using Paris.Collections;
 using Paris.Engine.Types;
 using Paris.Engine;
 using Paris.Engine.Graphics;
-using Paris.Engine.Message;
-using Paris.Engine.Traits.Moving;
-using Paris.Engine.Traits.Damageable;
-using Paris.Engine.Instance;
-using Paris.Engine.Primitives;
-using Paris.Math.Physics;
 using Paris.Game;
-using Paris.Game.Camera;
 using Paris.Game.Actor;
-using Paris.Game.Actor.Projectile;
-using Paris.Game.Actor.Pickup;
-using Paris.Game.Actor.Npc;
-using Paris.Game.Behavior;
-using Paris.Game.Script;
 using Paris.System;
 using Paris.System.Input;
 

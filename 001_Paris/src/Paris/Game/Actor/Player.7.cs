@@ -18,13 +18,13 @@ namespace Paris.Game.Actor
 	/// <summary>
 	/// Player logic
 	/// </summary>
-    [System.Xml.Serialization.XmlInclude( typeof( Vector3 ) )]
-    [System.Xml.Serialization.XmlInclude( typeof( List<PropertyVector2> ) )]
-    [System.ComponentModel.TypeConverter( typeof( Paris.GameObject2dConverter ) )]
-    [System.Xml.Serialization.XmlInclude( typeof( List<Vector2> ) )]
-    [System.Xml.Serialization.XmlInclude( typeof( List<Rectangle> ) )]
-    [System.Xml.Serialization.XmlInclude( typeof( Rectangle ) )]
-    [System.Xml.Serialization.XmlInclude( typeof( List<Vector3> ) )]
+    [global::System.Xml.Serialization.XmlInclude( typeof( Vector3 ) )]
+    [global::System.Xml.Serialization.XmlInclude( typeof( List<PropertyVector2> ) )]
+    [global::System.ComponentModel.TypeConverter( typeof( Paris.GameObject2dConverter ) )]
+    [global::System.Xml.Serialization.XmlInclude( typeof( List<Vector2> ) )]
+    [global::System.Xml.Serialization.XmlInclude( typeof( List<Rectangle> ) )]
+    [global::System.Xml.Serialization.XmlInclude( typeof( Rectangle ) )]
+    [global::System.Xml.Serialization.XmlInclude( typeof( List<Vector3> ) )]
     public partial class Player : Character
     {		
         private const string SPEECH_BUBBLE = "2d\\Animations\\Menu\\Bubble\\Bubble";
@@ -530,7 +530,7 @@ namespace Paris.Game.Actor
         }
 
         /// <summary> When true, ignores level requirements for unlocking shop and max level XP </summary>
-        [System.Xml.Serialization.XmlIgnore]
+        [global::System.Xml.Serialization.XmlIgnore]
         internal bool IsIgnoringRequirement { get { return false;  } private set { ignoreRequirements = value; Paris.Engine.Context.ContextManager.Singleton.DisplayMessage( "cheat.shop", "Cheat for requirements : " + ( ( value ) ? "ACTIVATED" : "DEACTIVATED" ), 4 ); } }
 
         public Paris.Engine.System.PlayerInfo PlayerInfo { get; private set; }
@@ -585,8 +585,8 @@ namespace Paris.Game.Actor
             }
         }
 
-        [System.ComponentModel.Category( "Class" )]
-        [System.ComponentModel.Description( "Identifies the player." )]
+        [global::System.ComponentModel.Category( "Class" )]
+        [global::System.ComponentModel.Description( "Identifies the player." )]
         [GameObjectAttributes( ( GameObjectAttributes.PropertyScope )1 )]
         public PlayerType Type { get; set; }
 

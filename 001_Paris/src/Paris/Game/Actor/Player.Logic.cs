@@ -7,23 +7,16 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.IO;
 using Paris.Engine.Menu;
 using Paris.Engine.Physic;
 using Paris.Engine.Graphics.Playfield;
-using Paris.Engine.Utilities;
 using Paris.AnimationData;
-using Paris.Helper;
 using Paris.Engine.Scene;
 using Paris.Game;
-using Paris.Game.Behaviours;
 using Paris.Game.Data;
-using Paris.Game.GameModeData;
 using Paris.Game.Actor.Objects;
 using Paris.System.FSM;
 using Paris.System.Input;
-using Paris.Engine.Graphics.VFX;
-using Paris.CameraData;
 using NLog;
 
 

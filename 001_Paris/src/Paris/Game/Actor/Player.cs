@@ -18,7 +18,6 @@ using Paris.Game.Data;
 using Paris.Game.HUD;
 
 using ParisEngine = Paris.Engine;
-using static Paris.Game.Actor.PlayerFSMConstituents;
 
 namespace Paris.Game.Actor
 {
@@ -28,7 +27,7 @@ namespace Paris.Game.Actor
     [XmlInclude(typeof(List<Rectangle>))]
     [XmlInclude(typeof(List<Vector2>))]
     [XmlInclude(typeof(List<Vector3>))]
-    [System.ComponentModel.TypeConverter(typeof(GameObject2dConverter))]
+    [global::System.ComponentModel.TypeConverter(typeof(GameObject2dConverter))]
     public partial class Player : Character
     {
         #region Constants

@@ -7,7 +7,6 @@ using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.Timers;
 using Paris.Game.Actor.Projectiles;
 using Paris.Game.Data;
 using Paris.System.FSM;

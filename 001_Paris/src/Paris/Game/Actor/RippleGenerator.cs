@@ -4,12 +4,10 @@ using Paris.AnimationData;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
-using Paris.Engine.Effects;
 using Paris.Game;
 using System;
 using System.Linq;
 using System.ComponentModel;
-using Paris.Game.Actor.Hazards;
 
 namespace Paris.Game.Actor
 {

@@ -1,16 +1,12 @@
-using FarseerPhysics.Common;
 using Microsoft.Xna.Framework;
 using Paris.Damage;
-using Paris.Data;
 using Paris.Engine;
 using Paris.Engine.Audio;
-using Paris.Engine.Collisions;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Scene;
 using Paris.Game;
 using Paris.Game.Data;
 using Paris.System.FSM;
-using Paris.TaskSystem;
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -10,7 +10,6 @@ using Paris.Game.Actor.Projectiles;
 using Paris.System;
 using Paris.Engine.Physic;
 using Paris.System.FSM;
-using Paris.Engine.Actor;
 using Paris.Damage;
 using Paris.Engine;
 using Paris.Engine.Audio;

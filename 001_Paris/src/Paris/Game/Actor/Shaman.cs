@@ -8,7 +8,6 @@ using Paris.Engine.Scene;
 using Paris.Game.Data;
 using Paris.System.FSM;
 using Paris.Game.Actor.Objects;
-using Paris.System.AI.Behavior;
 
 namespace Paris.Game.Actor {
 	public class Shaman : Enemy {

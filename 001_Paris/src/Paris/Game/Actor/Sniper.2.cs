@@ -11,7 +11,6 @@ using Paris.Game.Data;
 using Paris.Game.Actor.Projectiles;
 using System.ComponentModel;
 using Paris.System.FSM;
-using Paris.Engine.Actor;
 using Paris.Damage;
 using Paris.Engine.Audio;
 

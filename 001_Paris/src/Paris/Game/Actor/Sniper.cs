@@ -1,6 +1,5 @@
 using Paris.Engine;
 using Paris.Engine.Audio;
-using Paris.Engine.Exceptions;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
 using Paris.Game.Data;

@@ -1,9 +1,7 @@
-using FarseerPhysics.Common;
 using Microsoft.Xna.Framework;
 using Paris.Damage;
 using Paris.Engine;
 using Paris.Engine.Audio;
-using Paris.Engine.Collisions;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Scene;
 using Paris.Game.Data;

@@ -9,13 +9,8 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Engine.System.Networking;
-using Paris.HUD;
-using Paris.Spellcard;
-using Paris.System.Effects.Filters.ColorFilter;
 using Paris.System.FSM;
-using Paris.Game.FX;
 using Paris.Engine.Audio;
-using Paris.Game.Stage.Commands.Instructions;
 
 namespace Paris.Game.Actor
 {

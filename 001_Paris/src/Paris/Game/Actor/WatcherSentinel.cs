@@ -11,7 +11,6 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Game.Data;
 using Paris.AnimationData;
 using Paris.Engine.Scene;
-using Paris.Engine.ParisAttribute;
 using Paris.System.FSM;
 
 namespace Paris.Game.Actor

@@ -1,11 +1,4 @@
-using Paris.Display;
 using Paris.Engine.Controller;
-using Paris.Engine.Instance;
-using Paris.Engine.Traits.Moving;
-using Paris.Engine.Intelligence;
-using Paris.Engine.Message;
-using Paris.Math.Physics;
-using Paris.Game.Camera;
 using Paris.System;
 using Paris.System.Input;
 
@@ -13,8 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Paris.IO;
-using Paris.Game.Multiplayer.Lobby;
 using Paris.Game;
 
 namespace Paris.Game.Controller

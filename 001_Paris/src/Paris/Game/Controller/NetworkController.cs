@@ -1,5 +1,3 @@
-using Paris.Display;
-using Paris.Engine.Instance;
 using Paris.System;
 using Paris.System.Input;
 

@@ -2,13 +2,7 @@ using System;
 using System.IO;
 
 using Paris;
-using Paris.Engine.System.Input;
-using Paris.Game.Wrapper;
-using Paris.Game.State;
-using Paris.Game.Control;
-using Paris.SteamWorksWrapper.Manager;
 using Paris.System;
-using Paris.System.Graphics;
 using Paris.System.Input;
 
 using Microsoft.Xna.Framework.Input;

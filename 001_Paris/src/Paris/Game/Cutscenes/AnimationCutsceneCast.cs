@@ -1,5 +1,4 @@
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.System.Helper;
 using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Paris.Engine;

@@ -1,10 +1,6 @@
 #region Using Statements
 using System.ComponentModel;
 using Paris.Game.Data;
-using Paris.Game.Cutscenes.AI;
-using Paris.Game.Cutscenes.AI.Sources;
-using Paris.Game.Cutscenes.AI.Actions;
-using Paris.Game.Cutscenes.AI.Conditions;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 #endregion

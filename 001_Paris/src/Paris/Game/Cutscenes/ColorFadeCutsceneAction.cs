@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.IO;
-using Paris.Engine.System.Helper;
 using Microsoft.Xna.Framework;
 
 namespace Paris.Game.Cutscenes

@@ -1,12 +1,10 @@
 namespace Paris.Game.Cutscenes
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Xml.Serialization;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Xml.Serialization;
     using Microsoft.Xna.Framework;
-    using Paris.Engine.System.Helper;
     using Paris.Game.Data;
-    using Paris.Variables;
 
     /// <summary>
     /// The cutscene.

@@ -3,9 +3,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Paris.Game.Data;
-using Paris.Game.Managers;
-using Paris.Engine.System.Helper;
-using Paris.Variables;
 using Paris;
 using System.IO;
 

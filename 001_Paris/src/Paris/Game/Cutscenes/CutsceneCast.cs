@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Paris.Engine.System.Helper;
 using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Context;

@@ -1,6 +1,6 @@
 namespace Paris.Game.Cutscenes
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     /// <summary>
     /// The cutscene chapter.

@@ -5,7 +5,6 @@ using Paris.Engine.Context;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
 using Paris.Game.Effects;
-using Paris.System.Common;
 using Paris.System.FSM;
 using System.ComponentModel;
 

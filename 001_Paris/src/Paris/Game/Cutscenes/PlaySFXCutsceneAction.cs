@@ -4,10 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using Paris.Engine.Audio;
 using Paris.Game.Data;
-using Paris.Game.Cutscenes.AI;
-using Paris.Game.Cutscenes.AI.Sources;
-using Paris.Game.Cutscenes.AI.Actions;
-using Paris.Game.Cutscenes.AI.Conditions;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 #endregion

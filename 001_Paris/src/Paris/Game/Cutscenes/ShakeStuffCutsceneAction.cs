@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Xml.Serialization;
-using Paris.Engine.System.Helper;
 using Microsoft.Xna.Framework;
 
 namespace Paris.Game.Cutscenes

@@ -1,10 +1,7 @@
 using Microsoft.Xna.Framework;
 using Paris.Game.Data;
-using Paris.Game.Managers;
-using Paris.Variables;
 using Paris;
 using System.ComponentModel;
-using Paris.Engine.System.Helper;
 using System.IO;
 
 namespace Paris.Game.Cutscenes

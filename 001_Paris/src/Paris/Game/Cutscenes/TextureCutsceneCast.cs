@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml.Serialization;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
-using Paris.Engine.System.Helper;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.Engine.Graphics.Animations;

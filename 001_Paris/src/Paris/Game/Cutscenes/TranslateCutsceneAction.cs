@@ -3,15 +3,10 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using Paris.Game.Data;
-using Paris.Game.Cutscenes.AI;
-using Paris.Game.Cutscenes.AI.Sources;
-using Paris.Game.Cutscenes.AI.Actions;
-using Paris.Game.Cutscenes.AI.Conditions;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
 using Paris.System;
-using Paris.System.Helper;
 using Microsoft.Xna.Framework;
 #endregion
 

@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
 using Paris.Game.Data;
-using Paris.Game.Managers;
-using Paris.Variables;
 using Paris;
 using System.IO;
 using System.ComponentModel;

@@ -5,9 +5,7 @@ using System.Linq;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.System;
-using Paris.Game.Projectiles;
 using Paris.Engine.System.Leaderboards;
-using Paris.Engine.System.Achievements;
 
 namespace Paris.Game.Data
 {

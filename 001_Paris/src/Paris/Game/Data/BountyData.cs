@@ -1,7 +1,5 @@
 using System;
 using Microsoft.Xna.Framework;
-using Paris.Game.Managers;
-using Paris.Game.Missions;
 using Paris.AnimationData;
 using Paris.Engine.Scene;
 

@@ -1,4 +1,3 @@
-using Paris.Debug;
 
 namespace Paris.Game.Data
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using ParisEngine;
 
 namespace Paris.Game.Data {
 	/// <summary>

@@ -1,5 +1,3 @@
-using Paris.Exceptions;
-using Paris.Game.Items;
 
 namespace Paris.Game.Data
 {

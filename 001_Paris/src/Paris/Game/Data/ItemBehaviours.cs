@@ -7,13 +7,9 @@ using Paris.Game.HUD;
 using Paris.Engine.Audio;
 using System.Linq;
 using System;
-using Paris.Engine.Input;
-using Paris.Engine.Graphics.BoxText;
 using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Scene;
-using Paris.Engine.Rendering;
 using Paris.Engine.Graphics;
-using Paris.Game.Minigames;
 using Paris.AnimationData;
 
 namespace Paris.Game.Data
@@ -25,7 +21,7 @@ namespace Paris.Game.Data
     {
         public int CreditAmount { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -67,7 +63,7 @@ namespace Paris.Game.Data
     {
         public int CoinAmount { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -115,7 +111,7 @@ namespace Paris.Game.Data
     {
         public int HealAmount { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -155,7 +151,7 @@ namespace Paris.Game.Data
     {
         public PerkType Perk { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -236,7 +232,7 @@ namespace Paris.Game.Data
     {
         public LoreType Lore { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -273,7 +269,7 @@ namespace Paris.Game.Data
     {
         public RelicType Relic { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -310,7 +306,7 @@ namespace Paris.Game.Data
     {
         public TutorialRestrictionType RemoveRestriction { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -344,7 +340,7 @@ namespace Paris.Game.Data
 
     public class TutorialCompassItemBehaviour : IItemBehaviour
     {
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -378,7 +374,7 @@ namespace Paris.Game.Data
 
     public class SubweaponItemBehaviour : IItemBehaviour
     {
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -409,7 +405,7 @@ namespace Paris.Game.Data
 
     public class KeyItemBehaviour : IItemBehaviour
     {
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
 
@@ -446,7 +442,7 @@ namespace Paris.Game.Data
     {
         public CoreShellData.Type CoreShell { get; set; }
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -485,7 +481,7 @@ namespace Paris.Game.Data
     {
         public PickupsAnimList BountyCard { get; set; }
         public BountyTypes BountyType { get; set; }
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -518,14 +514,14 @@ namespace Paris.Game.Data
 
         public void Write(BinaryWriter writer)
         {
-            writer.Write((System.Int16)((int)BountyCard));
-            writer.Write((System.Int16)((int)BountyType));
+            writer.Write((global::System.Int16)((int)BountyCard));
+            writer.Write((global::System.Int16)((int)BountyType));
         }
     }
 
     public class ChallengeWhistleItemBehavior : IItemBehaviour
     {
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }
@@ -562,7 +558,7 @@ namespace Paris.Game.Data
     public class ShieldItemBehaviour : IItemBehaviour
     {
         public int ShieldAmount { get; set; }
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             return MemberwiseClone();
         }

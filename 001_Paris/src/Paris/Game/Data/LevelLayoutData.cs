@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Scene;
-using Paris.Game.Characters;
 
 namespace Paris.Game.Data {
     /// <summary>

@@ -1417,7 +1417,7 @@ namespace Paris.Game.Data
         /// table with one slot per ID. It only stays right while every real entry is listed above
         /// it.
         /// </summary>
-        [System.ComponentModel.Browsable(false)] //Should be hidden from the editor
+        [global::System.ComponentModel.Browsable(false)] //Should be hidden from the editor
         Count,
         /// <summary>
         /// None shares Count's value, so it is one past the last valid ID and never collides with a

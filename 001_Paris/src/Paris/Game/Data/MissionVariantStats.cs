@@ -86,7 +86,7 @@ namespace Paris.Game.Data
 		/// cases in the indexer (50 today). Clone sets each property by name, so the order of this
 		/// list does not matter.
 		/// </summary>
-		public static List<System.Reflection.PropertyInfo> EffectProps
+		public static List<global::System.Reflection.PropertyInfo> EffectProps
 		{
 			get
 			{

@@ -9,7 +9,7 @@ namespace Paris.Game.Data
     /// Editable perk data. Clone deep-copies Stats and ExtraItemDrops, so the copy's stats and drop
     /// list can be changed without touching this perk.
     /// </summary>
-    public class PerkInfo : IEffectInfo, INotifyPropertyChanged, System.ICloneable
+    public class PerkInfo : IEffectInfo, INotifyPropertyChanged, global::System.ICloneable
     {
         public PerkInfo()
         {
@@ -74,19 +74,19 @@ namespace Paris.Game.Data
         public ItemSoundCategoryType ItemSound { get; set; }
 
 
-        object System.ICloneable.Clone()
+        object global::System.ICloneable.Clone()
         {
             var clone = (PerkInfo)this.MemberwiseClone();
             // MemberwiseClone copies the event delegate, so handlers on the original also hear
             // this change, with the clone as sender. EnumName must not be null here.
             clone.EnumName = new string(this.EnumName.ToCharArray());
             // A null Stats becomes a fresh EffectStats, so the clone always has stats.
-            clone.Stats = this.Stats != null ? (EffectStats)(this.Stats as System.ICloneable).Clone() : new EffectStats();
+            clone.Stats = this.Stats != null ? (EffectStats)(this.Stats as global::System.ICloneable).Clone() : new EffectStats();
             // Each drop entry is cloned, so the lists share no entries. Every entry must be
             // non-null and implement ICloneable.
             clone.ExtraItemDrops = this.ExtraItemDrops != null
                 ? this.ExtraItemDrops
-                      .Select(item => (EntryDropInfo)(item as System.ICloneable).Clone()).ToList()
+                      .Select(item => (EntryDropInfo)(item as global::System.ICloneable).Clone()).ToList()
                 : null;
 
             return clone;

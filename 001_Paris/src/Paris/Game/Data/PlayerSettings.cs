@@ -170,7 +170,7 @@ namespace Paris.Game.Data {
 		/// System.Math.PI is a double, so the cast is needed for a float const. PI / 4 is 45
 		/// degrees.
 		/// </summary>
-		public const float PROJECTILE_SCATTER_MAX = (float)System.Math.PI / 4;
+		public const float PROJECTILE_SCATTER_MAX = (float)global::System.Math.PI / 4;
 		public const float PROJECTILE_NORMAL_SCATTER_RATIO = 0;
 		public const float PROJECTILE_INSTABILITY_SCATTER_RATIO = 0.1f;
 		public const float PROJECTILE_INSTABILITY_COOLDOWN = 0.3f;

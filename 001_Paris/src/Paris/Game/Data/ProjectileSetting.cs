@@ -1,5 +1,4 @@
 using System;
-using Paris.Engine.World;
 using Paris.Engine.System;
 
 namespace Paris.Game.Data

@@ -80,7 +80,7 @@ namespace Paris.Game.Data
             clone.EnumName = new string(EnumName.ToCharArray());
             // Stats is deep-copied so editing the duplicate leaves this reward's stats unchanged.
             // A null Stats becomes a fresh EffectStats.
-            clone.Stats = Stats != null ? (EffectStats)(this.Stats as System.ICloneable).Clone() : new EffectStats();
+            clone.Stats = Stats != null ? (EffectStats)(this.Stats as global::System.ICloneable).Clone() : new EffectStats();
             return clone;
         }
 

@@ -59,7 +59,7 @@ namespace Paris.Game.Data
             // assignment. EnumName must be non-null.
             clone.EnumName = new string(EnumName.ToCharArray());
             // Unlike PerkInfo and RewardInfo, a null Stats stays null in the duplicate.
-            clone.Stats = Stats != null? (EffectStats)(this.Stats as System.ICloneable).Clone() : null;
+            clone.Stats = Stats != null? (EffectStats)(this.Stats as global::System.ICloneable).Clone() : null;
             // The duplicate holds the object returned by ItemBehaviour.Clone instead of the
             // original's behaviour reference.
             clone.ItemBehaviour = ItemBehaviour != null? (IItemBehaviour)ItemBehaviour.Clone() : null;

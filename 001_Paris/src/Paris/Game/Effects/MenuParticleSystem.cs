@@ -8,14 +8,10 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using Paris;
-using Paris.Constructs;
 using Paris.Engine;
-using Paris.Engine.Animation.Sprite;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
-using Paris.Engine.Physics;
 using Paris.Engine.Scene;
-using Paris.Engine.Replay;
 using Paris.Engine.Graphics.Playfield;
 
 namespace Paris.Game.Effects

@@ -1,17 +1,10 @@
 using Microsoft.Xna.Framework;
 using Paris.Game.Data;
-using Paris.Game.Events;
 using Paris.Engine;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Shapes;
-using Paris.NewEngine.Utils.Debugging;
-using Paris.NewEngine;
-using Paris.Engine.Array;
-using Paris.NewEngine.Utils;
 using Paris.Game.Actor;
 using Paris.Game.HUD;
 using Paris.Engine.Audio;
-using Paris.Game.Events.Animations;
 
 namespace Paris.Game.Effects
 {

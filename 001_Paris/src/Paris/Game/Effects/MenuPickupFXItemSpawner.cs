@@ -1,6 +1,5 @@
 using Paris.Game.Actor.Pickups;
 using Paris.Game.Data;
-using Paris.Game.Events;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 

@@ -2,11 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Shapes;
-using Paris.NewEngine.Utils.Debugging;
-using Paris.NewEngine;
 using Paris.Engine.Graphics;
-using Paris.Engine.Effects;
 using Paris.Engine.Audio;
 
 namespace Paris.Game.Effects
@@ -112,8 +108,8 @@ namespace Paris.Game.Effects
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Description("The minimum time duration for the whole particle effect to stay.")]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("The minimum time duration for the whole particle effect to stay.")]
+        [global::System.ComponentModel.Category("Class")]
         public float TimeLimitMin
         {
             get;
@@ -121,8 +117,8 @@ namespace Paris.Game.Effects
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Category("Class")]
-        [System.ComponentModel.Description("The maximum time duration for the whole particle effect to stay.")]
+        [global::System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("The maximum time duration for the whole particle effect to stay.")]
         public float TimeLimitMax
         {
             get;
@@ -132,9 +128,9 @@ namespace Paris.Game.Effects
         /// <summary>
         /// The duration for fading the particle out. Finishes the fade at the time limit
         /// </summary>
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Category("Class")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Description("The duration for fading the particle out. Finishes the fade at the time limit")]
+        [global::System.ComponentModel.Description("The duration for fading the particle out. Finishes the fade at the time limit")]
         public float FadeOutDuration
         {
             get;
@@ -145,34 +141,34 @@ namespace Paris.Game.Effects
         /// 0 means the animation loops without limit, and only the time limit ends the particle.
         /// </summary>
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Description("The number of times the animation is allowed to loop, 0 = infinite.")]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("The number of times the animation is allowed to loop, 0 = infinite.")]
+        [global::System.ComponentModel.Category("Class")]
         public int AnimationLoopCount
         {
             get;
             set;
         }
 
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Category("Class")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Description("The starting speed for this particle.")]
+        [global::System.ComponentModel.Description("The starting speed for this particle.")]
         public Vector2 MovementStartSpeed
         {
             get;
             set;
         }
 
-        [System.ComponentModel.Description("The maximum speed for this particle.")]
+        [global::System.ComponentModel.Description("The maximum speed for this particle.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Category("Class")]
         public Vector2 MovementMaxSpeed
         {
             get;
             set;
         }
 
-        [System.ComponentModel.Category("Class")]
-        [System.ComponentModel.Description("The accceleration to apply to this particle.")]
+        [global::System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("The accceleration to apply to this particle.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
         public Vector2 MovementAcceleration
         {
@@ -181,35 +177,35 @@ namespace Paris.Game.Effects
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Description("Rotation to apply to the particle's displacement. (Allows rotated/oblique ellipse-shaped movement paths.)")]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("Rotation to apply to the particle's displacement. (Allows rotated/oblique ellipse-shaped movement paths.)")]
+        [global::System.ComponentModel.Category("Class")]
         public float MovementRotation
         {
             get;
             set;
         }
 
-        [System.ComponentModel.Description("The starting angular speed to apply to this particle.")]
+        [global::System.ComponentModel.Description("The starting angular speed to apply to this particle.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Category("Class")]
         public float AngularStartSpeed
         {
             get;
             set;
         }
 
-        [System.ComponentModel.Description("The maximum angular speed to apply to this particle.")]
+        [global::System.ComponentModel.Description("The maximum angular speed to apply to this particle.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Category("Class")]
         public float AngularMaxSpeed
         {
             get;
             set;
         }
 
-        [System.ComponentModel.Description("The angular acceleration to apply to this particle.")]
+        [global::System.ComponentModel.Description("The angular acceleration to apply to this particle.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Category("Class")]
         public float AngularAcceleration
         {
             get;
@@ -217,8 +213,8 @@ namespace Paris.Game.Effects
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Description("Allow wrapping to the camera position.")]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("Allow wrapping to the camera position.")]
+        [global::System.ComponentModel.Category("Class")]
         public bool IsParallaxWrapped
         {
             get;
@@ -226,17 +222,17 @@ namespace Paris.Game.Effects
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Description("Force to be camera relative when spawned in HUD.")]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("Force to be camera relative when spawned in HUD.")]
+        [global::System.ComponentModel.Category("Class")]
         public bool ForceCameraRelative
         {
             get;
             set;
         }
 
-        [System.ComponentModel.Description("Speed that these particles should shift relative to the camera.")]
+        [global::System.ComponentModel.Description("Speed that these particles should shift relative to the camera.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Sprite)]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Category("Class")]
         public float ParallaxFactor
         {
             get;

@@ -8,14 +8,10 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using Paris;
-using Paris.Constructs;
 using Paris.Engine;
-using Paris.Engine.Animation.Sprite;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
-using Paris.Engine.Physics;
 using Paris.Engine.Scene;
-using Paris.Engine.Replay;
 
 namespace Paris.Game.Effects
 {

@@ -1,15 +1,9 @@
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Utils;
-using Paris.Engine.Scene.Components;
-using Paris.Engine.Scene.Data;
 using Paris.Engine.Scene;
 using Paris.Engine.Graphics;
 using Paris.Game.Data;
-using Paris.Game.Scenes.Gameplay;
-using Paris.FileFormats;
-using Paris.Engine.GameObject2dTools;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace Paris.Game.Effects {

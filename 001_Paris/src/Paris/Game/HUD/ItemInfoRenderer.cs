@@ -6,7 +6,6 @@ using Paris.Engine.Context;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
 using Paris.Engine.System.Localisation;
-using Paris.Game.Context;
 using Microsoft.Xna.Framework.Graphics;
 namespace Paris.Game.HUD
 {

@@ -2,18 +2,13 @@ using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Controller;
-using Paris.Engine.Ecosystem;
-using Paris.Engine.Graphics.Fonts;
-using Paris.Engine.Graphics.Sprites;
 using Paris.Engine.Menu.Control;
 using Paris.Engine.Messaging;
 using Paris.Engine.Save;
 using Paris.Engine.Scene;
-using Paris.Engine.Scene.HUD;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
 using Paris.Game.Data;
-using Paris.Game.SceneManagement;
 using Paris.Menu;
 using Paris.System.FSM;
 

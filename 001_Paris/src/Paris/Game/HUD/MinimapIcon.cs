@@ -3,8 +3,6 @@ using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Graphics.Sprites;
-using Paris.Engine.Resource;
 using Paris.Engine.System;
 using Paris.Game.Data;
 

@@ -6,13 +6,10 @@ using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Controller;
 using Paris.Engine.Menu.Control;
-using Paris.Engine.Physics;
 using Paris.Engine.Save;
 using Paris.Engine.System;
 using Paris.System.FSM;
 using Paris.System.Input;
-using Paris.Game.Audio;
-using Paris.Game.Input;
 using Paris.Game.Menu.Control;
 using Paris.Menu;
 namespace Paris.Game.HUD

@@ -1,12 +1,5 @@
 namespace Paris.Game.HUD
 {
-    using Engine;
-    using Engine.Context;
-    using Engine.Controller;
-    using Engine.DialogSystem;
-    using Engine.Graphics;
-    using Engine.System.Localisation;
-    using Data;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Paris.System.FSM;

@@ -2,14 +2,10 @@ namespace Paris.Game.Menu
 {
     using Microsoft.Xna.Framework;
 
-    using Paris.Data;
     using Paris.Engine;
     using Paris.Engine.Context;
-    using Paris.Engine.Cutscenes;
-    using Paris.Engine.System.Helper;
     using Paris.Game.Cutscenes;
     using Paris.Game.Data;
-    using Paris.Variables;
 
     #region
 

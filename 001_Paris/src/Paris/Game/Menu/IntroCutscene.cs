@@ -4,20 +4,13 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
 using Paris.Engine.Context;
-using Paris.Engine.Logic;
-using Paris.Engine.Physics;
-using Paris.Engine.Input;
-using Paris.Engine.Motion;
-using Paris.Engine.Debugging;
 using Paris.Engine.Audio;
-using Paris.Engine.Audio.Effects;
 using Paris.Engine.Save;
 
 using Paris.System;
 using Paris.System.Input;
 
 using Paris.Game;
-using Paris.Game.Logic;
 using Paris.Game.Cutscenes;
 
 namespace Paris.Game.Menu

@@ -6,12 +6,9 @@ using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
 using Paris.Engine.System;
-using Paris.Engine.Resources;
 using Paris.Engine.System.Leaderboards;
-using Paris.Engine.System.Collision2d;
 
 using Paris.Game.Data;
-using Paris.Game.Actions;
 using Paris.Game.Menu.Control;
 
 using Paris.System.Input;

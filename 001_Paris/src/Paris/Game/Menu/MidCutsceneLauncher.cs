@@ -1,14 +1,8 @@
 using Paris;
-using Paris.Dialog;
 using Paris.Engine;
 using Paris.Engine.Context;
-using Paris.Engine.Cutscenes;
-using Paris.Engine.Dialog;
-using Paris.Engine.System.Helper;
-using Paris.Environment;
 using Paris.Game.Cutscenes;
 using Paris.Game.Data;
-using Paris.Variables;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

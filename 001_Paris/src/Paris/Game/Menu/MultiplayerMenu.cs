@@ -9,7 +9,6 @@ using Paris.Engine.Graphics;
 using Paris.Engine.Menu.Control;
 using Paris.Engine.System.Networking;
 using Paris.Engine.System.Localisation;
-using Paris.Engine.AI.Pathfinding;
 
 using Paris.Game.Menu.Control;
 using Paris.Game.Menu;
@@ -20,7 +19,6 @@ using Paris.System.Input;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Input;
 
 namespace Paris.Game.Menu

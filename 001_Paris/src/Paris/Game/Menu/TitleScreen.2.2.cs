@@ -7,16 +7,11 @@ using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;
 using Paris.Engine.Menu.Control;
-using Paris.Engine.Resource;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
-using Paris.Engine.Achievement;
-using Paris.Engine.Message;
 using Paris.Game.Data;
 using Paris.Game.Effects;
-using Paris.Game.Logic;
 using Paris.Game.Menu.Control;
-using Paris.Game.Forge;
 using Paris.Game.HUD;
 
 namespace Paris.Game.Menu

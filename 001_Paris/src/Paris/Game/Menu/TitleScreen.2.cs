@@ -2,7 +2,6 @@ using System;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
@@ -10,50 +9,26 @@ using Microsoft.Xna.Framework.Content;
 using Paris;
 using Paris.System;
 using Paris.System.FSM;
-using Paris.System.Storage;
 using Paris.System.Input;
 
-using Paris.Animation;
-using Paris.MathHelpers;
-using Paris.Assets;
-using Paris.Renderer;
 
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.System;
-using Paris.Engine.System.Input;
-using Paris.Engine.System.MathHelpers;
 using Paris.Engine.Audio;
 using Paris.Engine.Save;
-using Paris.Engine.Data;
-using Paris.Engine.Graphics.Fonts;
 using Paris.Engine.Menu;
 
 using Paris.Game.Menu;
 using Paris.Game.Menu.Control;
 using Paris.Game.Data;
-using Paris.Game.Arcade;
-using Paris.Game.Characters;
 
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Graphics.ParisParticles;
-using Paris.Game.Mechanics.Pickups;
-using Paris.Game.Prods.Trajectories;
-using Paris.Game.Prods.Leaderboards;
-using Paris.Game.Menu.Control.Challenges;
-using Paris.Game.Extern;
 using Paris.Engine.System.Leaderboards;
-using Paris.Engine.Save.Result;
-using Paris.Engine.Save.Lore;
-using Paris.Engine.Save.Steam;
-using Paris.Game.Prods.Trajectories.Data;
 using Paris.Menu;
-using Paris.Game.Prods.Xbox.Store;
 using Paris.Engine.Menu.Control;
-using Paris.Engine.Graphics.Renderer;
 using System.Linq;
 using Paris.Engine.System.Networking;
-using Paris.Engine.Menu.Control.Popups;
 
 
 namespace Paris.Game.Menu

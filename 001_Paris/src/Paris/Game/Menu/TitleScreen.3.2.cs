@@ -5,31 +5,16 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
 using Paris.Menu;
-using Paris.Game.Base;
-using Paris.Game.GameParams;
 using Paris.Game.Menu.Control;
-using Paris.Game.Sound;
 using Paris.Game.Data;
-using Paris.Game.GameModes;
 
 using Paris.System.FSM;
 using Paris.Game.HUD;
-using Paris.Game.Systems.PickupWorld;
-using Paris.Game.Untagged;
 using Paris.Engine;
 using Paris.Engine.System;
-using Paris.Game.Player;
-using Paris.Engine.GUI;
 using Paris.Engine.System.Leaderboards;
 using Paris.Engine.Controller;
 using Paris.Engine.System.Localisation;
-using Paris.Game.Graphics;
-using Paris.Game.Cameras;
-using Paris.Game.Physics;
-using Paris.Game.Graphics.Materials;
-using Paris.Game.Avatar;
-using Paris.Game.Unused.Medic.Healing.Source.Paris.Game.Parallax;
-using Paris.Game.Misc;
 
 namespace Paris.Game.Menu
 {

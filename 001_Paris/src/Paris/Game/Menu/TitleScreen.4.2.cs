@@ -1,6 +1,6 @@
 namespace Paris.Game.Menu
 {
-    using System;
+    using global::System;
     using Paris.Engine;
 
     using Vector2 = Microsoft.Xna.Framework.Vector2;

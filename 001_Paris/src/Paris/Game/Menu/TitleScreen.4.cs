@@ -4,41 +4,23 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Paris;
-using Paris.Audio;
-using Paris.Context;
-using Paris.Data;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Controller;
 using Paris.Engine.Graphics;
-using Paris.Engine.Graphics.Effect;
-using Paris.Engine.Graphics.Primitive;
-using Paris.Engine.Menu.Accessor;
-using Paris.Engine.Menu.Action;
-using Paris.Engine.Menu.Command;
 using Paris.Engine.Menu.Control;
-using Paris.Engine.Menu.Render;
-using Paris.Engine.Menu.Signature;
-using Paris.Engine.Multimedia;
 using Paris.Engine.Save;
-using Paris.Engine.Steam;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
 using Paris.Engine.System.Networking;
-using Paris.Engine.UI;
 using Paris.Game;
-using Paris.Game.Ambient;
 using Paris.Game.Data;
 using Paris.Game.HUD;
-using Paris.Game.Level;
 using Paris.Game.Menu.Control;
-using Paris.Game.Menu.Screens;
 using Paris.Menu;
-using Paris.Menu.Controls;
 using Paris.System.FSM;
 using Paris.System.Input;
-using Paris.System.Timing;
 
 namespace Paris.Game.Menu
 {
@@ -52,7 +34,7 @@ namespace Paris.Game.Menu
         float GetCreditsBottom()
         {
             // Measures a line of capitals to get a full line height for the detail font.
-            float itemHeight = Renderer.Singleton.MeasureString((int)System.Content.FontID.Detail, "ABCDEFGHIKLMNOPQRSTUVWXYZ").Y;
+            float itemHeight = Renderer.Singleton.MeasureString((int)global::System.Content.FontID.Detail, "ABCDEFGHIKLMNOPQRSTUVWXYZ").Y;
             Vector2 iterator = new Vector2(0, itemHeight + 6); // +6 for effect padding
 
             // Includes the current scroll offset, so the returned bottom moves up as the credits

@@ -1,17 +1,13 @@
 using System;
 using Microsoft.Xna.Framework;
-using Paris.Engine.System.Input;
 using Paris.Engine.Context;
 using Paris.Engine.System;
-using Paris.Engine.System.Utils;
 using Paris.Engine.System.Localisation;
 using Paris.Engine.System.Networking;
 using Paris.Engine.Save;
 using Paris.Engine.Audio;
-using Paris.Engine.Toolbox;
 using Paris.Game.Menu.Control;
 using Paris.Game.Data;
-using Paris.Game.Data.Missions;
 
 namespace Paris.Game.Menu
 {

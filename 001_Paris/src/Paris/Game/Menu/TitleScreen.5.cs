@@ -5,15 +5,9 @@ using System.Text;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
 
-using Paris.Actor;
-using Paris.Audio;
-using Paris.Controller;
-using Paris.Data;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;
-using Paris.Engine.Leaderboards;
-using Paris.Engine.Localisation;
 using Paris.Engine.Menu;
 using Paris.Engine.Menu.Control;
 using Paris.Engine.Save;

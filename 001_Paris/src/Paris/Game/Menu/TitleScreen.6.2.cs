@@ -9,21 +9,13 @@ using Paris.Engine.Audio;
 using Paris.Engine.Controller;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Graphics.Overlay;
-using Paris.Engine.Pather;
 using Paris.Engine.System;
 using Paris.Engine.System.Leaderboards;
 using Paris.Engine.Save;
 using Paris.Engine.System.Localisation;
-using Paris.Game.Awards;
-using Paris.LegacyGraphics;
 using Paris.System.Input;
 using Paris.Game.Data;
-using Paris.Game.Graphics;
-using Paris.Game.Enemies;
-using Paris.Game.Hud;
 using Paris.Game.Menu.Control;
-using Paris.Game.Graphics.Popup;
 using LocID = Paris.Game.Data.LocID;
 
 namespace Paris.Game.Menu

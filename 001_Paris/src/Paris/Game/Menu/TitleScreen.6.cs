@@ -5,36 +5,21 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using Paris;
-using Paris.Collision;
-using Paris.Data;
-using Paris.Data.Value;
 using Paris.Engine;
-using Paris.Engine.Collision.Raytrace;
-using Paris.Engine.Data;
 using Paris.Engine.Graphics;
-using Paris.Engine.Input;
 using Paris.Engine.Menu.Control;
-using Paris.Engine.Physics;
-using Paris.Engine.Stock;
-using Paris.Graphics.Particle;
 using Paris.Menu;
-using Paris.State.Data;
 using Paris.System;
 using Paris.System.FSM;
 
-using RootGame.Data;
-using RootGame.State.Data;
 
 
-using Paris.Network;
 using Paris.Engine.System;
 using Paris.Engine.Menu;
 using Paris.Engine.Save;
 
-using Paris.Game.CommonData;
 using Paris.Game.Data;
 
-using Paris.Game.Save;
 using Paris.Game.HUD;
 using Paris.Game.Menu.Control;
 

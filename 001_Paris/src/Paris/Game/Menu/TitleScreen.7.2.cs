@@ -9,28 +9,21 @@ using Paris;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
-using Paris.Engine.Event.Specialized;
 using Paris.Engine.Graphics;
 using Paris.Engine.Menu;
 using Paris.Engine.Menu.Control;
-using Paris.Engine.Particles;
 using Paris.Engine.Save;
 using Paris.Engine.Controller;
-using Paris.Engine.Steam;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
 using Paris.Game.HUD;
 using Paris.Game.Menu.Control;
-using Paris.Game.Minigame;
 using Paris.Menu;
 using Paris.System.FSM;
 using Paris.System.Input;
-using Paris.System.Text;
 using Attribute = Paris.System.Text.Property.Attribute;
 using Paris.Game.Data;
-using Paris.Engine.Demo;
 using Paris.Engine.System.Networking;
-using Paris.Engine.Effects;
 
 namespace Paris.Game.Menu
 {

@@ -8,10 +8,7 @@ using Paris.System.FSM;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Controller;
-using Paris.Engine.Data.Tween;
 using Paris.Engine.Graphics;
-using Paris.Engine.Input;
-using Paris.Engine.Physics;
 using Paris.Engine.Save;
 using Paris.Engine.System;
 using Paris.Game.Data;
@@ -22,7 +19,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using Paris.Engine.System.Localisation;
-using Paris.Engine.System.Cps;
 
 namespace Paris.Game.Menu {
     public partial class TitleScreen : MenuBase {

@@ -6,7 +6,6 @@ namespace Paris.Game.Menu
     using Paris.Engine.Audio;
     using Paris.Engine.Controller;
     using Paris.Engine.Graphics;
-    using Paris.Engine.Graphics.Particles;
     using Paris.Engine.Menu;
     using Paris.Engine.Menu.Control;
     using Paris.Engine.Save;
@@ -16,11 +15,9 @@ namespace Paris.Game.Menu
     using Paris.Game;
     using Paris.Game.Data;
     using Paris.Game.Controller;
-    using Paris.Game.Controller.Player;
     using Paris.Game.Effects;
     using Paris.Game.HUD;
     using Paris.Game.Menu.Control;
-    using Paris.Game.Saving;
     using Paris.Menu;
     using Paris.System.FSM;
     using global::System;

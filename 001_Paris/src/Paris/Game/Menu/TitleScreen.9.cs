@@ -2,18 +2,14 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.Engine;
-using Paris.Engine.Entity;
 using Paris.Engine.Graphics;
-using Paris.Engine.Input;
 using Paris.Engine.Menu;
 using Paris.Engine.Menu.Control;
 using Paris.Engine.Save;
-using Paris.Engine.Sound.System;
 using Paris.Engine.System;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 using Paris.Game.Menu.Control;
-using Paris.Game.Misc;
 using Paris.Menu;
 using Paris.System.FSM;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Paris.Game.Audio;
 
 using Paris.Engine.Audio;
 using Paris.Engine.System.Networking;
@@ -12,20 +11,11 @@ using Paris.Engine.System;
 using Paris.Engine.Context;
 
 using Paris.Game.Data;
-using Paris.Game.Entity;
-using Paris.Game.Rendering;
-using Paris.Game.UI;
-using Paris.Game.Scene;
-using Paris.Engine.Input;
-using Paris.Game.FX;
 using Paris.Game.Menu.Control;
-using Paris.Game.Menu.UI;
 using Paris.Engine.Save;
-using Paris.Game.Menu.Particle;
 
 using xact = Paris.Game.Audio;
 using Paris.Engine;
-using NBug;
 
 
 namespace Paris.Game.Menu

@@ -3,22 +3,16 @@
 
 using System;
 using Microsoft.Xna.Framework;
-using ParisXNALibrary;
 using Paris.Game.Data;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Graphics.Effects;
-using Paris.Engine.Input;
 
-using Paris.Game.Spewers;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Save;
 using Paris.Game.Effects;
 using Paris.Game.Menu.Control;
-using Paris.Game.Save;
-using Paris.Game.Menu.Presenters;
 using Paris.System.FSM;
 
 namespace Paris.Game.Menu

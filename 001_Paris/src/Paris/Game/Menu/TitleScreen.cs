@@ -12,21 +12,15 @@ namespace Paris.Game.Menu
     using Paris.Engine.Controller;
     using Paris.Engine.Graphics;
     using Paris.Engine.Graphics.Animations;
-    using Paris.Engine.Input;
     using Paris.Engine.Menu;
     using Paris.Engine.Menu.Control;
-    using Paris.Engine.System.Helper;
     using Paris.Engine.Types;
     using Paris.Game.Controller;
     using Paris.Game.Data;
     using Paris.Game.Effects;
-    using Paris.Game.Effects.ParticlePattern;
-    using Paris.Game.GameObjects;
-    using Paris.Game.GameObjects.Commands;
     using Paris.Game.HUD;
     using Paris.Game.Menu.Control;
     using Paris.Menu;
-    using Paris.Services;
     using Paris.System;
     using Paris.System.FSM;
 

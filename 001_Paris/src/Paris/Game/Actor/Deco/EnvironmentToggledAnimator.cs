@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Paris.Engine.Context;
-using Paris.Engine.Enums;
 using Paris.Engine.GameObject;
 using Paris.Engine.Scene;
 
@@ -20,8 +19,8 @@ namespace Paris.Game.Actor.Deco
 
         public override GameRenderPriority.GamePriority GamePriority => GameRenderPriority.GamePriority.BehindPlayer;
 
-        [System.ComponentModel.Description("The environment for this object to appear in.")]
-        [System.ComponentModel.Category("Instance")]
+        [global::System.ComponentModel.Description("The environment for this object to appear in.")]
+        [global::System.ComponentModel.Category("Instance")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
         public EnvironmentTypes EnvironmentType
         {

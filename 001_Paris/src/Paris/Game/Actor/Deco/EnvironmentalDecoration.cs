@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
-using Paris.Services;
 using Paris.Engine;
 using Paris.Engine.Context;
-using Paris.Engine.Enums;
 using Paris.Engine.GameObject;
 using Paris.Engine.Scene;
 using Paris.Game.Data;
@@ -22,7 +20,7 @@ namespace Paris.Game.Actor.Deco
             VegetationB,
             VegetationC,
             ShrineStatue,
-            [System.ComponentModel.Browsable(false)]
+            [global::System.ComponentModel.Browsable(false)]
             Count,
         }
 
@@ -99,8 +97,8 @@ namespace Paris.Game.Actor.Deco
 
         public override GameRenderPriority.GamePriority GamePriority => GameRenderPriority.GamePriority.BehindPlayer;
 
-        [System.ComponentModel.Description("Type of decoration that this ceiling decoration class uses (needs the correct animation set to show correctly).")]
-        [System.ComponentModel.Category("Class")]
+        [global::System.ComponentModel.Description("Type of decoration that this ceiling decoration class uses (needs the correct animation set to show correctly).")]
+        [global::System.ComponentModel.Category("Class")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Class)]
         public EnvironmentalDecorationTypes DecorationType
         {
@@ -117,9 +115,9 @@ namespace Paris.Game.Actor.Deco
             }
         }
 
-        [System.ComponentModel.Description("Bounty to preview in the editor.")]
+        [global::System.ComponentModel.Description("Bounty to preview in the editor.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
-        [System.ComponentModel.Category("Instance")]
+        [global::System.ComponentModel.Category("Instance")]
         public BountyTypes PreviewBounty
         {
             get { return bounty; }
@@ -134,9 +132,9 @@ namespace Paris.Game.Actor.Deco
             }
         }
 
-        [System.ComponentModel.Description("Mission to preview in the editor.")]
+        [global::System.ComponentModel.Description("Mission to preview in the editor.")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
-        [System.ComponentModel.Category("Instance")]
+        [global::System.ComponentModel.Category("Instance")]
         public MissionTypes PreviewMission
         {
             get { return mission; }

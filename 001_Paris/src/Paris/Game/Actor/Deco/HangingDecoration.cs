@@ -10,14 +10,9 @@ using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game;
 using Paris.Game.Actor;
-using Paris.Game.Actor.Characters;
 using Paris.Game.Actor.Objects;
-using Paris.Game.Components;
 using Paris.Game.Data;
 using Paris.Game.Effects;
-using Paris.Game.Interfaces;
-using Paris.Game.Languages;
-using Paris.Game.Menus;
 using Microsoft.Xna.Framework;
 
 #endregion

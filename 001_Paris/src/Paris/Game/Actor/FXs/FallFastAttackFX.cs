@@ -3,7 +3,6 @@ using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Messaging;
-using Paris.Game.VFX;
 using Paris.Engine.Audio;
 using Paris.Game;
 using Paris.Engine;

@@ -4,29 +4,19 @@ using System.ComponentModel;
 using Microsoft.Xna.Framework;
 
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
-using Paris.Engine.Delegate;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Input;
 using Paris.Engine.Messaging;
-using Paris.Engine.Math;
 using Paris.Engine.Scene;
-using Paris.Engine.Scene.Objects;
-using Paris.Engine.Visual;
-using Paris.Engine.Visual.Sprite;
 
 using Paris.Game;
 using Paris.Game.Data;
 using Paris.Game.Actor.Objects;
 
 using Paris.System;
-using Paris.System.Color;
 using Paris.System.FSM;
-using Paris.Game.Actor.InGameCutscene.FlightPath;
-using Paris.Game.Actor.Enemy;
 
 namespace Paris.Game.Actor.InGameCutscene
 {

@@ -1,7 +1,6 @@
 using System;
 using Paris;
 using Paris.Engine;
-using Paris.Engine.Actions;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
@@ -9,19 +8,11 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.Triggers;
-using Paris.Engine.Settings;
 using Paris.Game;
 using Paris.System.FSM;
-using Paris.Utils;
 using Paris.Game.Data;
 using Paris.Game.Effects;
-using Paris.Game.Messages;
-using Paris.Game.Spawner;
 using Paris.Game.Actor;
-using Paris.Game.Camera;
-using Paris.Game.Effects.FMOD;
-using Paris.Game.Actor.AICommon;
 using System.ComponentModel;
 using Microsoft.Xna.Framework;
 

@@ -8,8 +8,6 @@ using Microsoft.Xna.Framework;
 using Paris.Engine.Scene;
 using Paris.Engine.Messaging;
 using Paris.Game.Actor.Objects;
-using Paris.Engine.Collision.Geometry;
-using Paris.Engine.Collision;
 using Paris.Engine.Audio;
 using Paris.Game.Data;
 

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Scene;
-using Paris.Game.Actor.Items;
 
 namespace Paris.Game.Actor.InGameCutscene
 {

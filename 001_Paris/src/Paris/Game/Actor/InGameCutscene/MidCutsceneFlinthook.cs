@@ -6,7 +6,6 @@ using Paris;
 using Paris.Game.Actor.Objects;
 using Paris.Engine;
 using Paris.Engine.Scene;
-using Paris.Engine.Scene.HUD;
 using Paris.Engine.Graphics;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics.Animations;

@@ -6,32 +6,15 @@ using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.System;
 using Paris.Engine.Scene;
-using Paris.Engine.Pause;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Graphics.Playfield;
-using Paris.Engine.Graphics.Renderable.Decorator;
 using Paris.System;
 using Paris.System.FSM;
-using Paris.System.Pool;
-using Paris.System.Collision;
-using Paris.Engine.Input;
-using Paris.Engine.Resource.Serialize;
 using Paris.Engine.Messaging;
 using Paris.Engine.Audio;
-using Paris.Engine.Graphics.Text;
-using Paris.Engine.Pickup;
-using Paris.Game.Data.Battle;
-using Paris.Game.Actor.NPC.FSM;
 using Paris.Game.Actor.Objects;
-using Paris.Game.Factory.Enemy;
-using Paris.Game.AI.Animator;
-using Paris.Game.AI.Movement;
 using Paris.Game.Controller;
-using Paris.Engine.Resource.Language;
-using Paris.Engine.Pause.Menu;
-using Paris.Engine.Camera;
-using Paris.Game.Data.Options;
 
 namespace Paris.Game.Actor.NPC
 {

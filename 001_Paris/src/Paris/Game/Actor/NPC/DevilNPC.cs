@@ -11,7 +11,6 @@ using Paris.Engine.Audio;
 using System.ComponentModel;
 using Paris;
 using Microsoft.Xna.Framework;
-using Paris.Engine.Graphics.Renderable.Decorator;
 
 namespace Paris.Game.Actor.NPC
 {

@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using Paris;
-using Paris.Game.Data.Battle;
-using Paris.Game.Actor.NPC.FSM;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Scene;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Paris.Engine;
-using Paris.Engine.Collision;
 using Paris.Engine.Scene;
 using Paris.Game.Actor.Objects;
 using Paris.Engine.Messaging;

@@ -6,19 +6,11 @@ using Paris.Engine.System;
 using Paris.Engine.Scene;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Input;
-using Paris.Engine.Resource.Serialize;
 using Paris.Engine.Messaging;
 using Paris.Engine.Audio;
 using Paris.Game.Data;
-using Paris.Game.Data.Battle;
-using Paris.Game.Actor.NPC.FSM;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Controller;
-using Paris.Engine.Resource.Language;
-using Paris.Engine.Graphics.Text;
-using Paris.Game.Controller.Ability;
-using Paris.Game.Data.Options;
 
 namespace Paris.Game.Actor.NPC
 {

@@ -4,14 +4,11 @@ namespace Paris.Game.Actor.Objects
     using Paris.Damage;
     using Paris.Engine;
     using Paris.Engine.Audio;
-    using Paris.Engine.Core;
     using Paris.Engine.Graphics;
     using Paris.Engine.Graphics.Animations;
-    using Paris.Engine.Graphics.Effects;
     using Paris.Engine.Messaging;
     using Paris.Engine.Physic;
     using Paris.Engine.Scene;
-    using Paris.Settings;
     using Paris.System.FSM;
     using global::System;
     using global::System.ComponentModel;

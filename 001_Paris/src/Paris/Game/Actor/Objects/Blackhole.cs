@@ -3,7 +3,6 @@ using Paris;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Physic;
-using Paris.Game.Actor.Enemies;
 using Paris.System.FSM;
 using System;
 using System.ComponentModel;

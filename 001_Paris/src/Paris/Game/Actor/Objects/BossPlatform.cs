@@ -5,8 +5,6 @@ using Paris.Engine.Graphics;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Game.Actor.Enemies;
-using Paris.Game.Projectiles;
 using Paris.System.FSM;
 
 namespace Paris.Game.Actor.Objects

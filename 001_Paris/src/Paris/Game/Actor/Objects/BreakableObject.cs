@@ -3,19 +3,12 @@ using System.Collections.Generic;
 using Paris;
 using Paris.System;
 using Paris.AnimationData;
-using Paris.Data.Template;
-using Paris.Game.Scene;
 using Paris.Engine;
 using Paris.Engine.Scene;
 using Paris.Engine.System;
 using Paris.Engine.System.Networking;
-using Paris.Input;
 using Paris.Game.Data;
-using Paris.Game.FSM;
 using Paris.Engine.Audio;
-using Paris.Content;
-using Paris.RenderPriority;
-using Paris.Game.Actor.Objects.SpecializedActor;
 using Paris.Engine.Physic;
 using Microsoft.Xna.Framework;
 using Paris.Game.Actor;
@@ -24,8 +17,6 @@ using System.IO;
 using Paris.Engine.Graphics;
 using System.ComponentModel;
 using Paris.Game.Actor.Objects;
-using Paris.Game.Scene.Test;
-using Paris.Engine.System.FSM;
 
 namespace Paris.Game.Actor.Objects
 {

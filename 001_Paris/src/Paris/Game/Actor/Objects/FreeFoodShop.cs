@@ -9,9 +9,6 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Game.CheckpointData;
-using Paris.Game.TreasureData;
-using Paris.Scripting;
 using Paris.System;
 
 namespace Paris.Game.Actor.Objects

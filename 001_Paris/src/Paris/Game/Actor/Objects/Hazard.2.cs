@@ -3,10 +3,8 @@ using Microsoft.Xna.Framework;
 using Paris.Damage;
 using Paris.Engine;
 using Paris.Engine.GameObject;
-using Paris.Engine.Logic;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Game.Enemy;
 
 namespace Paris.Game.Actor.Objects
 {

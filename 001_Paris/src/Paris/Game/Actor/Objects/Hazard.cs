@@ -5,7 +5,6 @@ namespace Paris.Game.Actor.Objects
     using global::System.Linq;
     using global::System.Text;
     using Microsoft.Xna.Framework;
-    using Damage;
     using Paris.Engine;
     using Paris.Engine.Scene;
     using Paris.Engine.Physic;

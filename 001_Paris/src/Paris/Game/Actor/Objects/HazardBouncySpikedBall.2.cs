@@ -3,19 +3,15 @@ using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Paris.Damage;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
-using Paris.Engine.Editor;
 using Paris.Engine.GameObject;
-using Paris.Engine.Interface;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Actor.Projectiles;
 using Paris.System;
 using Paris.System.FSM;
-using Paris.UnitTest;
-using Math = System.Math;
+using Math = global::System.Math;
 
 namespace Paris.Game.Actor.Objects
 {

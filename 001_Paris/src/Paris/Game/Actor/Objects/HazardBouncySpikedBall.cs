@@ -9,11 +9,9 @@ namespace Paris.Game.Actor.Objects
     using Paris.Engine;
     using Paris.Engine.Audio;
     using Paris.Engine.Context;
-    using Paris.Engine.GameState.Level;
     using Paris.Engine.Physic;
     using Paris.Engine.Scene;
     using Paris.Game.Actor.Projectiles;
-    using Paris.Game.Particles;
     using Paris.System;
     using Paris.System.FSM;
 

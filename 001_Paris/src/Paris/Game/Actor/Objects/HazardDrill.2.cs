@@ -8,7 +8,6 @@ using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.ObjectTemplates;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Effects;

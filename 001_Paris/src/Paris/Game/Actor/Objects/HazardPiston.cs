@@ -125,7 +125,7 @@ namespace Paris.Game.Actor.Objects
                         default:
                             // Any other animation during Spout means the sequence got out of
                             // order.
-                            throw new System.IndexOutOfRangeException();
+                            throw new global::System.IndexOutOfRangeException();
 
                     }
                     break;

@@ -3,16 +3,12 @@ using System.ComponentModel;
 using Microsoft.Xna.Framework;
 using Paris.AnimationData;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Context;
-using Paris.Engine.Editor;
 using Paris.Engine.GameObject;
-using Paris.Engine.Logic;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Effects;
 using Paris.System.FSM;
-using Paris.UnitTest;
 using Paris.Engine.Audio;
 using Paris.System;
 

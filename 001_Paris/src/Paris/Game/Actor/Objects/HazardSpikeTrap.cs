@@ -9,7 +9,6 @@ namespace Paris.Game.Actor.Objects
     using Paris.Engine.Physic;
     using Paris.Engine.Scene;
     using Paris.Game.Effects;
-    using Paris.Game.Particles;
     using Paris.System;
     using Paris.System.FSM;
     using global::System;

@@ -3,19 +3,14 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.Engine;
 using Paris.Engine.Audio;
-using Paris.Engine.Control;
-using Paris.Engine.Core.Factories;
 using Paris.Engine.GameObject;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.System.Helper;
 using Paris.Game.Actor.Projectiles;
 using Paris.Game.Data;
-using Paris.Game.Screen.Gameplay.States.Dungeon;
-using Paris.Game.Screen.Gameplay.States.Dungeon.Minimap;
 
 namespace Paris.Game.Actor.Objects
 {

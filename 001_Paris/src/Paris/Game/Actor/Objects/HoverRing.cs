@@ -3,14 +3,10 @@ using System.Linq;
 
 using Paris;
 using Paris.AnimationData;
-using Paris.CollisionData;
-using Paris.Data;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Context;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
-using Paris.Engine.Render;
 using Paris.Engine.Scene;
 using Paris.Game;
 using Paris.Game.Actor;

@@ -1,10 +1,7 @@
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Paris.Data;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Context;
-using Paris.Engine.FrameTimer;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Engine.Graphics;

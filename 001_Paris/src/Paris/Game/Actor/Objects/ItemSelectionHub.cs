@@ -1,11 +1,8 @@
 using Microsoft.Xna.Framework;
 
 using Paris.Engine.Graphics;
-using Paris.Engine.Actor;
-using Paris.Engine.Animation;
 using Paris.Engine.Physic;
 using Paris.Game.Data;
-using Paris.Game.Brain;
 using Paris.Damage;
 using Paris.Engine.Scene;
 

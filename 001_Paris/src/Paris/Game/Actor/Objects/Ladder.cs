@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Physic;
 using System;

@@ -7,13 +7,11 @@ namespace Paris.Game.Actor.Objects
     using Paris.Engine.Graphics;
     using Paris.Engine.Graphics.Animations;
     using Paris.Engine.Graphics.Playfield;
-    using Paris.Engine.GUI;
     using Paris.Engine.Physic;
     using Paris.Engine.Scene;
     using Paris.Game.Controller;
     using Paris.Game.Data;
     using Paris.Game.Effects;
-    using Paris.Game.Hooks;
     using Paris.System.FSM;
 
     using Microsoft.Xna.Framework;

@@ -3,13 +3,10 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Physic;
 using Microsoft.Xna.Framework;
-using Paris.Engine.System.Input;
 using Paris.Game.HUD;
-using Paris.Game.Weapon;
 using Paris.System.FSM;
 using System.ComponentModel;
 using Paris.Engine.Scene;
-using Paris.Modifier;
 using Paris.Game.Data;
 
 namespace Paris.Game.Actor.Objects

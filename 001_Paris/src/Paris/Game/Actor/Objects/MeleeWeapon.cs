@@ -6,7 +6,6 @@ using Paris.Engine;
 using Paris.Engine.GameObject;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Graphics.Billboards;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;

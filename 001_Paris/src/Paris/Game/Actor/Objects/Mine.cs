@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Paris.Engine.Actor;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Graphics;
 using Paris.System.FSM;

@@ -2,14 +2,10 @@ using System;
 
 using Paris;
 using Paris.AnimationData;
-using Paris.CollisionData;
-using Paris.Data;
 using Paris.Engine;
-using Paris.Engine.Actor;
 using Paris.Engine.Context;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.SoundSys;
 using Paris.Game.Actor.Pickups;
 using Paris.Game.Data;
 using Paris.Game.Effects;

@@ -12,7 +12,6 @@ using Paris.Engine.Messaging;
 using Paris.Engine.Scene;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.File;
 using Paris.Engine.Audio;
 using Paris.Damage;
 using Paris.Game.Data;

@@ -1,17 +1,5 @@
 namespace Paris.Game.Actor.Objects
 {
-    using ComponentModel;
-    using Engine;
-    using Engine.Context;
-    using Engine.Graphics;
-    using Engine.Graphics.Animations;
-    using Engine.Physic;
-    using Engine.Scene;
-    using Engine.Scene.Layers;
-    using Engine.XNASerializer;
-    using Game;
-    using Game.Data;
-    using Game.Effects;
     using Microsoft.Xna.Framework;
     using global::System;
     using global::System.Collections.Generic;

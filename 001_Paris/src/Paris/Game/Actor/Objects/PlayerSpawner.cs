@@ -14,15 +14,10 @@ using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Messaging;
 using Paris.Engine.Save;
 using Paris.Engine.Scene;
-using Paris.Engine.Scene.GameCamera;
-using Paris.Engine.Scene.GameObjectGroup;
 using Paris.Engine.System;
 using Paris.Engine.System.Networking;
-using Paris.Engine.System.Networking.HandlePackets.Packets;
 using Paris.Game.Actor.Objects;
 using Paris.System.Input;
-using VWS;
-using Paris.Engine.Scene.HUD;
 
 namespace Paris.Game.Actor.Objects
 {

@@ -7,11 +7,9 @@ using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.GameObject;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.GraphicsEngine;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.Scene.Map;
 using Paris.System.FSM;
 
 #endregion

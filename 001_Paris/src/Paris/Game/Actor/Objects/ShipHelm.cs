@@ -1,23 +1,19 @@
 namespace Paris.Game.Actor.Objects
 {
     #region Using Directives
-    using System;
-    using System.ComponentModel;
-    using System.Linq;
+    using global::System;
+    using global::System.ComponentModel;
+    using global::System.Linq;
 
     using Paris.Engine;
-    using Paris.Engine.Actor;
-    using Paris.Engine.Actor.Factory;
     using Paris.Engine.Audio;
     using Paris.Engine.Context;
     using Paris.Engine.Messaging;
     using Paris.Engine.Physic;
     using Paris.Engine.System.Networking;
     using Paris.Game.Actor.Objects;
-    using Paris.Game.Components;
     using Paris.Game.Data;
     using Paris.Game.HUD;
-    using Paris.Game.Item;
     using Paris.System;
     using Paris.System.FSM;
 

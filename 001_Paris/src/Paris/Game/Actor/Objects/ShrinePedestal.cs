@@ -11,13 +11,11 @@ using Paris.Engine.Audio;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Game.Actor.Pickups;
-using Paris.Game.Actor.Soul;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 using System.ComponentModel;
 using Paris.Engine.Scene;
 using Paris.Engine.System.Networking;
-using Paris.System.Random;
 using Paris.Game.Actor;
 
 namespace Paris.Game.Actor.Objects

@@ -3,19 +3,14 @@ using Microsoft.Xna.Framework;
 using Paris;
 using Paris.Damage;
 using Paris.Engine;
-using Paris.Engine.Animations;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.Main;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Game.Actor;
-using Paris.Game.Actor.Game;
 using Paris.Game.Actor.Projectiles;
 using Paris.System;
-using Paris.System.Base;
 using Paris.System.FSM;
-using Paris.Utils;
 
 namespace Paris.Game.Actor.Objects
 {

@@ -8,10 +8,8 @@ using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Save;
 using Paris.Engine.Scene;
-using Paris.Engine.Scene.GameObjectGroup;
 using Paris.Engine.System.Networking;
 using Paris.System.FSM;
-using VWS;
 
 namespace Paris.Game.Actor.Objects;
 

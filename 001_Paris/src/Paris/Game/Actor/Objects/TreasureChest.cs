@@ -10,7 +10,6 @@ using Paris.Engine.System;
 using Paris.Game.Actor;
 using Paris.Game.Data;
 using Paris.Game.HUD;
-using Paris.Game.Mapping;
 using Paris.System;
 using Paris.System.FSM;
 using System;

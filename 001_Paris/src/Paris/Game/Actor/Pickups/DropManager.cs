@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework;
 
 using Paris.Engine;
 using Paris.Engine.Scene;
-using Paris.Engine.System.Helper;
-using Paris.Game.Actor.Weapons;
 using Paris.Game.Data;
 
 namespace Paris.Game.Actor.Pickups
@@ -162,7 +160,7 @@ namespace Paris.Game.Actor.Pickups
 			}
 		}
 
-		public void Read(System.IO.BinaryReader reader, int version)
+		public void Read(global::System.IO.BinaryReader reader, int version)
 		{
 			int length = reader.ReadInt32();
 			DropSequence tempSequence = null;
@@ -186,7 +184,7 @@ namespace Paris.Game.Actor.Pickups
 			RestoreFromBackupSequences();
 		}
 
-		public void Write(System.IO.BinaryWriter writer)
+		public void Write(global::System.IO.BinaryWriter writer)
 		{
 			// With saving off, the last backup is written instead, so progress from the current
 			// run is not persisted.
@@ -615,7 +613,7 @@ namespace Paris.Game.Actor.Pickups
 			return resultIndex;
 		}
 
-		public void Read(System.IO.BinaryReader reader, int[] entryIndexOrder, int version)
+		public void Read(global::System.IO.BinaryReader reader, int[] entryIndexOrder, int version)
 		{
 			int itemOccurrencesLength = reader.ReadInt32();
 			// An empty saved cycle leaves the current counts and order untouched.
@@ -643,7 +641,7 @@ namespace Paris.Game.Actor.Pickups
 			}
 		}
 
-		public void Write(System.IO.BinaryWriter writer)
+		public void Write(global::System.IO.BinaryWriter writer)
 		{
 			writer.Write(itemOccurrences.Length);
 			for(int i = 0; i < itemOccurrences.Length; i++)
@@ -757,7 +755,7 @@ namespace Paris.Game.Actor.Pickups
 			}
 		}
 
-		public void Read(System.IO.BinaryReader reader, int version)
+		public void Read(global::System.IO.BinaryReader reader, int version)
 		{
 			luckCycle.Read(reader, null, version);
 			rarityCycle.Read(reader, null, version);
@@ -793,7 +791,7 @@ namespace Paris.Game.Actor.Pickups
 			}
 		}
 
-		public void Write(System.IO.BinaryWriter writer)
+		public void Write(global::System.IO.BinaryWriter writer)
 		{
 			luckCycle.Write(writer);
 			rarityCycle.Write(writer);

@@ -1,10 +1,9 @@
 namespace Paris.Game.Actor.Projectiles
 {
     #region Using Directives
-    using System;
+    using global::System;
 
     using Paris.Engine;
-    using Paris.Game.Components;
     using Paris.Damage;
     using Paris.Engine.Graphics;
     using Paris.Engine.Graphics.Playfield;
@@ -15,9 +14,8 @@ namespace Paris.Game.Actor.Projectiles
     using Paris.Engine.Context;
     using Paris.Engine.System.Networking;
     using Paris.System.FSM;
-    using Paris.Game.Components;
     using Microsoft.Xna.Framework;
-    using System.ComponentModel;
+    using global::System.ComponentModel;
     #endregion
 
     /// <summary>

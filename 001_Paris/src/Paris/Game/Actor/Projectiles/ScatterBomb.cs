@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Paris.Game.Data;
-using Paris.Game.Bullet;
 using Paris.Engine;
 using Paris.Engine.Scene;
 using Paris.Damage;
@@ -9,7 +8,6 @@ using Paris.Game.Actor.Objects;
 using Xna = Microsoft.Xna.Framework;
 using Paris.System;
 using Paris.System.FSM;
-using Paris.Engine.ParisAttribute;
 using Physic = Paris.Engine.Physic;
 using Graphics = Paris.Engine.Graphics;
 

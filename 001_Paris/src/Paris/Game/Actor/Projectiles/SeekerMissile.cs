@@ -8,9 +8,7 @@ using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
-using Paris.Engine.System.Networking.Sync;
 using Paris.Game.Actor;
-using Paris.Game.Actor.Enemies;
 using Paris.Game.Data;
 using Paris.System.FSM;
 

@@ -7,7 +7,6 @@ using Paris.Damage;
 using Paris.Engine.Scene;
 using Paris.Engine.Graphics;
 using Paris.Engine.Physic;
-using Paris.Engine.System.Networking.Sync;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Animations;
 using Paris.Game.Data;

@@ -5,7 +5,6 @@ using Paris;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
-using Paris.Game.Graphics;
 
 namespace Paris.Game.Menu.Control
 {
@@ -59,62 +58,62 @@ namespace Paris.Game.Menu.Control
 			TextFont = FontData.FontType.FlinthookSmall;
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Current value.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Current value.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public int Value { get; set; }
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Maximum value.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Maximum value.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public int MaxValue { get; set; }
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Previous value (used for rolling down damage).")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Previous value (used for rolling down damage).")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public int OldValue { get; set; }
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Number of sections.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Number of sections.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public int Sections { get; set; }
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Width of the full gauge.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Width of the full gauge.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public int Width { get; set; }
-		[System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Category("Instance")]
 
-		[System.ComponentModel.Description("Current color tint.")]
+		[global::System.ComponentModel.Description("Current color tint.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Color Tint { get; set; }
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Color fill for the meter.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Color fill for the meter.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Color DropShadowColor { get; set; }
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Offset for the dropshadow on the empty meter.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Offset for the dropshadow on the empty meter.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Vector2 DropShadowOffset { get; set; }
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Offset for the empty meter.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Offset for the empty meter.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Vector2 EmptyBarOffset { get; set; }
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Color fill for the value.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Color fill for the value.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Color ValueColor { get; set; }
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Color fill for the in-between/old value.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Color fill for the in-between/old value.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Color OldValueColor { get; set; }
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Background color.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Background color.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Color BackgroundColor { get; set; }
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the diagonal line empty.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the diagonal line empty.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string EmptyLinePath
@@ -133,8 +132,8 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the horizontal line empty.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the horizontal line empty.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string EmptyHLinePath
@@ -150,8 +149,8 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the left triangle.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the left triangle.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string EmptyTriangleLeftPath
@@ -168,8 +167,8 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the right triangle.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the right triangle.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string EmptyTriangleRightPath
@@ -186,8 +185,8 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the diagonal line fill.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the diagonal line fill.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string FillLinePath
@@ -204,8 +203,8 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the horizontal line fill.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the horizontal line fill.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string FillHLinePath
@@ -222,8 +221,8 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the left triangle.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the left triangle.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string FillTriangleLeftPath
@@ -240,8 +239,8 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Texture path for the right triangle.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Texture path for the right triangle.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		[FilePathAttribute("", "PNG (.png)|*.png")]
 		public string FillTriangleRightPath
@@ -258,14 +257,14 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Color of the text")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Color of the text")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Color TextColor { get; set; }
 
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Font of the text")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Font of the text")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public FontData.FontType TextFont { get; set; }
 

@@ -9,7 +9,6 @@ using Paris.Engine.Graphics;
 using Paris.Engine.System;
 using Paris.Engine.Context;
 using LocId = Paris.Game.Data.LocID;
-using Paris.Engine.View3D;
 
 
 namespace Paris.Game.Menu.Control

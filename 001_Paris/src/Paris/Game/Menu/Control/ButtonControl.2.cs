@@ -8,8 +8,6 @@ using Paris.Engine.Graphics;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
 using Paris.Game.Data;
-using Paris.Game.Graphics;
-using Paris.Engine.Graphics.ButtonRender;
 using Paris.Menu;
 
 namespace Paris.Game.Menu.Control
@@ -31,8 +29,8 @@ namespace Paris.Game.Menu.Control
 		{
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Draw text with this font.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Draw text with this font.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public FontData.FontType TextFont
 		{
@@ -40,8 +38,8 @@ namespace Paris.Game.Menu.Control
 			set { font = value; }
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Offset of drop shadow. (0,0 to have none")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Offset of drop shadow. (0,0 to have none")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Vector2 DropShadowOffset
 		{
@@ -49,8 +47,8 @@ namespace Paris.Game.Menu.Control
 			set { dropShadow = value; }
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Button to display.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Button to display.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public BRButtons Button
 		{
@@ -58,8 +56,8 @@ namespace Paris.Game.Menu.Control
 			set { button = value; }
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Affects rendering of text")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Affects rendering of text")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public TextCase Case
 		{
@@ -67,8 +65,8 @@ namespace Paris.Game.Menu.Control
 			set { textCase = value; }
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Text color.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Text color.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Color TextColor
 		{
@@ -76,8 +74,8 @@ namespace Paris.Game.Menu.Control
 			set { color = value; }
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Text to draw.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Text to draw.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public LocID Text
 		{
@@ -85,8 +83,8 @@ namespace Paris.Game.Menu.Control
 			set { locId = value; }
 		}
 
-		[System.ComponentModel.Category("Instance")]
-		[System.ComponentModel.Description("Alignement of text.")]
+		[global::System.ComponentModel.Category("Instance")]
+		[global::System.ComponentModel.Description("Alignement of text.")]
 		[GameObjectAttributes(GameObjectAttributes.PropertyScope.All)]
 		public Renderer.Alignment Alignement
 		{

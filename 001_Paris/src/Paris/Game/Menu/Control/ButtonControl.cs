@@ -135,7 +135,7 @@ namespace Paris.Game.Menu.Control
 			// Centres the button vertically against the text height, rounded up. Example: with
 			// text 16 high and a button 10 high, the button is drawn 3 pixels higher. With no text
 			// the height is 0, so the button moves down 5.
-			Vector2 buttonOffset = new Vector2(0, (int)System.Math.Ceiling((textWidth.Y - localButtonSize.Y) / 2));
+			Vector2 buttonOffset = new Vector2(0, (int)global::System.Math.Ceiling((textWidth.Y - localButtonSize.Y) / 2));
 			renderer.ButtonRender.Render(renderer.ButtonRender.CurrentPadType, Button, (int)TextFont, buttonDrawLocation - buttonOffset, Renderer.Alignment.Left, TextColor, GetRenderPriority());
 		}
 

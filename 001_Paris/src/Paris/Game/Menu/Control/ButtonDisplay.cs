@@ -4,11 +4,8 @@ using Microsoft.Xna.Framework.Input;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
-using Paris.Engine.Graphics.ButtonRender;
 using Paris.Engine.System.Localisation;
 using Paris.Game.Data;
-using Paris.Game.Sound;
-using Paris.Game.State;
 using Paris.System.Input;
 using System;
 

@@ -1,16 +1,12 @@
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Context;
-using Paris.Engine.DialogSystem;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
-using Paris.Engine.Utility;
-using Paris.Engine.Utility.DataStructures;
 using Paris.Game.Data;
 using Paris.System.Input;
-using Paris.System.Input.Pointer;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -5,8 +5,6 @@ using Paris.Engine.Context;
 using Paris.Engine.System.Localisation;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Graphics;
-using Paris.Game.Scene;
-using Paris.Engine.Timer;
 using Microsoft.Xna.Framework.Input;
 
 namespace Paris.Game.Menu.Control

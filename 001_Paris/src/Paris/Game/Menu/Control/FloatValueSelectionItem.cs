@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Game.Data;
-using Paris.Game.Data.Types;
 using Microsoft.Xna.Framework.Input;
 using Paris.Engine.Types;
 using System;

@@ -37,19 +37,19 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"),System.ComponentModel.Description("Current value.")]
+[global::System.ComponentModel.Category("Instance"),global::System.ComponentModel.Description("Current value.")]
         public int Value { get; set; }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Old value.")]
+[global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Old value.")]
         public int OldValue { get; set; }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Maximum value.")]
+[global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Maximum value.")]
         public int MaxValue { get; set; }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), FilePath("", "PNG (.png)|*.png"), System.ComponentModel.Description("Texture path for the horizontal line empty.")]
+[global::System.ComponentModel.Category("Instance"), FilePath("", "PNG (.png)|*.png"), global::System.ComponentModel.Description("Texture path for the horizontal line empty.")]
         public string EmptyTexturePath
         {
             get { return emptyTexturePath; }
@@ -64,7 +64,7 @@ namespace Paris.Game.Menu.Control
         }
         
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), FilePath("", "PNG (.png)|*.png"), System.ComponentModel.Description("Texture path for the horizontal line empty.")]
+[global::System.ComponentModel.Category("Instance"), FilePath("", "PNG (.png)|*.png"), global::System.ComponentModel.Description("Texture path for the horizontal line empty.")]
         public string OldTexturePath
         {
             get { return oldTexturePath; }
@@ -77,7 +77,7 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), FilePath("", "PNG (.png)|*.png"), System.ComponentModel.Description("Texture path for the horizontal line empty.")]
+[global::System.ComponentModel.Category("Instance"), FilePath("", "PNG (.png)|*.png"), global::System.ComponentModel.Description("Texture path for the horizontal line empty.")]
         public string FillTexturePath
         {
             get { return fillTexturePath; }

@@ -19,7 +19,7 @@ namespace Paris.Game.Menu.Control
         private Texture2D fullIconTexture;
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), System.ComponentModel.Description("Path to empty icon spritesheet.")]      
+[global::System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), global::System.ComponentModel.Description("Path to empty icon spritesheet.")]      
         public string LeftEdgePath
       {
           get { return leftEdgePath; }
@@ -39,7 +39,7 @@ namespace Paris.Game.Menu.Control
       }
         
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), System.ComponentModel.Description("Path to empty icon spritesheet.")]
+[global::System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), global::System.ComponentModel.Description("Path to empty icon spritesheet.")]
       public string EmptySheetPath
       {
           get { return emptyIconPath; }
@@ -57,7 +57,7 @@ namespace Paris.Game.Menu.Control
       }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), System.ComponentModel.Description("Path to full icon spritesheet.")]
+[global::System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), global::System.ComponentModel.Description("Path to full icon spritesheet.")]
         public string FullIconPath
         {
             get { return fullIconPath; }
@@ -75,7 +75,7 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), System.ComponentModel.Description("Path to empty icon spritesheet.")]
+[global::System.ComponentModel.Category("Instance"), FilePath("HUD", "PNG (.png)|*.png"), global::System.ComponentModel.Description("Path to empty icon spritesheet.")]
         public string RightEdgePath
         {
             get { return rightEdgePath; }
@@ -93,7 +93,7 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Positioning of left edge piece")]
+[global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Positioning of left edge piece")]
         public Vector2 LeftEdgeOffset
         {
             get;
@@ -101,7 +101,7 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Positioning of right edge piece")]
+[global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Positioning of right edge piece")]
         public Vector2 RightEdgeOffset
         {
             get;
@@ -109,7 +109,7 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), System.ComponentModel.Description("+/- spacing between icons")]
+[global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("+/- spacing between icons")]
         public int Spacing
         {
             get;
@@ -117,7 +117,7 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Value (preview only - may be modified dynamically in-game)")]
+[global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Value (preview only - may be modified dynamically in-game)")]
         public int Value
         {
             get;
@@ -125,7 +125,7 @@ namespace Paris.Game.Menu.Control
         }
 
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Global)]
-[System.ComponentModel.Category("Instance"), System.ComponentModel.Description("Max value (preview only - may be modified dynamically in-game)")]
+[global::System.ComponentModel.Category("Instance"), global::System.ComponentModel.Description("Max value (preview only - may be modified dynamically in-game)")]
         public int MaxValue
         {
             get;

@@ -1,10 +1,8 @@
 using System;
 using System.Text;
 using Paris.Engine.Menu.Control;
-using Paris.Engine.Time;
 using Microsoft.Xna.Framework;
 using Paris.Engine.System.Localisation;
-using Paris.Engine.Input;
 using Paris.Engine;
 using Paris.Game.HUD.SubMenu;
 using Paris.Engine.Audio;

@@ -5,14 +5,11 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Paris.AnimationData;
-using Paris.Audio;
-using Paris.Data;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Game.Data;
-using Paris.Resources;
 
 namespace Paris.Game.Menu.Control
 {

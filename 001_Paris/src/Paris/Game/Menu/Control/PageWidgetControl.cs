@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Input;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
-using Paris.Engine.MemoryObserver;
-using Paris.Engine.Utility.DataStructures;
 using Paris.System;
 using System;
 using System.Collections.Generic;

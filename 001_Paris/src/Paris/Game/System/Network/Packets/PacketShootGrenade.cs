@@ -1,7 +1,6 @@
 using System.IO;
 using Microsoft.Xna.Framework;
 using Paris.Damage;
-using Paris.Engine.System.Helper;
 using Paris.Engine.System.Networking;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Projectiles;
