@@ -1,0 +1,7 @@
+// Engine stand-in: Renderer (shell; to be written from its callers).
+namespace Paris.Engine.Graphics
+{
+	public class Renderer
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: LockState (shell; to be written from its callers).
+namespace Paris.Engine
+{
+	public class LockState
+	{
+	}
+}

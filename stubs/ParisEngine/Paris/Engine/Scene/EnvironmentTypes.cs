@@ -1,0 +1,7 @@
+// Engine stand-in: EnvironmentTypes (shell; to be written from its callers).
+namespace Paris.Engine.Scene
+{
+	public enum EnvironmentTypes
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: NetworkManagerBase (shell; to be written from its callers).
+namespace Paris.Engine.System.Networking
+{
+	public class NetworkManagerBase
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: PlayerInfo (shell; to be written from its callers).
+namespace Paris.Engine.System
+{
+	public class PlayerInfo
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: FontData (shell; to be written from its callers).
+namespace Paris
+{
+	public class FontData
+	{
+	}
+}

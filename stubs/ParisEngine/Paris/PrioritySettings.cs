@@ -1,0 +1,7 @@
+// Engine stand-in: PrioritySettings (shell; to be written from its callers).
+namespace Paris
+{
+	public class PrioritySettings
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: InputManager (shell; to be written from its callers).
+namespace Paris.System.Input
+{
+	public class InputManager
+	{
+	}
+}

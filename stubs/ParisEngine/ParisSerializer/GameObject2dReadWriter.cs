@@ -1,0 +1,7 @@
+// Engine stand-in: GameObject2dReadWriter (shell; to be written from its callers).
+namespace ParisSerializer
+{
+	public class GameObject2dReadWriter
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Engine stand-in: MenuObjectReadWriter (shell; to be written from its callers).
+namespace ParisSerializer
+{
+	public class MenuObjectReadWriter
+	{
+	}
+}
