@@ -1,7 +1,49 @@
-// Engine stand-in: GameObjectLayer (shell; to be written from its callers).
+// Engine stand-in: GameObjectLayer, the layer of a playfield that holds its game objects.
+using System.Collections.Generic;
+
 namespace Paris.Engine.Graphics.Playfield
 {
-	public class GameObjectLayer
+	/// <summary>
+	/// The layer of the playfield's game objects, each held in a GameObjectData.
+	/// </summary>
+	public class GameObjectLayer : Layer
 	{
+		/// <summary>
+		/// One game object of the layer and how the scene keeps it.
+		/// </summary>
+		public class GameObjectData
+		{
+			public GameObject2d gameObject;
+
+			/// <summary>
+			/// The object belongs to a pool and is reused, not placed by the level.
+			/// </summary>
+			public bool poolObject;
+
+			/// <summary>
+			/// The object is written when the scene is saved.
+			/// </summary>
+			public bool saveable;
+
+			public GameObjectData(GameObject2d gameObject)
+			{
+				this.gameObject = gameObject;
+				saveable = true;
+			}
+		}
+
+		public List<GameObjectData> GameObjects { get; private set; }
+
+		public GameObjectLayer()
+		{
+			GameObjects = new List<GameObjectData>();
+		}
+
+		public GameObjectData AddGameObject(GameObject2d gameObject)
+		{
+			GameObjectData data = new GameObjectData(gameObject);
+			GameObjects.Add(data);
+			return data;
+		}
 	}
 }
