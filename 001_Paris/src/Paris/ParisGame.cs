@@ -13,6 +13,11 @@ namespace Paris
 		public static ParamFlag Params;
 
 		/// <summary>
+		/// Set when the settings ask for the other window mode; the next update toggles full screen.
+		/// </summary>
+		public static bool ShouldToggle;
+
+		/// <summary>
 		/// Each argument of the form -name, where name is a ParamFlag member in any case, sets that flag;
 		/// anything else (the launcher's extra parameters) is left to whoever reads it.
 		/// </summary>
