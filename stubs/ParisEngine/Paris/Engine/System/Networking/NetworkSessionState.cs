@@ -1,7 +1,18 @@
-// Engine stand-in: NetworkSessionState (shell; to be written from its callers).
+// Engine stand-in: NetworkSessionState, where the network session stands.
 namespace Paris.Engine.System.Networking
 {
 	public enum NetworkSessionState
 	{
+		/// <summary>
+		/// No session.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// In a session whose game has started.
+		/// </summary>
+		Playing,
+
+		Started = Playing,
 	}
 }

@@ -1,7 +1,21 @@
-// Engine stand-in: ParisNetworkErrorMessage (shell; to be written from its callers).
+// Engine stand-in: ParisNetworkErrorMessage, the network, account and save errors the game tells the player.
 namespace Paris.Engine.System.Networking
 {
-	public class ParisNetworkErrorMessage
+	public enum ParisNetworkErrorMessage
 	{
+		ErrorRestrictedAccount,
+		ErrorSignInLive,
+		ErrorSaveLoadReadFail,
+		ErrorSaveLoadWriteFail,
+		ErrorSaveLoadDeleteFail,
+		ErrorSteamNotRunning,
+		ErrorSteamCloudSaveDisabled,
+		ErrorPlayerLockedOut,
+		BrowseSessionsOffline,
+
+		AgeRestricted = ErrorRestrictedAccount,
+		NotLoggedIn = ErrorSignInLive,
+		SteamMustBeRunning = ErrorSteamNotRunning,
+		SaveNotInCloud = ErrorSteamCloudSaveDisabled,
 	}
 }
