@@ -11,8 +11,6 @@ namespace Paris.Engine.System.Localisation
 		public const int French = 1;
 		public const int Japanese = 2;
 
-		public const int FRENCH = French;
-
 		internal static readonly string[] CODES = { "en", "fr", "ja" };
 		internal static readonly string[] NAMES = { "English", "Francais", "Japanese" };
 	}
