@@ -201,7 +201,7 @@ namespace Paris.Game.Actor
             // control straight away; otherwise the player waits for the game load before acting.
             if (Respawning || (!Scene2d.Active.Started && PlayerManager.Singleton.Synched))
             {
-                fsm.SetState((byte)PlayerStates.Idle);
+                fsm.SetState((byte)Character.States.Idle);
             }
             else
             {
@@ -533,7 +533,7 @@ namespace Paris.Game.Actor
                         // The rigid body is invalidated after its collision mask changes so the
                         // collision manager picks up the new mask.
                         Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                        fsm.ChangeState((byte)PlayerStates.Idle);
+                        fsm.ChangeState((byte)Character.States.Idle);
                     }
                     break;
                 case 24:
@@ -616,7 +616,7 @@ namespace Paris.Game.Actor
                     }
                     else
                     {
-                        fsm.ChangeState((byte)PlayerStates.Idle);
+                        fsm.ChangeState((byte)Character.States.Idle);
                     }
                     break;
                 case 35:

@@ -30,7 +30,7 @@ namespace Paris.Game.Actor
     [XmlInclude( typeof( List<Vector2> ) )]
     [XmlInclude( typeof( List<Vector3> ) )]
     [TypeConverter(typeof(GameObject2dConverter))]
-	public class Player : Character
+	public partial class Player : Character
     {
         /// <summary>
         /// Helmet and cape start null, while the body and arm fields have no unset state and hold
@@ -197,7 +197,21 @@ namespace Paris.Game.Actor
             /// Custom shares the value 32 with Count, so the two cannot be told apart at run time.
             /// ToString on 32 may return either name.
             /// </summary>
-            Custom                    = 32
+            Custom                    = 32,
+
+            /// <summary>
+            /// Named by the cutscene and priority checks; no state is registered under these, so
+            /// the player is never in them.
+            /// </summary>
+            Collect,
+            Teleport,
+            Shop,
+            SpeechBubble,
+            MissionComplete,
+            Blackhole,
+            HpDrain,
+            Respawn,
+            Lying,
         }
 
         public enum SpeechType

@@ -480,9 +480,9 @@ namespace Paris.Game.Actor
                 // order, so reordering them changes which priority applies.
                 if (underWater)
                     return PrioritySettings.Priority.OverFloor;
-                if ( fsm.IsInState( ( byte )State.StartLevel ) )
+                if ( fsm.IsInState( ( byte )PlayerStates.WaitForGameLoad ) )
                     return PrioritySettings.Priority.OverAll;
-                if ( fsm.IsInState( ( byte )State.Victory ) )
+                if ( fsm.IsInState( ( byte )PlayerStates.Victory ) )
                     return PrioritySettings.Priority.OverAll;
                 return base.ObjectPriority;
             }
@@ -513,7 +513,7 @@ namespace Paris.Game.Actor
 
         public bool IsLyingOnGround
         {
-            get { return fsm.CurrentState == (byte)State.Lying; }
+            get { return fsm.CurrentState == (byte)PlayerStates.Lying; }
         }
 
         public Rectangle FeetBox
@@ -579,7 +579,7 @@ namespace Paris.Game.Actor
         {
             get
             {
-                if ( fsm.IsInState( ( byte )State.LevelIntroRide ) )
+                if ( fsm.IsInState( ( byte )PlayerStates.OutroRideOff ) )
                     return base.AnimationOffset + LevelIntroAnchorObject.RiderAnimationOffset;
                 return base.AnimationOffset;
             }
@@ -621,12 +621,12 @@ namespace Paris.Game.Actor
             {
                 // Lying and Respawn count as cutscene states here, and so does a pending wait
                 // timer. Callers that check this block input during these states as well.
-                if ( fsm.IsInState( ( byte )State.Collect ) || fsm.IsInState( ( byte )State.Teleport ) || fsm.IsInState( ( byte )State.ScriptedLevelExit )
-                    || fsm.IsInState( ( byte )State.Shop ) || fsm.IsInState( ( byte )State.SpeechBubble ) || fsm.IsInState( ( byte )State.MissionComplete )
-                    || fsm.IsInState( ( byte )State.StartLevel ) || fsm.IsInState( ( byte )State.LevelIntro ) || fsm.IsInState( ( byte )State.LevelIntroRide )
-                    || fsm.IsInState( ( byte )State.Blackhole ) || fsm.IsInState( ( byte )State.HpDrain ) || fsm.IsInState( ( byte )State.CutsceneAnimation )
-                    || fsm.IsInState( ( byte )State.CutsceneScript ) || fsm.IsInState( ( byte )State.OutroJump ) || fsm.IsInState( ( byte )State.RoomTransition )
-                    || fsm.IsInState( ( byte )State.Respawn ) || fsm.IsInState( ( byte )State.Lying ) || cutsceneWaitTimer > 0 )
+                if ( fsm.IsInState( ( byte )PlayerStates.Collect ) || fsm.IsInState( ( byte )PlayerStates.Teleport ) || fsm.IsInState( ( byte )PlayerStates.OutroStart )
+                    || fsm.IsInState( ( byte )PlayerStates.Shop ) || fsm.IsInState( ( byte )PlayerStates.SpeechBubble ) || fsm.IsInState( ( byte )PlayerStates.MissionComplete )
+                    || fsm.IsInState( ( byte )PlayerStates.WaitForGameLoad ) || fsm.IsInState( ( byte )PlayerStates.IntroWaitForAnchor ) || fsm.IsInState( ( byte )PlayerStates.OutroRideOff )
+                    || fsm.IsInState( ( byte )PlayerStates.Blackhole ) || fsm.IsInState( ( byte )PlayerStates.HpDrain ) || fsm.IsInState( ( byte )PlayerStates.CutsceneIdle )
+                    || fsm.IsInState( ( byte )PlayerStates.CutsceneScriptPlaying ) || fsm.IsInState( ( byte )PlayerStates.OutroSpinJump ) || fsm.IsInState( ( byte )PlayerStates.EnterRoom )
+                    || fsm.IsInState( ( byte )PlayerStates.Respawn ) || fsm.IsInState( ( byte )PlayerStates.Lying ) || cutsceneWaitTimer > 0 )
                     return true;
                 return false;
             }
@@ -689,24 +689,24 @@ namespace Paris.Game.Actor
             // this list never reaches this player.
             base.AddMessageLinks();
 
-            LinkMessage( ( int )GameMessageType.EquipPlayerItem );
-            LinkMessage( ( int )GameMessageType.RoomTransitionDoor );
-            LinkMessage( ( int )GameMessageType.RoomTransitionDoorFailed );
-            LinkMessage( ( int )GameMessageType.MissionComplete );
-            LinkMessage( ( int )GameMessageType.ChangeSubWeapon );
-            LinkMessage( ( int )GameMessageType.ChangePlayerTypeActorCluster );
-            LinkMessage( ( int )GameMessageType.StartShopInteraction );
-            LinkMessage( ( int )GameMessageType.CollectItem );
-            LinkMessage( ( int )GameMessageType.Teleport );
-            LinkMessage( ( int )GameMessageType.StartScriptedLevelExit );
-            LinkMessage( ( int )GameMessageType.EndScriptedLevelExit );
-            LinkMessage( ( int )GameMessageType.SpeechBubbleDone );
-            LinkMessage( ( int )GameMessageType.PlayerDeath );
-            LinkMessage( ( int )GameMessageType.HpDrain );
-            LinkMessage( ( int )GameMessageType.CutscenePlayerAnimationRequested );
-            LinkMessage( ( int )GameMessageType.Blackhole );
-            LinkMessage( ( int )GameMessageType.EndShopInteraction );
-            LinkMessage( ( int )GameMessageType.PlayerJumpOutro );
+            LinkMessage( 6 );
+            LinkMessage( 11 );
+            LinkMessage( 13 );
+            LinkMessage( 20 );
+            LinkMessage( 1 );
+            LinkMessage( 22 );
+            LinkMessage( 23 );
+            LinkMessage( 24 );
+            LinkMessage( 25 );
+            LinkMessage( 31 );
+            LinkMessage( 33 );
+            LinkMessage( 34 );
+            LinkMessage( 35 );
+            LinkMessage( 36 );
+            LinkMessage( 26 );
+            LinkMessage( 43 );
+            LinkMessage( 44 );
+            LinkMessage( 27 );
         }
 
         public override void Uninit()
