@@ -138,12 +138,12 @@ namespace Paris.Game
 		{
 			// The level set follows the demo cheat on every read, so toggling it switches the
 			// tables right away.
-			get { return CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled) ? demoLevels : levels; }
+			get { return CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) ? demoLevels : levels; }
 		}
 
 		public int[] LevelTypeCount
 		{
-			get { return CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled) ? demoLevelTypeCount : levelTypeCount; }
+			get { return CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) ? demoLevelTypeCount : levelTypeCount; }
 		}
 
 		public List<PerkInfo> Perks
@@ -805,14 +805,14 @@ namespace Paris.Game
 			Missions.Clear();
 			UpdateMissionPool();
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.GhostShip_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.GhostShip))
 			{
 				MissionPool.Add(new MissionInfo(MissionTypes.GhostShip, GetEnvironmentForGhostShip(BountyType)));
 				RunProgression.MissionOrder.Add(MissionPool.Count - 1);
 				RunProgression.MissionIndex = RunProgression.MissionOrder.Count - 1;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.Desert_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DesertLevel))
 			{
 				MissionPool.Add(new MissionInfo(MissionTypes.DesertLevel, EnvironmentTypes.Desert));
 				RunProgression.MissionOrder.Add(MissionPool.Count - 1);
@@ -859,7 +859,7 @@ namespace Paris.Game
 			BountyInfo bountyInfo = BountyType != BountyTypes.None ? BountyData.BOUNTIES[(int)BountyType] : null;
 			// The ghost ship replaces the whole pool. It needs 3 or more curses, 2 completed
 			// missions and a bounty that has one, and it happens at most once per run.
-			if (((CheatManager.Singleton.IsActive(CheatDeclarations.GhostShip_Enabled)
+			if (((CheatManager.Singleton.IsActive((int)GameCheats.GhostShip)
 				|| (RunProgression.CursesApplied >= 3 && !IsDailyWeekly && !RunProgression.GhostShipEncountered && MissionsCompleted >= 2 && bountyInfo != null && bountyInfo.HasGhostShip))) && !ghostShipForced)
 			{
 				MissionPool.Clear();
@@ -877,7 +877,7 @@ namespace Paris.Game
 			if (MissionsCompleted == 2 && ScoringStat[1] <= 30)
 				RunProgression.DesertRequirementsMet = true;
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.Desert_Enabled)
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DesertLevel)
 				|| (RunProgression.DesertRequirementsMet && !IsDailyWeekly && !RunProgression.DesertEncountered && MissionPool.Count > 1 && !ghostShipForced))
 			{
 				MissionPool.Add(new MissionInfo(MissionTypes.DesertLevel, EnvironmentTypes.Desert));
@@ -1016,12 +1016,12 @@ namespace Paris.Game
 				RunProgression.CurrentMissionMilestone = newMissionMilestone;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.BossChoice_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.BossStage))
 			{
 				MissionPool.Clear();
 				RunProgression.MissionOrder.Clear();
 
-				switch ((BossStageCheat)CheatManager.Singleton.GetValue(CheatDeclarations.BossChoice_Enabled))
+				switch ((BossStageCheat)CheatManager.Singleton.GetValue((int)GameCheats.BossStage))
 				{
 					case BossStageCheat.Bullseye:
 						MissionPool.Add(new MissionInfo(MissionTypes.BossBullseye, EnvironmentTypes.WoodenShip));
@@ -1322,12 +1322,12 @@ namespace Paris.Game
 					RunProgression.CursedMissionNext--;
 				}
 
-				if (MissionsCompleted < 1 || CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled) && MissionsCompleted < 2)
+				if (MissionsCompleted < 1 || CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) && MissionsCompleted < 2)
 				{
 					mission.AddVariant((int)MissionVariantTypes.BridgeCards);
 				}
 
-				if (BountyType == BountyTypes.BountyA || CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+				if (BountyType == BountyTypes.BountyA || CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				{
 					mission.AddVariant((int)MissionVariantTypes.RelicMarket);
 					mission.AddVariant((int)MissionVariantTypes.LibraryRoom);
@@ -1336,7 +1336,7 @@ namespace Paris.Game
 				if (BountyType == BountyTypes.BountyB)
 					mission.AddVariant((int)MissionVariantTypes.RichEnemies);
 
-				if (MissionsCompleted % 2 != 0 && !CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+				if (MissionsCompleted % 2 != 0 && !CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				{
 					mission.AddVariant((int)MissionVariantTypes.LessTreasure);
 				}
@@ -1474,20 +1474,20 @@ namespace Paris.Game
 				PlayerStatuses[0].HP = 200;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 			{
-				int cheatValue = CheatManager.Singleton.GetValue(CheatDeclarations.DemoBounty_Enabled);
-				switch ((DemoBountyCheat)cheatValue)
+				int cheatValue = CheatManager.Singleton.GetValue((int)GameCheats.DemoMode);
+				switch ((DemoModeSettings)cheatValue)
 				{
-					case DemoBountyCheat.MissionA_MissionC:
+					case DemoModeSettings.DemoRandomBounty:
 						if (BountyType != BountyTypes.DemoBounty)
 							ResetBounty(BountyTypes.DemoBounty);
 						break;
-					case DemoBountyCheat.MissionA:
+					case DemoModeSettings.DemoSingleMission:
 						if (BountyType != BountyTypes.DemoSingleMission)
 							ResetBounty(BountyTypes.DemoSingleMission);
 						break;
-					case DemoBountyCheat.MissionA_MissionB:
+					case DemoModeSettings.DemoTutMission:
 						if (BountyType != BountyTypes.DemoTutorialAndSingleMission)
 							ResetBounty(BountyTypes.DemoTutorialAndSingleMission);
 						break;
@@ -1588,7 +1588,7 @@ namespace Paris.Game
 					musicAlternativeRandomWeights[(byte)mission.Info.Environment] += MUSIC_ALTERNATIVE_WEIGHT_INCREMENT;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				musicUsingAlternative = false;
 
 			AudioManager.Singleton.ClearPausedMusic();
@@ -1635,7 +1635,7 @@ namespace Paris.Game
 			if (condition == GameCondition.LevelCompleted && IsDailyWeekly && MissionsCompleted >= MAX_MISSION_CHOICES)
 				condition = GameCondition.BountyDefeated;
 
-			if (condition == GameCondition.LevelCompleted && CheatManager.Singleton.IsActive(CheatDeclarations.BossChoice_Enabled))
+			if (condition == GameCondition.LevelCompleted && CheatManager.Singleton.IsActive((int)GameCheats.BossStage))
 				condition = GameCondition.BountyDefeated;
 
 			Condition = condition;

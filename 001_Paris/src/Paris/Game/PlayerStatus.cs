@@ -66,12 +66,12 @@ namespace Paris.Game
             {
             	// While the money cheat is on, reads report 99999 and writes are dropped, so the
             	// stored total is left as it was.
-            	if(CheatManager.Singleton.GetValue(Cheat.AddMoney) != 0) return 99999;
+            	if(CheatManager.Singleton.GetValue((int)GameCheats.InfiniteMoney) != 0) return 99999;
             	return GameInfo.Singleton.RunProgression.CreditsTotal;
             }
             set
             {
-            	if(CheatManager.Singleton.GetValue(Cheat.AddMoney) != 0) return;
+            	if(CheatManager.Singleton.GetValue((int)GameCheats.InfiniteMoney) != 0) return;
                 value = Math.Max(value, 0);
                 GameInfo.Singleton.RunProgression.CreditsTotal = value;
             }
@@ -225,7 +225,7 @@ namespace Paris.Game
                 ApplyStats();
 			}
 			
-			if (CheatManager.Singleton.IsActive(Cheat.DemoHack))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 			{
             	AddEffect(new DemoHackEffectInfo() { UnlockRewarded = EffectUnlockCategory.UnlockSubHelmet });
             	AddEffect(new DemoHackEffectInfo() { Stats = new EffectStats() { AimLock = EffectStat.Value } });
@@ -245,7 +245,7 @@ namespace Paris.Game
                 return 50;
             }
 
-            if (CheatManager.Singleton.IsActive(Cheat.DemoHack))
+            if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
             {
                 return 200;
             }
@@ -550,7 +550,7 @@ namespace Paris.Game
             GameInfo.Singleton.RunProgression.TreasureDisplayItems.Add(new TreasureDisplayItem(animType, animation, experienceBonus));
         }
         
-        public void AddTreasureDisplayItem(TreasureAnimTypes animType, ItemContainerType containerType, int animation, int experienceBonus)
+        public void AddTreasureDisplayItem(TreasureAnimTypes animType, ItemContainerType containerType, int animation, int experienceBonus = 0)
         {
             GameInfo.Singleton.RunProgression.TreasureDisplayItems.Add(new TreasureDisplayItem(animType, containerType, animation, experienceBonus));
         }
@@ -587,7 +587,7 @@ namespace Paris.Game
             {
                 // The popup says already found when the save shows the lore unlocked, and new
                 // otherwise or with no save.
-                hud.AddPopup(info.Title, Save != null && Save.LoreLockState[(int)lore] != LoreLockState.Locked ? LocID.Relic_Found : LocID.Lore_New,
+                hud.AddPopup(info.Title, Save != null && Save.LoreLockState[(int)lore] != LockState.Locked ? LocID.Relic_Found : LocID.Lore_New,
                     Vector2.Zero,
                     "2d\\Animations\\GameObjects\\Pickups\\Pickups", (int)info.AnimSelected, "", -1);
             }
@@ -595,7 +595,7 @@ namespace Paris.Game
             
             // Demo runs and runs with no save never change unlock state, though the lore still
             // counts as collected for this run.
-            if (!CheatManager.Singleton.IsActive(Cheat.DemoHack) && Save != null && Save.LoreLockState[(int)lore] == LoreLockState.Locked)
+            if (!CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) && Save != null && Save.LoreLockState[(int)lore] == LockState.Locked)
             {
                 Save.LoreLockState[(int)lore] = LockState.UnlockedActive;
                 // -1 clears the remembered menu selection.
@@ -604,7 +604,7 @@ namespace Paris.Game
                 bool unlockAll = true;
                 for (int i = 0; i < (int)LoreType.Count; i++)
                 {
-                    if (Save.LoreLockState[i] == LoreLockState.Locked)
+                    if (Save.LoreLockState[i] == LockState.Locked)
                     {
                         unlockAll = false;
                         break;
@@ -627,13 +627,13 @@ namespace Paris.Game
             RelicInfo info = relics[(int)relic];
             if (hud != null)
             {
-                hud.AddPopup(info.Name, Save != null && Save.RelicLockState[(int)relic] != RelicLockState.Locked ? LocID.Relic_Found : LocID.Relic_New,
+                hud.AddPopup(info.Name, Save != null && Save.RelicLockState[(int)relic] != LockState.Locked ? LocID.Relic_Found : LocID.Relic_New,
                     Vector2.Zero,
                     "2d\\Animations\\GameObjects\\Pickups\\Pickups", (int)info.AnimSelected, "", -1);
             }
             AddTreasureDisplayItem(TreasureAnimTypes.Pickup, (int)info.AnimSelected, 0);
             
-            if (!CheatManager.Singleton.IsActive(Cheat.DemoHack) && Save != null && Save.RelicLockState[(int)relic] == RelicLockState.Locked)
+            if (!CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) && Save != null && Save.RelicLockState[(int)relic] == LockState.Locked)
             {
                 Save.RelicLockState[(int)relic] = LockState.UnlockedActive;
                 Save.LastSelectedRelic = -1;
@@ -642,7 +642,7 @@ namespace Paris.Game
                 for (int i = 0; i < (int)RelicType.Count; i++)
                 {
                     // Achievement and special relics are left out of the all-relics check.
-                    if (!relics[i].IsAchievement && !relics[i].IsSpecial && Save.RelicLockState[i] == RelicLockState.Locked)
+                    if (!relics[i].IsAchievement && !relics[i].IsSpecial && Save.RelicLockState[i] == LockState.Locked)
                     {
                         unlockAll = false;
                         break;

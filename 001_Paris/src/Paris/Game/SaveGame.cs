@@ -49,8 +49,8 @@ namespace Paris.Game
 
         BountyLockState[] bountyLockState = new BountyLockState[BountyData.BOUNTY_ORDER.Length];
 
-        int[] npcDialogIndices = new int[(int)NpcSequenceType.Count];
-        List<LocID>[] npcDialogs = new List<LocID>[(int)NpcSequenceType.Count];
+        int[] npcDialogIndices = new int[(int)Actor.NPC.TalkNPC.NPCTypes.Count];
+        List<LocID>[] npcDialogs = new List<LocID>[(int)Actor.NPC.TalkNPC.NPCTypes.Count];
         #endregion
 
         #region Properties
@@ -250,11 +250,11 @@ namespace Paris.Game
         {
             get
             {
-                return !CheatManager.Singleton.IsActive(30) &&
+                return !CheatManager.Singleton.IsActive((int)GameCheats.GhostKeeperCollectedCheat) &&
                     rewardState[(int)RewardType.Paladin] == RewardLockState.UnlockedActive &&
                     rewardState[(int)RewardType.DeadlyPill] == RewardLockState.UnlockedActive &&
                     rewardState[(int)RewardType.FlintesAllyOne] == RewardLockState.UnlockedActive ||
-                    !(CheatManager.Singleton.GetValue(30) - 1 <
+                    !(CheatManager.Singleton.GetValue((int)GameCheats.GhostKeeperCollectedCheat) - 1 <
                     (int)CheatManager.GeneralSelection.LASTBOOTYI);
             }
         }

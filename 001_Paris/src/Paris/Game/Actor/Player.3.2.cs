@@ -372,7 +372,7 @@ namespace Paris.Game.Actor
 						{
 							bulletFlags = bulletFlags | BulletFlags.Bounce;
 						}
-						float baseRange = (float)(CheatManager.Singleton.IsActive(18) ? 100 : 88);
+						float baseRange = (float)(CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) ? 100 : 88);
 						// Range grows by ShotRange percent of the base, with integer arithmetic.
 						// Example: base 88 with 50 gives 88 + 44 = 132.
 						float range = baseRange + (float)((baseRange * (int)Status.Stats.ShotRange) / 100);
@@ -533,7 +533,7 @@ namespace Paris.Game.Actor
 		{
 			IEffectInfo subweapon = Status.SlottedEffects[1];
 			this.GetGunOffset();
-			if (CheatManager.Singleton.GetValue(9) != 0)
+			if (CheatManager.Singleton.GetValue((int)GameCheats.SubweaponCheat) != 0)
 			{
 				subweapon = ((GameContextManager)ContextManager.Singleton).GetCheatSubweapon();
 			}
@@ -586,7 +586,7 @@ namespace Paris.Game.Actor
 					}
 					base.fsm.ChangeState(12);
 					// With the subweapon cheat active, the item is not consumed.
-					if (CheatManager.Singleton.GetValue(9) == 0)
+					if (CheatManager.Singleton.GetValue((int)GameCheats.SubweaponCheat) == 0)
 					{
 						Status.SlottedEffects[1] = null;
 						GameInfo.Singleton.RunProgression.CurrentSubweapon = string.Empty;

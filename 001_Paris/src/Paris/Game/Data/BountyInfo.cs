@@ -74,7 +74,7 @@ namespace Paris.Game.Data
             // Unlocked by cheat 21 or by an active unlock of HardcoreReward, but only if hard
             // difficulty data exists. RewardType.None is checked first, so it never indexes
             // RewardState.
-            return ((CheatManager.Singleton.IsActive(21) || (HardcoreReward != RewardType.None && save.RewardState[(int)HardcoreReward] == RewardLockState.UnlockedActive)) && DifficultyHardcore != null);
+            return ((CheatManager.Singleton.IsActive((int)GameCheats.BountyCheat) || (HardcoreReward != RewardType.None && save.RewardState[(int)HardcoreReward] == RewardLockState.UnlockedActive)) && DifficultyHardcore != null);
         }
     }
 

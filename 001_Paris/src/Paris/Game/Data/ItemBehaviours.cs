@@ -170,7 +170,7 @@ namespace Paris.Game.Data
             PerkInfo perk = GameInfo.Singleton.Perks[(int)Perk];
             // Curse perks use the curse card frame. All other perks use the normal card frame. The
             // matching container entry supplies the popup's item offset and frame.
-            ItemContainerType container = perk.Category == PerkCategories.CURSE ? ItemContainerType.VerticalCurseCard : ItemContainerType.VerticalCard;
+            ItemContainerType container = perk.Category == PerkCategory.Curse ? ItemContainerType.PerkCardCursed : ItemContainerType.PerkCard;
             ItemContainerInfo cinfo = ItemContainerData.INFO[(int)container];
             // The perk is recorded for the run even when status is null.
             GameInfo.Singleton.RunProgression.CollectedPerks.Add(Perk);
@@ -181,7 +181,7 @@ namespace Paris.Game.Data
                 status.AddTreasureDisplayItem(TreasureAnimTypes.Pickup, container, (int)perk.IconSelected);
             }
 
-            if (perk != null && perk.Category == PerkCategories.CURSE)
+            if (perk != null && perk.Category == PerkCategory.Curse)
             {
                 GameInfo.Singleton.RunProgression.CursesApplied += 1;
             }
