@@ -1324,21 +1324,21 @@ namespace Paris.Game
 
 				if (MissionsCompleted < 1 || CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) && MissionsCompleted < 2)
 				{
-					mission.AddVariant((int)MissionVariantTypes.BridgeCards);
+					mission.AddVariant((int)MissionVariant.BridgeCards);
 				}
 
 				if (BountyType == BountyTypes.BountyA || CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				{
-					mission.AddVariant((int)MissionVariantTypes.RelicMarket);
-					mission.AddVariant((int)MissionVariantTypes.LibraryRoom);
+					mission.AddVariant((int)MissionVariant.RelicShop);
+					mission.AddVariant((int)MissionVariant.Library);
 				}
 
 				if (BountyType == BountyTypes.BountyB)
-					mission.AddVariant((int)MissionVariantTypes.RichEnemies);
+					mission.AddVariant((int)MissionVariant.Rich);
 
 				if (MissionsCompleted % 2 != 0 && !CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				{
-					mission.AddVariant((int)MissionVariantTypes.LessTreasure);
+					mission.AddVariant((int)MissionVariant.LessTreasure);
 				}
 
 				mission.VariantStats.LibraryRoom.Merge(PlayerStatuses[0].Stats.MoreLibraryVariant);
@@ -1397,7 +1397,7 @@ namespace Paris.Game
 				mission.EnvironmentIcon = EnvironmentData.GHOST_SHIP_ICON;
 				mission.Cores = 0;
 
-				mission.AddVariant((int)MissionVariantTypes.GhostShip);
+				mission.AddVariant((int)MissionVariant.GhostShip);
 			}
 			else if (mission.Info.Type == MissionTypes.DesertLevel)
 			{
@@ -1815,14 +1815,14 @@ namespace Paris.Game
 									// last cleared index, clamped to the end of the list.
 									int normalBountyIndex = ParisMath.Clamp(save.LastBountyOrderIndex + 1, 0, Data.BountyData.BOUNTY_ORDER.Length - 1);
 
-									if (save.BountyState[normalBountyIndex] == Data.BountyLockState.Normal)
+									if (save.BountyState[normalBountyIndex] == Data.BountyLockState.Locked)
 									{
 										save.BountyState[normalBountyIndex] = Data.BountyLockState.JustUnlocked;
 										Results.BountyDefeatedForFirstTime = true;
 									}
 
 									int epicBountyIndex = Array.IndexOf(Data.BountyData.BOUNTY_ORDER, BountyTypes.Epic);
-									if (epicBountyIndex >= 0 && Data.BountyData.IsBountyUnlocked(BountyTypes.BountyC, save) && save.BountyState[epicBountyIndex] == Data.BountyLockState.Normal)
+									if (epicBountyIndex >= 0 && Data.BountyData.IsBountyUnlocked(BountyTypes.BountyC, save) && save.BountyState[epicBountyIndex] == Data.BountyLockState.Locked)
 									{
 										save.BountyState[epicBountyIndex] = Data.BountyLockState.JustUnlocked;
 									}
@@ -2005,8 +2005,8 @@ namespace Paris.Game
 		private bool musicUsingAlternative = false;
 		private float[] musicAlternativeRandomWeights = new float[(int)EnvironmentTypes.Count];
 
-		private int[] demoLevelTypeCount = new int[(int)LevelType.COUNT];
-		private int[] levelTypeCount = new int[(int)LevelType.COUNT];
+		private int[] demoLevelTypeCount = new int[(int)LevelType.Count];
+		private int[] levelTypeCount = new int[(int)LevelType.Count];
 
 		//Daily/Weekly
 		private int? dailyMission = null;

@@ -219,16 +219,16 @@ namespace Paris.Game
             
             // A run never starts without an item; when no reward or perk filled the item slot, a
             // fixed entry from the item table goes there.
-            if (SlottedEffects[(int)EffectSlot.Item] == null)
+            if (SlottedEffects[(int)EffectSlot.Weapon] == null)
 			{
-                SlottedEffects[(int)EffectSlot.Item] = GameInfo.Singleton.Items[27];
+                SlottedEffects[(int)EffectSlot.Weapon] = GameInfo.Singleton.Items[27];
                 ApplyStats();
 			}
 			
 			if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 			{
             	AddEffect(new DemoHackEffectInfo() { UnlockRewarded = EffectUnlockCategory.UnlockSubHelmet });
-            	AddEffect(new DemoHackEffectInfo() { Stats = new EffectStats() { AimLock = EffectStat.Value } });
+            	AddEffect(new DemoHackEffectInfo() { Stats = new EffectStats() { AimLock = EffectStat.Enabled } });
 			}
 
             // Runs last so every starting effect and cheat effect feeds into the final max HP, and
@@ -562,10 +562,10 @@ namespace Paris.Game
                 RewardType rewardType = BountyData.BOUNTIES[(int)bounty].HardcoreReward;
                 // The card is shown only when the bounty has a hardcore reward still locked in the
                 // save; nothing is unlocked here.
-                if (rewardType != RewardType.None && Save != null && Save.RewardState[(int)rewardType] == RewardLockState.Locked)
+                if (rewardType != RewardType.None && Save != null && Save.RewardState[(int)rewardType] == RewardLockState.Hidden)
                 {
                     int animSelected = (int)GameInfo.Singleton.Rewards[(int)rewardType].IconSelected;
-                    ItemContainerInfo container = ItemContainerData.INFO[(int)ItemContainerType.PlainPost];
+                    ItemContainerInfo container = ItemContainerData.INFO[(int)ItemContainerType.HardcoreCard];
                     if (container != null)
                     {
                         hud.AddPopup(LocID.Count, 
@@ -614,7 +614,7 @@ namespace Paris.Game
                 // from being shown again.
                 if (unlockAll && AchievementData.Unlock(AchievementID.AllLore))
                 {
-                    GameInfo.Singleton.RunProgression.TreasureDisplayItems.Add(new TreasureDisplayItem(TreasureAnimTypes.Pickup, (int)GameInfo.Singleton.Relics[(int)AchievementData.ACHIEVEMENTINFO[(int)AchievementID.GatheringLore].RelicToUnlock].AnimSelected, 0));
+                    GameInfo.Singleton.RunProgression.TreasureDisplayItems.Add(new TreasureDisplayItem(TreasureAnimTypes.Pickup, (int)GameInfo.Singleton.Relics[(int)AchievementData.ACHIEVEMENTINFO[(int)AchievementID.AllLore].RelicToUnlock].AnimSelected, 0));
                 }
             }
 

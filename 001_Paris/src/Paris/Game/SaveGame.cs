@@ -35,11 +35,11 @@ namespace Paris.Game
 
         private RewardLockState[] rewardState = new RewardLockState[(int)RewardType.Count];
 
-        private float[] bestTimes = new float[(int)LevelType.GameEnd];
-		private float[] hardcoreBestTimes = new float[(int)LevelType.GameEnd];
+        private float[] bestTimes = new float[(int)BountyTypes.Count];
+		private float[] hardcoreBestTimes = new float[(int)BountyTypes.Count];
 
-        private int[] bestScores = new int[(int)LevelType.GameEnd];
-        private int[] hardcoreBestScores = new int[(int)LevelType.GameEnd];
+        private int[] bestScores = new int[(int)BountyTypes.Count];
+        private int[] hardcoreBestScores = new int[(int)BountyTypes.Count];
 
         private bool[] hardcoreBountyProgression = new bool[BountyData.HARDCORE_BOUNTIES.Length];
 
@@ -251,9 +251,9 @@ namespace Paris.Game
             get
             {
                 return !CheatManager.Singleton.IsActive((int)GameCheats.GhostKeeperCollectedCheat) &&
-                    rewardState[(int)RewardType.Paladin] == RewardLockState.UnlockedActive &&
-                    rewardState[(int)RewardType.DeadlyPill] == RewardLockState.UnlockedActive &&
-                    rewardState[(int)RewardType.FlintesAllyOne] == RewardLockState.UnlockedActive ||
+                    rewardState[(int)RewardType.GhostCaptain] == RewardLockState.UnlockedActive &&
+                    rewardState[(int)RewardType.GhostSquid] == RewardLockState.UnlockedActive &&
+                    rewardState[(int)RewardType.GhostLeoLea] == RewardLockState.UnlockedActive ||
                     !(CheatManager.Singleton.GetValue((int)GameCheats.GhostKeeperCollectedCheat) - 1 <
                     (int)CheatManager.GeneralSelection.LASTBOOTYI);
             }
@@ -315,7 +315,7 @@ namespace Paris.Game
             for (int i = 0; i < relicLockState.Length; i++)
                 relicLockState[i] = LockState.Hidden;
             
-            for (int i = 0; i < (int)LevelType.GameEnd; i++)
+            for (int i = 0; i < (int)BountyTypes.Count; i++)
             {
                 // float.MaxValue means no time has been set yet, so any real run time counts as a
                 // better time.
@@ -414,7 +414,7 @@ namespace Paris.Game
             for (int i = 0; i < perkInfoList.Count; i++)
             {
                 // Debt perks and perks with no drop rarity are left out of the all-perks check.
-                if (perkInfoList[i].Category != PerkCategory.Debt && perkInfoList[i].Rarity != DropRarity.None && perkState[i] == PerkLockState.Hidden)
+                if (perkInfoList[i].Category != PerkCategory.Curse && perkInfoList[i].Rarity != DropRarity.None && perkState[i] == PerkLockState.Hidden)
                 {
                     allUnlocked = false;
                     break;
@@ -516,8 +516,8 @@ namespace Paris.Game
             // in both methods.
             WriteStats(writer);
             
-            writer.Write((int)LevelType.GameEnd);
-            for (int i = 0; i < (int)LevelType.GameEnd; i++)
+            writer.Write((int)BountyTypes.Count);
+            for (int i = 0; i < (int)BountyTypes.Count; i++)
             {
                 writer.Write(bestTimes[i]);
                 writer.Write(bestScores[i]);
@@ -553,9 +553,9 @@ namespace Paris.Game
             for (int i = 0; i < hardcoreBountyProgression.Length; i++)
                 writer.Write(hardcoreBountyProgression[i]);
 
-            writer.Write((int)LevelType.GameEnd);
+            writer.Write((int)BountyTypes.Count);
 
-            for (int i = 0; i < (int)LevelType.GameEnd; i++)
+            for (int i = 0; i < (int)BountyTypes.Count; i++)
             {
                 writer.Write(hardcoreBestTimes[i]);
                 writer.Write(hardcoreBestScores[i]);

@@ -377,7 +377,7 @@ namespace Paris.Game.Actor
 						// Excludes the previous wall-slide sound so two in a row always differ.
 						// While off screen the timer stays at 0, so a sound plays as soon as the
 						// player is visible again.
-						SndID sound = (SndID) ParisMath.GetRandomExclude((int) SndID.WallSlide1, (int) SndID.WallSlide4, (int) wallSlideSoundID);
+						SndID sound = (SndID) ParisMath.GetRandomExclude((int) SndID.HeroWallSlide, (int) SndID.HeroWallSlide04, (int) wallSlideSoundID);
 						AudioManager.Singleton.PlaySound((int)sound, -1);
 						wallSlideSoundID = sound;
 						wallSlideSoundTimer = 0.26f;
@@ -428,9 +428,9 @@ namespace Paris.Game.Actor
 		{
 			// No footstep is layered over another footstep. The initial step also waits for any
 			// landing sound to end.
-			if (!AudioManager.Singleton.IsAnySoundInRangePlaying((int) SndID.FootStepBoots1, (int) SndID.FootStepBoots4))
+			if (!AudioManager.Singleton.IsAnySoundInRangePlaying((int) SndID.HeroStep01, (int) SndID.HeroStep04))
 			{
-				if (!initial || !AudioManager.Singleton.IsAnySoundInRangePlaying((int) SndID.LandingBoots1, (int) SndID.LandingBoots2))
+				if (!initial || !AudioManager.Singleton.IsAnySoundInRangePlaying((int) SndID.HeroLanding01, (int) SndID.HeroLanding02))
 				{
 					return true;
 				}
@@ -454,7 +454,7 @@ namespace Paris.Game.Actor
 				return;
 			}
 			
-			AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int) SndID.FootStepBoots1, (int) SndID.FootStepBoots4));
+			AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int) SndID.HeroStep01, (int) SndID.HeroStep04));
 		}
 
 		private void UpdateMouseMotionTrail(float deltaTime)
@@ -569,7 +569,7 @@ namespace Paris.Game.Actor
 				extraDashCount += 1;
 
 				PlayAnimation(Anims.Spin, false);
-				AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int) SndID.DashHum1, (int) SndID.DashHum4));
+				AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int) SndID.Woosh, (int) SndID.Woosh3));
 				SpawnDust(DustAnimList.Airpuff, true);
 
 				return true;
@@ -683,7 +683,7 @@ namespace Paris.Game.Actor
 			if (missionHpDrainSoundTimer <= 0f)
 			{
 				missionHpDrainSoundTimer = 0.7f;
-				AudioManager.Singleton.PlaySound((int) SndID.MissionDrainHIT);
+				AudioManager.Singleton.PlaySound((int) SndID.HurtPoison);
 			}
 
 			QueuePoisonVariant();
@@ -725,7 +725,7 @@ namespace Paris.Game.Actor
 			if (missionHpDrainSoundTimer <= 0f)
 			{
 				missionHpDrainSoundTimer = 0.7f;
-				AudioManager.Singleton.PlaySound((int) SndID.MissionDrainHIT);
+				AudioManager.Singleton.PlaySound((int) SndID.HurtPoison);
 			}
 
 			QueueVariantHPDrain();
@@ -857,7 +857,7 @@ namespace Paris.Game.Actor
 						{
 							if (hasPlayedAimLockSound == false)
 							{
-								AudioManager.Singleton.PlaySound((int) SndID.AimLocked);
+								AudioManager.Singleton.PlaySound((int) SndID.AimLock);
 								hasPlayedAimLockSound = true;
 							}
 

@@ -86,7 +86,7 @@ namespace Paris.Game.Data
 			// The order of the && terms matters. The index test and the null test must both pass
 			// before BountyState is indexed, or a missing bounty would index with -1 and a null
 			// save would throw. A BountyState shorter than BOUNTY_ORDER still throws here.
-			return i >= 0 && save != null && save.BountyState[i] != BountyStates.Locked;
+			return i >= 0 && save != null && save.BountyState[i] != BountyLockState.Locked;
 		}
 
 		/// <summary>

@@ -3,8 +3,7 @@ using System;
 namespace Paris.Game.Data
 {
 	/// <summary>
-	/// Bit 0 is unused and no zero member exists, so an empty set has no name. For example, Right |
-	/// Up = 10.
+	/// Bit 0 is unused; None is the empty set. For example, Right | Up = 10.
 	/// </summary>
 	[Flags]
 	public enum DirectionFlags
@@ -13,5 +12,6 @@ namespace Paris.Game.Data
 		Left = 1 << 2,
 		Up = 1 << 3,
 		Down = 1 << 4,
+		None = 0,
 	}
 }

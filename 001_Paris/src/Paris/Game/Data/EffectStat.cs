@@ -17,6 +17,11 @@ namespace Paris.Game.Data
         public int Value { get; set; }
         public EffectMerge MergeType { get; set; }
 
+        /// <summary>
+        /// A new stat of value 1, which turns an on/off stat on.
+        /// </summary>
+        public static EffectStat Enabled { get { return new EffectStat() { Value = 1 }; } }
+
         public void Clear()
         {
             this.Value = 0;

@@ -1410,6 +1410,9 @@ namespace Paris.Game.Data
         /// the value 1287.
         /// </summary>
         mnuSteamNotRunning,
+        Relic_Found,
+        Relic_New,
+        Lore_New,
 
         /// <summary>
         /// Count has no value of its own. It takes the next number after the last real entry, 1288

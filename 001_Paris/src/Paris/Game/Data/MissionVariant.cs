@@ -110,6 +110,12 @@ namespace Paris.Game.Data
 
         ReduceShopPriceFirstBounty,
 
+        BridgeCards,
+
+        LessTreasure,
+
+        GhostShip,
+
         // Internal stuff
 
         None,
