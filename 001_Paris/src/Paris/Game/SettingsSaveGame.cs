@@ -92,7 +92,7 @@ namespace Paris.Game
                 StartWindowed = !value;
 
                 if (Renderer.Singleton != null && Renderer.Singleton.Fullscreen != value)
-                    Paris.ShouldToggle = true;
+                    ParisGame.ShouldToggle = true;
             }
         }
 

@@ -251,10 +251,10 @@ namespace Paris.Game.Actor
 
         public void ApplySettings()
         {
-            // Vibration is applied only for controller types in the Xbox360..LenovoSX950 range of
+            // Vibration is applied only for controller types in the PlayerOne..PlayerFour range of
             // the enum, which is also used as an index into AllowRumble; the range test depends on
             // the enum ordering.
-            if (CurrentSave != null && Controller.GetControllerType() >= ControllerType.Xbox360 && Controller.GetControllerType() <= ControllerType.LenovoSX950)
+            if (CurrentSave != null && Controller.GetControllerType() >= ParisInputType.PlayerOne && Controller.GetControllerType() <= ParisInputType.PlayerFour)
             {
                 InputManager.Singleton.AllowRumble[(int)Controller.GetControllerType()] = CurrentSave.Vibration;
             }
@@ -689,9 +689,9 @@ namespace Paris.Game.Actor
                     this.delayEndCoreCollectActive = false;
                     this.cutsceneScriptShouldEndCoreCollect = true;
                     this.cutsceneScriptDoneAnimation = CutscenePlayerAnimationRequestedMessageInfo.AnimationTypes.SurprisedNotPointing;
-                    this.cutsceneScriptDoneAnimationDuration = this.Animator.GetAnimationDuration((int)PlayerAnimations.SurprisedIdleNotPointingReady);
+                    this.cutsceneScriptDoneAnimationDuration = this.Animator.GetAnimationDuration((int)JupiterAnimList.IdleSurprise2);
                     // The core collect ends after the surprised animation plus half an Idle cycle.
-                    this.delayEndCoreCollectTimer = this.cutsceneScriptDoneAnimationDuration + (this.Animator.GetAnimationDuration((int)PlayerAnimations.Idle) / 2f);
+                    this.delayEndCoreCollectTimer = this.cutsceneScriptDoneAnimationDuration + (this.Animator.GetAnimationDuration((int)JupiterAnimList.Idle01) / 2f);
                     Room levelRoom = Scene2d.Active.UserdataContext as Room;
                     if (levelRoom != null)
                     {

@@ -174,7 +174,7 @@ namespace Paris.Game.Actor
 		/// </summary>
 		protected override void GoToDeadState(bool noMatterWhat = false)
 		{
-			if (Status.DidHPOnDeath == false && Status.Stats.HPOnDeath > GameValue.Zero)
+			if (Status.DidHPOnDeath == false && Status.Stats.HPOnDeath > 0)
 			{
 				HealPlayer(Status.Stats.HPOnDeath, false);
 				Status.DidHPOnDeath = true;
@@ -232,11 +232,11 @@ namespace Paris.Game.Actor
 			{
 				// When AirLock is set, or the FSM is outside states 2 and 3, an active aim freeze
 				// allows running only if HookDisable is above zero.
-				if (Status.Stats.AirLock != GameValue.Zero || (!fsm.IsInState((byte) 2) && !fsm.IsInState((byte) 3)))
+				if (Status.Stats.AirLock != 0 || (!fsm.IsInState((byte) 2) && !fsm.IsInState((byte) 3)))
 				{
 					if (CanAimFreeze())
 					{
-						return Status.Stats.HookDisable > GameValue.Zero;
+						return Status.Stats.HookDisable > 0;
 					}
 				}
 				
@@ -248,7 +248,7 @@ namespace Paris.Game.Actor
 
 		private bool CanHook()
 		{
-			return Hook.Ready && !fsm.IsInState((byte) 12) && Status.Stats.HookDisable <= GameValue.Zero && hookPreventTimer <= 0f;
+			return Hook.Ready && !fsm.IsInState((byte) 12) && Status.Stats.HookDisable <= 0 && hookPreventTimer <= 0f;
 		}
 
 		private bool CanInteract()
@@ -313,7 +313,7 @@ namespace Paris.Game.Actor
 
 		private bool CanAimFreeze()
 		{
-			return Status.Stats.AimLock > GameValue.Zero && Controller.Aim(true);
+			return Status.Stats.AimLock > 0 && Controller.Aim(true);
 		}
 
 		private void PlayStateIdleStance(bool pressingUp, bool force)
@@ -495,7 +495,7 @@ namespace Paris.Game.Actor
 		
 		private void UpdateMotionTrail(float deltaTime)
 		{
-			if (Status != null && Status.Stats.PlayerMotionTrail != GameValue.Zero)
+			if (Status != null && Status.Stats.PlayerMotionTrail != 0)
 			{
 				motionBufferTimer -= deltaTime;
 
@@ -516,7 +516,7 @@ namespace Paris.Game.Actor
 
 		private void FadeMotionTrail(float deltaTime)
 		{
-			if (Status != null && Status.Stats.PlayerMotionTrail != GameValue.Zero)
+			if (Status != null && Status.Stats.PlayerMotionTrail != 0)
 			{
 				motionBufferTimer -= deltaTime;
 
@@ -560,7 +560,7 @@ namespace Paris.Game.Actor
 
 			// Needs a Dash effect in slot 4 and allows one dash until extraDashCount is reset,
 			// which happens on idle Init. Speed is dir.X * 350 with vertical speed zeroed.
-			if (Status.SlottedEffects[4] != null && Status.SlottedEffects[4].Stats.Dash != GameValue.Zero && Controller.Dash() && extraDashCount == 0)
+			if (Status.SlottedEffects[4] != null && Status.SlottedEffects[4].Stats.Dash != 0 && Controller.Dash() && extraDashCount == 0)
 			{
 				BodyComponent.Displacement.Speed = new Vector3(dir.X * 350f, 0f, BodyComponent.Displacement.Speed.Z);
 				BodyComponent.Displacement.MaxSpeed = new Vector3(dir.X * 350f, 0f, BodyComponent.Displacement.MaxSpeed.Z);
@@ -581,14 +581,14 @@ namespace Paris.Game.Actor
 		private void CreatePetIfActive()
 		{
 			// Each pet is spawned at most once. Slot 0 holds the angel and slot 1 the devil.
-			if (Status.Stats.PetAngel > GameValue.Zero && pets[0] == null)
+			if (Status.Stats.PetAngel > 0 && pets[0] == null)
 			{
 				pets[0] = (Pet) GameObjectPoolManager.Singleton.SpawnObject("Objects\\Pet", Position, Guid.Empty);
 				pets[0].PetType = Pet.PetTypes.Angel;
 				pets[0].Owner = this;
 			}
 
-			if (Status.Stats.PetDevil > GameValue.Zero && pets[1] == null)
+			if (Status.Stats.PetDevil > 0 && pets[1] == null)
 			{
 				pets[1] = (Pet) GameObjectPoolManager.Singleton.SpawnObject("Objects\\Pet", Position, Guid.Empty);
 				pets[1].PetType = Pet.PetTypes.Devil;
@@ -672,8 +672,8 @@ namespace Paris.Game.Actor
 			// negative loss records nothing.
 			if (prevHP > HP)
 			{
-				GameInfo.Singleton.ScoringStat[(int) ScoringSection.DamageTaken] += prevHP - HP;
-				Scene2d.Active.DmgDisplay.Add((int) DisplayItemType.PoisonDrain, (int) PlayerInfo.PlayerID, false, 1f, Position2D + DamageDisplayOffset, prevHP - HP, PlayerSettings.POISON_DAMAGE_COLOR, PlayerSettings.POISON_DAMAGE_OUTLINE);
+				GameInfo.Singleton.ScoringStat[(int) ScoringStats.DamageTaken] += prevHP - HP;
+				Scene2d.Active.DmgDisplay.Add(8, (int) PlayerInfo.PlayerID, false, 1f, Position2D + DamageDisplayOffset, prevHP - HP, PlayerSettings.POISON_DAMAGE_COLOR, PlayerSettings.POISON_DAMAGE_OUTLINE);
 			}
 
 			PersonalHUD.ApplyHurt(new Vector2(3f, 3f), 0.15f);
@@ -716,8 +716,8 @@ namespace Paris.Game.Actor
 
 			if (prevHP > HP)
 			{
-				GameInfo.Singleton.ScoringStat[(int) ScoringSection.DamageTaken] += prevHP - HP;
-				Scene2d.Active.DmgDisplay.Add((int) DisplayItemType.PoisonDrain, (int) PlayerInfo.PlayerID, false, 1f, Position2D + DamageDisplayOffset, prevHP - HP, PlayerSettings.DRAIN_DAMAGE_COLOR, PlayerSettings.DRAIN_DAMAGE_OUTLINE);
+				GameInfo.Singleton.ScoringStat[(int) ScoringStats.DamageTaken] += prevHP - HP;
+				Scene2d.Active.DmgDisplay.Add(8, (int) PlayerInfo.PlayerID, false, 1f, Position2D + DamageDisplayOffset, prevHP - HP, PlayerSettings.DRAIN_DAMAGE_COLOR, PlayerSettings.DRAIN_DAMAGE_OUTLINE);
 			}
 
 			PersonalHUD.ApplyHurt(new Vector2(3f, 3f), 0.15f);
@@ -853,7 +853,7 @@ namespace Paris.Game.Actor
 					// Can't use 'else if' here since the previous function could change the state and the current state may be OnHook if the player just respawned by pressing jump.
 					if (CanAimFreeze())
 					{
-						if (Status == null || Status.Stats.HookDisable <= GameValue.Zero)
+						if (Status == null || Status.Stats.HookDisable <= 0)
 						{
 							if (hasPlayedAimLockSound == false)
 							{
