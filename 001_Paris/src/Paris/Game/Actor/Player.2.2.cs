@@ -212,6 +212,7 @@ namespace Paris.Game.Actor
 
             ResetMotionTrail();
             damageOverTimeList.Clear();
+            QueueDamageOverTime();
         }
 
         public override void OnSuspendScene()

@@ -52,7 +52,7 @@ namespace Paris.Game.Actor
 				{
 					// The dust kind depends on whether a wall jump is in progress, and otherwise
 					// on whether extra jumps were already used.
-					this.SpawnDust((this.extraJumpCount <= 0 ? DustAnimList.Jump : DustAnimList.DoubleJump), true);
+					this.SpawnDust((this.extraJumpCount <= 0 ? DustAnimList.Jump : DustAnimList.Airpuff), true);
 					return;
 				}
 				this.SpawnDust(DustAnimList.Walljump, true);
@@ -596,7 +596,7 @@ namespace Paris.Game.Actor
 					Status.ApplyStats();
 					if ((int)Status.Stats.ExtraHPSubweaponUse > 0)
 					{
-						base.HealPlayer((int)Status.Stats.ExtraHPSubweaponUse, false);
+						this.HealPlayer((int)Status.Stats.ExtraHPSubweaponUse, false);
 					}
 					return true;
 				}
