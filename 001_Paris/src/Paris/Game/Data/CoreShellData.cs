@@ -3,7 +3,6 @@ using System;
 using Paris.AnimationData;
 
 using XnaAudio = Microsoft.Xna.Framework.Audio;
-using XA = Paris.Audio;
 
 namespace Paris.Game.Data
 {
