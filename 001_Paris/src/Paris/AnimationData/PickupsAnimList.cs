@@ -3,8 +3,9 @@
 namespace Paris.AnimationData
 {
 	/// <summary>
-	/// The Anims of the pickups set (2d\Animations\GameObjects\Pickups\Pickups) that the code names.
-	/// The item, perk, relic, lore and reward lists store other anims of the set by number.
+	/// The set of all Anims used by Paris.AnimationData.Pickups.
+    ///
+    /// There are 15 anims in this set.
 	/// </summary>
 	public enum PickupsAnimList
 	{
@@ -23,7 +24,7 @@ namespace Paris.AnimationData
 		TreasureCup01 = 12,
 		TutorialBoots = 13,
 		TutorialBootsUnselected = 14,
-	}
+    }
 }
 
 #pragma warning restore 1591
