@@ -5,7 +5,6 @@ using Paris.Damage;
 using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Scene;
-using Paris.Game.Actor.InGameCutscene;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Cutscenes;
 using Paris.Game.Data;
