@@ -3,8 +3,7 @@ using Microsoft.Xna.Framework;
 namespace Paris
 {
 	/// <summary>
-	/// Steps and opposites of the PathDirections. Y grows downward, as on screen: Up is (0, -1).
-	/// None gives a zero step and is its own opposite.
+	/// Steps, vectors and opposites of the PathDirections. Y grows downward; None gives zero.
 	/// </summary>
 	public static class PathDirectionsHelper
 	{
@@ -12,9 +11,12 @@ namespace Paris
 		{
 			switch (direction)
 			{
-				case PathDirections.Right: return 1;
-				case PathDirections.Left: return -1;
-				default: return 0;
+				case PathDirections.Right:
+					return 1;
+				case PathDirections.Left:
+					return -1;
+				default:
+					return 0;
 			}
 		}
 
@@ -22,9 +24,29 @@ namespace Paris
 		{
 			switch (direction)
 			{
-				case PathDirections.Down: return 1;
-				case PathDirections.Up: return -1;
-				default: return 0;
+				case PathDirections.Down:
+					return 1;
+				case PathDirections.Up:
+					return -1;
+				default:
+					return 0;
+			}
+		}
+
+		public static PathDirections GetOpposite(PathDirections direction)
+		{
+			switch (direction)
+			{
+				case PathDirections.Right:
+					return PathDirections.Left;
+				case PathDirections.Left:
+					return PathDirections.Right;
+				case PathDirections.Up:
+					return PathDirections.Down;
+				case PathDirections.Down:
+					return PathDirections.Up;
+				default:
+					return direction;
 			}
 		}
 
@@ -36,18 +58,6 @@ namespace Paris
 		public static Vector3 ToVector3(PathDirections direction)
 		{
 			return new Vector3(GetX(direction), GetY(direction), 0f);
-		}
-
-		public static PathDirections GetOpposite(PathDirections direction)
-		{
-			switch (direction)
-			{
-				case PathDirections.Right: return PathDirections.Left;
-				case PathDirections.Left: return PathDirections.Right;
-				case PathDirections.Up: return PathDirections.Down;
-				case PathDirections.Down: return PathDirections.Up;
-				default: return direction;
-			}
 		}
 	}
 }
