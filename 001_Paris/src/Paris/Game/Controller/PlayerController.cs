@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using Paris;
-using Paris.Game.Data;
 using Paris.System;
 using Paris.System.Input;
 
@@ -81,24 +80,24 @@ namespace Paris.Game.Controller
                 
                 switch(gameKey)
                 {
-                    case (int)GameKeysData.GameKeys.MenuUp: break;
-                    case (int)GameKeysData.GameKeys.MenuDown: break;
-                    case (int)GameKeysData.GameKeys.MenuLeft: break;
-                    case (int)GameKeysData.GameKeys.MenuRight: break;
-                    case (int)GameKeysData.GameKeys.Confirm: this.Confirm = key; break;
-                    case (int)GameKeysData.GameKeys.Cancel: this.Cancel = key; break;
-                    case (int)GameKeysData.GameKeys.Jump: this.Jump = key; break;
-                    case (int)GameKeysData.GameKeys.UseItem: this.UseItem = key; break;
-                    case (int)GameKeysData.GameKeys.Slowdown: this.Slowdown = key; break;
-                    case (int)GameKeysData.GameKeys.Evade: this.Evade = key; break;
-                    case (int)GameKeysData.GameKeys.AimLock: this.AimLock = key; break;
-                    case (int)GameKeysData.GameKeys.StartMenu: this.StartMenu = key; break;
-                    case (int)GameKeysData.GameKeys.SubMenu: this.SubMenu = key; break;
-                    case (int)GameKeysData.GameKeys.Interact: this.Interact = key; break;
-                    case (int)GameKeysData.GameKeys.MenuActionX: this.MenuActionX = key; break;
-                    case (int)GameKeysData.GameKeys.MenuActionY: this.MenuActionY = key; break;
-                    case (int)GameKeysData.GameKeys.FlipPageLeft: this.FlipPageLeft = key; break;
-                    case (int)GameKeysData.GameKeys.FlipPageRight: this.FlipPageRight = key; break;
+                    case GameKeys.UP: break;
+                    case GameKeys.DOWN: break;
+                    case GameKeys.LEFT: break;
+                    case GameKeys.RIGHT: break;
+                    case GameKeys.ACCEPT: this.Confirm = key; break;
+                    case GameKeys.CANCEL: this.Cancel = key; break;
+                    case GameKeys.JUMP: this.Jump = key; break;
+                    case GameKeys.USEITEM: this.UseItem = key; break;
+                    case GameKeys.VDASH: this.Slowdown = key; break;
+                    case GameKeys.DASH: this.Evade = key; break;
+                    case GameKeys.AIM: this.AimLock = key; break;
+                    case GameKeys.START: this.StartMenu = key; break;
+                    case GameKeys.SHOWSUBMENU: this.SubMenu = key; break;
+                    case GameKeys.EXTRA: this.Interact = key; break;
+                    case GameKeys.MENUACTION_X: this.MenuActionX = key; break;
+                    case GameKeys.MENUACTION_Y: this.MenuActionY = key; break;
+                    case GameKeys.FLIP_PAGE_LEFT: this.FlipPageLeft = key; break;
+                    case GameKeys.FLIP_PAGE_RIGHT: this.FlipPageRight = key; break;
                 }
             }
 
@@ -112,24 +111,24 @@ namespace Paris.Game.Controller
 
                 switch (gameKey)
                 {
-                    case (int)GameKeysData.GameKeys.MenuUp: return key;
-                    case (int)GameKeysData.GameKeys.MenuDown: return key;
-                    case (int)GameKeysData.GameKeys.MenuLeft: return key;
-                    case (int)GameKeysData.GameKeys.MenuRight: return key;
-                    case (int)GameKeysData.GameKeys.Confirm: return this.Confirm;
-                    case (int)GameKeysData.GameKeys.Cancel: return this.Cancel;
-                    case (int)GameKeysData.GameKeys.Jump: return this.Jump;
-                    case (int)GameKeysData.GameKeys.UseItem: return this.UseItem;
-                    case (int)GameKeysData.GameKeys.Slowdown: return this.Slowdown;
-                    case (int)GameKeysData.GameKeys.Evade: return this.Evade;
-                    case (int)GameKeysData.GameKeys.AimLock: return this.AimLock;
-                    case (int)GameKeysData.GameKeys.StartMenu: return this.StartMenu;
-                    case (int)GameKeysData.GameKeys.SubMenu: return this.SubMenu;
-                    case (int)GameKeysData.GameKeys.Interact: return this.Interact;
-                    case (int)GameKeysData.GameKeys.MenuActionX: return this.MenuActionX;
-                    case (int)GameKeysData.GameKeys.MenuActionY: return this.MenuActionY;
-                    case (int)GameKeysData.GameKeys.FlipPageLeft: return this.FlipPageLeft;
-                    case (int)GameKeysData.GameKeys.FlipPageRight: return this.FlipPageRight;
+                    case GameKeys.UP: return key;
+                    case GameKeys.DOWN: return key;
+                    case GameKeys.LEFT: return key;
+                    case GameKeys.RIGHT: return key;
+                    case GameKeys.ACCEPT: return this.Confirm;
+                    case GameKeys.CANCEL: return this.Cancel;
+                    case GameKeys.JUMP: return this.Jump;
+                    case GameKeys.USEITEM: return this.UseItem;
+                    case GameKeys.VDASH: return this.Slowdown;
+                    case GameKeys.DASH: return this.Evade;
+                    case GameKeys.AIM: return this.AimLock;
+                    case GameKeys.START: return this.StartMenu;
+                    case GameKeys.SHOWSUBMENU: return this.SubMenu;
+                    case GameKeys.EXTRA: return this.Interact;
+                    case GameKeys.MENUACTION_X: return this.MenuActionX;
+                    case GameKeys.MENUACTION_Y: return this.MenuActionY;
+                    case GameKeys.FLIP_PAGE_LEFT: return this.FlipPageLeft;
+                    case GameKeys.FLIP_PAGE_RIGHT: return this.FlipPageRight;
                     default: return key;
                 }
             }
