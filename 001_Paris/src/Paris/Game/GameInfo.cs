@@ -561,6 +561,7 @@ namespace Paris.Game
 
 			FirstRunOfDay = true;
 
+			SetupBountiesLeaderboard();
 			UpdateChallengeInfo();
 		}
 
@@ -613,7 +614,7 @@ namespace Paris.Game
 
 		public static void SetupChallengesLeaderboard()
 		{
-			LeaderboardManager lbManager = (LeaderboardManager)LeaderboardManagerBase.Singleton;
+			LeaderboardManagerBase lbManager = LeaderboardManagerBase.Singleton;
 			if (lbManager == null)
 				return;
 
@@ -653,6 +654,39 @@ namespace Paris.Game
 				{
 					lbManager.Add(new Leaderboard((int)info.Name, weeklyKey, info.SortMode, info.DisplayType));
 					BountyData.BOUNTIES[(int)BountyTypes.Weekly].Leaderboards[i] = lbManager.Leaderboards.Count - 1;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Registers the boards of each bounty that has them, one per LeaderboardType for the
+		/// normal runs and one for the hardcore runs, keyed by the bounty's name.
+		/// </summary>
+		public static void SetupBountiesLeaderboard()
+		{
+			LeaderboardManagerBase lbManager = LeaderboardManagerBase.Singleton;
+			if (lbManager == null)
+				return;
+
+			for (int b = 0; b < BountyData.BOUNTIES.Length; ++b)
+			{
+				BountyInfo bounty = BountyData.BOUNTIES[b];
+				if (!bounty.HasLeaderboard)
+					continue;
+
+				for (int i = 0; i < LeaderboardData.LEADERBOADS_COUNT; ++i)
+				{
+					LeaderboardData.LeaderboardInfo info = LeaderboardData.LEADERBOADS[i];
+					if (bounty.Leaderboards[i] == -1)
+					{
+						lbManager.Add(new Leaderboard((int)info.Name, string.Format("{0}_{1}", (BountyTypes)b, info.Key), info.SortMode, info.DisplayType));
+						bounty.Leaderboards[i] = lbManager.Leaderboards.Count - 1;
+					}
+					if (bounty.HardcoreLeaderboards[i] == -1)
+					{
+						lbManager.Add(new Leaderboard((int)info.Name, string.Format("{0}Hardcore_{1}", (BountyTypes)b, info.Key), info.SortMode, info.DisplayType));
+						bounty.HardcoreLeaderboards[i] = lbManager.Leaderboards.Count - 1;
+					}
 				}
 			}
 		}

@@ -1,5 +1,4 @@
 using Paris.Engine.System.Leaderboards;
-using Paris.Game.Data;
 
 namespace Paris.Game
 {
@@ -9,21 +8,9 @@ namespace Paris.Game
 	/// </summary>
 	public class Leaderboard : LeaderboardBase
 	{
-		public Leaderboard(int name, string key, LeaderboardData.SortMethod sortMode, LeaderboardBase.DisplayType displayType)
+		public Leaderboard(int name, string key, SortMode sortMode, DisplayType displayType)
+			: base(name, key, sortMode, displayType)
 		{
-			Name = name;
-			Key = key;
-			SortMode = sortMode;
-			Display = displayType;
 		}
-
-		/// <summary>
-		/// LocID of the board's title.
-		/// </summary>
-		public int Name { get; private set; }
-
-		public string Key { get; set; }
-
-		public LeaderboardData.SortMethod SortMode { get; private set; }
 	}
 }

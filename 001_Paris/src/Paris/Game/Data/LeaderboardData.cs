@@ -14,15 +14,6 @@ namespace Paris.Game.Data
             HighScore,
         }
 
-        /// <summary>
-        /// Which end of a board ranks first.
-        /// </summary>
-        public enum SortMethod
-        {
-            Ascending,
-            Descending,
-        }
-
         public class LeaderboardInfo
         {
             public LocID Name;
@@ -30,7 +21,7 @@ namespace Paris.Game.Data
             /// Suffix of the board's key; the bounty or the day gives the rest.
             /// </summary>
             public string Key;
-            public SortMethod SortMode;
+            public LeaderboardBase.SortMode SortMode;
             public LeaderboardBase.DisplayType DisplayType;
         }
 
@@ -38,8 +29,8 @@ namespace Paris.Game.Data
 
         public static readonly LeaderboardInfo[] LEADERBOADS = new LeaderboardInfo[LEADERBOADS_COUNT]
         {
-            new LeaderboardInfo { Name = LocID.mnuBestTime, Key = "BestTime", SortMode = SortMethod.Ascending, DisplayType = LeaderboardBase.DisplayType.Time },
-            new LeaderboardInfo { Name = LocID.mnuBestScore, Key = "HighScore", SortMode = SortMethod.Descending, DisplayType = LeaderboardBase.DisplayType.Score },
+            new LeaderboardInfo { Name = LocID.mnuBestTime, Key = "BestTime", SortMode = LeaderboardBase.SortMode.Ascending, DisplayType = LeaderboardBase.DisplayType.Time },
+            new LeaderboardInfo { Name = LocID.mnuBestScore, Key = "HighScore", SortMode = LeaderboardBase.SortMode.Descending, DisplayType = LeaderboardBase.DisplayType.Score },
         };
     }
 }
