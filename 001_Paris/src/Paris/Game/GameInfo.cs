@@ -138,12 +138,12 @@ namespace Paris.Game
 		{
 			// The level set follows the demo cheat on every read, so toggling it switches the
 			// tables right away.
-			get { return CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled) ? demoLevels : levels; }
+			get { return CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) ? demoLevels : levels; }
 		}
 
 		public int[] LevelTypeCount
 		{
-			get { return CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled) ? demoLevelTypeCount : levelTypeCount; }
+			get { return CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) ? demoLevelTypeCount : levelTypeCount; }
 		}
 
 		public List<PerkInfo> Perks
@@ -561,6 +561,7 @@ namespace Paris.Game
 
 			FirstRunOfDay = true;
 
+			SetupBountiesLeaderboard();
 			UpdateChallengeInfo();
 		}
 
@@ -613,7 +614,7 @@ namespace Paris.Game
 
 		public static void SetupChallengesLeaderboard()
 		{
-			LeaderboardManager lbManager = (LeaderboardManager)LeaderboardManagerBase.Singleton;
+			LeaderboardManagerBase lbManager = LeaderboardManagerBase.Singleton;
 			if (lbManager == null)
 				return;
 
@@ -653,6 +654,39 @@ namespace Paris.Game
 				{
 					lbManager.Add(new Leaderboard((int)info.Name, weeklyKey, info.SortMode, info.DisplayType));
 					BountyData.BOUNTIES[(int)BountyTypes.Weekly].Leaderboards[i] = lbManager.Leaderboards.Count - 1;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Registers the boards of each bounty that has them, one per LeaderboardType for the
+		/// normal runs and one for the hardcore runs, keyed by the bounty's name.
+		/// </summary>
+		public static void SetupBountiesLeaderboard()
+		{
+			LeaderboardManagerBase lbManager = LeaderboardManagerBase.Singleton;
+			if (lbManager == null)
+				return;
+
+			for (int b = 0; b < BountyData.BOUNTIES.Length; ++b)
+			{
+				BountyInfo bounty = BountyData.BOUNTIES[b];
+				if (!bounty.HasLeaderboard)
+					continue;
+
+				for (int i = 0; i < LeaderboardData.LEADERBOADS_COUNT; ++i)
+				{
+					LeaderboardData.LeaderboardInfo info = LeaderboardData.LEADERBOADS[i];
+					if (bounty.Leaderboards[i] == -1)
+					{
+						lbManager.Add(new Leaderboard((int)info.Name, string.Format("{0}_{1}", (BountyTypes)b, info.Key), info.SortMode, info.DisplayType));
+						bounty.Leaderboards[i] = lbManager.Leaderboards.Count - 1;
+					}
+					if (bounty.HardcoreLeaderboards[i] == -1)
+					{
+						lbManager.Add(new Leaderboard((int)info.Name, string.Format("{0}Hardcore_{1}", (BountyTypes)b, info.Key), info.SortMode, info.DisplayType));
+						bounty.HardcoreLeaderboards[i] = lbManager.Leaderboards.Count - 1;
+					}
 				}
 			}
 		}
@@ -805,14 +839,14 @@ namespace Paris.Game
 			Missions.Clear();
 			UpdateMissionPool();
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.GhostShip_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.GhostShip))
 			{
 				MissionPool.Add(new MissionInfo(MissionTypes.GhostShip, GetEnvironmentForGhostShip(BountyType)));
 				RunProgression.MissionOrder.Add(MissionPool.Count - 1);
 				RunProgression.MissionIndex = RunProgression.MissionOrder.Count - 1;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.Desert_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DesertLevel))
 			{
 				MissionPool.Add(new MissionInfo(MissionTypes.DesertLevel, EnvironmentTypes.Desert));
 				RunProgression.MissionOrder.Add(MissionPool.Count - 1);
@@ -859,7 +893,7 @@ namespace Paris.Game
 			BountyInfo bountyInfo = BountyType != BountyTypes.None ? BountyData.BOUNTIES[(int)BountyType] : null;
 			// The ghost ship replaces the whole pool. It needs 3 or more curses, 2 completed
 			// missions and a bounty that has one, and it happens at most once per run.
-			if (((CheatManager.Singleton.IsActive(CheatDeclarations.GhostShip_Enabled)
+			if (((CheatManager.Singleton.IsActive((int)GameCheats.GhostShip)
 				|| (RunProgression.CursesApplied >= 3 && !IsDailyWeekly && !RunProgression.GhostShipEncountered && MissionsCompleted >= 2 && bountyInfo != null && bountyInfo.HasGhostShip))) && !ghostShipForced)
 			{
 				MissionPool.Clear();
@@ -877,7 +911,7 @@ namespace Paris.Game
 			if (MissionsCompleted == 2 && ScoringStat[1] <= 30)
 				RunProgression.DesertRequirementsMet = true;
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.Desert_Enabled)
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DesertLevel)
 				|| (RunProgression.DesertRequirementsMet && !IsDailyWeekly && !RunProgression.DesertEncountered && MissionPool.Count > 1 && !ghostShipForced))
 			{
 				MissionPool.Add(new MissionInfo(MissionTypes.DesertLevel, EnvironmentTypes.Desert));
@@ -1016,12 +1050,12 @@ namespace Paris.Game
 				RunProgression.CurrentMissionMilestone = newMissionMilestone;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.BossChoice_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.BossStage))
 			{
 				MissionPool.Clear();
 				RunProgression.MissionOrder.Clear();
 
-				switch ((BossStageCheat)CheatManager.Singleton.GetValue(CheatDeclarations.BossChoice_Enabled))
+				switch ((BossStageCheat)CheatManager.Singleton.GetValue((int)GameCheats.BossStage))
 				{
 					case BossStageCheat.Bullseye:
 						MissionPool.Add(new MissionInfo(MissionTypes.BossBullseye, EnvironmentTypes.WoodenShip));
@@ -1322,23 +1356,23 @@ namespace Paris.Game
 					RunProgression.CursedMissionNext--;
 				}
 
-				if (MissionsCompleted < 1 || CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled) && MissionsCompleted < 2)
+				if (MissionsCompleted < 1 || CheatManager.Singleton.IsActive((int)GameCheats.DemoMode) && MissionsCompleted < 2)
 				{
-					mission.AddVariant((int)MissionVariantTypes.BridgeCards);
+					mission.AddVariant((int)MissionVariant.BridgeCards);
 				}
 
-				if (BountyType == BountyTypes.BountyA || CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+				if (BountyType == BountyTypes.BountyA || CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				{
-					mission.AddVariant((int)MissionVariantTypes.RelicMarket);
-					mission.AddVariant((int)MissionVariantTypes.LibraryRoom);
+					mission.AddVariant((int)MissionVariant.RelicShop);
+					mission.AddVariant((int)MissionVariant.Library);
 				}
 
 				if (BountyType == BountyTypes.BountyB)
-					mission.AddVariant((int)MissionVariantTypes.RichEnemies);
+					mission.AddVariant((int)MissionVariant.Rich);
 
-				if (MissionsCompleted % 2 != 0 && !CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+				if (MissionsCompleted % 2 != 0 && !CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				{
-					mission.AddVariant((int)MissionVariantTypes.LessTreasure);
+					mission.AddVariant((int)MissionVariant.LessTreasure);
 				}
 
 				mission.VariantStats.LibraryRoom.Merge(PlayerStatuses[0].Stats.MoreLibraryVariant);
@@ -1397,7 +1431,7 @@ namespace Paris.Game
 				mission.EnvironmentIcon = EnvironmentData.GHOST_SHIP_ICON;
 				mission.Cores = 0;
 
-				mission.AddVariant((int)MissionVariantTypes.GhostShip);
+				mission.AddVariant((int)MissionVariant.GhostShip);
 			}
 			else if (mission.Info.Type == MissionTypes.DesertLevel)
 			{
@@ -1474,20 +1508,20 @@ namespace Paris.Game
 				PlayerStatuses[0].HP = 200;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 			{
-				int cheatValue = CheatManager.Singleton.GetValue(CheatDeclarations.DemoBounty_Enabled);
-				switch ((DemoBountyCheat)cheatValue)
+				int cheatValue = CheatManager.Singleton.GetValue((int)GameCheats.DemoMode);
+				switch ((DemoModeSettings)cheatValue)
 				{
-					case DemoBountyCheat.MissionA_MissionC:
+					case DemoModeSettings.DemoRandomBounty:
 						if (BountyType != BountyTypes.DemoBounty)
 							ResetBounty(BountyTypes.DemoBounty);
 						break;
-					case DemoBountyCheat.MissionA:
+					case DemoModeSettings.DemoSingleMission:
 						if (BountyType != BountyTypes.DemoSingleMission)
 							ResetBounty(BountyTypes.DemoSingleMission);
 						break;
-					case DemoBountyCheat.MissionA_MissionB:
+					case DemoModeSettings.DemoTutMission:
 						if (BountyType != BountyTypes.DemoTutorialAndSingleMission)
 							ResetBounty(BountyTypes.DemoTutorialAndSingleMission);
 						break;
@@ -1588,7 +1622,7 @@ namespace Paris.Game
 					musicAlternativeRandomWeights[(byte)mission.Info.Environment] += MUSIC_ALTERNATIVE_WEIGHT_INCREMENT;
 			}
 
-			if (CheatManager.Singleton.IsActive(CheatDeclarations.DemoBounty_Enabled))
+			if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode))
 				musicUsingAlternative = false;
 
 			AudioManager.Singleton.ClearPausedMusic();
@@ -1635,7 +1669,7 @@ namespace Paris.Game
 			if (condition == GameCondition.LevelCompleted && IsDailyWeekly && MissionsCompleted >= MAX_MISSION_CHOICES)
 				condition = GameCondition.BountyDefeated;
 
-			if (condition == GameCondition.LevelCompleted && CheatManager.Singleton.IsActive(CheatDeclarations.BossChoice_Enabled))
+			if (condition == GameCondition.LevelCompleted && CheatManager.Singleton.IsActive((int)GameCheats.BossStage))
 				condition = GameCondition.BountyDefeated;
 
 			Condition = condition;
@@ -1815,14 +1849,14 @@ namespace Paris.Game
 									// last cleared index, clamped to the end of the list.
 									int normalBountyIndex = ParisMath.Clamp(save.LastBountyOrderIndex + 1, 0, Data.BountyData.BOUNTY_ORDER.Length - 1);
 
-									if (save.BountyState[normalBountyIndex] == Data.BountyLockState.Normal)
+									if (save.BountyState[normalBountyIndex] == Data.BountyLockState.Locked)
 									{
 										save.BountyState[normalBountyIndex] = Data.BountyLockState.JustUnlocked;
 										Results.BountyDefeatedForFirstTime = true;
 									}
 
 									int epicBountyIndex = Array.IndexOf(Data.BountyData.BOUNTY_ORDER, BountyTypes.Epic);
-									if (epicBountyIndex >= 0 && Data.BountyData.IsBountyUnlocked(BountyTypes.BountyC, save) && save.BountyState[epicBountyIndex] == Data.BountyLockState.Normal)
+									if (epicBountyIndex >= 0 && Data.BountyData.IsBountyUnlocked(BountyTypes.BountyC, save) && save.BountyState[epicBountyIndex] == Data.BountyLockState.Locked)
 									{
 										save.BountyState[epicBountyIndex] = Data.BountyLockState.JustUnlocked;
 									}
@@ -2005,8 +2039,8 @@ namespace Paris.Game
 		private bool musicUsingAlternative = false;
 		private float[] musicAlternativeRandomWeights = new float[(int)EnvironmentTypes.Count];
 
-		private int[] demoLevelTypeCount = new int[(int)LevelType.COUNT];
-		private int[] levelTypeCount = new int[(int)LevelType.COUNT];
+		private int[] demoLevelTypeCount = new int[(int)LevelType.Count];
+		private int[] levelTypeCount = new int[(int)LevelType.Count];
 
 		//Daily/Weekly
 		private int? dailyMission = null;
