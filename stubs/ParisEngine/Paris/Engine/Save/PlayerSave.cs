@@ -1,4 +1,5 @@
 // Engine stand-in: PlayerSave, a player's save: its slot, name, achievements and stats.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Paris.Engine.System;
@@ -8,8 +9,8 @@ namespace Paris.Engine.Save
 {
 	/// <summary>
 	/// The save a player plays on. Besides the game's own data it carries the player's name, the
-	/// state of each achievement (AchievementManager.Count of them) and the stats that
-	/// StatsManagerBase counts; WriteStats and ReadStats put the stats where a derived save wants.
+	/// state of each achievement and the stats that StatsManagerBase counts; WriteStats and
+	/// ReadStats put the stats where a derived save wants.
 	/// </summary>
 	public class PlayerSave : SaveBase
 	{
@@ -18,11 +19,11 @@ namespace Paris.Engine.Save
 		protected bool isMerged;
 
 		private Dictionary<int, float> stats = new Dictionary<int, float>();
+		private LockState[] achievementLockState = new LockState[0];
 
 		public PlayerSave(int playerIndex)
 		{
 			this.playerIndex = playerIndex;
-			AchievementLockState = new LockState[AchievementManager.Singleton.Count];
 		}
 
 		public int PlayerIndex
@@ -41,7 +42,20 @@ namespace Paris.Engine.Save
 			set { playerName = value; }
 		}
 
-		public LockState[] AchievementLockState { get; private set; }
+		/// <summary>
+		/// One state per achievement; it grows to AchievementManager.Count when that is raised.
+		/// </summary>
+		public LockState[] AchievementLockState
+		{
+			get
+			{
+				if (achievementLockState.Length < AchievementManager.Singleton.Count)
+				{
+					Array.Resize(ref achievementLockState, AchievementManager.Singleton.Count);
+				}
+				return achievementLockState;
+			}
+		}
 
 		/// <summary>
 		/// A remote player's save, received over the network rather than read from a file.
@@ -53,7 +67,7 @@ namespace Paris.Engine.Save
 		/// </summary>
 		public virtual void Reset()
 		{
-			AchievementLockState = new LockState[AchievementLockState.Length];
+			achievementLockState = new LockState[AchievementManager.Singleton.Count];
 			stats.Clear();
 		}
 
