@@ -17,60 +17,6 @@ namespace Paris.Game.Actor
 
     public partial class BossGwarlockFinal : Enemy, IObjectWithMultipleBodyComponents
     {
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to wait before doing the lean down animation.")]
-        public float IntroGwarlockLeanDownDelay { get; set; }
-
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Category("Class"), Description("Duration to take for the lean down animation.")]
-        public float IntroGwarlockLeanDownDuration { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Offset to move during the lean down.")]
-        public float IntroGwarlockLeanDownOffset { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to wait after the lean down.")]
-        public float IntroGwarlockLeanDownPostWaitDuration { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to take for the gem grab.")]
-        public float IntroGwarlockGrabGemDuration { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Offset of the hand from the gem when reaching the gem grab position.")]
-        public Vector3 IntroGwarlockGrabRightHandOffset { get; set; }
-
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to wait after doing the gem grab."), Category("Class")]
-        public float IntroGwarlockGrabGemPostWaitDuration { get; set; }
-
-        [Category("Class"), Description("Duration to take for the raise hand up."), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor)]
-        public float IntroGwarlockRaiseHandUpDuration { get; set; }
-
-        [Description("Offset to move during the raise hand up."), Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor)]
-        public float IntroGwarlockRaiseHandUpOffset { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to wait after doing the raise hand up.")]
-        public float IntroGwarlockRaiseHandUpPostWaitDuration { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to take for the drop hand down.")]
-        public float IntroGwarlockDropHandDownDuration { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Offset to move during the drop hand down.")]
-        public float IntroGwarlockDropHandDownOffset { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to take for the lift gem up.")]
-        public float IntroGwarlockLiftGemDuration { get; set; }
-
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Category("Class"), Description("Offset to move head for the lift gem up.")]
-        public float IntroGwarlockLiftGemHeadOffset { get; set; }
-
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Category("Class"), Description("Offset to move right hand for the lift gem up.")]
-        public float IntroGwarlockLiftGemRightHandOffset { get; set; }
-
-        [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to wait after smashing the gem.")]
-        public float IntroGwarlockSmashGemPostWaitDuration { get; set; }
-
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Duration to take to release."), Category("Class")]
-        public float IntroGwarlockReleaseDuration { get; set; }
-
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Category("Class"), Description("Duration to wait after the release.")]
-        public float IntroGwarlockReleasePostWaitDuration { get; set; }
-
         [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.LevelEditor), Description("Animation set used for normal gwarlock."), FilePath(@"2d\Animations\", "JSON (.json)|*.json")]
         public string NormalGwarlockAnimationSet { get; set; }
 
@@ -284,6 +230,7 @@ namespace Paris.Game.Actor
             GameObjectPoolManager.Singleton.AddPool(@"Bullets\ShamanBullet", 30);
             GameObjectPoolManager.Singleton.AddPool(@"Enemy\Boss\BossGwarlockFinalGem", 1);
             GameFX.AllocateFX(GameFX.Types.KeeperAppear, 6);
+            this.introGemSparkleEmitter.Interval = IntroGemStarInterval;
             this.introGemSparkleEmitter.Init();
         }
 

@@ -625,7 +625,7 @@ namespace Paris.Game.Actor
                     sweeperHoverDirection = !sweeperHoverDirection;
                     for (int i = 0; i < 2; i++)
                     {
-                        if (sweepers[i].State == SubAttackState.Idle)
+                        if (sweepers[i].State == SubAttackState.Inactive)
                         {
                             RigidBody bodyComponent = bodyComponents[9 + i];
                             bodyComponent.Displacement.MaxSpeed = (sweeperHoverDirection ? -1 : 1) * HOVER_SPEED * Vector3.UnitY;
@@ -637,7 +637,7 @@ namespace Paris.Game.Actor
                 }
                 for (int j = 0; j < 2; j++)
                 {
-                    if (sweepers[j].State == SubAttackState.Idle)
+                    if (sweepers[j].State == SubAttackState.Inactive)
                     {
                         RigidBody bodyComponent2 = bodyComponents[9 + j];
                         bodyComponent2.Displacement.MaxSpeed = Vector3.Zero;
