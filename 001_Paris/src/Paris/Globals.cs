@@ -140,9 +140,19 @@ namespace Paris
 		CutsceneSlowmoDisable = 43,
 		CutsceneSlowmoRestore = 44,
 		EndGameGhostGemCollected = 45,
+		BossDuringFight = 46,
+		BossDeath = 47,
+		StopBossMusic = 48,
+		FadeOutBossMusic = 49,
+		EnemyAgro = 50,
+		StopCutsceneSpeech = 51,
+		StopSlowmo = 52,
+		SetDefaultAcidLevel = 53,
+		DrainAcid = 54,
+		SetWeather = 55,
 		/// <summary>
 		/// Must stay equal to the last message plus one.
 		/// </summary>
-		Count = 46,
+		Count = 56,
 	}
 }

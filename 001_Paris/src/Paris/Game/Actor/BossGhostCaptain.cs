@@ -6,6 +6,7 @@ using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Messaging;
 using Paris.Engine.Scene;
+using Paris.AnimationData;
 using Paris.Game.Actor.InGameCutscene;
 using Paris.Game.Data;
 using Paris.System.FSM;
@@ -301,7 +302,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Begin:
-                    Animator.CurrentAnimation = (byte)CaptainAnims.Idle;
+                    Animator.CurrentAnimation = (byte)Sp_ghostboss_captainAnimList.CaptainIdle;
                     // Boss stays hidden and motionless until the level has faded to black.
                     Animator.Visible = false;
                     if (BodyComponent != null)
@@ -410,7 +411,7 @@ namespace Paris.Game.Actor
 
                             if (stateDurationTimer >= IntroFadedInDuration)
                             {
-                                fsm.ChangeState((byte)ActorStates.Idle);
+                                fsm.ChangeState((byte)CharacterStates.Normal);
                             }
 
                             break;
@@ -429,7 +430,7 @@ namespace Paris.Game.Actor
                         l.ForcedTint = null;
                     }
 
-                    SendMessageAll(MessageType.CutsceneEnd);
+                    SendMessageAll(MessageType.CutsceneStop);
                     SendMessageAll(MessageType.StopBossMusic);
 
                     break;
@@ -446,7 +447,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Begin:
-                    Animator.CurrentAnimation = (byte)CaptainAnims.Idle;
+                    Animator.CurrentAnimation = (byte)Sp_ghostboss_captainAnimList.CaptainIdle;
                     if (BodyComponent != null)
                     {
                         BodyComponent.Enabled = true;
@@ -464,14 +465,14 @@ namespace Paris.Game.Actor
                     if (BodyComponent.PlayfieldCollision.X != 0)
                     {
                         BodyComponent.Displacement.MaxSpeed = new Vector3(-BodyComponent.Displacement.MaxSpeed.X, BodyComponent.Displacement.MaxSpeed.Y, 0);
-                        Animator.CurrentAnimation = (byte)CaptainAnims.MoveEyes;
+                        Animator.CurrentAnimation = (byte)Sp_ghostboss_captainAnimList.CaptainTurn;
                     }
 
                     sineTimer += deltaTime;
 
                     // Spawn timer is paused while the eyes animation plays, so a turn never
                     // overlaps an attack.
-                    if (Animator.CurrentAnimation != (byte)CaptainAnims.MoveEyes)
+                    if (Animator.CurrentAnimation != (byte)Sp_ghostboss_captainAnimList.CaptainTurn)
                     {
                         if (stateDurationTimer >= TimeBetweenSpawn)
                         {
@@ -480,10 +481,10 @@ namespace Paris.Game.Actor
 
                         stateDurationTimer += deltaTime;
                     }
-                    else if (Animator.CurrentAnimation == (byte)CaptainAnims.MoveEyes && Animator.Finished)
+                    else if (Animator.CurrentAnimation == (byte)Sp_ghostboss_captainAnimList.CaptainTurn && Animator.Finished)
                     {
                         Animator.HorizontalFlipped = !Animator.HorizontalFlipped;
-                        Animator.CurrentAnimation = (byte)CaptainAnims.Idle;
+                        Animator.CurrentAnimation = (byte)Sp_ghostboss_captainAnimList.CaptainIdle;
                     }
                     break;
 
@@ -504,7 +505,7 @@ namespace Paris.Game.Actor
                         BodyComponent.Displacement.Enabled = false;
                     }
 
-                    Animator.CurrentAnimation = (byte)CaptainAnims.Attack;
+                    Animator.CurrentAnimation = (byte)Sp_ghostboss_captainAnimList.CaptainAttack;
                     AudioManager.Singleton.PlaySound(329, -1);
 
                     break;
@@ -529,7 +530,7 @@ namespace Paris.Game.Actor
                         // floaters always survive the cap.
                         KillExcessSpawns();                        
                         AudioManager.Singleton.PlaySound(47, -1);
-                        fsm.ChangeState((byte)ActorStates.Idle);
+                        fsm.ChangeState((byte)CharacterStates.Normal);
                     }
                     break;
                 case FSM.StateStep.End:
@@ -572,7 +573,7 @@ namespace Paris.Game.Actor
                     // First shake happens one frame after death rather than immediately.
                     shakeTimer = SHAKE_TIME;
                     siren = null;
-                    Animator.CurrentAnimation = (byte)CaptainAnims.Idle;
+                    Animator.CurrentAnimation = (byte)Sp_ghostboss_captainAnimList.CaptainIdle;
                     AudioManager.Singleton.PlaySound(60, -1);
 
                     SendMessageAll(MessageType.FadeOutBossMusic);

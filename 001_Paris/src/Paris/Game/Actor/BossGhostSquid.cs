@@ -180,7 +180,7 @@ namespace Paris.Game.Actor
                 BossGhostSquidTentacle.WaterVerticalPosition = (InitialPosition + WaveOffset).Y + rippleGenerator.SplashSpawnOffset.Y;
             }
 
-            fsm.ChangeState((byte)DamageableObjectStates.Idle);
+            fsm.ChangeState((byte)CharacterStates.Normal);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace Paris.Game.Actor
             
             // Wandering runs only during combat states. Idle, Intro and Dead control Position
             // themselves, through the emerge ease and the death shake.
-            if (fsm.CurrentState != (byte)DamageableObjectStates.Idle && fsm.CurrentState != (byte)SquidStates.Intro && fsm.CurrentState != (byte)DamageableObjectStates.Dead)
+            if (fsm.CurrentState != (byte)CharacterStates.Normal && fsm.CurrentState != (byte)SquidStates.Intro && fsm.CurrentState != (byte)CharacterStates.Dead)
             {
                 // The target follows a Lissajous path around InitialPosition, with X =
                 // A.x*cos(fx*t) and Y = A.y*sin(fy*t). With the defaults (pi/4, pi/8), X repeats
@@ -367,8 +367,8 @@ namespace Paris.Game.Actor
                     introState = IntroStates.Bubble;
                     stateDurationTimer = 0f;
                     fxTimer = BUBBLE_WAIT_DURATION;
-                    SendMessageAll((short)GenericActorMessages.EnterCutscene, new CutsceneStartMessageInfo(20));
-                    AudioManager.Singleton.PlaySound((int)Sounds.SE_FriendlyFire_WaterRise);
+                    SendMessageAll((short)MessageType.CutsceneStart, new CutsceneStartMessageInfo(20));
+                    AudioManager.Singleton.PlaySound((int)SndID.GhostSquidIntro);
                     break;
                 case FSM.StateStep.Execute:
                     switch (introState)
@@ -386,7 +386,7 @@ namespace Paris.Game.Actor
                                 fxTimer = SPLASH_WAIT_DURATION;
                                 stateDurationTimer = 0f;
                                 introState = IntroStates.EmergingFromWater;
-                                AudioManager.Singleton.PlaySound((int)Sounds.Se_Boss_Emergingfromthewater_Diverge_new);
+                                AudioManager.Singleton.PlaySound((int)SndID.GhostSquidSplashAfterAttack);
                             }
                             break;
                         case IntroStates.EmergingFromWater:
@@ -457,8 +457,8 @@ namespace Paris.Game.Actor
                     }
                     break;
                 case FSM.StateStep.Exit:
-                    SendMessageAll((short)GenericActorMessages.ExitCutscene, null);
-                    SendMessageAll((short)GenericActorMessages.StartWindowFight, null);
+                    SendMessageAll((short)MessageType.CutsceneStop, null);
+                    SendMessageAll((short)MessageType.BossDuringFight, null);
                     break;
             }
         }
@@ -569,8 +569,8 @@ namespace Paris.Game.Actor
                     // every frame.
                     fxTimer = SHAKE_TIME;
                     siren = null;
-                    SendMessageAll((short)GenericActorMessages.BossDefeated, null);
-                    AudioManager.Singleton.PlaySound((int)Sounds.Se_boss_ghostsquid_dead);
+                    SendMessageAll((short)MessageType.BossDeath, null);
+                    AudioManager.Singleton.PlaySound((int)SndID.GhostCaptain_FinalHit);
                     break;
                 case FSM.StateStep.Execute:
                     switch (deadState)
@@ -655,7 +655,7 @@ namespace Paris.Game.Actor
         }
 
         /// <summary>
-        /// The values start at 5 so they do not collide with the DamageableObjectStates ids used by
+        /// The values start at 5 so they do not collide with the CharacterStates ids used by
         /// the same FSM.
         /// </summary>
         enum SquidStates
@@ -680,6 +680,20 @@ namespace Paris.Game.Actor
             Shake,
             GhostSiren,
             Dead
+        }
+
+        /// <summary>
+        /// Animations of the helmet bubble particle, laid out like the other bubble particles: the
+        /// bubble, then its death, then its blurred background.
+        /// </summary>
+        enum FXAnimationIndex
+        {
+            MiniBubbleHelmetOne = 6,
+            BubbleDeathHelmetOne = 7,
+            BubbleBlurHelmetOne = 8,
+            BigBubbleHelmetOne = 12,
+            BigBubbleDeathHelmetOne = 13,
+            BigBubbleBlurHelmetOne = 14,
         }
         #endregion
 

@@ -140,7 +140,7 @@ namespace Paris.Game.Actor
             if (!IsPlayingIntro)
             {
                 UpdateBodyTints(deltaTime);
-                if (!fsm.IsInState((byte)State.EyeExplode))
+                if (!fsm.IsInState((byte)BossGwarlockFinalStates.AngryShot))
                 {
                     UpdateHeadMovement(deltaTime);
                     UpdateInactiveSweeperMovement(deltaTime);
@@ -164,12 +164,12 @@ namespace Paris.Game.Actor
                 // A Summon is started once per eye lost, one at a time: the counter drops by one
                 // per trigger and waits while Summon is active. Losing the last eye skips Summon
                 // because the boss dies instead.
-                if (lastAliveEyeCount > aliveEyeCount && !fsm.IsInState((byte)State.Summon))
+                if (lastAliveEyeCount > aliveEyeCount && !fsm.IsInState((byte)BossGwarlockFinalStates.AngryShot))
                 {
                     lastAliveEyeCount--;
                     if (aliveEyeCount > 0)
                     {
-                        fsm.ChangeState((byte)State.Summon);
+                        fsm.ChangeState((byte)BossGwarlockFinalStates.AngryShot);
                     }
                 }
             }
@@ -317,7 +317,7 @@ namespace Paris.Game.Actor
                     eyes[1].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningLeft, true);
                     eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningLeft, true);
                     eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningLeft, true);
-                    fsm.ChangeState((byte)State.PrepareSkill);
+                    fsm.ChangeState((byte)BossGwarlockFinalStates.Crusher);
                     return;
                 case AttackPatternType.CrusherRight:
                     for (int k = 0; k < 6; k++)
@@ -332,7 +332,7 @@ namespace Paris.Game.Actor
                     eyes[1].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningRight, true);
                     eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningRight, true);
                     eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningRight, true);
-                    fsm.ChangeState((byte)State.PrepareSkill);
+                    fsm.ChangeState((byte)BossGwarlockFinalStates.Crusher);
                     return;
                 case AttackPatternType.CrusherLeftThenRight:
                     {
@@ -360,7 +360,7 @@ namespace Paris.Game.Actor
                         eyes[1].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningLeftThenRight, true);
                         eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningLeftThenRight, true);
                         eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningLeftThenRight, true);
-                        fsm.ChangeState((byte)State.PrepareSkill);
+                        fsm.ChangeState((byte)BossGwarlockFinalStates.Crusher);
                         return;
                     }
                 case AttackPatternType.CrusherRightThenLeft:
@@ -388,7 +388,7 @@ namespace Paris.Game.Actor
                         eyes[1].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningRightThenLeft, true);
                         eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningRightThenLeft, true);
                         eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningRightThenLeft, true);
-                        fsm.ChangeState((byte)State.PrepareSkill);
+                        fsm.ChangeState((byte)BossGwarlockFinalStates.Crusher);
                         return;
                     }
                 case AttackPatternType.CrusherOutward:
@@ -425,7 +425,7 @@ namespace Paris.Game.Actor
                         eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningTentacleCenter, true);
                         eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningTentacleCenter, true);
                         animators[2].CurrentAnimation = 46;
-                        fsm.ChangeState((byte)State.PrepareSkill);
+                        fsm.ChangeState((byte)BossGwarlockFinalStates.Crusher);
                         return;
                     }
                 case AttackPatternType.SweeperFloor:
@@ -449,7 +449,7 @@ namespace Paris.Game.Actor
                         eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningDown, true);
                         eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningDown, true);
                         animators[2].CurrentAnimation = 45;
-                        fsm.ChangeState((byte)State.PrepareSweeper);
+                        fsm.ChangeState((byte)BossGwarlockFinalStates.Sweeper);
                         return;
                     }
                 case AttackPatternType.SweeperCeiling:
@@ -472,7 +472,7 @@ namespace Paris.Game.Actor
                         eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningUp, true);
                         eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.WarningUp, true);
                         animators[2].CurrentAnimation = 45;
-                        fsm.ChangeState((byte)State.PrepareSweeper);
+                        fsm.ChangeState((byte)BossGwarlockFinalStates.Sweeper);
                         return;
                     }
                 case AttackPatternType.GemShotA:
@@ -480,14 +480,14 @@ namespace Paris.Game.Actor
                     eyes[1].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.Closed, true);
                     eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.Closed, true);
                     eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.Closed, true);
-                    fsm.ChangeState((byte)State.PrepareGemShot);
+                    fsm.ChangeState((byte)BossGwarlockFinalStates.GemShot);
                     return;
                 case AttackPatternType.GemShotB:
                     eyes[0].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.Closed, true);
                     eyes[1].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.Closed, true);
                     eyes[2].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.Closed, true);
                     eyes[3].SwitchEyeScript(BossGwarlockFinalEye.EyeScriptTypes.Closed, true);
-                    fsm.ChangeState((byte)State.PrepareGemShot);
+                    fsm.ChangeState((byte)BossGwarlockFinalStates.GemShot);
                     return;
                 default:
                     return;
@@ -550,7 +550,7 @@ namespace Paris.Game.Actor
                 // second.
                 if (i == 0 || i == 2 || i == 1)
                 {
-                    if (!fsm.IsInState((byte)State.PrepareSkill))
+                    if (!fsm.IsInState((byte)BossGwarlockFinalStates.Crusher))
                     {
                         bodyBackgroundTints[i] -= deltaTime * 1.5f;
                     }
@@ -563,7 +563,7 @@ namespace Paris.Game.Actor
                 // fade back in otherwise; all tints stay clamped to 0..1.
                 if (i >= 9 && i < BODY_COUNT)
                 {
-                    if (sweepers[i - 9].DamageActive || fsm.IsInState((byte)State.EyeExplode))
+                    if (sweepers[i - 9].DamageActive || fsm.IsInState((byte)BossGwarlockFinalStates.AngryShot))
                     {
                         bodyBackgroundTints[i] -= deltaTime * 1.5f;
                     }

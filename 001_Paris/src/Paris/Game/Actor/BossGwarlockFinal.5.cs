@@ -14,6 +14,7 @@ using Paris.Engine.Graphics.Playfield;
 using Paris.Game.Effects;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Actor.Projectiles;
+using Paris.AnimationData;
 
 
 namespace Paris.Game.Actor
@@ -51,7 +52,7 @@ namespace Paris.Game.Actor
 					// exactly once, on the tick that crosses it, however large deltaTime is.
 					if (oldIntroTimer < IntroGwarlockLeanDownDelay && this.introTimer >= IntroGwarlockLeanDownDelay)
 					{
-						AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_SNORKLING, -1);
+						AudioManager.Singleton.PlaySound((int)SndID.MegwarlockMvtGrabbedCloserLook, -1);
 					}
 
 					float leanDownRatio = ParisMath.Clamp((this.introTimer - IntroGwarlockLeanDownDelay)/IntroGwarlockLeanDownDuration, 0, 1.0f);
@@ -85,9 +86,9 @@ namespace Paris.Game.Actor
 					// current loop finishes before the raise starts instead of cutting it
 					// mid-cycle. The inequality check keeps the animation from being re-set, and
 					// so restarted, on later ticks.
-					if (this.introTimer >= IntroGwarlockLeanDownDelay + IntroGwarlockLeanDownDuration + IntroGwarlockLeanDownPostWaitDuration/2 && animators[2].HasJustChangedFrame && animators[2].CurrentFrameID == 0 && animators[2].CurrentAnimation != ANIMATOR_STATE_INTRO_RAISE_HAND_UP)
+					if (this.introTimer >= IntroGwarlockLeanDownDelay + IntroGwarlockLeanDownDuration + IntroGwarlockLeanDownPostWaitDuration/2 && animators[2].HasJustChangedFrame && animators[2].CurrentFrameID == 0 && animators[2].CurrentAnimation != (int)Sp_boss_gwarlockfinalAnimList.GwarlockmouthnormalIdle)
 					{
-						animators[2].CurrentAnimation = ANIMATOR_STATE_INTRO_RAISE_HAND_UP;
+						animators[2].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockmouthnormalIdle;
 					}
 					
 					// Both ratios must be saturated, so the crusher offset has settled at its
@@ -95,7 +96,7 @@ namespace Paris.Game.Actor
 					// exact positions.
 					if (leanDownRatio >= 1 && endRatio >= 1 && this.introTimer >= IntroGwarlockLeanDownDelay + IntroGwarlockLeanDownDuration + IntroGwarlockLeanDownPostWaitDuration)
 					{
-						animators[2].CurrentAnimation = ANIMATOR_STATE_INTRO_RAISE_HAND_UP;
+						animators[2].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockmouthnormalIdle;
 						this.introHoverTimer = 0;
 						// The next state is chosen by casting BODY_COUNT to the state id, not a
 						// named intro state. Changing BODY_COUNT also changes which state follows
@@ -118,7 +119,7 @@ namespace Paris.Game.Actor
 			{
 				case FSM.StateStep.Init:
 					this.introTimer = 0;
-					AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_CALLOUT, -1);
+					AudioManager.Singleton.PlaySound((int)SndID.MegwarlockGrowl, -1);
 				break;
 
 
@@ -161,17 +162,17 @@ namespace Paris.Game.Actor
 					if (grabRatio >= 1)
 					{
 						introGemAnimator.Visible = false;
-						if (animators[10].CurrentAnimation != ANIMATOR_STATE_INTRO_GW_GRAB)
+						if (animators[10].CurrentAnimation != (int)Sp_boss_gwarlockfinalAnimList.GwarlockhandFist)
 						{
-							animators[10].CurrentAnimation = ANIMATOR_STATE_INTRO_GW_GRAB;
-							AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_GRAB_GEM, -1);
-							AudioManager.Singleton.StopSound(SOUND_GWARLOCK_GEM_SPARKLES);
+							animators[10].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockhandFist;
+							AudioManager.Singleton.PlaySound((int)SndID.MegwarlockGrabGem, -1);
+							AudioManager.Singleton.StopSound((int)SndID.MegwarlockGemFalling);
 						}
 					}
 
 					if (this.introTimer >= IntroGwarlockGrabGemDuration + IntroGwarlockGrabGemPostWaitDuration && endRatio >= 1)
 					{
-						this.fsm.ChangeState((byte)INTRO_STATE_RAISE_HAND_UP);
+						this.fsm.ChangeState((byte)BossGwarlockFinalStates.IntroRaiseHandUp);
 					}
 				break;
 			}
@@ -188,7 +189,7 @@ namespace Paris.Game.Actor
 			switch (stateStep)
 			{
 				case FSM.StateStep.Init:
-					AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_HAND_UP, -1);
+					AudioManager.Singleton.PlaySound((int)SndID.Megwarlock1stHandMvt, -1);
 					this.introTimer = 0;
 				break;
 
@@ -214,7 +215,7 @@ namespace Paris.Game.Actor
 
 					if (this.introTimer >= IntroGwarlockRaiseHandUpDuration + IntroGwarlockRaiseHandUpPostWaitDuration && endRatio >= 1)
 					{
-						this.fsm.ChangeState((byte)INTRO_STATE_DROP_HAND_DOWN);
+						this.fsm.ChangeState((byte)BossGwarlockFinalStates.IntroDropHandDown);
 					}
 				break;
 			}
@@ -231,7 +232,7 @@ namespace Paris.Game.Actor
 			switch (stateStep)
 			{
 				case FSM.StateStep.Init:
-					AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_HAND_DOWN, -1);
+					AudioManager.Singleton.PlaySound((int)SndID.Megwarlock2stHandMvt, -1);
 					this.introTimer = 0;
 				break;
 
@@ -251,7 +252,7 @@ namespace Paris.Game.Actor
 
 					if (this.introTimer >= IntroGwarlockDropHandDownDuration)
 					{
-						this.fsm.ChangeState((byte)INTRO_STATE_LIFT_GEM);
+						this.fsm.ChangeState((byte)BossGwarlockFinalStates.IntroLiftGem);
 					}
 				break;
 			}
@@ -289,7 +290,7 @@ namespace Paris.Game.Actor
 					bodyComponents[10].Position = (InitialPosition + IntroGemEndOffset + IntroGwarlockGrabRightHandOffset - Vector3.UnitY * IntroGwarlockRaiseHandUpOffset + Vector3.UnitY * IntroGwarlockDropHandDownOffset + liftGemRatio * -Vector3.UnitY * (IntroGwarlockLiftGemRightHandOffset + IntroGwarlockAdditionalSmasherOffset));
 					if (this.introTimer >= IntroGwarlockLiftGemDuration)
 					{
-						this.fsm.ChangeState((byte)INTRO_STATE_SMASH_GEM);
+						this.fsm.ChangeState((byte)BossGwarlockFinalStates.IntroSmashGem);
 					}
 				break;
 			}
@@ -309,7 +310,7 @@ namespace Paris.Game.Actor
 					this.introTimer = 0;
 					introBounceTimer = 0;
 					introFacePalmed = false;
-					this.animators[10].CurrentAnimation = ANIMATOR_STATE_INTRO_GW_SMASH;
+					this.animators[10].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockhandFacepalm;
 				break;
 
 
@@ -339,15 +340,15 @@ namespace Paris.Game.Actor
 							eyes[i].Animator.Visible = true;
 						}
 						animators[1].Visible = true;
-						AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_SMASH_GEM, -1);
+						AudioManager.Singleton.PlaySound((int)SndID.MegwarlockSlapFace, -1);
 						// This stops sound 172, the one DeathStateDeathStart plays.
 						AudioManager.Singleton.StopSound(172);
-						AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_LAUGH, -1);
+						AudioManager.Singleton.PlaySound((int)SndID.MegwarlockLaugh, -1);
 						Scene2d.Active.ApplyPlayfieldFlash(Playfield.FlashLayers.Background, Color.White, Color.White, 0, IntroGemShardFlashDuration, 2);
 						Vector3 pos =  this.bodyComponents[10].Position;
 						ParticlePattern smashEffect = GameObjectPoolManager.Singleton.SpawnObject(GEM_SMASH_EFFECT, pos, true, true) as ParticlePattern;
 						smashEffect.SetPriorityOverride(PrioritySettings.GetRenderPriority(PrioritySettings.Priority.BackgroundDetail7));
-						this.SendMessageAll(PlatformsMessageType.SUMMON, new PlatformsSummonMessageInfo{Origin = pos, Duration = IntroGemShardFlashDuration});
+						this.SendMessageAll(MessageType.PlatformsSummon, new PlatformsSummonMessageInfo{Origin = pos, Duration = IntroGemShardFlashDuration});
 					}
 					
 					if (this.introFacePalmed)
@@ -357,8 +358,8 @@ namespace Paris.Game.Actor
 						// the bounce ramp has finished.
 						if (this.introTimer >= IntroGwarlockSmashGemPostWaitDuration && smashGemRatio >= 1)
 						{
-							animators[10].CurrentAnimation = ANIMATOR_STATE_INTRO_GW_RELEASE;
-							this.fsm.ChangeState((byte)INTRO_STATE_RELEASE);
+							animators[10].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockhandIdle;
+							this.fsm.ChangeState((byte)BossGwarlockFinalStates.IntroRelease);
 						}
 					}
 				break;
@@ -410,7 +411,7 @@ namespace Paris.Game.Actor
 						isReadyForBattle = true;
 						for (int i = 0; i < sweepers.Count; i++)
 						{
-							this.bodyBackgroundTints[9 + i] = ParisMath.Clamp(this.bodyBackgroundTints[9 + i] + deltaTime * SWEEPER_TINT_SWITCH_SPEED, 0, 1);
+							this.bodyBackgroundTints[9 + i] = ParisMath.Clamp(this.bodyBackgroundTints[9 + i] + deltaTime * BACKGROUND_TINT_FADE_IN_SPEED, 0, 1);
 							if (bodyBackgroundTints[9 + i] > 0.5f)
 							{
 								this.sweepers[i].State = SubAttackState.Inactive;
@@ -422,15 +423,15 @@ namespace Paris.Game.Actor
 					// post-wait.
 					if (this.introTimer >= IntroGwarlockReleaseDuration + IntroGwarlockReleasePostWaitDuration/2 && oldIntroTime < IntroGwarlockReleaseDuration + IntroGwarlockReleasePostWaitDuration/2)
 					{
-						this.SendMessageAll(PlatformsMessageType.RETRACT, null);
+						this.SendMessageAll(MessageType.BossPlatformHide, null);
 					}
 
 					if (this.introTimer >= IntroGwarlockReleaseDuration + IntroGwarlockReleasePostWaitDuration)
 					{
-						this.SendMessageAll(CutsceneMessageType.END, null);
-						this.SendMessageAll(CutsceneMessageType.SET_CAMERA_OVERRIDE_TARGET, new CutsceneCameraOverrideTargetMessageInfo{Target = this.cameraHint, CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET, OverrideDuration = IntroCameraTrackDuration});
-						this.SendMessageAll(CutsceneMessageType.SET_CAMERA_MOVEMENT_SETTINGS, new CutsceneCameraSetMovementSettingsMessageInfo{MinSpeed = CutsceneCamera.CUTSCENE_MIN_SPEED_X, MaxSpeed = CutsceneCamera.CUTSCENE_MAX_SPEED_X, Accel = CutsceneCamera.CUTSCENE_ACCEL_X});
-						this.SendMessageAll(PlatformsMessageType.UNLOCK, null);
+						this.SendMessageAll(MessageType.CutsceneStop, null);
+						this.SendMessageAll(MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo{Target = this.cameraHint, CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET, OverrideDuration = IntroCameraTrackDuration});
+						this.SendMessageAll(MessageType.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo{MinSpeed = GameCamera2d.CUTSCENE_MIN_SPEED_X, MaxSpeed = GameCamera2d.CUTSCENE_MAX_SPEED_X, Accel = GameCamera2d.CUTSCENE_ACCEL_X});
+						this.SendMessageAll(MessageType.PlatformsStartMoving, null);
 						// Null entries in the player list are skipped, since slots may be empty.
 						List<Player> players = ((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players;
 						foreach (Player player in players)
@@ -469,12 +470,12 @@ namespace Paris.Game.Actor
 				case FSM.StateStep.Init:
 					this.deathFinished = false;
 					this.UpdatePriority();
-					this.SendMessageAll(CutsceneMessageType.START, new CutsceneStartMessageInfo(120));
-					this.cameraHint = GameObjectPoolManager.Singleton.SpawnObject(INTRO_CAMERA_HINT_NAME, this.InitialPosition + IntroCameraHintOffset, true, true);
-					this.SendMessageAll(CutsceneMessageType.SET_CAMERA_OVERRIDE_TARGET, new CutsceneCameraOverrideTargetMessageInfo{Target = this.cameraHint, CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET, OverrideDuration = 60});
-					this.SendMessageAll(CutsceneMessageType.SET_CAMERA_MOVEMENT_SETTINGS, new CutsceneCameraSetMovementSettingsMessageInfo{MinSpeed = CutsceneCamera.CUTSCENE_MIN_SPEED_X, MaxSpeed = CutsceneCamera.CUTSCENE_MAX_SPEED_X, Accel = CutsceneCamera.CUTSCENE_ACCEL_X});
+					this.SendMessageAll(MessageType.CutsceneStart, new CutsceneStartMessageInfo(120));
+					this.cameraHint = GameObjectPoolManager.Singleton.SpawnObject(InGameCutscene.InGameCutsceneSettings.CAMERA_HINT_TEMPLATE, this.InitialPosition + IntroCameraHintOffset, true, true);
+					this.SendMessageAll(MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo{Target = this.cameraHint, CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET, OverrideDuration = 60});
+					this.SendMessageAll(MessageType.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo{MinSpeed = GameCamera2d.CUTSCENE_MIN_SPEED_X, MaxSpeed = GameCamera2d.CUTSCENE_MAX_SPEED_X, Accel = GameCamera2d.CUTSCENE_ACCEL_X});
 					
-					this.SendMessageAll(PlatformsMessageType.DESTROY, new PlatformsDestroyMessageInfo{Duration = 0.8f});
+					this.SendMessageAll(MessageType.PlatformsDestroy, new PlatformsDestroyMessageInfo{Duration = 0.8f});
 
 
 					Scene2d scene = Scene2d.Active;
@@ -508,7 +509,7 @@ namespace Paris.Game.Actor
 					for (int i = 0; i < sweepers.Count; i++)
 					{
 						sweepers[i].DamageActive = false;
-						this.animators[9 + i].CurrentAnimation = ANIMATOR_STATE_INTRO_GW_RELEASE;
+						this.animators[9 + i].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockhandIdle;
 					}
 
 					for (int i = 0; i < crushers.Count; i++)
@@ -523,8 +524,8 @@ namespace Paris.Game.Actor
 
 					this.StopZoneDamage();
 					
-					animators[1].CurrentAnimation = ANIMATOR_STATE_OPEN_MOUTH;
-					animators[2].CurrentAnimation = ANIMATOR_STATE_DEATH_CRY_START;
+					animators[1].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GemBeamLoop;
+					animators[2].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockmouthDying;
 					this.headShaking = false;
 					PlayerSpawner playerSpawner = (PlayerSpawner)Scene2d.Active.PlayerSpawner;
 					Player player = null;
@@ -544,7 +545,7 @@ namespace Paris.Game.Actor
 						// A ghost keeper shows if the cheat is off and the player's save has the
 						// reward active. With the cheat on, its value minus one gives how many are
 						// forced visible. For example, a value of 3 unlocks indices 0 and 1.
-						if ((!CheatManager.Singleton.IsActive(CheatType.ShowGhostKeepers) && player != null && player.CurrentSave != null && player.CurrentSave.RewardState[(int)GHOST_KEEPER_REQUIREMENT[i]] == RewardLockState.UnlockedActive) || CheatManager.Singleton.GetValue(CheatType.ShowGhostKeepers) - 1 > i)
+						if ((!CheatManager.Singleton.IsActive((int)GameCheats.GhostKeeperCollectedCheat) && player != null && player.CurrentSave != null && player.CurrentSave.RewardState[(int)GHOST_KEEPER_REQUIREMENT[i]] == RewardLockState.UnlockedActive) || CheatManager.Singleton.GetValue((int)GameCheats.GhostKeeperCollectedCheat) - 1 > i)
 						{
 							this.deathGhostKeeperUnlocked[i] = true;
 						}
@@ -555,14 +556,14 @@ namespace Paris.Game.Actor
 					
 					if (this.deathGoodEnding)
 					{
-						AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_REVIVE, -1);
+						AudioManager.Singleton.PlaySound((int)SndID.MegwarlockAmbianceMystic02, -1);
 					}
 					else
 					{
-						AudioManager.Singleton.PlaySound(SOUND_GWARLOCK_DIE, -1);
+						AudioManager.Singleton.PlaySound((int)SndID.MegwarlockEndDeathRoar, -1);
 					}
 
-					this.deathFSM.ChangeState((byte)DEATH_STATE_START);
+					this.deathFSM.ChangeState((byte)DeathStates.DeathStart);
 				break;
 
 
@@ -648,16 +649,16 @@ namespace Paris.Game.Actor
 					HandleDeathHandShake(deltaTime);
 					
 					// The blend to the death pose always takes 1 s, separately from
-					// DEATH_START_STATE_DURATION.
+					// DEATH_START_STATE_PAUSE_DURATION.
 					float transitionRatio = ParisMath.Clamp(deathTimer/1.0f, 0, 1);
 					for (int i = 0; i < sweepers.Count; i++)
 					{
 						this.bodyComponents[9 + i].Position = (1 - transitionRatio) * this.sweepers[i].PathStartPosition + transitionRatio * (this.InitialPosition + SWEEPER_OFFSETS[i] + DEATH_START_STATE_SWEEPER_EXTRA_OFFSET);
 					}
 
-					if (deathTimer >= DEATH_START_STATE_DURATION)
+					if (deathTimer >= DEATH_START_STATE_PAUSE_DURATION)
 					{
-						this.deathFSM.ChangeState((byte)DEATH_STATE_CRY);
+						this.deathFSM.ChangeState((byte)DeathStates.DeathKeeperSummon);
 					}
 				break;
 			}

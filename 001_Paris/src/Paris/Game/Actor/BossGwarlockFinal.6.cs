@@ -16,6 +16,7 @@ using Paris.System.FSM;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.Game.Menu;
+using Paris.AnimationData;
 
 namespace Paris.Game.Actor
 {
@@ -35,7 +36,7 @@ namespace Paris.Game.Actor
                         {
                             // Always shown
                             currKeeper.Visible = true;
-                            currKeeper.CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalNormalKeeperIntro;
+                            currKeeper.CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.SirenIdle;
                             // Starting frame 3*i, wrapped by the frame count, staggers the loops
                             // so the keepers don't animate in lockstep.
                             currKeeper.CurrentFrameID = (((3 * i) % currKeeper.CurrentAnimationFrameCount)); 
@@ -47,7 +48,7 @@ namespace Paris.Game.Actor
                             // A ghost slot that is not unlocked still gets the locked animation,
                             // but its visibility follows the unlock flag.
                             currKeeper.CurrentAnimation = ((deathGhostKeeperUnlocked[i - 3]) ? 
-                                ((int)SpriteIndex.BossGwarlockFinalGhostKeeperIntro) : ((int)SpriteIndex.BossGwarlockFinalGhostKeeperLocked));
+                                ((int)Sp_boss_gwarlockfinalAnimList.GhostsirenIdle) : ((int)Sp_boss_gwarlockfinalAnimList.GhostsirenAsleep));
                             currKeeper.CurrentFrameID = ((3 * i) % currKeeper.CurrentAnimationFrameCount);
                         }
                         // Keepers begin 480 units further out along their own offset direction.
@@ -105,7 +106,7 @@ namespace Paris.Game.Actor
                     if (deathTimer >= 2.1f    // More after fade (0.9s + 1.2s)
                         && uncollectedKeeperMasterOpacity >= 1f)
                     {
-                        deathFSM.ChangeState((byte)FSM_STATE_BADEND.BAD_DEATH_KEEPER_COOLDOWN);
+                        deathFSM.ChangeState((byte)DeathStates.DeathKeeperIdle);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -127,7 +128,7 @@ namespace Paris.Game.Actor
                     HandleDeathHandShake(deltaTime);
                     if (deathTimer >= 2f)
                     {
-                        deathFSM.ChangeState((byte)FSM_STATE_BADEND.BAD_DEATH_KEEPER_RUSH);
+                        deathFSM.ChangeState((byte)DeathStates.DeathKeeperRush);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -177,15 +178,15 @@ namespace Paris.Game.Actor
                                 // Animate
                                 if (i < 3)
                                 {
-                                    keeperAnimators[i].CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalNormalKeeperFinale;
+                                    keeperAnimators[i].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.SirenRush;
                                 }
                                 else
                                 {
-                                    keeperAnimators[i].CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalGhostKeeperFinale;
+                                    keeperAnimators[i].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GhostsirenRush;
                                 }
-                                if (!AudioManager.Singleton.IsSoundPlaying(SFX.BG_FINAL_KEEPERS_FINALE_LAUNCH_LOOP_ATTACKING))
+                                if (!AudioManager.Singleton.IsSoundPlaying((int)SndID.MegwarlockEndKeepersSpinning))
                                 {
-                                    AudioManager.Singleton.PlaySound(SFX.BG_FINAL_KEEPERS_FINALE_LAUNCH_LOOP_ATTACKING);
+                                    AudioManager.Singleton.PlaySound((int)SndID.MegwarlockEndKeepersSpinning);
                                 }
                             }
                             // The rush target has +FLING and the wind-up term has -FLING. By 1.3s
@@ -212,11 +213,11 @@ namespace Paris.Game.Actor
                         {
                             if (deathGoodEnding)
                             {
-                                deathFSM.ChangeState((byte)FSM_STATE_GOODEND.GOOD_DEATH_GEM_FALLING);
+                                deathFSM.ChangeState((byte)DeathStates.GoodDeathFalling);
                             }
                             else
                             {
-                                deathFSM.ChangeState((byte)FSM_STATE_BADEND.BAD_DEATH_KEEPER_BOUNCE);
+                                deathFSM.ChangeState((byte)DeathStates.BadDeathKeeperBounce);
                             }
                         }
                     }
@@ -235,19 +236,19 @@ namespace Paris.Game.Actor
                     deathTimer = 0f;
                     // animators[1] is the gem shell, which is switched to its break animation as
                     // the keepers hit.
-                    animators[1].CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalEndingNormalShellBreak;
-                    AudioManager.Singleton.PlaySound(SFX.BG_FINAL_GEM_MOVE_ON_KEEPER_ATTACK);
+                    animators[1].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockgemCracked;
+                    AudioManager.Singleton.PlaySound((int)SndID.MegwarlockEndCrackGem);
 
                     for (int i = 0; i < 6; ++i)
                     {
                         // Animate
                         if (i < 3)
                         {
-                            keeperAnimators[i].CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalNormalKeeperBounceBigHit;
+                            keeperAnimators[i].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.SirenBounce;
                         }
                         else if (deathGhostKeeperUnlocked[i - 3])
                         {
-                            keeperAnimators[i].CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalGhostKeeperBounceBigHit;
+                            keeperAnimators[i].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GhostsirenBounce;
                         }
                     }
                     break;
@@ -282,18 +283,18 @@ namespace Paris.Game.Actor
                             // Animate
                             if (i < 3)
                             {
-                                keeperAnimators[i].CurrentAnimation =  (int)SpriteIndex.BossGwarlockFinalNormalKeeperIntro;
+                                keeperAnimators[i].CurrentAnimation =  (int)Sp_boss_gwarlockfinalAnimList.SirenIdle;
                             }
                             else if (deathGhostKeeperUnlocked[i - 3])
                             {
-                                keeperAnimators[i].CurrentAnimation =  (int)SpriteIndex.BossGwarlockFinalGhostKeeperIntro;
+                                keeperAnimators[i].CurrentAnimation =  (int)Sp_boss_gwarlockfinalAnimList.GhostsirenIdle;
                             }
                         }
                     }
                     // About 2.3s of idle after the bounce before the keepers fade.
                     if (deathTimer >= 3f)
                     {
-                        deathFSM.ChangeState((byte)FSM_STATE_BADEND.BAD_DEATH_GEM_FLY_OFF_SCREEN_FADE_KEEPERS);
+                        deathFSM.ChangeState((byte)DeathStates.BadDeathKeeperDisappear);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -327,8 +328,8 @@ namespace Paris.Game.Actor
                             if (deathTimer >= (0.3f + 0.35f * i) && prevDeathTimer < (0.3f + 0.35f * i))
                             {
                                 GameFX.Spawn(GameFX.Types.KeeperAppear, keeperAnimators[i].Position2D.ToVector3());
-                                AudioManager.Singleton.PlayFirstFreeSoundInRange(SFX.BG_FINAL_KEEPER_FADING_OUT_REGULAR_BASIC_FIRST,
-                                    SFX.BG_FINAL_KEEPER_FADING_OUT_REGULAR_BASIC_LAST);
+                                AudioManager.Singleton.PlayFirstFreeSoundInRange((int)SndID.KeepersAppear,
+                                    (int)SndID.KeepersAppear3);
                             }
                             // Hide after short delay to bring Gwarlock
                             if (deathTimer >= (0.3f + 0.35f * i + .5f) && prevDeathTimer < (0.3f + 0.35f * i + 0.5f))
@@ -343,7 +344,7 @@ namespace Paris.Game.Actor
                         // explosion states.
                         uncollectedKeeperMasterOpacity = 0f;
                         uncollectedKeeperVisible = false;
-                        deathFSM.ChangeState((byte)FSM_STATE_BADEND.BAD_DEATH_GWARLOCK_EXPLODE_SCREEN_SHAKE);
+                        deathFSM.ChangeState((byte)DeathStates.BadDeathGwarlockExplode);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -369,7 +370,7 @@ namespace Paris.Game.Actor
                     HandleDeathHandShake(deltaTime);
                     if (deathTimer >= 0.5f && prevDeathTimer < 0.5f)
                     {
-                        AudioManager.Singleton.PlaySound(SFX.EXPLOSION_LARGE);
+                        AudioManager.Singleton.PlaySound((int)SndID.EnergyExplosionBig);
                     }
                     // Three one-shot flashes with hit sounds. The middle one uses
                     // DEATH_GOOD_FALLING_GWARLOCK_DURATION as its time.
@@ -378,7 +379,7 @@ namespace Paris.Game.Actor
                         || (deathTimer >= 2.05f && prevDeathTimer < 2.05f))
                     {
                         Scene2d.Active.ApplyPlayfieldFlash(Playfield.FlashLayers.Bottom, Color.White, Color.White, 0f, 0.8f, 0.16f);
-                        AudioManager.Singleton.PlaySound(SFX.ENEMY_FLING_HIT);
+                        AudioManager.Singleton.PlaySound((int)SndID.MegwarlockEndShortWhiteFlash);
                     }
                     // Repeated camera shake only starts after DEATH_GOOD_FALLING_GEM_DURATION,
                     // renewed every 0.06s.
@@ -424,7 +425,7 @@ namespace Paris.Game.Actor
                         if (ContextManager.Singleton.Fadestate == FadeState.FadedIn)
                         {
                             AudioManager.Singleton.StopSound(172);
-                            deathFSM.ChangeState((byte)FSM_STATE_BADEND.BAD_DEATH_HEAD_FALLING
+                            deathFSM.ChangeState((byte)DeathStates.BadDeathFalling
                                 );
                             // Leaves the switch so the position update below does not run after
                             // the state change.
@@ -464,9 +465,9 @@ namespace Paris.Game.Actor
                     }
                     // Reset head & sucker ports positionings
                     introGemHoverActive = false;
-                    introGemAnimator.CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalNormalGemIdle;
-                    animators[1].CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalNormalShellHpBack;
-                    animators[9].CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalNormalShellLightOff;
+                    introGemAnimator.CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.Ghostgem;
+                    animators[1].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockgemIdle;
+                    animators[9].CurrentAnimation = (int)Sp_boss_gwarlockfinalAnimList.GwarlockhandDying;
                     // Snap to the fallen pose and use no shake offset, because the screen is fully
                     // white when this state begins.
                     Position = InitialPosition + DEATH_FALLING_HEAD_OFFSET;
@@ -476,7 +477,7 @@ namespace Paris.Game.Actor
                     }
                     introGemAnimator.SetPosition(Position);
                     deathScreenShakeTimer = 0f;
-                    AudioManager.Singleton.PlaySound(SFX.ENEMY_GEM_WINDUP_LOOP);
+                    AudioManager.Singleton.PlaySound((int)SndID.MegwarlockEndAmbianceMysticBeam);
                     break;
                 case FSM.StateStep.Logic:
                     introGemAnimator.Visible = true;
@@ -493,7 +494,7 @@ namespace Paris.Game.Actor
                     }
                     if (prevDeathTimer < 2f && deathTimer >= 2f)
                     {
-                        AudioManager.Singleton.PlaySound(SFX.BG_FINAL_BAD_ENDING_FALLING_START);
+                        AudioManager.Singleton.PlaySound((int)SndID.ScriptedBadEnding01);
                     }
                     // At 2s the head and sweepers start falling under 5% of player gravity, with
                     // both acceleration and top speed scaled.
@@ -542,7 +543,7 @@ namespace Paris.Game.Actor
                         ContextManager.Singleton.SwitchToContext(typeof(BadEndingCutsceneLauncher).AssemblyQualifiedName, 0f, Color.Black);
                         // Change state in the same frame as the context switch so this block does
                         // not request the switch again.
-                        deathFSM.ChangeState((byte)FSM_STATE_BADEND.BAD_DEATH_GEM_FADE_OUT);
+                        deathFSM.ChangeState((byte)DeathStates.DeathFinished);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -584,14 +585,14 @@ namespace Paris.Game.Actor
                     introGemPosition = InitialPosition;
 
                     AudioManager.Singleton.PlaySound(172);
-                    AudioManager.Singleton.PlaySound(SFX.BG_FINAL_GWARLOCK_FALLING);
-                    AudioManager.Singleton.PlaySound(SFX.BG_FINAL_KEEPERS_SMASHED_LOOP);
-                    AudioManager.Singleton.PlaySound(SFX.BG_FINAL_GWARLOCK_FALLING_LOOP);
+                    AudioManager.Singleton.PlaySound((int)SndID.MegwarlockGemFalling);
+                    AudioManager.Singleton.PlaySound((int)SndID.MegwarlockAmbianceMystic02);
+                    AudioManager.Singleton.PlaySound((int)SndID.RumbleLoop);
                     AudioManager.Singleton.PlaySound(177);
 
                     // Gwarlock falling
                     normalGwarlockAnimator.Visible = true;
-                    normalGwarlockAnimator.CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalGwafall;
+                    normalGwarlockAnimator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockFalling;
                     normalGwarlockAnimator.SetPosition(InitialPosition + DEATH_GOOD_FALLING_GWARLOCK_OFFSET);
                     break;
                 case FSM.StateStep.Logic:
@@ -652,16 +653,16 @@ namespace Paris.Game.Actor
                     // Landing frame only: play the hug animation and its sound once, unless idle
                     // has already been reached.
                     if (gwarlockShakeFallingState < 1 && gwarlockMovePosition >= 1
-                        && normalGwarlockAnimator.CurrentAnimation != (int)SpriteIndex.BossGwarlockFinalIdle
-                        && normalGwarlockAnimator.CurrentAnimation != (int)SpriteIndex.BossGwarlockFinalHugSuffocate)
+                        && normalGwarlockAnimator.CurrentAnimation != (int)Sp_boss_gwarlockAnimList.GwarlockIdle
+                        && normalGwarlockAnimator.CurrentAnimation != (int)Sp_boss_gwarlockAnimList.GwarlockDefeatedimpact)
                     {
-                        normalGwarlockAnimator.CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalHugSuffocate;
+                        normalGwarlockAnimator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockDefeatedimpact;
                         AudioManager.Singleton.PlaySound(128); // one time sound of gwarlock getting destroyed
                     }
                     //Back to normal idle
-                    if (normalGwarlockAnimator.CurrentAnimation == (int)SpriteIndex.BossGwarlockFinalHugSuffocate && normalGwarlockAnimator.Finished)
+                    if (normalGwarlockAnimator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockDefeatedimpact && normalGwarlockAnimator.Finished)
                     {
-                        normalGwarlockAnimator.CurrentAnimation = (int)SpriteIndex.BossGwarlockFinalIdle;
+                        normalGwarlockAnimator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                     }
 
                     // deathFinished is set once the gem is 90% down and Gwarlock has landed,
@@ -673,9 +674,9 @@ namespace Paris.Game.Actor
                     // Advance only after the gem has landed, hopped and been swapped, and Gwarlock
                     // is back to idle.
                     if (gemMovePosition >= 1 && gwarlockMovePosition >= 1f && gemBounceProgress >= 1f
-                        && deathGemBounceTimer >= 0.8f && normalGwarlockAnimator.CurrentAnimation == (int)SpriteIndex.BossGwarlockFinalIdle)
+                        && deathGemBounceTimer >= 0.8f && normalGwarlockAnimator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockIdle)
                     {
-                        deathFSM.ChangeState((byte)FSM_STATE_GOODEND.GOOD_DEATH_FINISHED);
+                        deathFSM.ChangeState((byte)DeathStates.DeathFinished);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -695,9 +696,9 @@ namespace Paris.Game.Actor
                     }
                     // Every player's camera returns to its own player, with a 2s override at a
                     // fixed speed of 30.
-                    SendMessageAll((int)MessageTypes.GoToLimit, null);
+                    SendMessageAll((int)MessageType.CameraRestore, null);
 
-                    SendMessageAll((int)MessageTypes.RequestSetCutsceneCameraSettings,
+                    SendMessageAll((int)MessageType.CutsceneCameraSetMovementSettings,
                         new CutsceneCameraSetMovementSettingsMessageInfo()
                         {
                             MinSpeed = 30.0f,
@@ -708,7 +709,7 @@ namespace Paris.Game.Actor
                     for (int i = 0; i < spawner.Players.Count; ++i)
                     {
                         Player currPlayer = spawner.Players[i];
-                        SendMessage(currPlayer, (int)MessageTypes.RequestCutsceneCameraOverrideTarget,
+                        SendMessage(currPlayer, (int)MessageType.CutsceneCameraOverrideTarget,
                             new CutsceneCameraOverrideTargetMessageInfo()
                             {
                                 CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET,

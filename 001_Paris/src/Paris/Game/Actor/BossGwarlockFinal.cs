@@ -118,6 +118,14 @@ namespace Paris.Game.Actor
         /// Duration in seconds of the final explosion in the death sequence.
         /// </summary>
         private const float DEATH_EXPLODE_DURATION = 3.5f;
+        /// <summary>
+        /// Seconds the music takes to fade out when the boss dies.
+        /// </summary>
+        private const float DEATH_STINGER_FADE_TIME = 0.5f;
+        /// <summary>
+        /// A player closer than this on x to the boss when it dies keeps facing its way.
+        /// </summary>
+        private const float FACE_PLAYER_OFFSET_RANGE = 16f;
         #endregion
 
         #region Fields
@@ -321,6 +329,15 @@ namespace Paris.Game.Actor
 
             IntroGwarlockReleaseDuration = 1.0f;
             IntroGwarlockReleasePostWaitDuration = 2f; // Give some time for the ghost gem to break into the screen
+
+            // The arms bob 8 units while hovering, as in the appear step; the lean, grab and smash
+            // overshoot their rest positions and settle back over IntroGwarlockSpeakDurationRadio.
+            IntroBoatHoverOffset = 8f;
+            IntroGwarlockAdditionalCrusherOffset = 4f;
+            IntroGwarlockAdditionalSmasherOffset = 16f;
+            IntroGwarlockSpeakDurationRadio = 0.3f;
+            IntroGemShardFlashDuration = 1f;
+            IntroCameraTrackDuration = 2f;
         }
         #endregion
 
@@ -333,14 +350,14 @@ namespace Paris.Game.Actor
         {
             get
             {
-                return fsm.IsInState((byte)BossState.IntroStart)
-                    || fsm.IsInState((byte)BossState.IntroLeanDown)
-                    || fsm.IsInState((byte)BossState.IntroGrabGem)
-                    || fsm.IsInState((byte)BossState.IntroRaiseHandUp)
-                    || fsm.IsInState((byte)BossState.IntroDropHandDown)
-                    || fsm.IsInState((byte)BossState.IntroLiftGem)
-                    || fsm.IsInState((byte)BossState.IntroSmashGem)
-                    || fsm.IsInState((byte)BossState.IntroRelease);
+                return fsm.IsInState((byte)BossGwarlockFinalStates.IntroStart)
+                    || fsm.IsInState((byte)BossGwarlockFinalStates.IntroLeanDown)
+                    || fsm.IsInState((byte)BossGwarlockFinalStates.IntroGrabGem)
+                    || fsm.IsInState((byte)BossGwarlockFinalStates.IntroRaiseHandUp)
+                    || fsm.IsInState((byte)BossGwarlockFinalStates.IntroDropHandDown)
+                    || fsm.IsInState((byte)BossGwarlockFinalStates.IntroLiftGem)
+                    || fsm.IsInState((byte)BossGwarlockFinalStates.IntroSmashGem)
+                    || fsm.IsInState((byte)BossGwarlockFinalStates.IntroRelease);
             }
         }
 
@@ -788,6 +805,13 @@ namespace Paris.Game.Actor
         public float IntroGwarlockSmashGemPostWaitDuration { get; set; }
         public float IntroGwarlockReleaseDuration { get; set; }
         public float IntroGwarlockReleasePostWaitDuration { get; set; }
+
+        public float IntroBoatHoverOffset { get; set; }
+        public float IntroGwarlockAdditionalCrusherOffset { get; set; }
+        public float IntroGwarlockAdditionalSmasherOffset { get; set; }
+        public float IntroGwarlockSpeakDurationRadio { get; set; }
+        public float IntroGemShardFlashDuration { get; set; }
+        public float IntroCameraTrackDuration { get; set; }
         #endregion
 
         #region Enums

@@ -8,6 +8,7 @@ using Paris.Engine.Audio;
 using Paris.Engine.Scene;
 using Paris.Engine.Context;
 using Paris.Engine.Messaging;
+using Paris.Game.Data;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -113,7 +114,7 @@ namespace Paris.Game.Actor
 
 			GameObjectPoolManager.Singleton.AddPool("Pickup\\Pickup");
 			
-			GameFX.AllocateFX(GameFX.Types.KeeperAppear);
+			GameFX.AllocateFX(GameFX.Types.KeeperAppear, 1);
 
 			for (int i = 0; i < motionBufferItems.Length; ++i)
 			{
@@ -316,7 +317,7 @@ namespace Paris.Game.Actor
 						// slot angle.
 						if (spreadStartAngle < (float)global::System.Math.PI) spreadStartAngle += 2 * (float)global::System.Math.PI;
 
-						AudioManager.Singleton.PlaySound(GameSFX.GameSFXTypes.SomethingBad);
+						AudioManager.Singleton.PlaySound((int)SndID.Warning02);
 					}
 					break;
 

@@ -12,6 +12,7 @@ using Paris.Engine.Context;
 using System.ComponentModel;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;
+using Paris.Game.Data;
 
 namespace Paris.Game.Actor
 {
@@ -501,7 +502,7 @@ namespace Paris.Game.Actor
                         // offset by a few units.
                         GameObjectPoolManager.Singleton.SpawnObject(BOTTLE_BREAK_TEMPLATE, ParisMath.ToVector3(keeper.Position2D), true, true);
 
-                        AudioManager.Singleton.PlaySound((byte)SoundID.BreakGlass1, -1);
+                        AudioManager.Singleton.PlaySound((byte)SndID.BottleBreak, -1);
                         rescueSmashedGlass = true;
                     }
                     break;
@@ -519,7 +520,7 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.INIT: break;
                 case FSM.StateStep.ENTER:
                     keeper.CurrentAnimation = 4;
-                    AudioManager.Singleton.PlaySound((byte)AudioTemplates.SFX.WarlockTeleport, -1);
+                    AudioManager.Singleton.PlaySound((byte)SndID.Gwarlockdisappears, -1);
                     // Set on enter rather than on finish, so HideRescuedKeeper calls made during
                     // the teleport animation are rejected.
                     rescueTeleported = true;

@@ -26,6 +26,7 @@ using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Messaging;
 using Paris.Game.Actor.Objects;
+using Paris.AnimationData;
 #endregion
 
 namespace Paris.Game.Actor
@@ -423,7 +424,7 @@ namespace Paris.Game.Actor
                 ((Room)Scene2d.Active.UserdataContext).ScriptedLockdownHandler = this;
             }
 
-            Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+            Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
             // The spectator never collides or moves through physics. Position is set directly by
             // the run states.
             BodyComponent.Enabled = false;
@@ -601,13 +602,13 @@ namespace Paris.Game.Actor
                                     // With the kill-all cheat, the cutscene is skipped: the keeper
                                     // is rescued and hidden at once, and the room may advance
                                     // straight away.
-                                    if (CheatManager.Singleton.IsActive(CheatManager.Cheats.KillAllEnemies))
+                                    if (CheatManager.Singleton.IsActive((int)GameCheats.EnemyKillAll))
                                     {
                                         // Wave 4 rescues keeper 0, wave 8 keeper 1, and so on.
                                         keeperMachine.RescueKeeper((room.CurrentWaveIndex / 4) - 1, 0.1f);
                                         keeperMachine.HideRescuedKeeper();
                                         room.CanAdvanceWave = true;
-                                        fsm.ChangeState((byte)EnemyStates.Idle);
+                                        fsm.ChangeState((byte)CharacterStates.Normal);
                                     }
                                     else
                                     {
@@ -616,10 +617,10 @@ namespace Paris.Game.Actor
                                 }
                                 else
                                 {
-                                    if (CheatManager.Singleton.IsActive(CheatManager.Cheats.KillAllEnemies))
+                                    if (CheatManager.Singleton.IsActive((int)GameCheats.EnemyKillAll))
                                     {
                                         room.CanAdvanceWave = true;
-                                        fsm.ChangeState((byte)EnemyStates.Idle);
+                                        fsm.ChangeState((byte)CharacterStates.Normal);
                                     }
                                     else
                                     {
@@ -660,7 +661,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.In:
-                    Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                    Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                     break;
                 case FSM.StateStep.Execute:
                     UpdateWaveCheck(deltaTime);
@@ -678,7 +679,7 @@ namespace Paris.Game.Actor
                         secondaryTimer = 0.0f;
                         introSentMessage = false;
 
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                         bodyInBackground = false;
                     }
                     break;
@@ -692,9 +693,9 @@ namespace Paris.Game.Actor
                         {
                             if (!introSentMessage)
                             {
-                                SendMessageAll(SetPlayerCutsceneModeMessageInfo.ID, new CutsceneStartMessageInfo(30.0f));
-                                SendMessageAll(CutscenePlayerSetFacingRightMessageInfo.ID, new CutscenePlayerSetFacingRightMessageInfo(true));
-                                SendMessageAll(CutscenePlayerJumpRequestedMessageInfo.ID,
+                                SendMessageAll((int)MessageType.CutsceneStart, new CutsceneStartMessageInfo(30.0f));
+                                SendMessageAll((int)MessageType.CutscenePlayerSetFacingRight, new CutscenePlayerSetFacingRightMessageInfo(true));
+                                SendMessageAll((int)MessageType.CutscenePlayerJumpRequested,
                                     new CutscenePlayerJumpRequestedMessageInfo()
                                     {
                                         Target = exitDoor.Position + new Vector3(48, 0, 0),
@@ -706,7 +707,7 @@ namespace Paris.Game.Actor
                                 // This local cameraHint hides the field of the same name, so the
                                 // intro hint is never stored or deactivated later.
                                 GameObject2d cameraHint = GameObjectPoolManager.Singleton.SpawnObject("InGameCutscene\\CameraHint", InitialPosition + CAMERA_HINT_INTRO, true, true);
-                                SendMessageAll(CutsceneCameraOverrideTargetMessageInfo.ID,
+                                SendMessageAll((int)MessageType.CutsceneCameraOverrideTarget,
                                     new CutsceneCameraOverrideTargetMessageInfo()
                                     {
                                         Target = cameraHint,
@@ -743,8 +744,8 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.In:
                     {
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.SpectateIntoWarning;
-                        AudioManager.Singleton.PlaySound((int)SndID.BossStartCalm, -1);
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockSnaps;
+                        AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01FingerSnap, -1);
                         
                         primaryTimer = 0.0f;
                         secondaryTimer = 0.0f;
@@ -756,12 +757,12 @@ namespace Paris.Game.Actor
                     {
                         // When the warning animation ends, the keeper switches to Curious, and the
                         // sparkles and door sealing below wait for that switch.
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.SpectateIntoWarning && Animator.Finished)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockSnaps && Animator.Finished)
                         {
-                            Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                            Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                         }
 
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.Curious)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockIdle)
                         {
                             if (!exitSparkles)
                             {
@@ -769,7 +770,7 @@ namespace Paris.Game.Actor
                                 // delay, so the sealing happens when the flash ends.
                                 GameFX sparkles = GameFX.Spawn(GameFX.Types.KeeperAppear, exitDoor.Position);
                                 sparkles.SetPriorityOverride(0.0f);
-                                AudioManager.Singleton.PlaySound((int)SndID.KeeperAppear, -1);
+                                AudioManager.Singleton.PlaySound((int)SndID.Gwarlockappears, -1);
 
                                 exitSparkles = true;
 
@@ -827,8 +828,8 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.In:
                     {
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Flickering;
-                        AudioManager.Singleton.PlaySound((int)SndID.KeeperIntroLaugh, -1);
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockPrepostlaugh;
+                        AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Laugh, -1);
 
                         primaryTimer = 0.0f;
                         secondaryTimer = 0.0f;
@@ -837,12 +838,12 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.Execute:
                     {
                         primaryTimer += deltaTime;
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.Flickering)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockPrepostlaugh)
                         {
                             secondaryTimer += deltaTime;
                             if (secondaryTimer >= 0.06f)
                             {
-                                Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.RunToHelmet;
+                                Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockLaugh;
                             }
                         }
 
@@ -860,9 +861,9 @@ namespace Paris.Game.Actor
                         }
                         else if (primaryTimer >= (IntroLaughBeforeWarningDuration + IntroWarningFinishDuration))
                         {
-                            SendMessageAll(StopCutsceneSpeechMessageInfo.ID, null);
-                            SendMessageAll(PlayerExitCutsceneStateMessageInfo.ID, null);
-                            SendMessageAll(ResumeSlowmoMessageInfo.ID, null);
+                            SendMessageAll((int)MessageType.StopCutsceneSpeech, null);
+                            SendMessageAll((int)MessageType.CutsceneStop, null);
+                            SendMessageAll((int)MessageType.CutsceneSlowmoRestore, null);
 
                             // The first summon waits IntroIdleDuration before its warning
                             // animation.
@@ -883,13 +884,13 @@ namespace Paris.Game.Actor
                     {
                         // The intro ends on RunToHelmet, used as a laugh pose. Switching to
                         // Flickering gives a 0.06 second flicker back to Curious in Execute.
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.RunToHelmet)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockLaugh)
                         {
-                            Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Flickering;
+                            Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockPrepostlaugh;
                         }
                         else if(summonIdleTimer > 0.0f)
                         {
-                            Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                            Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                         }
 
                         secondaryTimer = 0.0f;
@@ -897,34 +898,34 @@ namespace Paris.Game.Actor
                     break;
                 case FSM.StateStep.Execute:
                     {
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.Flickering)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockPrepostlaugh)
                         {
                             secondaryTimer += deltaTime;
                             if (secondaryTimer >= 0.06f)
                             {
-                              Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                              Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                             }
                         }
 
                         summonIdleTimer -= deltaTime;
                         // The kill-all cheat skips the idle wait. The check on the current
                         // animation plays the warning animation and sound only once.
-                        if (CheatManager.Singleton.IsActive(CheatManager.Cheats.KillAllEnemies) || (summonIdleTimer <= 0.0f))
+                        if (CheatManager.Singleton.IsActive((int)GameCheats.EnemyKillAll) || (summonIdleTimer <= 0.0f))
                         {
-                            if (Animator.CurrentAnimation != (int)BossGwarlockKeeper.KeeperAnims.SpectateIntoWarning)
+                            if (Animator.CurrentAnimation != (int)Sp_boss_gwarlockAnimList.GwarlockSnaps)
                             {
-                                Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.SpectateIntoWarning;
-                                AudioManager.Singleton.PlaySound((int)SndID.BossStartCalm, -1);
+                                Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockSnaps;
+                                AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01FingerSnap, -1);
                             }
                         }
 
                         // The wave may advance only after the warning animation finishes. Idle
                         // then watches for the new wave index through UpdateWaveCheck.
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.SpectateIntoWarning && Animator.Finished)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockSnaps && Animator.Finished)
                         {
                             Room room = (Scene2d.Active.UserdataContext as Room);
                             room.CanAdvanceWave = true;
-                            fsm.ChangeState((byte)EnemyStates.Idle);
+                            fsm.ChangeState((byte)CharacterStates.Normal);
                         }
                     }
                     break;
@@ -946,7 +947,7 @@ namespace Paris.Game.Actor
                     {
                         primaryTimer += deltaTime;
 
-                        if (Animator.CurrentAnimation != (int)BossGwarlockKeeper.KeeperAnims.Angry)
+                        if (Animator.CurrentAnimation != (int)Sp_boss_gwarlockAnimList.GwarlockAngry)
                         {
                             // The angry reaction starts 0.5 seconds after the wave clears.
                             // primaryTimer is reset so AngryLoopDuration is measured from the
@@ -957,8 +958,8 @@ namespace Paris.Game.Actor
                                 // UpdateWaveCheck, so the cleared wave's share is removed now.
                                 // Example: MaxHP 100, 5 waves, index 3 gives 40.
                                 HP = MaxHP - (MaxHP / room.WaveOrder.Count * Math.Max(room.CurrentWaveIndex, 0));
-                                Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Angry;
-                                AudioManager.Singleton.PlaySound((int)SndID.KeeperAngry, -1);
+                                Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockAngry;
+                                AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Angry, -1);
                                 primaryTimer = 0.0f;
                             }
                         }
@@ -980,12 +981,12 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.In:
                     {
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.RunningLoop;
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockRunning;
                         runTimer = 0.0f;
                         // The run direction comes from where the keeper stands. At InitialPosition
                         // it runs to the alternative offset, and anywhere else it runs back.
                         runDirection = Position != InitialPosition;
-                        AudioManager.Singleton.PlaySound((int)SndID.KeeperRun, -1);
+                        AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Run, -1);
                     }
                     break;
                 case FSM.StateStep.Execute:
@@ -1005,7 +1006,7 @@ namespace Paris.Game.Actor
                         {
                             if (Animator.CurrentFrameID == 0)
                             {
-                                AudioManager.Singleton.PlaySound((int)SndID.KeeperRun, -1);
+                                AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Run, -1);
                             }
                         }
 
@@ -1026,9 +1027,9 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.In:
                     {
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.FlippingAround;
-                        AudioManager.Singleton.StopSound((int)SndID.KeeperRun);
-                        AudioManager.Singleton.PlaySound((int)SndID.KeeperFlip, -1);
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockBreakturn;
+                        AudioManager.Singleton.StopSound((int)SndID.GWARLOCKphase01Run);
+                        AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01RunBreak, -1);
                     }
                     break;
                 case FSM.StateStep.Execute:
@@ -1072,23 +1073,23 @@ namespace Paris.Game.Actor
                             // At 0.3 seconds the keeper turns angry and HP drops by the cleared
                             // wave's share. playedAngryAnim keeps this from repeating once the
                             // animation later returns to Curious.
-                            if (Animator.CurrentAnimation != (int)BossGwarlockKeeper.KeeperAnims.Angry && primaryTimer >= 0.3f && !playedAngryAnim)
+                            if (Animator.CurrentAnimation != (int)Sp_boss_gwarlockAnimList.GwarlockAngry && primaryTimer >= 0.3f && !playedAngryAnim)
                             {
                                 HP = MaxHP - (MaxHP / room.WaveOrder.Count * Math.Max(room.CurrentWaveIndex, 0));
-                                Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Angry;
-                                AudioManager.Singleton.PlaySound((int)SndID.KeeperAngry, -1);
+                                Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockAngry;
+                                AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Angry, -1);
                                 playedAngryAnim = true;
                             }
                             else if (primaryTimer >= 1.3f && prevTimer < 1.3f)
                             {
-                                SendMessageAll(StopSlowmoMessageInfo.ID, null);
-                                SendMessageAll(DisableSlowmoMessageInfo.ID, new SlowmoDisableMessageInfo() { Duration = 60.0f });
+                                SendMessageAll((int)MessageType.StopSlowmo, null);
+                                SendMessageAll((int)MessageType.CutsceneSlowmoDisable, new SlowmoDisableMessageInfo() { Duration = 60.0f });
                             }
                             else if (primaryTimer >= 2.3f && prevTimer < 2.3f)
                             {
                                 cameraHint = GameObjectPoolManager.Singleton.SpawnObject("InGameCutscene\\CameraHint", InitialPosition + CameraHintOffset, true, true);
 
-                                SendMessageAll(CutsceneCameraOverrideTargetMessageInfo.ID,
+                                SendMessageAll((int)MessageType.CutsceneCameraOverrideTarget,
                                     new CutsceneCameraOverrideTargetMessageInfo()
                                     {
                                         CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET,
@@ -1096,7 +1097,7 @@ namespace Paris.Game.Actor
                                         OverrideDuration = 60.0f
                                     });
 
-                                SendMessageAll(CutsceneCameraSetMovementSettingsMessageInfo.ID,
+                                SendMessageAll((int)MessageType.CutsceneCameraSetMovementSettings,
                                     new CutsceneCameraSetMovementSettingsMessageInfo()
                                     {
                                         MinSpeed = 60.0f,
@@ -1130,13 +1131,13 @@ namespace Paris.Game.Actor
                             }
                         }
 
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.Angry)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockAngry)
                         {
                             secondaryTimer += deltaTime;
                             if (secondaryTimer >= AngryLoopDuration)
                             {
                                 secondaryTimer = 0.0f;
-                                Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                                Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                             }
                         }
                         else
@@ -1144,22 +1145,22 @@ namespace Paris.Game.Actor
                             if (keeperMachine.IsRescuingKeeper)
                             {
                                 secondaryTimer += deltaTime;
-                                if (secondaryTimer >= 0.25f && Animator.CurrentAnimation != (int)BossGwarlockKeeper.KeeperAnims.Frantic)
+                                if (secondaryTimer >= 0.25f && Animator.CurrentAnimation != (int)Sp_boss_gwarlockAnimList.GwarlockFurious)
                                 {
-                                    Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Frantic;
-                                    AudioManager.Singleton.PlaySound((int)SndID.KeeperBelly, -1);
-                                    AudioManager.Singleton.PlaySound((int)SndID.KeeperFrantic, -1);
+                                    Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockFurious;
+                                    AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01StompGrowl, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Stomp, -1);
                                 }
                             }
                         }
 
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.Frantic)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockFurious)
                         {
                             if(Animator.HasJustChangedFrame)
                             {
                                 if(Animator.CurrentFrameID == 0)
                                 {
-                                    AudioManager.Singleton.PlaySound((int)SndID.KeeperFrantic, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Stomp, -1);
                                 }
                             }
                         }
@@ -1177,7 +1178,7 @@ namespace Paris.Game.Actor
                                     {
                                         if (!finishedAngryWave)
                                         {
-                                            SendMessageAll(CutsceneCameraSetMovementSettingsMessageInfo.ID,
+                                            SendMessageAll((int)MessageType.CutsceneCameraSetMovementSettings,
                                                 new CutsceneCameraSetMovementSettingsMessageInfo()
                                                 {
                                                     MinSpeed = 30.0f,
@@ -1193,7 +1194,7 @@ namespace Paris.Game.Actor
                                                 // The camera returns to each player with a 2 second
                                                 // override instead of an instant cut. Slower camera
                                                 // speeds are set just before this.
-                                                SendMessage(p, CutsceneCameraOverrideTargetMessageInfo.ID,
+                                                SendMessage(p, (int)MessageType.CutsceneCameraOverrideTarget,
                                                  new CutsceneCameraOverrideTargetMessageInfo()
                                                  {
                                                      CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET,
@@ -1203,7 +1204,7 @@ namespace Paris.Game.Actor
                                                  });
                                             }
 
-                                            SendMessageAll(EnableSlowmoMessageInfo.ID, null);
+                                            SendMessageAll((int)MessageType.CutsceneSlowmoRestore, null);
                                             // The pooled camera hint is returned by deactivating
                                             // it.
                                             cameraHint.Active = false;
@@ -1223,7 +1224,7 @@ namespace Paris.Game.Actor
                             // seconds. That is about half of the 1.5 per second tint fade time.
                             if (primaryTimer >= BACKGROUND_TINT_FULL_OPACITY)
                             {
-                                AudioManager.Singleton.StopSound((int)SndID.KeeperFrantic);
+                                AudioManager.Singleton.StopSound((int)SndID.GWARLOCKphase01Stomp);
 
                                 // summonIdleTimer is set here, and the summon state after the run
                                 // and turn counts it down before the next wave warning.
@@ -1278,8 +1279,8 @@ namespace Paris.Game.Actor
 
                         cameraHint = GameObjectPoolManager.Singleton.SpawnObject("InGameCutscene\\CameraHint", InitialPosition + CAMERA_HINT_INTRO, true, true);
 
-                        SendMessageAll(SetPlayerCutsceneModeMessageInfo.ID, new CutsceneStartMessageInfo(30.0f));
-                        SendMessageAll(CutsceneCameraOverrideTargetMessageInfo.ID,
+                        SendMessageAll((int)MessageType.CutsceneStart, new CutsceneStartMessageInfo(30.0f));
+                        SendMessageAll((int)MessageType.CutsceneCameraOverrideTarget,
                             new CutsceneCameraOverrideTargetMessageInfo()
                             {
                                 CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET,
@@ -1287,7 +1288,7 @@ namespace Paris.Game.Actor
                                 OverrideDuration = 30.0f
                             });
 
-                        SendMessageAll(CutsceneCameraSetMovementSettingsMessageInfo.ID, new CutsceneCameraSetMovementSettingsMessageInfo() { MinSpeed = 100.0f, MaxSpeed = 100.0f, Accel = 300.0f });
+                        SendMessageAll((int)MessageType.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo() { MinSpeed = 100.0f, MaxSpeed = 100.0f, Accel = 300.0f });
                     }
                     break;
                 case FSM.StateStep.Execute:
@@ -1311,20 +1312,20 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.In:
                     {
                         primaryTimer = 0.0f;
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Frantic;
-                        AudioManager.Singleton.PlaySound((int)SndID.KeeperBelly, -1);
-                        AudioManager.Singleton.PlaySound((int)SndID.KeeperFrantic, -1);
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockFurious;
+                        AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01StompGrowl, -1);
+                        AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Stomp, -1);
                     }
                     break;
                 case FSM.StateStep.Execute:
                     {
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.Frantic)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockFurious)
                         {
                             if (Animator.HasJustChangedFrame)
                             {
                                 if (Animator.CurrentFrameID == 0)
                                 {
-                                    AudioManager.Singleton.PlaySound((int)SndID.KeeperFrantic, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Stomp, -1);
                                 }
                             }
                         }
@@ -1335,8 +1336,8 @@ namespace Paris.Game.Actor
                         // 3.96 + 0.7 = 4.66 seconds in all.
                         if (primaryTimer >= DeathFuriousLoopDuration)
                         {
-                            AudioManager.Singleton.StopSound((int)SndID.KeeperFrantic);
-                            Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                            AudioManager.Singleton.StopSound((int)SndID.GWARLOCKphase01Stomp);
+                            Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                         }
 
                         if (primaryTimer >= DeathFuriousLoopDuration + DeathIdleBeforeRunningDuration)
@@ -1354,8 +1355,8 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.In:
                     {
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.RunningLoop;
-                        AudioManager.Singleton.PlaySound((int)SndID.KeeperRun, -1);
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockRunning;
+                        AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Run, -1);
                         runTimer = 0.0f;
                         runDirection = Position != InitialPosition;
                     }
@@ -1364,13 +1365,13 @@ namespace Paris.Game.Actor
                     {
                         // The run sound restarts at frame 0 only once the previous play has ended,
                         // so copies never overlap.
-                        if (!AudioManager.Singleton.IsSoundPlaying((int)SndID.KeeperRun))
+                        if (!AudioManager.Singleton.IsSoundPlaying((int)SndID.GWARLOCKphase01Run))
                         {
                             if (Animator.HasJustChangedFrame)
                             {
                                 if (Animator.CurrentFrameID == 0)
                                 {
-                                    AudioManager.Singleton.PlaySound((int)SndID.KeeperRun, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01Run, -1);
                                 }
                             }
                         }
@@ -1402,9 +1403,9 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.In:
                     {
-                        AudioManager.Singleton.StopSound((int)SndID.KeeperRun);
+                        AudioManager.Singleton.StopSound((int)SndID.GWARLOCKphase01Run);
                         primaryTimer = 0.0f;
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.Curious;
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockIdle;
                     }
                     break;
                 case FSM.StateStep.Execute:
@@ -1413,12 +1414,12 @@ namespace Paris.Game.Actor
 
                         if (primaryTimer >= DeathIdleBeforeEquipHelmetDuration)
                         {
-                            if (Animator.CurrentAnimation != (int)BossGwarlockKeeper.KeeperAnims.GoingInHelmet)
+                            if (Animator.CurrentAnimation != (int)Sp_boss_gwarlockAnimList.GwarlockHelmeton)
                             {
                                 keeperMachine.HideHelmet();
 
-                                Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.GoingInHelmet;
-                                AudioManager.Singleton.PlaySound((int)SndID.KeeperEquipHelmet, -1);
+                                Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockHelmeton;
+                                AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01GrabHelmet, -1);
                                 // The break leaves the switch for this frame, so the Finished
                                 // check below does not read the frame on which the animation was
                                 // just set.
@@ -1426,7 +1427,7 @@ namespace Paris.Game.Actor
                             }
                         }
 
-                        if (Animator.CurrentAnimation == (int)BossGwarlockKeeper.KeeperAnims.GoingInHelmet && Animator.Finished)
+                        if (Animator.CurrentAnimation == (int)Sp_boss_gwarlockAnimList.GwarlockHelmeton && Animator.Finished)
                         {
                             deathFSM.ChangeState((byte)DeathStates.FadingOut);
                         }
@@ -1442,7 +1443,7 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.In:
                     {
                         primaryTimer = 0.0f;
-                        Animator.CurrentAnimation = (int)BossGwarlockKeeper.KeeperAnims.FlickeringAway;
+                        Animator.CurrentAnimation = (int)Sp_boss_gwarlockAnimList.GwarlockElectrocution;
                         GameInfo.Singleton.StopMusic(1.5f);
                     }
                     break;
@@ -1474,7 +1475,7 @@ namespace Paris.Game.Actor
                         {
                             if(primaryTimer >= (DeathExplodingDelay + DeathExplodingDuration))
                             {
-                                AudioManager.Singleton.PlaySound((int)SndID.GoblinWormPlatform_DestroyedBig, -1);
+                                AudioManager.Singleton.PlaySound((int)SndID.EnemyShipExplosion, -1);
                                 explodeBigSoundPlayed = true;
                             }
                         }
@@ -1484,7 +1485,7 @@ namespace Paris.Game.Actor
                             explodeSoundTimer -= deltaTime;
                             if (explodeSoundTimer < 0.0f && !explodeBigSoundPlayed)
                             {
-                                AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.BattleCircuit_Destroy_1, (int)SndID.BattleCircuit_Destroy_3), -1);
+                                AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.EnergyExplosionBig, (int)SndID.EnergyExplosionBig03), -1);
                                 // The next small explosion sound comes after a random 0.12 to 0.16
                                 // seconds.
                                 explodeSoundTimer = 0.12f + (((float)ParisMath.GetRandom()) * 0.04f);

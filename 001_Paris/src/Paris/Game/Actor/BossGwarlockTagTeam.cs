@@ -7,6 +7,7 @@ using Paris.System.FSM;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
 using Paris.Engine.Audio;
+using Paris.Game.Data;
 
 namespace Paris.Game.Actor
 {
@@ -419,7 +420,7 @@ namespace Paris.Game.Actor
                     this.appearFX.Visible = true;
                     this.appearFX.CurrentAnimation = 0;
                     this.appearFX.Replay();
-                    AudioManager.Singleton.PlaySound((int)Sound.ENEMY_GHOST_APPEAR);
+                    AudioManager.Singleton.PlaySound((int)SndID.Gwarlockappears);
                     break;
                 case FSM.StateStep.Run:
                     // The actor's own animator stays hidden until the effect ends, and then the
@@ -450,12 +451,12 @@ namespace Paris.Game.Actor
                     switch (this.TagTeamType)
                     {
                         case TagTeamTypes.Bullseye:
-                            AudioManager.Singleton.PlaySound((int)Sound.ENEMY_GWARLOCK_BULLSEYE_ARRIVE);
+                            AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01InterventionGoblin01);
                             break;
                         case TagTeamTypes.Goldfeathers:
                             break;
                         case TagTeamTypes.VonGuu:
-                            AudioManager.Singleton.PlaySound((int)Sound.ENEMY_GWARLOCK_VONGUU_ARRIVE);
+                            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_jumpin);
                             break;
                     }
                     break;
@@ -490,7 +491,7 @@ namespace Paris.Game.Actor
                     switch (this.TagTeamType)
                     {
                         case TagTeamTypes.Goldfeathers:
-                            AudioManager.Singleton.PlaySound((int)Sound.ENEMY_GWARLOCK_GOLDFEATHERS_CHARGE_UP);
+                            AudioManager.Singleton.PlaySound((int)SndID.GWARLOCKphase01InterventionGoldfeatherAttack);
                             break;
                     }
                     break;
@@ -505,7 +506,7 @@ namespace Paris.Game.Actor
                         switch (this.TagTeamType)
                         {
                             case TagTeamTypes.Bullseye:
-                                AudioManager.Singleton.PlaySound((int)Sound.ENEMY_GWARLOCK_BULLSEYE_SHOOT);
+                                AudioManager.Singleton.PlaySound((int)SndID.EnemyGunFire);
                                 break;
                         }
                         if (this.TagTeamType == TagTeamTypes.VonGuu)
@@ -604,7 +605,7 @@ namespace Paris.Game.Actor
                     switch (this.TagTeamType)
                     {
                         case TagTeamTypes.VonGuu:
-                            AudioManager.Singleton.PlaySound((int)Sound.ENEMY_GWARLOCK_VONGUU_BOUNCE);
+                            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_HeadBouncingGround);
                             break;
                     }
                     break;
@@ -653,7 +654,7 @@ namespace Paris.Game.Actor
                         this.appearFX.CurrentAnimation = 1;
                         this.appearFX.Visible = true;
                         this.appearFX.Replay();
-                        AudioManager.Singleton.PlaySound((int)Sound.ENEMY_GHOST_HIDE);
+                        AudioManager.Singleton.PlaySound((int)SndID.Gwarlockdisappears);
                     }
                     // The Visible check keeps the effect's finished flag from the earlier appear,
                     // when it was hidden, from ending the state early.

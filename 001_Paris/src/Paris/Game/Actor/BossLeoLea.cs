@@ -1420,7 +1420,7 @@ namespace Paris.Game.Actor
                     // Activate boss sound & intro
                     CutsceneStartMessageInfo message = new CutsceneStartMessageInfo(15.0f);
 
-                    SendMessageAll(GameMessageType.StartBossSound, message);
+                    SendMessageAll(MessageType.CutsceneStart, message);
 
                     break;
 
@@ -1432,7 +1432,7 @@ namespace Paris.Game.Actor
                                 stateDurationTimer += deltaTime;
                                 if (stateDurationTimer >= IntroWaitBeforeFadeOut)
                                 {
-                                    AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_APPEAR_LEO);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaTeleportIn);
 
                                     introState = ReapersIntroStates.FadeOut;
                                     stateDurationTimer = 0.0f;
@@ -1510,7 +1510,7 @@ namespace Paris.Game.Actor
                                     appearFX.CurrentAnimation = 1; // Disappear
                                     introState = ReapersIntroStates.Teleport;
 
-                                    AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_DISAPPEAR);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaTeleportOut);
                                 }
                                 break;
 
@@ -1533,8 +1533,8 @@ namespace Paris.Game.Actor
 
                 // The intro sound and cutscene stop as soon as the first teleport in begins.
                 case FSM.StateStep.Exit:
-                    SendMessageAll(GameMessageType.StopBossSound);
-                    SendMessageAll(GameMessageType.CutsceneStop);
+                    SendMessageAll(MessageType.StopBossMusic);
+                    SendMessageAll(MessageType.CutsceneStop);
                     break;
 
                 case FSM.StateStep.Render:
@@ -1574,7 +1574,7 @@ namespace Paris.Game.Actor
 
                         teleportState = TeleportStates.AppearFX;
 
-                        AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_APPEAR);
+                        AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaTeleportIn);
                     }
                     break;
 
@@ -1662,7 +1662,7 @@ namespace Paris.Game.Actor
                     {
                         CurrentReaperScytheRotation = 0.0f;
 
-                        AudioManager.Singleton.PlaySound(SoundList.OBSTACLE_METAL_DOOR_DEFAULT);
+                        AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaPreAttack);
 
                         stateDurationTimer = 0.0f;
                     }
@@ -1744,7 +1744,7 @@ namespace Paris.Game.Actor
                         scytheAttackSpeed *= attackDir;
 
                         // SFX
-                        AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_ATTACK);
+                        AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaAttack);
                     }
                     break;
 
@@ -1828,7 +1828,7 @@ namespace Paris.Game.Actor
                             bodies[(int)Segments.LeoScythe].Displacement.Acceleration = scytheDir * -LeoFlySpeed * LeoSwoopAttackWarningAccelerationFactor;
                         }
 
-                        AudioManager.Singleton.PlaySound(SoundList.OBSTACLE_METAL_DOOR_DEFAULT);
+                        AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaPreAttack);
 
                         stateDurationTimer = 0.0f;
                     }
@@ -1883,7 +1883,7 @@ namespace Paris.Game.Actor
                             bodies[(int)Segments.LeoScythe].Displacement.MaxSpeed = scytheDir * LeoFlySpeed;
                         }
 
-                        AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_ATTACK);
+                        AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaAttack);
                     }
                     break;
 
@@ -1947,7 +1947,7 @@ namespace Paris.Game.Actor
                         stateDurationTimer = 0.0f;
                         teleportState = TeleportStates.Flash;
 
-                        AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_DISAPPEAR);
+                        AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaTeleportOut);
                     }
                     break;
 
@@ -2059,7 +2059,7 @@ namespace Paris.Game.Actor
                         stateDurationTimer = 0.0f;
                         shakeTimer = SHAKE_TIME;
 
-                        SendMessageAll(GameMessageType.StopBossMusic);
+                        SendMessageAll(MessageType.StopBossMusic);
                     }
                     break;
 
@@ -2103,7 +2103,7 @@ namespace Paris.Game.Actor
 
                                     deadState = ReapersDeadStates.TeleportOut;
 
-                                    AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_DISAPPEAR);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaTeleportOut);
                                 }
                                 break;
 
@@ -2120,7 +2120,7 @@ namespace Paris.Game.Actor
                                     appearFX.CurrentAnimation = appearFX.CurrentAnimation = 0; // Appear
                                     deadState = ReapersDeadStates.TeleportIn;
 
-                                    AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_APPEAR);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GhostLeoLeaTeleportIn);
                                 }
                                 break;
 
@@ -2134,7 +2134,7 @@ namespace Paris.Game.Actor
 
                                     deadState = ReapersDeadStates.Shake;
 
-                                    AudioManager.Singleton.PlaySound(SoundList.BOSS_LOST_GHOST_LEOLEA_DEATH);
+                                    AudioManager.Singleton.PlaySound((int)SndID.GhostCaptain_FinalHit);
                                 }
                                 break;
 

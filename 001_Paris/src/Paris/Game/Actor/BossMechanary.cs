@@ -723,7 +723,7 @@ namespace Paris.Game.Actor {
 			// Editor previews idle in place. In game every reset starts the intro from the
 			// beginning.
 			if ( ContextManager.Singleton.EditorMode ) {
-				fsm.SetState((byte)ActiveState.Idle);
+				fsm.SetState((byte)CharacterStates.Normal);
 			}
 			else {
 				rippleGenerator = (RippleGenerator)GameObjectPoolManager.Singleton.SpawnObject("FX\\RippleGenerator", Position, false, false);
@@ -1088,7 +1088,7 @@ namespace Paris.Game.Actor {
 					// manager picks them up.
 					Scene2d.Active.CollisionManager.InvalidateGameObject(this);
 
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_SPIN);
+					AudioManager.Singleton.PlaySound((int)SndID.DrillAttack);
 
 					break;
 				}
@@ -1126,7 +1126,7 @@ namespace Paris.Game.Actor {
 							}
 						}
 
-						AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_SPIN_AND_DIRT);
+						AudioManager.Singleton.PlaySound((int)SndID.DrillSmash);
 					}
 					#endregion
 
@@ -1159,7 +1159,7 @@ namespace Paris.Game.Actor {
 							}
 						}
 
-						AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_SPIN_AND_DIRT);
+						AudioManager.Singleton.PlaySound((int)SndID.DrillSmash);
 					}
 					#endregion
 
@@ -1315,7 +1315,7 @@ namespace Paris.Game.Actor {
 					if ( drillLeftStopped && drillRightStopped && drillLeftStopTimer >= DrillAttackOutroDuration && drillRightStopTimer >= DrillAttackOutroDuration ) {
 						animators[(int)BodySegments.DrillLeft].CurrentAnimation = 3;
 						animators[(int)BodySegments.DrillRight].CurrentAnimation = 3;
-						fsm.ChangeState((byte)ActiveState.Idle);
+						fsm.ChangeState((byte)CharacterStates.Normal);
 					}
 					break;
 				}
@@ -1518,7 +1518,7 @@ namespace Paris.Game.Actor {
 					// The hurt reaction waits 0.1 s after a hit (set in DoHurt). It does not
 					// restart while the hurt animation is already playing.
 					if ( postHurtAnimDelayTimer < 0f && wasHurt && cageAnimator.CurrentAnimation != 15 ) {
-						AudioManager.Singleton.PlaySound(ParisMath.GetRandom(GameSounds.BOSS_MECHANARY_HURT_CLOSED_A, GameSounds.BOSS_MECHANARY_HURT_CLOSED_B));
+						AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.Goldfeather_hurt01, (int)SndID.Goldfeather_hurt02));
 						cageAnimator.CurrentAnimation = 15;
 						wasHurt = false;
 					}
@@ -1555,7 +1555,7 @@ namespace Paris.Game.Actor {
 					float distressTime = cageAnimator.GetAnimationDuration(17);
 					if ( attackTimer <= 0 && (cageTimer + distressTime < CageOpenTimeLimit) && cageAnimator.CurrentAnimation != 15 && cageAnimator.CurrentAnimation != 17 ) {
 						cageAnimator.CurrentAnimation = 17;
-						AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_CAGE_DISTRESS);
+						AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_mashescage);
 					}
 
 					if ( hatchAnimator.CurrentAnimation == 33 && hatchAnimator.Finished ) {
@@ -1581,7 +1581,7 @@ namespace Paris.Game.Actor {
 									Vector3.UnitX * BulletData.GetInfo(missileType).Speed, GetShootDmg(), missileType);
 
 
-								AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_MISSILE);
+								AudioManager.Singleton.PlaySound((int)SndID.EnemyMissileFire);
 								int shotCount;
 								// Missile volleys per opening by phase: 1, 2, 2, 3. After the last
 								// volley, phases 2 and above move on to spread shots.
@@ -1624,7 +1624,7 @@ namespace Paris.Game.Actor {
 
 									Projectile.Spawn(this, Position + SpreadShotOffset, spreadDirection * BulletData.GetInfo(spreadType).Speed, GetShootDmg(), spreadType);
 								}
-								AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_BURST);
+								AudioManager.Singleton.PlaySound((int)SndID.EnemyGunFire);
 
 								attackCounter++;
 								// Spread volleys come in groups of three. In phase 3 a Spread1
@@ -1682,7 +1682,7 @@ namespace Paris.Game.Actor {
 					drillRightAnimator.CurrentAnimation = 35;
 					hatchAnimator.CurrentAnimation = 31;
 
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_CAGE_CLOSE);
+					AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_handcloses);
 
 					break;
 				}
@@ -1722,7 +1722,7 @@ namespace Paris.Game.Actor {
 							fsm.ChangeState((byte)BossMechanaryStates.Tantrum);
 						}
 						else {
-							fsm.ChangeState((byte)ActiveState.Idle);
+							fsm.ChangeState((byte)CharacterStates.Normal);
 						}
 					}
 					break;
@@ -1817,7 +1817,7 @@ namespace Paris.Game.Actor {
 					// The boss leaves the tantrum only after TantrumDuration and once both drills
 					// have been clamped.
 					if ( tantrumTimer >= TantrumDuration && drillLeftStopped && drillRightStopped ) {
-						fsm.ChangeState((byte)ActiveState.Idle);
+						fsm.ChangeState((byte)CharacterStates.Normal);
 					}
 
 					break;
@@ -1915,18 +1915,18 @@ namespace Paris.Game.Actor {
 					// Cutscene and camera messages are sent once, on the first frame that has
 					// players.
 					if ( playerSpawner.Players.Count > 0 && !introSentMessage ) {
-						SendMessageAll((byte)GameMessageType.SetCutscenePossibility, new CutsceneStartMessageInfo(30f));
+						SendMessageAll((byte)MessageType.CutsceneStart, new CutsceneStartMessageInfo(30f));
 						foreach ( var player in playerSpawner.Players ) {
 							if ( player == null ) {
 								continue;
 							}
-							SendMessage(player, (byte)GameMessageType.SetOverridenCameraPosition, new CutsceneCameraOverrideTargetMessageInfo {
+							SendMessage(player, (byte)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo {
 								Target = player,
 								CameraOffset = new Vector2(0, -32),
 								OverrideDuration = 10f,
 								DeadZone = GameCamera2d.CAMERA_DEAD_ZONE
 							});
-							SendMessage(player, (byte)GameMessageType.SetCameraMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo {
+							SendMessage(player, (byte)MessageType.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo {
 								MinSpeed = 100f,
 								MaxSpeed = 100f,
 								Accel = 300f,
@@ -1966,7 +1966,7 @@ namespace Paris.Game.Actor {
 			switch ( stateStep ) {
 				case FSM.StateStep.Enter: {
 					//Play Ship horn FX (DO THIS FIRST)
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_HORN);
+					AudioManager.Singleton.PlaySound((int)SndID.Boss_intro01_get_in);
 
 					// The ship rises at 50 to 70 px/s with acceleration 2000. It moves from 40 px
 					// below the map bottom to 197 px above it. The cage is not in this group, so
@@ -1983,14 +1983,14 @@ namespace Paris.Game.Actor {
 					rippleGenerator.Position = downOffsettedBottomBorder + new Vector3(-rippleGenerator.Width / 2, WATERLINE_OFFSET_FROM_MAP_BOTTOM + 2.0f, 0);
 					rippleGenerator.SetPriorityOverride(0);
 
-					SendMessageAll((byte)GameMessageType.SetOverridenCameraPosition, new CutsceneCameraOverrideTargetMessageInfo {
+					SendMessageAll((byte)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo {
 						Target = this,
 						CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET,
 						OverrideDuration = 10f,
 						DeadZone = GameCamera2d.CAMERA_DEAD_ZONE
 					});
 
-					SendMessageAll((byte)GameMessageType.SetAsMapBoss, null);
+					SendMessageAll((byte)MessageType.BossDuringFight, null);
 
 					pullSwitchInvulnerabilityTimer = PullSwitchInvulnerableDuration;
 					introTimer = 0;
@@ -2073,7 +2073,7 @@ namespace Paris.Game.Actor {
 							}
 						}
 
-						SendMessageAll((byte)GameMessageType.SetOverridenCameraPosition, new CutsceneCameraOverrideTargetMessageInfo {
+						SendMessageAll((byte)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo {
 							Target = this,
 							CameraOffset = new Vector2(0f, -96f),
 							OverrideDuration = 10f,
@@ -2099,8 +2099,8 @@ namespace Paris.Game.Actor {
 				case FSM.StateStep.Enter: {
 					canaryAnimator.CurrentAnimation = 40;
 
-					AudioManager.Singleton.StopSound(GameSounds.BOSS_MECHANARY_INTRO);
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_DROP_HEAVY);
+					AudioManager.Singleton.StopSound((int)SndID.Boss_intro01_laugh);
+					AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_introSplash);
 
 					pullSwitchInvulnerabilityTimer = PullSwitchInvulnerableDuration;
 
@@ -2172,7 +2172,7 @@ namespace Paris.Game.Actor {
 				case FSM.StateStep.Enter: {
 					UpdatePriority();//Must do this first as acid revert will not work otherwise
 
-					SendMessageAll((byte)GameMessageType.SetDefaultAcidLevel, null);
+					SendMessageAll((byte)MessageType.SetDefaultAcidLevel, null);
 
 					// The body rises at a capped 100 px/s back to its spawn height.
 					ApplyUniformMotion(NORMAL_BODY_GROUP, Vector3.UnitY * -5000f, Vector3.UnitY * -100f, Vector3.UnitY * -100f);
@@ -2180,7 +2180,7 @@ namespace Paris.Game.Actor {
 					pullSwitchInvulnerabilityTimer = PullSwitchInvulnerableDuration;
 
 					cageAnimator.CurrentAnimation = 13;
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_CAGE_CLOSE);
+					AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_handcloses);
 
 					introTimer = 0;
 					introSentMessage = false;
@@ -2194,7 +2194,7 @@ namespace Paris.Game.Actor {
 					if ( cageAnimator.CurrentAnimation != 1 && cageAnimator.Finished ) {
 						if ( cageAnimator.CurrentAnimation != 18 ) {
 							cageAnimator.CurrentAnimation = 18;
-							AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_CAGE_OPEN);
+							AudioManager.Singleton.PlaySound((int)SndID.Chest_Opening);
 						}
 						else {
 							cageAnimator.CurrentAnimation = 1;
@@ -2211,19 +2211,19 @@ namespace Paris.Game.Actor {
 					}
 
 					if ( introTimer >= INTRO_SHIP_WAIT_END ) {
-						SendMessageAll((byte)GameMessageType.RevertSpeedAndPosition, null);
-						SendMessageAll((byte)GameMessageType.ResumeCutscenePossibility, null);
+						SendMessageAll((byte)MessageType.CameraRestore, null);
+						SendMessageAll((byte)MessageType.CutsceneStop, null);
 
 						// With this cheat the intro state is never left. The weather message is
 						// sent once.
 						if ( CheatManager.Singleton.IsActive(Cheats.CheatList.FoulWeather) ) {
 							if ( !introSentMessage ) {
-								SendMessageAll((byte)GameMessageType.SetWeather, null);
+								SendMessageAll((byte)MessageType.SetWeather, null);
 								introSentMessage = true;
 							}
 						}
 						else {
-							fsm.ChangeState((byte)ActiveState.Idle);
+							fsm.ChangeState((byte)CharacterStates.Normal);
 						}
 					}
 
@@ -2242,15 +2242,15 @@ namespace Paris.Game.Actor {
 			switch ( stateStep ) {
 				case FSM.StateStep.Enter: {
 					UpdatePriority();//Must do this first as acid revert will not work otherwise
-					SendMessageAll((byte)GameMessageType.DrainAcid, null);
+					SendMessageAll((byte)MessageType.DrainAcid, null);
 
-					SendMessageAll((byte)GameMessageType.SetOverridenCameraPosition, new CutsceneCameraOverrideTargetMessageInfo {
+					SendMessageAll((byte)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo {
 						Target = this,
 						CameraOffset = new Vector2(0f, 0f),
 						OverrideDuration = 30f,
 						DeadZone = GameCamera2d.CAMERA_DEAD_ZONE
 					});
-					SendMessageAll((byte)GameMessageType.SetCameraMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo {
+					SendMessageAll((byte)MessageType.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo {
 						MinSpeed = 100f,
 						MaxSpeed = 100f,
 						Accel = 300f,
@@ -2304,7 +2304,7 @@ namespace Paris.Game.Actor {
 					explodeBigSoundPlayed = false;
 					animators[(int)BodySegments.Cage].CurrentAnimation = 17;
 
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_CAGE_DISTRESS);
+					AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_mashescage);
 
 					AudioManager.Singleton.StopMusic(0);
 
@@ -2317,7 +2317,7 @@ namespace Paris.Game.Actor {
 
 					ApplyUniformMotion(NORMAL_BODY_GROUP, Vector3.Zero, Vector3.Zero, Vector3.Zero);
 
-					AudioManager.Singleton.PlaySound(GameSounds.EXPLOSION_BOMB_BIG);
+					AudioManager.Singleton.PlaySound((int)SndID.EnergyExplosionBig);
 					break;
 				}
 
@@ -2333,14 +2333,14 @@ namespace Paris.Game.Actor {
 
 					//Bigger explosion sound
 					if ( deathTimer >= DEATH_EXPLOSION_DURATION && !explodeBigSoundPlayed ) {
-						AudioManager.Singleton.PlaySound(GameSounds.EXPLOSION_BOMB_BIG);
+						AudioManager.Singleton.PlaySound((int)SndID.EnergyExplosionBig);
 						explodeBigSoundPlayed = true;
 					}
 
 					explodeSoundTimer -= deltaTime;
 
 					if ( explodeSoundTimer < 0f && !explodeBigSoundPlayed ) {
-						AudioManager.Singleton.PlaySound(ParisMath.GetRandom(GameSounds.EXPLOSION_MEDIUM_A, GameSounds.EXPLOSION_MEDIUM_B));
+						AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.EnergyExplosionBig02, (int)SndID.EnergyExplosionBig03));
 						// Medium blasts repeat every 0.12–0.16 s until the big sound plays.
 						explodeSoundTimer = 0.12f + ((float)ParisMath.GetRandom()) * 0.04f;
 					}
@@ -2440,7 +2440,7 @@ namespace Paris.Game.Actor {
 					introSplashTimeAlive = 0;
 					introSplashNext = 0;
 
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_DEATH_SPLASH);
+					AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_splashEnd);
 
 					if ( GameInfo.Singleton.IsBossHappy ) {
 						animators[(int)BodySegments.Cage].CurrentAnimation = 45;
@@ -2515,7 +2515,7 @@ namespace Paris.Game.Actor {
 					if ( !GameInfo.Singleton.IsBossHappy )
 						UnlockHardcoreCard(BountyTypes.BountyB);
 
-					SendMessageAll((byte)GameMessageType.SetDefaultAcidLevel, null);
+					SendMessageAll((byte)MessageType.SetDefaultAcidLevel, null);
 					break;
 				}
 
@@ -2607,7 +2607,7 @@ namespace Paris.Game.Actor {
 		}
 
 		public override Rectangle GetSecondaryAttackBox(int bodyIndex) {
-			if ( fsm.IsInState((byte)ActiveState.Dead) ) {
+			if ( fsm.IsInState((byte)CharacterStates.Dead) ) {
 				return Rectangle.Empty;
 			}
 
@@ -2617,7 +2617,7 @@ namespace Paris.Game.Actor {
 		}
 
 		public override Rectangle GetSecondaryVulnerabilityBox(int bodyIndex) {
-			if ( fsm.IsInState((byte)ActiveState.Dead) ) {
+			if ( fsm.IsInState((byte)CharacterStates.Dead) ) {
 				return Rectangle.Empty;
 			}
 
@@ -2665,7 +2665,7 @@ namespace Paris.Game.Actor {
 					bodyComponents[i].Displacement.Enabled = freezePreviousRigidBodyStates[i];
 				}
 			}
-			if ( fsm.IsInState((byte)ActiveState.Idle) || fsm.IsInState((byte)BossMechanaryStates.DrillLaunch) || fsm.IsInState((byte)BossMechanaryStates.DrillReturn) || fsm.IsInState((byte)BossMechanaryStates.DrillRecoil) ) {
+			if ( fsm.IsInState((byte)CharacterStates.Normal) || fsm.IsInState((byte)BossMechanaryStates.DrillLaunch) || fsm.IsInState((byte)BossMechanaryStates.DrillReturn) || fsm.IsInState((byte)BossMechanaryStates.DrillRecoil) ) {
 				fsm.ChangeState((byte)BossMechanaryStates.DrillDisarm);
 			}
 
@@ -2677,7 +2677,7 @@ namespace Paris.Game.Actor {
 
 			//Audio
 			if ( faceAnimator.HasJustChangedFrame && faceAnimator.CurrentFrameID == 0 ) {
-				AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_INTRO);
+				AudioManager.Singleton.PlaySound((int)SndID.Boss_intro01_laugh);
 			}
 		}
 
@@ -2686,12 +2686,12 @@ namespace Paris.Game.Actor {
 			AnimatedObject2d cageAnimator = animators[(int)BossMechanary.BodySegments.Cage];
 
 			if ( bodyAnimator.CurrentAnimation == 44 && bodyAnimator.HasJustChangedFrame && bodyAnimator.CurrentFrameID == 0 ) {
-				AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_EXPLODE);
+				AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_FinalExplose);
 			}
 
 			if ( cageAnimator.CurrentAnimation == 49 || cageAnimator.CurrentAnimation == 17 ) {
 				if ( cageAnimator.HasJustChangedFrame && cageAnimator.CurrentFrameID == 0 ) {
-					AudioManager.Singleton.PlaySound(GameSounds.BOSS_MECHANARY_CAGE_DISTRESS);
+					AudioManager.Singleton.PlaySound((int)SndID.Goldfeather_mashescage);
 				}
 			}
 		}
@@ -2709,7 +2709,7 @@ namespace Paris.Game.Actor {
 			GameFX fxDown = GameFX.Spawn(GameFX.Types.MachineSmoke, Vector3.Add(drillPos, Vector3.Add(Vector3.Multiply(drillDir, -17), Vector3.Multiply(rotatedDir, 16))));
 			fxDown.Animator.Rotation = angle + (float)(Math.PI / 2.0f);
 
-			AudioManager.Singleton.PlaySound(GameSounds.WEAPON_THRUSTER);
+			AudioManager.Singleton.PlaySound((int)SndID.Woosh);
 		}
 		#endregion
 	}

@@ -9,7 +9,6 @@ using Paris.Engine.Graphics.Animations;
 using Paris.System.FSM;
 using ContextManager = Paris.Engine.Context.ContextManager;
 using Paris.Engine.Audio;
-using RectangleMapInfo = Paris.Data.RectangleMapInfo;
 using GameObjectPoolManager = Paris.Engine.Scene.GameObjectPoolManager;
 using Paris.Damage;
 using Paris.Game.Data;

@@ -10,6 +10,8 @@ using Paris.Game.Actor.Projectiles;
 using Paris.System;
 using System.ComponentModel;
 using Paris.System.FSM;
+using Paris.AnimationData;
+using Paris.Game.Data;
 
 namespace Paris.Game.Actor
 {
@@ -74,10 +76,10 @@ namespace Paris.Game.Actor
             base.Reset();
 
             // Reset animation
-            Animator.CurrentAnimation = (int)BossMechanaryControlAnimations.SwitchIdle;
+            Animator.CurrentAnimation = (int)Sp_boss01AnimList.AlarmOff;
 
             backgroundAnim.Reset();
-            backgroundAnim.CurrentAnimation = (int)BossMechanaryControlAnimations.BarrierShieldOpen;
+            backgroundAnim.CurrentAnimation = (int)BarrierAnimList.BubbleShieldMBackground50percentIdle;
             backgroundAnim.Visible = false;
 
             overlayAnim.Reset();
@@ -127,7 +129,7 @@ namespace Paris.Game.Actor
             // Otherwise a deflectable owner is bounced off.
             if (Enabled && otherBody.Owner != null && (otherBody.CollideWith & CollisionMask.HookTarget) != 0)
             {
-                SendMessage((ParisObject)otherBody.Owner, (int)MessageType.Hook, new HookMessageInfo(childBody));
+                SendMessage((ParisObject)otherBody.Owner, (int)MessageType.HookPullBegin, new HookMessageInfo(childBody));
             }
             else if (!Enabled && otherBody.Owner is IDeflectable)
             {
@@ -154,7 +156,7 @@ namespace Paris.Game.Actor
                     }
 
                     GameObjectPoolManager.Singleton.SpawnObject(Barrier.POP_EFFECT_TEMPLATES[0], Position);
-                    AudioManager.Singleton.PlaySound((int)SFX.SWITCH_OFF);
+                    AudioManager.Singleton.PlaySound((int)SndID.UnshieldDoor);
 
                     Enabled = false;
                     Warning = false;
@@ -283,50 +285,50 @@ namespace Paris.Game.Actor
                     // activation instead of restarting the sound and animations every tick.
                     if (Enabled && Animator.CurrentAnimation != 9)
                     {
-                        AudioManager.Singleton.PlaySound((int)SFX.SWITCH_ON);
+                        AudioManager.Singleton.PlaySound((int)SndID.ShieldDoor);
                         backgroundAnim.Visible = true;
                         backgroundAnim.CurrentAnimation = 20;
                         overlayAnim.Visible = true;
                         overlayAnim.CurrentAnimation = 19;
-                        Animator.CurrentAnimation = (int)BossMechanaryControlAnimations.SwitchOn;
+                        Animator.CurrentAnimation = (int)Sp_boss01AnimList.AlarmOn;
                     }
                     else if (!Enabled)
                     {
                         // Turning off plays the off animation first. Once it finishes, the switch
                         // returns to idle. The barrier background hides right away, and the
                         // overlay shrinks to its outline.
-                        if(!Warning && Animator.CurrentAnimation != (int)BossMechanaryControlAnimations.SwitchIdle)
+                        if(!Warning && Animator.CurrentAnimation != (int)Sp_boss01AnimList.AlarmOff)
                         {
                             // Play off
-                            if(Animator.CurrentAnimation != (int)BossMechanaryControlAnimations.SwitchOffWarningOff)
+                            if(Animator.CurrentAnimation != (int)Sp_boss01AnimList.AlarmDeactivating)
                             {
-                                Animator.CurrentAnimation = (int)BossMechanaryControlAnimations.SwitchOffWarningOff;
+                                Animator.CurrentAnimation = (int)Sp_boss01AnimList.AlarmDeactivating;
                             }
                             else if(Animator.Finished)
                             {
-                                Animator.CurrentAnimation = (int)BossMechanaryControlAnimations.SwitchIdle;
+                                Animator.CurrentAnimation = (int)Sp_boss01AnimList.AlarmOff;
                             }
 
                             backgroundAnim.Visible = false;
 
-                            if(overlayAnim.CurrentAnimation != (int)BossMechanaryControlAnimations.BarrierShieldOutline)
+                            if(overlayAnim.CurrentAnimation != (int)BarrierAnimList.BubbleShieldMPop)
                             {
-                                overlayAnim.CurrentAnimation = (int)BossMechanaryControlAnimations.BarrierShieldOutline;
+                                overlayAnim.CurrentAnimation = (int)BarrierAnimList.BubbleShieldMPop;
                             }
                         }
 
                         // Warning cycle: starting the close animation resets the timer, and after
                         // 0.8 s of ticks the switch plays its sound and moves to SwitchWart. That
                         // move ends the cycle, because this block skips SwitchWart.
-                        if (Warning && Animator.CurrentAnimation != (int)BossMechanaryControlAnimations.SwitchWart)
+                        if (Warning && Animator.CurrentAnimation != (int)Sp_boss01AnimList.AlarmWarning)
                         {
                             // Start a new cycle
-                            if (Animator.CurrentAnimation != (int)BossMechanaryControlAnimations.BarrierShieldClose)
+                            if (Animator.CurrentAnimation != (int)Sp_boss01AnimList.AlarmActivating)
                             {
-                                AudioManager.Singleton.PlaySound((int)SFX.MECHANARY_BOSS_DIGITAL_WARN);
+                                AudioManager.Singleton.PlaySound((int)SndID.Warning02);
 
 
-                                Animator.CurrentAnimation = (int)BossMechanaryControlAnimations.BarrierShieldClose;
+                                Animator.CurrentAnimation = (int)Sp_boss01AnimList.AlarmActivating;
                                 switchAppearTimer = 0;
                             }
                             else
@@ -334,9 +336,9 @@ namespace Paris.Game.Actor
                                 switchAppearTimer += deltaTime;
                                 if (switchAppearTimer >= 0.8f)
                                 {
-                                    AudioManager.Singleton.PlaySound((int)SFX.MECHANARY_BOSS_SWITCH);
+                                    AudioManager.Singleton.PlaySound((int)SndID.Bell_NOswitch);
 
-                                    Animator.CurrentAnimation = (int)BossMechanaryControlAnimations.SwitchWart;
+                                    Animator.CurrentAnimation = (int)Sp_boss01AnimList.AlarmWarning;
                                 }
                             }
                         }
@@ -356,7 +358,7 @@ namespace Paris.Game.Actor
                     // When the outline overlay finishes, the barrier is fully gone, so the overlay
                     // is hidden. This also turns off the background draw, which needs both layers
                     // visible.
-                    if (overlayAnim.CurrentAnimation == (int)BossMechanaryControlAnimations.BarrierShieldOutline &&
+                    if (overlayAnim.CurrentAnimation == (int)BarrierAnimList.BubbleShieldMPop &&
                         overlayAnim.Finished)
                     {
                         overlayAnim.Visible = false;

@@ -7,6 +7,8 @@ using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.System.FSM;
 using Paris.Damage;
+using Paris.Game.Data;
+using Paris.AnimationData;
 
 namespace Paris.Game.Actor
 {
@@ -71,7 +73,7 @@ namespace Paris.Game.Actor
             if (BodyComponent != null)
                 BodyComponent.Displacement.Enabled = false;
 
-            Animator.CurrentAnimation = (int)EggStates.Activating;
+            Animator.CurrentAnimation = (int)VonguueggAnimList.VonguuBlackholeeggActive;
 
             StopZoneDamage();
         }
@@ -147,7 +149,7 @@ namespace Paris.Game.Actor
             base.StateIdle(stateStep, deltaTime);
 
             if (stateStep == FSM.StateStep.Enter)
-                Animator.CurrentAnimation = (int)EggStates.Activating;
+                Animator.CurrentAnimation = (int)VonguueggAnimList.VonguuBlackholeeggActive;
         }
 
         #endregion
@@ -160,7 +162,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Enter:
 
-                    Animator.CurrentAnimation = (int)EggStates.Idle;
+                    Animator.CurrentAnimation = (int)VonguueggAnimList.VonguuBlackholeeggIdle;
                     // The body stays disabled while the egg flies and opens. It is enabled again
                     // only when the Activating state exits.
                     BodyComponent.Enabled = false;
@@ -194,9 +196,9 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.Enter:
 
 
-                    AudioManager.Singleton.PlaySound((int)WorldSfx.AllegroFX.VongguHeadDown, -1);
+                    AudioManager.Singleton.PlaySound((int)SndID.VonGuu_HeadGroundIdle, -1);
                     
-                    Animator.CurrentAnimation = (int)EggStates.Open;
+                    Animator.CurrentAnimation = (int)VonguueggAnimList.VonguuBlackholeeggActivate;
 
                     break;
 
@@ -205,7 +207,7 @@ namespace Paris.Game.Actor
                     // When the open animation finishes, the egg returns to idle. Leaving
                     // Activating runs its Exit step, which enables the body again.
                     if (Animator.Finished)
-                        fsm.ChangeState((byte)EggStates.Idle);
+                        fsm.ChangeState((byte)CharacterStates.Normal);
 
                     break;
 
@@ -238,7 +240,7 @@ namespace Paris.Game.Actor
                 SpawnEggDebris(Vector3.Zero, 7.0f * MathHelper.Pi / 4.0f, AnimationData.VonguueggAnimList.VonguuBlackholeeggBroken03);
                 SpawnEggDebris(Vector3.Zero, 1.0f * MathHelper.Pi / 4.0f, AnimationData.VonguueggAnimList.VonguuBlackholeeggBroken04);
 
-                AudioManager.Singleton.PlaySound((int)WorldSfx.AllegroFX.VongguDeath, -1);
+                AudioManager.Singleton.PlaySound((int)SndID.Shell_explode, -1);
             }
         }
         #endregion

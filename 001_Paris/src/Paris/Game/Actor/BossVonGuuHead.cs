@@ -6,6 +6,7 @@ using Paris.Engine.Context;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Data;
+using Paris.AnimationData;
 
 namespace Paris.Game.Actor
 {
@@ -60,7 +61,7 @@ namespace Paris.Game.Actor
         {
             base.Reset();
 
-            Animator.CurrentAnimation = (int)VonGuuHeadProjectile.VonGuuHeadAnimations.Flying;
+            Animator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuFlyinghead;
 
             if (BodyComponent != null)
             {
@@ -84,8 +85,8 @@ namespace Paris.Game.Actor
 
             if (BodyComponent != null)
             {
-                BodyComponent.CollideWith = (CollisionMask)ObjectType.OBJECT_TYPE_ENEMY;
-                BodyComponent.CollideWithTiles = (PlayfieldMask)BlockType.Solid;
+                BodyComponent.CollideWith = CollisionMask.Enemy;
+                BodyComponent.CollideWithTiles = PlayfieldMask.Solid;
             }
         }
 
@@ -94,7 +95,7 @@ namespace Paris.Game.Actor
             base.RenderEditor();
 
             // The editor always shows the head in its landed pose.
-            Animator.CurrentAnimation = (int)VonGuuHeadProjectile.VonGuuHeadAnimations.HeadSplatGround;
+            Animator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuGroundhead;
         }
 
         public override void Tick(float deltaTime)
@@ -104,16 +105,16 @@ namespace Paris.Game.Actor
             // The first floor or ceiling contact while flying plays the bounce sound and switches
             // to the splat animation. It also swaps to the ground box, sets the bounce speed, and
             // halves the horizontal speed limit. The Z part of that limit becomes 0.
-            if (Animator.CurrentAnimation == (int)VonGuuHeadProjectile.VonGuuHeadAnimations.Flying &&
+            if (Animator.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuFlyinghead &&
                 BodyComponent != null && BodyComponent.PlayfieldCollision.Y != 0)
             {
-                AudioManager.Singleton.PlaySound((int)WorldSfx.AllegroFX.VonGuuHeadBounceGround, -1);
-                Animator.CurrentAnimation = (int)VonGuuHeadProjectile.VonGuuHeadAnimations.HeadSplatGround;
+                AudioManager.Singleton.PlaySound((int)SndID.VonGuu_HeadBouncingGround, -1);
+                Animator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuGroundhead;
                 BodyComponent.CollisionRect = GroundCollisionBox;
                 BodyComponent.Displacement.Speed = GroundBounceImpulse;
                 BodyComponent.Displacement.MaxSpeed = BodyComponent.Displacement.MaxSpeed * new Vector3(0.5f, 1.0f, 0.0f);
             }
-            else if (Animator.CurrentAnimation == (int)VonGuuHeadProjectile.VonGuuHeadAnimations.HeadSplatGround &&
+            else if (Animator.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuGroundhead &&
                      BodyComponent != null && BodyComponent.PlayfieldCollision.Y != 0)
             {
                 BodyComponent.Displacement.Speed = Vector3.Zero;
@@ -132,10 +133,10 @@ namespace Paris.Game.Actor
             }
 
             // This plays on every tick that shows frame 0 of the splat animation, not only once.
-            if (Animator.CurrentAnimation == (int)VonGuuHeadProjectile.VonGuuHeadAnimations.HeadSplatGround &&
+            if (Animator.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuGroundhead &&
                 Animator.CurrentFrameID == 0)
             {
-                AudioManager.Singleton.PlaySound((int)WorldSfx.AllegroFX.VonGuuFeelYourPower, -1);
+                AudioManager.Singleton.PlaySound((int)SndID.VonGuuLaugh, -1);
             }
         }
 

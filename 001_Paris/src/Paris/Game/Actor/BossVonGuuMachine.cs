@@ -20,6 +20,7 @@ using Paris.Game.Actor.Projectiles;
 using Paris.Game.Data;
 using Paris.Game.Effects;
 using Paris.System.FSM;
+using Paris.AnimationData;
 
 namespace Paris.Game.Actor
 {
@@ -369,40 +370,40 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
 
         leftBeam.SetAnimationPaths(Animator.AnimationSetPath);
 
-        leftBeam.StartAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamStart;
-        leftBeam.MidAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamMiddle;
-        leftBeam.EndAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamEnd;
+        leftBeam.StartAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamSpoutCycle;
+        leftBeam.MidAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamMiddleCycle;
+        leftBeam.EndAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamSplashCycle;
 
         leftBeam.Init();
         
         rightBeam.SetAnimationPaths(Animator.AnimationSetPath);
 
-        rightBeam.StartAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamStart;
-        rightBeam.MidAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamMiddle;
-        rightBeam.EndAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamEnd;
+        rightBeam.StartAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamSpoutCycle;
+        rightBeam.MidAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamMiddleCycle;
+        rightBeam.EndAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamSplashCycle;
 
         rightBeam.Init();
         
         topCrusher.AnimationSetPath = Animator.AnimationSetPath;
         topCrusher.Init();
-        topCrusher.CurrentAnimation = (int)AnimationConstants.BossVonGuuTopCrusher;
+        topCrusher.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuStomperTop;
         
         bottomCrusher.AnimationSetPath = Animator.AnimationSetPath;
         bottomCrusher.Init();
-        bottomCrusher.CurrentAnimation = (int)AnimationConstants.BossVonGuuBottomCrusher;
+        bottomCrusher.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuStomperBottom;
 
         electricTopCrusher.AnimationSetPath = Animator.AnimationSetPath;
         electricTopCrusher.Init();
-        electricTopCrusher.CurrentAnimation = (int)AnimationConstants.BossVonGuuTopCrusherElectricity;
+        electricTopCrusher.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuStomperElecarcstop;
         electricTopCrusher.Visible = false;
         
         electricBottomCrusher.AnimationSetPath = Animator.AnimationSetPath;
         electricBottomCrusher.Init();
-        electricBottomCrusher.CurrentAnimation = (int)AnimationConstants.BossVonGuuBottomCrusherElectricity;
+        electricBottomCrusher.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuStomperElecarcsbottom;
         electricBottomCrusher.Visible = false;
 
         track.AnimationSetPath = Animator.AnimationSetPath;
-        track.CurrentAnimation = (int)AnimationConstants.BossVonGuuTrack;
+        track.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuRail;
         track.Init();
 
         leftLight.AnimationSetPath = Animator.AnimationSetPath;
@@ -441,7 +442,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
     protected override void AddMessageLinks()
     {
         base.AddMessageLinks();
-        LinkMessage(MessageTypes.Switch);
+        LinkMessage((int)MessageType.VonGuuSwitch);
     }
 
     protected override void AddStates()
@@ -506,14 +507,14 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         leftBeam.Reset();
         rightBeam.Reset();
 
-        Animator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBase;
-        doorAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuDoor;
-        leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellows;
-        rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellows;
-        trap.CurrentAnimation = (int)AnimationConstants.BossVonGuuTraps;
+        Animator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuMachineIdle;
+        doorAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorClose;
+        leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftIdle;
+        rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightIdle;
+        trap.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuTrapClosed;
 
-        leftLight.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftLightOff;
-        rightLight.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightLightOff;
+        leftLight.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorlampleftoffIdle;
+        rightLight.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorlamprightoffIdle;
         
         freezeTimer = 0f;
 
@@ -746,24 +747,24 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
 
         // Spin2 is a one-shot used when leaving attack states. Once it ends, the bellows fall back
         // to their rest loop wherever the FSM is.
-        if (leftBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuLeftBellowsSpin2 &&
+        if (leftBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPostshoot &&
             leftBellowsAnim.Finished)
         {
-            leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellows;
+            leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftIdle;
         }
 
-        if (rightBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuRightBellowsSpin2 &&
+        if (rightBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPostshoot &&
             rightBellowsAnim.Finished)
         {
-            rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellows;
+            rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightIdle;
         }
 
         // The crash sound keeps being requested for as long as the explosion animation sits on
         // frame 0. CueReadyCheck.Resume is passed with each of these calls.
-        if (Animator.CurrentAnimation == (int)AnimationConstants.BossVonGuuMachineExplosion &&
+        if (Animator.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuMachineBrocken &&
             Animator.CurrentFrameID == 0)
         {
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineCrash, -1, CueReadyCheck.Resume);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_BrockenMachine, -1, CueReadyCheck.Resume);
         }
 
     }
@@ -928,8 +929,8 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
 
     public bool IsPreShootDone()
     {
-        return leftBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuLeftBellowsAhead &&
-            rightBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuRightBellowsAhead;
+        return leftBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsleftShoot &&
+            rightBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsrightShoot;
     }
     
     public void ShootSine(BossVonGuu parent)
@@ -951,7 +952,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             Position + RightBellowsOffset.ToVector3() + SineShootOffset.ToVector3(), bulletVector,
             projectileDamageInfo, ProjectileSettingType.VonGuuSineBullet, BulletFlags.None, false);
 
-        AudioManager.Singleton.PlaySound(ParisMath.GetRandom(ParisMath.GetDefaultRandomStream(), (int)SoundIndex.VonGuuMachineSine0, (int)SoundIndex.VonGuuMachineSine2),
+        AudioManager.Singleton.PlaySound(ParisMath.GetRandom(ParisMath.GetDefaultRandomStream(), (int)SndID.VonGuu_Bullets01, (int)SndID.VonGuu_Bullets03),
             -1);            
     }
     
@@ -1039,7 +1040,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             MiddleStateRetract_Enter();
         }
 
-        AudioManager.Singleton.StopSound((int)SoundIndex.VonGuuMachineMiddleElectric);
+        AudioManager.Singleton.StopSound((int)SndID.VonGuu_ElecStomperIn);
 
         this.needToGetReadyForLaserScan = true;
     }
@@ -1068,7 +1069,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
     {
         base.ProcessMessage(sender, messageType, param);
 
-        if (messageType == MessageTypes.Switch)
+        if (messageType == (int)MessageType.VonGuuSwitch)
         {
             VonGuuSwitchMessageInfo info = param as VonGuuSwitchMessageInfo;
             if (info != null)
@@ -1077,11 +1078,11 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
                 {
                     // The switch message only changes the light animation, on for active and off
                     // otherwise.
-                    this.leftLight.CurrentAnimation = info.IsActive ? (int)AnimationConstants.BossVonGuuLeftLightFlash : (int)AnimationConstants.BossVonGuuLeftLightOff;
+                    this.leftLight.CurrentAnimation = info.IsActive ? (int)Sp_boss_vonguuAnimList.VonguuDoorlampleftonIdle : (int)Sp_boss_vonguuAnimList.VonguuDoorlampleftoffIdle;
                 }
                 else
                 {
-                    this.rightLight.CurrentAnimation = info.IsActive ? (int)AnimationConstants.BossVonGuuRightLightFlash : (int)AnimationConstants.BossVonGuuRightLightOff;
+                    this.rightLight.CurrentAnimation = info.IsActive ? (int)Sp_boss_vonguuAnimList.VonguuDoorlamprightonIdle : (int)Sp_boss_vonguuAnimList.VonguuDoorlamprightoffIdle;
                 }
             }
         }
@@ -1144,7 +1145,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineMove, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_turns, -1);
 
             BodyComponent.Displacement.Acceleration = new Vector3(0f, LoweredAcceleration, 0f);
 			BodyComponent.Displacement.Speed = new Vector3(0f, LoweredSpeed, 0f);
@@ -1168,7 +1169,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
 
                 SpawnShockDust();
 
-                AudioManager.Singleton.PlaySound((int)SoundIndex.WardroidStompSmall, -1);
+                AudioManager.Singleton.PlaySound((int)SndID.VonGuu_machineStomp, -1);
 
                 Scene2d.Active.ApplyGeneralCameraShake(new Vector2(10, 10), .5f);
             }
@@ -1196,32 +1197,32 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineSpin, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_preBullets, -1);
 
-            leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellowsSpin0;
-            rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellowsSpin0;
+            leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPreshoot;
+            rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPreshoot;
 
             break;
         case FSM.StateStep.Tick:
 
-            if (leftBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuLeftBellowsSpin0 &&
+            if (leftBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPreshoot &&
                 leftBellowsAnim.Finished)
             {
-                leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellowsAhead;
+                leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftShoot;
             }
 
-            if (rightBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuRightBellowsSpin0 &&
+            if (rightBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPreshoot &&
                 rightBellowsAnim.Finished)
             {
-                rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellowsAhead;
+                rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightShoot;
             }
 
             break;
 
         case FSM.StateStep.Exit:
 
-            leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellowsSpin2;
-            rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellowsSpin2;
+            leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPostshoot;
+            rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPostshoot;
 
             break;
         }
@@ -1233,7 +1234,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineMove, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_turns, -1);
 
             BodyComponent.Displacement.Acceleration = new Vector3(0f, RaisedAcceleration, 0f);
 			BodyComponent.Displacement.Speed = new Vector3(0f, RaisedSpeed, 0f);
@@ -1264,7 +1265,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
                 BodyComponent.Displacement.Speed = Vector3.Zero;
                 BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
 
-                AudioManager.Singleton.PlaySound((int)SoundIndex.WardroidStompSmall, -1);
+                AudioManager.Singleton.PlaySound((int)SndID.VonGuu_machineStomp, -1);
 
                 Scene2d.Active.ApplyGeneralCameraShake(new Vector2(10, 10), .5f);
             }
@@ -1290,23 +1291,23 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineTrapOpen, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_RingCoverShot, -1);
 
-            trap.CurrentAnimation = (int)AnimationConstants.BossVonGuuTrapsOpen0;
+            trap.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuTrapOpening;
             break;
 
         case FSM.StateStep.Tick:
 
-            if (trap.CurrentAnimation == (int)AnimationConstants.BossVonGuuTrapsOpen0 &&
+            if (trap.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuTrapOpening &&
                 trap.Finished)
             {
-                trap.CurrentAnimation = (int)AnimationConstants.BossVonGuuTrapsOpen1;
+                trap.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuTrapClosing;
             }
 
-            if (trap.CurrentAnimation == (int)AnimationConstants.BossVonGuuTrapsOpen1 &&
+            if (trap.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuTrapClosing &&
                 trap.Finished)
             {
-                trap.CurrentAnimation = (int)AnimationConstants.BossVonGuuTraps;
+                trap.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuTrapClosed;
             }
 
             break;
@@ -1395,16 +1396,16 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             
             this.leftBeam.Visible = false;
             this.leftBeam.StartAnimator.Replay();
-            this.leftBeam.MidAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamMiddle;
+            this.leftBeam.MidAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamMiddleCycle;
             this.leftBeam.MidAnimator.Replay();
-            this.leftBeam.EndAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamEndRepeatable;
+            this.leftBeam.EndAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamattackSplashCycle;
             this.leftBeam.EndAnimator.Replay();
 
             this.rightBeam.Visible = false;
             this.rightBeam.StartAnimator.Replay();
-            this.rightBeam.MidAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamMiddle;
+            this.rightBeam.MidAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamMiddleCycle;
             this.rightBeam.MidAnimator.Replay();
-            this.rightBeam.EndAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamEndRepeatable;
+            this.rightBeam.EndAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamattackSplashCycle;
             this.rightBeam.EndAnimator.Replay();
             
             // The beam reach is measured once, on entry, as the vector from the beam start to the
@@ -1412,10 +1413,10 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             this.leftBeamCollision = this.FindCollisionEnd(-Vector2.UnitX) - this.leftBeam.StartPosition;
             this.rightBeamCollision = this.FindCollisionEnd(Vector2.UnitX) - this.rightBeam.StartPosition;
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineMiddleBeamWarning, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_WarningLaserAttack, -1);
             
-            this.leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellowsMiddle0;
-            this.rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellowsMiddle0;
+            this.leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPreshootbeam;
+            this.rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPreshootbeam;
             
             this.bodies[(int)BodySegments.LeftBeam].Enabled = true;
             // The collision rectangles begin with zero width at the beam origin and widen in the
@@ -1434,16 +1435,16 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             {
             case MiddleState.Warning:
 
-                if (leftBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuLeftBellowsMiddle0 &&
+                if (leftBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPreshootbeam &&
                     leftBellowsAnim.Finished)
                 {
-                    leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellowsAhead;
+                    leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftShoot;
                 }
 
-                if (rightBellowsAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuRightBellowsMiddle0 &&
+                if (rightBellowsAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPreshootbeam &&
                     rightBellowsAnim.Finished)
                 {
-                    rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellowsAhead;
+                    rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightShoot;
                 }
 
                 this.stateDurationTimer += deltaTime;
@@ -1486,8 +1487,8 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
                 this.stateDurationTimer += deltaTime;
                 if (this.stateDurationTimer >= this.BeamExpandDuration)
                 {
-                    this.leftBeam.EndAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamEnd;
-                    this.rightBeam.EndAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamEnd;
+                    this.leftBeam.EndAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamSplashCycle;
+                    this.rightBeam.EndAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamSplashCycle;
                     this.middleState = MiddleState.Active;
                     this.stateDurationTimer = 0f;
                 }
@@ -1507,15 +1508,15 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
                     this.bodies[(int)BodySegments.LeftBeam].Enabled = false;
                     this.bodies[(int)BodySegments.RightBeam].Enabled = false;
                     
-                    this.leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellowsSpin2;
-                    this.rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellowsSpin2;
+                    this.leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPostshoot;
+                    this.rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPostshoot;
 
                     this.leftBeam.StartAnimator.Visible = false;
-                    this.leftBeam.MidAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamMiddleRetract;
+                    this.leftBeam.MidAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamMiddleCycledeath;
                     this.leftBeam.EndAnimator.Visible = false;
 
                     this.rightBeam.StartAnimator.Visible = false;
-                    this.rightBeam.MidAnimator.CurrentAnimation = (int)AnimationConstants.BossVonGuuBeamMiddleRetract;
+                    this.rightBeam.MidAnimator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBeamMiddleCycledeath;
                     this.rightBeam.EndAnimator.Visible = false;
                 }
                 break;
@@ -1548,8 +1549,8 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             this.leftBeam.Visible = false;
             this.rightBeam.Visible = false;
 
-            this.leftBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuLeftBellowsSpin2;
-            this.rightBellowsAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuRightBellowsSpin2;
+            this.leftBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsleftPostshoot;
+            this.rightBellowsAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuBellowsrightPostshoot;
 
             this.bodies[(int)BodySegments.LeftBeam].Enabled = false;
             this.bodies[(int)BodySegments.RightBeam].Enabled = false;
@@ -1577,7 +1578,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             GameFX m4 = GameFX.Spawn(GameFX.Types.MachineSmoke, Position + BottomRightWarningSmokePosition);
             m4.Animator.VerticalFlipped = true;
 			
-			AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineMiddleElectricWarning, -1);
+			AudioManager.Singleton.PlaySound((int)SndID.VonGuu_TurnLightBarrels, -1);
             break;
 
         case FSM.StateStep.Tick:
@@ -1628,7 +1629,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             this.bodies[(int)BodySegments.BottomCrusher].CollisionRect = new Rectangle((int)bottomRectPos.X, (int)bottomRectPos.Y,
                 this.bottomCrusher.CurrentFrame.rect.Width, 0);
             
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineMiddleElectric, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_ElecStomperIn, -1);
             break;
 
         case FSM.StateStep.Tick:
@@ -1741,7 +1742,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
 
     private void MiddleStateRetract_Enter()
     {
-        AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineMiddleElectricOff, -1);
+        AudioManager.Singleton.PlaySound((int)SndID.VonGuu_ElecStomperOut, -1);
             
         // Retract eases back from wherever the crushers are now. This lets an early retract
         // started by GetReadyForLaserScan begin mid-expansion without a jump.
@@ -1757,9 +1758,9 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineDoorOpen, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_dooropening, -1);
 
-            this.doorAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuDoorOpening;
+            this.doorAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorOpening;
             break;
 
         case FSM.StateStep.Tick:
@@ -1779,9 +1780,9 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineDoorButton, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuuEmptyingLiquid, -1);
 
-            this.doorAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuDoorButtonPress;
+            this.doorAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorEmptying;
             break;
 
         case FSM.StateStep.Tick:
@@ -1790,12 +1791,12 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             // returns to Idle.
             if (this.doorAnim.Finished == true)
             {
-                if (this.doorAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuDoorButtonPress)
+                if (this.doorAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuDoorEmptying)
                 {
-                    AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineDoorOpening, -1);
-                    this.doorAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuDoorOpening;
+                    AudioManager.Singleton.PlaySound((int)SndID.VonGuu_dooropening, -1);
+                    this.doorAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorOpening;
                 }
-                else if (this.doorAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuDoorOpening)
+                else if (this.doorAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuDoorOpening)
                 {
                     this.doorAnim.Visible = false;
                     fsm.ChangeState((byte)States.Idle);
@@ -1812,7 +1813,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            this.doorAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuDoorClosing;
+            this.doorAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorClosing;
             this.doorAnim.Visible = true;
             break;
 
@@ -1821,13 +1822,13 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             // Closing leads to the closed pose, then the button pose, before returning to Idle.
             if (this.doorAnim.Finished == true)
             {
-                if (this.doorAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuDoorClosing)
+                if (this.doorAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuDoorClosing)
                 {
-                    this.doorAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuDoorClosed;
+                    this.doorAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorClose;
                 }
-                else if (this.doorAnim.CurrentAnimation == (int)AnimationConstants.BossVonGuuDoorClosed)
+                else if (this.doorAnim.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuDoorClose)
                 {
-                    this.doorAnim.CurrentAnimation = (int)AnimationConstants.BossVonGuuDoorButton;
+                    this.doorAnim.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuDoorFilled;
                     fsm.ChangeState((byte)States.Idle);
                 }
             }
@@ -1863,7 +1864,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
             Rectangle hitbox = this.BodyComponent.GetCollisionAtWorldPos();
             MegaBigExplosionFX.SpawnWithTimer(hitbox, DEATH_EXPLOSION_DURATION, BigExplosionFX.Patterns.BigWardroidBullet);
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.ExplosionBigMegaAlt, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.EnergyExplosionBig, -1);
 			
             this.explosionState = ExplosionState.FlashingIn;
             this.explosionStateDuration = 0f;
@@ -1875,14 +1876,14 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
 			// then on, the random small blasts stop.
 			if (this.stateDurationTimer >= DEATH_EXPLOSION_DURATION && this.explodeBigSoundPlayed == false)
 			{
-				AudioManager.Singleton.PlaySound((int)SoundIndex.ExplosionBigMegaAlt, -1);
+				AudioManager.Singleton.PlaySound((int)SndID.EnergyExplosionBig, -1);
 				this.explodeBigSoundPlayed = true;
 			}
 			
 			this.explodeSoundTimer -= deltaTime;
 			if (this.explodeSoundTimer < 0 && this.explodeBigSoundPlayed == false)
 			{
-				AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SoundIndex.ExplosionSmallLow, (int)SoundIndex.ExplosionSmallHigh), -1);
+				AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.ExplosionSmall, (int)SndID.ExplosionSmall), -1);
 				// Small explosions repeat every 0.12–0.16 s. The timer starts at 0, so the first
 				// one plays on the first tick.
 				this.explodeSoundTimer = 0.12f + (float)ParisMath.GetRandom() * 0.04f;
@@ -1910,8 +1911,8 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
                     {
                         // The broken sprites and track are swapped in at full-white flash, so the
                         // change is hidden under the flash before it fades out.
-                        Animator.CurrentAnimation = (int)AnimationConstants.BossVonGuuExplosion0;
-                        this.track.CurrentAnimation = (int)AnimationConstants.BossVonGuuBrokenTrack;
+                        Animator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuMachineBreaking;
+                        this.track.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuRailBroken;
                         this.leftLight.Visible = false;
                         this.rightLight.Visible = false;
                         this.topCrusher.Visible = false;
@@ -1936,10 +1937,10 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
                     break;
                 }
 
-                if (Animator.CurrentAnimation == (int)AnimationConstants.BossVonGuuExplosion0 &&
+                if (Animator.CurrentAnimation == (int)Sp_boss_vonguuAnimList.VonguuMachineBreaking &&
                     Animator.Finished == true)
                 {
-                    Animator.CurrentAnimation = (int)AnimationConstants.BossVonGuuMachineExplosion;
+                    Animator.CurrentAnimation = (int)Sp_boss_vonguuAnimList.VonguuMachineBrocken;
                 }
 
                 explosionStateDuration += deltaTime;
@@ -1963,7 +1964,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
         {
         case FSM.StateStep.Enter:
 
-            AudioManager.Singleton.PlaySound((int)SoundIndex.VonGuuMachineMove, -1);
+            AudioManager.Singleton.PlaySound((int)SndID.VonGuu_turns, -1);
 
             // The main body is turned back on for the fall so it can detect the floor collision
             // that ends this state. The exit step turns it off again.
@@ -1984,7 +1985,7 @@ internal class BossVonGuuMachine : SPActor, IObjectWithMultipleBodyComponents, P
                 BodyComponent.Displacement.Speed = Vector3.Zero;
                 BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
 
-                AudioManager.Singleton.PlaySound((int)SoundIndex.WardroidStompSmall, -1);
+                AudioManager.Singleton.PlaySound((int)SndID.VonGuu_machineStomp, -1);
 
                 Scene2d.Active.ApplyGeneralCameraShake(new Vector2(20, 20), .5f);
 

@@ -230,7 +230,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Enter:
                     Animator.CurrentAnimation = 20;
-                    SendMessage(Machine, MessageType.Switch, new VonGuuSwitchMessageInfo(IsLeft, false));
+                    SendMessage(Machine, MessageType.VonGuuSwitch, new VonGuuSwitchMessageInfo(IsLeft, false));
                     break;
             }
         }
@@ -243,7 +243,7 @@ namespace Paris.Game.Actor
                     Animator.CurrentAnimation = 18;
                     // The machine learns the switch is on only once the warning has finished, not
                     // when activation starts.
-                    SendMessage(Machine, MessageType.Switch, new VonGuuSwitchMessageInfo(IsLeft, true));
+                    SendMessage(Machine, MessageType.VonGuuSwitch, new VonGuuSwitchMessageInfo(IsLeft, true));
                     // Spawn the bubble once, then reuse it on later activations by re-enabling its
                     // body and moving it back to the normal offset.
                     if (barrier == null)
@@ -282,7 +282,7 @@ namespace Paris.Game.Actor
                     Animator.CurrentAnimation = 19;
                     // The machine is told the switch is off when deactivation begins, before the
                     // animation ends.
-                    SendMessage(Machine, MessageType.Switch, new VonGuuSwitchMessageInfo(IsLeft, false));
+                    SendMessage(Machine, MessageType.VonGuuSwitch, new VonGuuSwitchMessageInfo(IsLeft, false));
                     break;
                 case FSM.StateStep.Tick:
                     if (Animator.Finished)

@@ -392,7 +392,7 @@ namespace Paris.Game.Actor.InGameCutscene
 			// player; until then it is retried every tick.
 			if( ((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players.Count > 0 && !starfieldSetupMessageSent )
 			{
-				SendMessageAll((int)MessageTypes.StarfieldSetup, null);
+				SendMessageAll((int)MessageType.StarfieldHidePlanets, null);
 				starfieldSetupMessageSent = true;
 			}
 			
@@ -401,7 +401,7 @@ namespace Paris.Game.Actor.InGameCutscene
 			// victoryTimer is never reset or latched outside Reset.
 			if( victoryTimer >= VictoryDelay )
 			{
-				SendMessageAll((int)MessageTypes.SceneMissionEnded, null);
+				SendMessageAll((int)MessageType.CutscenePlayerVictoryRequested, null);
 			}
 			
 			moveTimer += deltaTime;
@@ -449,7 +449,7 @@ namespace Paris.Game.Actor.InGameCutscene
 				case FSM.StateStep.Enter:
 				{
 					// Entering this state happens only once per Reset, so the stinger plays once.
-					AudioManager.Singleton.PlaySound((int)SFX.SFX_STINGER_BIRDSONG, -1);					
+					AudioManager.Singleton.PlaySound((int)SndID.ConstellationEnding, -1);					
 					goodBannerAnim.CurrentAnimation = 8;										
 					break;
 				}

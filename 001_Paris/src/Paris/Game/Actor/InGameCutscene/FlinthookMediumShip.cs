@@ -401,7 +401,7 @@ namespace Paris.Game.Actor.InGameCutscene
                             windowAnim.Visible = true;
                             windowAnim.CurrentAnimation = 4;
                             windowAnim.Replay();
-                            AudioManager.Singleton.PlaySound((int)SndID.FlintHook_MediumShip_Open_Hatch, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.OpenDoor, -1);
                         }
                         else if (windowTimer <= 0f && windowAnim.Finished)
                         {
@@ -428,7 +428,7 @@ namespace Paris.Game.Actor.InGameCutscene
                         // climb quickly while horizontal speed builds toward 650.
                         BodyComponent.Displacement.Acceleration = new Vector3(150f, BodyComponent.Displacement.MaxSpeed.Y * 2f, 0f);
 
-                        AudioManager.Singleton.PlaySound((int)SndID.FlintHook_MediumShip_ThrustEngine, -1);
+                        AudioManager.Singleton.PlaySound((int)SndID.FlinthookShip, -1);
 
                         thrustTimer = 0f;
 

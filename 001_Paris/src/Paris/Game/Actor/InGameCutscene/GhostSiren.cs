@@ -16,6 +16,7 @@ using Paris.Game.Effects;
 using Paris.Game.Actor;
 using System.ComponentModel;
 using Microsoft.Xna.Framework;
+using Paris.AnimationData;
 
 namespace Paris.Game.Actor.InGameCutscene
 {
@@ -112,7 +113,7 @@ namespace Paris.Game.Actor.InGameCutscene
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    appearFX.CurrentAnimation = (int)GhostSirenAnimations.GhostSirenDisappearFX;
+                    appearFX.CurrentAnimation = (int)GhostappearAnimList.GhostDisappears;
                     appearFX.Visible = true;
                     // The ghost is held visible on its first frame while the FX plays, and is
                     // unpaused in GhostSirenAppear.
@@ -121,7 +122,7 @@ namespace Paris.Game.Actor.InGameCutscene
                     Animator.Paused = true;
                     Animator.Visible = true;
 
-                    AudioManager.Singleton.PlaySound((int)SndID.KillyMobile_SFX_BodyDeath_HoloProjector_Closing_01, -1);
+                    AudioManager.Singleton.PlaySound((int)SndID.GhostBossGhostSiren, -1);
                     break;
 
                 case FSM.StateStep.Update:

@@ -207,14 +207,14 @@ namespace Paris.Game.Actor.InGameCutscene
                     // hint and facing request from repeating each frame.
                     if (spawner.Players.Count > 0 && !sentMessage)
                     {
-                        SendMessageAll((uint)MessageId.CutsceneCinematicStart, new CutsceneStartMessageInfo(1 * 60));
-                        CutsceneCameraHint camHint = (CutsceneCameraHint)GameObjectPoolManager.Singleton.SpawnObject (@"InGameCutscene\CameraHint", InitialPosition, true, true);
-                        SendMessageAll ((uint)MessageId.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo ()
+                        SendMessageAll((uint)MessageType.CutsceneStart, new CutsceneStartMessageInfo(1 * 60));
+                        GameObject2d camHint = (GameObject2d)GameObjectPoolManager.Singleton.SpawnObject (@"InGameCutscene\CameraHint", InitialPosition, true, true);
+                        SendMessageAll ((uint)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo ()
                             {
                                 Target = camHint,
                                 OverrideDuration = 100
                             });
-                        SendMessage (spawner.Players [0], (uint)MessageId.CutscenePlayerSetFacingRight, new CutscenePlayerSetFacingRightMessageInfo (true));
+                        SendMessage (spawner.Players [0], (uint)MessageType.CutscenePlayerSetFacingRight, new CutscenePlayerSetFacingRightMessageInfo (true));
                         sentMessage = true;
                     }
                     if (sentMessage)
@@ -256,7 +256,7 @@ namespace Paris.Game.Actor.InGameCutscene
                         // Start throwing
                         if (stateTimer >= WAIT_DURATION)
                         {
-                            SendMessage (spawner.Players [0], (uint)MessageId.CutscenePlayerAnimationRequested, new CutscenePlayerAnimationRequestedMessageInfo ()
+                            SendMessage (spawner.Players [0], (uint)MessageType.CutscenePlayerAnimationRequested, new CutscenePlayerAnimationRequestedMessageInfo ()
                                 {
                                     AnimationType = CutscenePlayerAnimationRequestedMessageInfo.AnimationTypes.Throw,
                                     ShouldLoop = false
@@ -351,7 +351,7 @@ namespace Paris.Game.Actor.InGameCutscene
                         // Jump player
                         if (stateTimer >= FINISHED_PLAYER_JUMP_DELAY && oldStateTimer < FINISHED_PLAYER_JUMP_DELAY)
                         {
-                            SendMessageAll ((uint)MessageId.CutscenePlayerJumpRequested, new CutscenePlayerJumpRequestedMessageInfo ()
+                            SendMessageAll ((uint)MessageType.CutscenePlayerJumpRequested, new CutscenePlayerJumpRequestedMessageInfo ()
                                 {
                                     Target = PlayerJumpPos,
                                     ControlPoint = PlayerJumpPos + new Vector3 (0, 700, 0),
@@ -362,7 +362,7 @@ namespace Paris.Game.Actor.InGameCutscene
                         // 1.06 s.
                         if (oldStateTimer < FINISHED_PLAYER_JUMP_DELAY + FINISHED_PLAYER_JUMP_DURATION * 0.56f && stateTimer >= FINISHED_PLAYER_JUMP_DELAY + FINISHED_PLAYER_JUMP_DURATION * 0.56f)
                         {
-                            SendMessageAll ((uint)MessageId.CutscenePlayerSetFacingRight, new CutscenePlayerSetFacingRightMessageInfo (false));
+                            SendMessageAll ((uint)MessageType.CutscenePlayerSetFacingRight, new CutscenePlayerSetFacingRightMessageInfo (false));
                         }
 
                         // Linear move of up to 30 units upward from InitialPosition; e.g. halfway

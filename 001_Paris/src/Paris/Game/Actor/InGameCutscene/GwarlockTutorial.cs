@@ -10,6 +10,7 @@ using Paris.Engine.Messaging;
 using Paris.Game.Actor.Objects;
 using Paris.Engine.Audio;
 using Paris.Game.Data;
+using Paris.AnimationData;
 
 namespace Paris.Game.Actor.InGameCutscene
 {
@@ -139,7 +140,7 @@ namespace Paris.Game.Actor.InGameCutscene
 						// repeating.
 						if (Scene2d.Active.PlayerSpawner.Players.Count > 0 && !introSentMessage)
 						{
-							SendMessageAll((uint)GameMessages.Names.CutsceneStartRequested, new CutsceneStartMessageInfo(60));
+							SendMessageAll((uint)MessageType.CutsceneStart, new CutsceneStartMessageInfo(60));
 
 
 							Room room = Scene2d.Active.UserdataContext as Room;
@@ -150,14 +151,14 @@ namespace Paris.Game.Actor.InGameCutscene
 
 							// Spawn and setup camera hint
 							GameObject2d cameraHint = GameObjectPoolManager.Singleton.SpawnObject("InGameCutscene\\CameraHint", Position + SLIGHT_PAN_START_OFFSET, true, true);
-							SendMessageAll((uint)GameMessages.Names.CutsceneCameraOverrideTargetRequested, new CutsceneCameraOverrideTargetMessageInfo()
+							SendMessageAll((uint)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo()
 							{
 								Target = cameraHint,
 								CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET,
 								OverrideDuration = 30
 							});
 
-							SendMessageAll((uint)GameMessages.Names.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo()
+							SendMessageAll((uint)MessageType.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo()
 							{
 								MinSpeed = 0,
 								MaxSpeed = 10,
@@ -174,7 +175,7 @@ namespace Paris.Game.Actor.InGameCutscene
 
 									// With the unlock-all cheat active, the bounty lookup starts
 									// from BountyA instead of the saved bounty.
-									if (CheatManager.Singleton.IsActive(CheatManager.CheatTypes.UnlockAllBounties))
+									if (CheatManager.Singleton.IsActive((int)GameCheats.BountyCheat))
 										bountyType = BountyTypes.BountyA;
 
 									int nextBountyIndex = (int)BountyData.NextInUnlockOrder(bountyType);
@@ -199,7 +200,7 @@ namespace Paris.Game.Actor.InGameCutscene
 						// the previous value keeps it a single trigger.
 						if (introSentMessage && introTimer >= SLIGHT_PAN_TIME && prevIntroTimer < SLIGHT_PAN_TIME)
 						{
-							SendMessageAll((uint)GameMessages.Names.CutsceneCameraOverrideTargetRequested, new CutsceneCameraOverrideTargetMessageInfo()
+							SendMessageAll((uint)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo()
 							{
 								Target = this,
 								CameraOffset = PlayerSettings.CAMERA_LOOK_OFFSET,
@@ -213,16 +214,16 @@ namespace Paris.Game.Actor.InGameCutscene
 						if (!Animator.Visible && introTimer >= APPEAR_DELAY_TIME)
 						{
 							Animator.Visible = true;
-							AudioManager.Singleton.PlaySound((int)SoundKeys.GwarlockAppear);
-							Animator.CurrentAnimation = (int)GwarlockAnimationIndexes.Appear;
+							AudioManager.Singleton.PlaySound((int)SndID.Gwarlockappears);
+							Animator.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedAppear;
 							Animator.Replay();
 						}
-						else if (Animator.CurrentAnimation == (int)GwarlockAnimationIndexes.Appear && Animator.Finished)
+						else if (Animator.CurrentAnimation == (int)GwarlockhoodAnimList.GwarlockhoodedAppear && Animator.Finished)
 						{
-							Animator.CurrentAnimation = (int)GwarlockAnimationIndexes.BeEvil;
+							Animator.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedIdle;
 							introTimer = 0.0f;
 						}
-						else if (Animator.CurrentAnimation == (int)GwarlockAnimationIndexes.BeEvil)
+						else if (Animator.CurrentAnimation == (int)GwarlockhoodAnimList.GwarlockhoodedIdle)
 						{
 							if (introTimer >= IDLE_TIME)
 							{
@@ -240,8 +241,8 @@ namespace Paris.Game.Actor.InGameCutscene
 			{
 				case FSM.StateStep.Enter:
 					{
-						AudioManager.Singleton.PlaySound((int)SoundKeys.GwarlockSummonTreasure);
-						Animator.CurrentAnimation = (int)GwarlockAnimationIndexes.SummonTreasure;
+						AudioManager.Singleton.PlaySound((int)SndID.Gwarlockfingersnap);
+						Animator.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedPrefingersnap;
 					}
 					break;
 				case FSM.StateStep.Exec:
@@ -251,9 +252,9 @@ namespace Paris.Game.Actor.InGameCutscene
 							// The first time the clip finishes it switches to WaveOffTreasure and
 							// reveals the chest. The second time it finishes, meaning
 							// WaveOffTreasure has ended, the state moves on.
-							if (Animator.CurrentAnimation != (int)GwarlockAnimationIndexes.WaveOffTreasure)
+							if (Animator.CurrentAnimation != (int)GwarlockhoodAnimList.GwarlockhoodedFingersnap)
 							{
-								Animator.CurrentAnimation = (int)GwarlockAnimationIndexes.WaveOffTreasure;
+								Animator.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedFingersnap;
 								showTreasure = true;
 							}
 							else
@@ -273,7 +274,7 @@ namespace Paris.Game.Actor.InGameCutscene
 				case FSM.StateStep.Enter:
 					{
 						introTimer = 0.0f;
-						Animator.CurrentAnimation = (int)GwarlockAnimationIndexes.WaitForTreasure;
+						Animator.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedIdle;
 					}
 					break;
 				case FSM.StateStep.Exec:
@@ -285,7 +286,7 @@ namespace Paris.Game.Actor.InGameCutscene
 						// 3.5 s.
 						if (introTimer >= WAIT_FOR_TREASURE_PLAYER_SFX_TIME && prevIntroTimer < WAIT_FOR_TREASURE_PLAYER_SFX_TIME)
 						{
-							AudioManager.Singleton.PlaySound((int)SoundKeys.PlayerTreasureWaiting);
+							AudioManager.Singleton.PlaySound((int)SndID.HeroWhistle);
 						}
 
 						if (introTimer >= WAIT_FOR_TREASURE_END_TIME)
@@ -307,8 +308,8 @@ namespace Paris.Game.Actor.InGameCutscene
 						surprisedTargetPosition = Position + (Vector3.UnitX * 10);
 						introTimer = 0.0f;
 
-						AudioManager.Singleton.PlaySound((int)SoundKeys.GwarlockSurprised);
-						Animator.CurrentAnimation = (int)GwarlockAnimationIndexes.Surprised;
+						AudioManager.Singleton.PlaySound((int)SndID.Gwarlocksurprised);
+						Animator.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedSurprised;
 					}
 					break;
 				case FSM.StateStep.Exec:
@@ -337,8 +338,8 @@ namespace Paris.Game.Actor.InGameCutscene
 			{
 				case FSM.StateStep.Enter:
 					{
-						AudioManager.Singleton.PlaySound((int)SoundKeys.GwarlockDisappear);
-						Animator.CurrentAnimation = (int)GwarlockAnimationIndexes.Disappear;
+						AudioManager.Singleton.PlaySound((int)SndID.Gwarlockdisappears);
+						Animator.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedDisappear;
 						introTimer = 0.0f;
 					}
 					break;
@@ -372,8 +373,8 @@ namespace Paris.Game.Actor.InGameCutscene
 					{
 						Animator.Visible = false;
 
-						SendMessageAll((uint)GameMessages.Names.CutsceneFinished, null);
-						SendMessageAll((uint)GameMessages.Names.CutsceneCameraReset, null);
+						SendMessageAll((uint)MessageType.CutsceneStop, null);
+						SendMessageAll((uint)MessageType.CameraRestore, null);
 
 						List<GameObjectLayer.GameObjectData> gameObjectList = Scene2d.Active.GameObject2dList;
 						for (int i = 0, iLen = gameObjectList.Count; i < iLen; ++i)

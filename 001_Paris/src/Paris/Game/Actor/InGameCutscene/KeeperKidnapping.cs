@@ -7,6 +7,8 @@ using System.ComponentModel;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Scene;
+using Paris.AnimationData;
+using Paris.Game.Data;
 
 namespace Paris.Game.Actor.InGameCutscene
 {
@@ -127,7 +129,7 @@ namespace Paris.Game.Actor.InGameCutscene
 			// selected, to help with placement.
 			gwarlockAnim.Visible = true;
 			gwarlockAnim.AnimColor = Selected ? Color.FromNonPremultiplied(255, 255, 255, 224) : Color.FromNonPremultiplied(255, 255, 255, 112);
-			gwarlockAnim.CurrentAnimation = (int)GwarlockAnimationIndexes.OtherArmLurch;
+			gwarlockAnim.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedPrekidnapping;
 			gwarlockAnim.SetPosition(Position + GwarlockOffset);
 		}
 
@@ -151,10 +153,10 @@ namespace Paris.Game.Actor.InGameCutscene
 					{
 						if (Scene2d.Active.PlayerSpawner.Players.Count > 0 && !sentIntroMessage)
 						{
-							SendMessageAll((uint)GameMessages.Names.CutsceneStartRequested, new CutsceneStartMessageInfo(60));
+							SendMessageAll((uint)MessageType.CutsceneStart, new CutsceneStartMessageInfo(60));
 							// A null target with a 60-unit duration holds the camera in place
 							// rather than following the villain.
-							SendMessageAll((uint)GameMessages.Names.CutsceneCameraOverrideTargetRequested, new CutsceneCameraOverrideTargetMessageInfo()
+							SendMessageAll((uint)MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo()
 							{
 								Target = null,
 								CameraOffset = Vector2.Zero,
@@ -186,12 +188,12 @@ namespace Paris.Game.Actor.InGameCutscene
 						Scene2d.Active.CustomRoomMusic = "00_Flinthook_Death";
 
 						gwarlockAnim.Visible = true;
-						AudioManager.Singleton.PlaySound((int)SoundKeys.GwarlockAppear);
-						gwarlockAnim.CurrentAnimation = (int)GwarlockAnimationIndexes.Appear;
+						AudioManager.Singleton.PlaySound((int)SndID.Gwarlockappears);
+						gwarlockAnim.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedAppear;
 						gwarlockAnim.Replay();
 						gwarlockAnim.SetPosition(Position + GwarlockOffset);
 
-						SendMessageAll((uint)GameMessages.Names.CutscenePlayerAnimationRequested, new CutscenePlayerAnimationRequestedMessageInfo()
+						SendMessageAll((uint)MessageType.CutscenePlayerAnimationRequested, new CutscenePlayerAnimationRequestedMessageInfo()
 							{
 								AnimationType = CutscenePlayerAnimationRequestedMessageInfo.AnimationTypes.Surprised,
 								ShouldLoop = true
@@ -202,7 +204,7 @@ namespace Paris.Game.Actor.InGameCutscene
 					break;
 				case FSM.StateStep.Exec:
 					{
-						if (gwarlockAnim.CurrentAnimation == (int)GwarlockAnimationIndexes.Appear && gwarlockAnim.Finished)
+						if (gwarlockAnim.CurrentAnimation == (int)GwarlockhoodAnimList.GwarlockhoodedAppear && gwarlockAnim.Finished)
 						{
 							fsm.ChangeState((byte)KeeperKidnappingStates.Kidnap);
 						}
@@ -218,8 +220,8 @@ namespace Paris.Game.Actor.InGameCutscene
 			{
 				case FSM.StateStep.Enter:
 					{
-						AudioManager.Singleton.PlaySound((int)SoundKeys.GwarlockKidnap);
-						gwarlockAnim.CurrentAnimation = (int)GwarlockAnimationIndexes.Kidnap;
+						AudioManager.Singleton.PlaySound((int)SndID.Gwarlockkidnapping);
+						gwarlockAnim.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedKidnapping;
 
 						delayTimer = 0.0f;
 					}
@@ -229,12 +231,12 @@ namespace Paris.Game.Actor.InGameCutscene
 						// The Kidnap clip is followed by OtherArmLurch, and the state moves on
 						// once both have finished. The character switches to animation 0 at the
 						// moment the kidnap clip ends.
-						if (gwarlockAnim.CurrentAnimation == (int)GwarlockAnimationIndexes.Kidnap && gwarlockAnim.Finished)
+						if (gwarlockAnim.CurrentAnimation == (int)GwarlockhoodAnimList.GwarlockhoodedKidnapping && gwarlockAnim.Finished)
 						{
-							gwarlockAnim.CurrentAnimation = (int)GwarlockAnimationIndexes.OtherArmLurch;
+							gwarlockAnim.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedPrekidnapping;
 							Animator.CurrentAnimation = 0;
 						}
-						else if (gwarlockAnim.CurrentAnimation == (int)GwarlockAnimationIndexes.OtherArmLurch && gwarlockAnim.Finished)
+						else if (gwarlockAnim.CurrentAnimation == (int)GwarlockhoodAnimList.GwarlockhoodedPrekidnapping && gwarlockAnim.Finished)
 						{
 							fsm.ChangeState((byte)KeeperKidnappingStates.PostKidnapWait);
 						}
@@ -252,7 +254,7 @@ namespace Paris.Game.Actor.InGameCutscene
 						gwarlockAnim.Visible = false;
 						delayTimer = 0;
 
-						SendMessageAll((uint)GameMessages.Names.CutscenePlayerAnimationRequested, new CutscenePlayerAnimationRequestedMessageInfo()
+						SendMessageAll((uint)MessageType.CutscenePlayerAnimationRequested, new CutscenePlayerAnimationRequestedMessageInfo()
 							{
 								AnimationType = CutscenePlayerAnimationRequestedMessageInfo.AnimationTypes.Disappointed,
 								ShouldLoop = true
@@ -281,8 +283,8 @@ namespace Paris.Game.Actor.InGameCutscene
 						Scene2d.Active.CustomRoomMusic = previousCustomMusic;
 						AudioManager.Singleton.StopMusic(1.0f);
 
-						SendMessageAll((uint)GameMessages.Names.CutsceneFinished, null);
-						SendMessageAll((uint)GameMessages.Names.CutsceneCameraReset, null);
+						SendMessageAll((uint)MessageType.CutsceneStop, null);
+						SendMessageAll((uint)MessageType.CameraRestore, null);
 					}
 					break;
 			}

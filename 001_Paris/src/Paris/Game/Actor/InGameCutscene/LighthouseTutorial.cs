@@ -186,7 +186,7 @@ namespace Paris.Game.Actor.InGameCutscene
             // state; the flag is cleared again only by Reset.
             if (((Objects.PlayerSpawner)Scene2d.Active.PlayerSpawner).Players.Count > 0 && !starfieldSetupMessageSent)
             {
-                SendMessageAll(GameActorMessage.BGStarfieldSetup);
+                SendMessageAll(MessageType.StarfieldHidePlanets);
                 starfieldSetupMessageSent = true;
             }
         }
@@ -206,16 +206,16 @@ namespace Paris.Game.Actor.InGameCutscene
                         {
                             // The end of the scene is not timed here; StateFinished sends
                             // CutsceneEnd to close it.
-                            SendMessageAll(GameActorMessage.CutsceneStart, new CutsceneStartMessageInfo(60.0f));
+                            SendMessageAll(MessageType.CutsceneStart, new CutsceneStartMessageInfo(60.0f));
 
-                            SendMessageAll(GameActorMessage.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo()
+                            SendMessageAll(MessageType.CutsceneCameraOverrideTarget, new CutsceneCameraOverrideTargetMessageInfo()
                             {
                                 Target = this,
                                 CameraOffset = Vector2.Zero,
                                 OverrideDuration = 90.0f
                             });
 
-                            SendMessageAll(GameActorMessage.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo()
+                            SendMessageAll(MessageType.CutsceneCameraSetMovementSettings, new CutsceneCameraSetMovementSettingsMessageInfo()
                             {
                                 MinSpeed = 100.0f,
                                 MaxSpeed = 500.0f,
@@ -328,7 +328,7 @@ namespace Paris.Game.Actor.InGameCutscene
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    SendMessageAll(GameActorMessage.CutsceneEnd);
+                    SendMessageAll(MessageType.CutsceneStop);
                     break;
                 case FSM.StateStep.Update:
                     break;

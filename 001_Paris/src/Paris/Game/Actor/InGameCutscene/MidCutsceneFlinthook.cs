@@ -22,6 +22,7 @@ using Vector2 = Microsoft.Xna.Framework.Vector2;
 using Vector3 = Microsoft.Xna.Framework.Vector3;
 using Rectangle = Microsoft.Xna.Framework.Rectangle;
 using Paris.Engine.Graphics.Playfield;
+using Paris.Game.Data;
 
 namespace Paris.Game.Actor.InGameCutscene
 {
@@ -290,7 +291,7 @@ namespace Paris.Game.Actor.InGameCutscene
                     jumpCurveStart = (InitialPosition + HiddenOffset).ToVector2();
                     jumpCurveControl = (InitialPosition + HiddenOffset + CurveControlOffset).ToVector2();
                     jumpCurveEnd = (InitialPosition).ToVector2();
-                    AudioManager.Singleton.PlaySound((int)SoundListID.Game_PlayerJumpSnd);
+                    AudioManager.Singleton.PlaySound((int)SndID.HeroJump01);
                     break;
                 case FSM.StateStep.Update:
                     introTimer += deltaTime;
@@ -322,7 +323,7 @@ namespace Paris.Game.Actor.InGameCutscene
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    AudioManager.Singleton.PlaySound((int)SoundListID.Game_PlayerLandSnd);
+                    AudioManager.Singleton.PlaySound((int)SndID.HeroLanding01);
                     PlayAnimation(Player.Anims.Land);
                     introTimer = 0;
                     break;
@@ -354,7 +355,7 @@ namespace Paris.Game.Actor.InGameCutscene
             {
                 case FSM.StateStep.Enter:
                     PlayAnimation(Player.Anims.SurprisedIdle);
-                    AudioManager.Singleton.PlaySound((int)SoundListID.Game_PlayerSurpriseSnd);
+                    AudioManager.Singleton.PlaySound((int)SndID.HeroSurprised);
                     introTimer = 0.0f;
                     break;
                 case FSM.StateStep.Update:
