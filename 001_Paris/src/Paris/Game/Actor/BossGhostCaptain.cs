@@ -411,7 +411,7 @@ namespace Paris.Game.Actor
 
                             if (stateDurationTimer >= IntroFadedInDuration)
                             {
-                                fsm.ChangeState((byte)CharacterStates.Normal);
+                                fsm.ChangeState((byte)States.Idle);
                             }
 
                             break;
@@ -530,7 +530,7 @@ namespace Paris.Game.Actor
                         // floaters always survive the cap.
                         KillExcessSpawns();                        
                         AudioManager.Singleton.PlaySound(47, -1);
-                        fsm.ChangeState((byte)CharacterStates.Normal);
+                        fsm.ChangeState((byte)States.Idle);
                     }
                     break;
                 case FSM.StateStep.End:

@@ -180,7 +180,7 @@ namespace Paris.Game.Actor
                 BossGhostSquidTentacle.WaterVerticalPosition = (InitialPosition + WaveOffset).Y + rippleGenerator.SplashSpawnOffset.Y;
             }
 
-            fsm.ChangeState((byte)CharacterStates.Normal);
+            fsm.ChangeState((byte)States.Idle);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace Paris.Game.Actor
             
             // Wandering runs only during combat states. Idle, Intro and Dead control Position
             // themselves, through the emerge ease and the death shake.
-            if (fsm.CurrentState != (byte)CharacterStates.Normal && fsm.CurrentState != (byte)SquidStates.Intro && fsm.CurrentState != (byte)CharacterStates.Dead)
+            if (fsm.CurrentState != (byte)States.Idle && fsm.CurrentState != (byte)SquidStates.Intro && fsm.CurrentState != (byte)States.Dead)
             {
                 // The target follows a Lissajous path around InitialPosition, with X =
                 // A.x*cos(fx*t) and Y = A.y*sin(fy*t). With the defaults (pi/4, pi/8), X repeats
@@ -655,7 +655,7 @@ namespace Paris.Game.Actor
         }
 
         /// <summary>
-        /// The values start at 5 so they do not collide with the CharacterStates ids used by
+        /// The values start at 5 so they do not collide with the Character States ids used by
         /// the same FSM.
         /// </summary>
         enum SquidStates

@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
 using Paris.AnimationData;
-using Paris.Damage;
-using Paris.Engine;
 using Paris.System.FSM;
 
 namespace Paris.Game.Actor
@@ -118,13 +116,9 @@ namespace Paris.Game.Actor
             Animator.CurrentAnimation = GetAnimation(script);
         }
 
-        public override bool DoDamage(GameObject2d hurtFrom, DamageInfo dmg)
+        public override bool IsVulnerable
         {
-            if (DisableEye || eyeScript == EyeScriptTypes.Closed)
-            {
-                return false;
-            }
-            return base.DoDamage(hurtFrom, dmg);
+            get { return !DisableEye && eyeScript != EyeScriptTypes.Closed; }
         }
 
         public override Rectangle GetVulnerabilityBox()

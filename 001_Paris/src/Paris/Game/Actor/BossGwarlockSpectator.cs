@@ -608,7 +608,7 @@ namespace Paris.Game.Actor
                                         keeperMachine.RescueKeeper((room.CurrentWaveIndex / 4) - 1, 0.1f);
                                         keeperMachine.HideRescuedKeeper();
                                         room.CanAdvanceWave = true;
-                                        fsm.ChangeState((byte)CharacterStates.Normal);
+                                        fsm.ChangeState((byte)States.Idle);
                                     }
                                     else
                                     {
@@ -620,7 +620,7 @@ namespace Paris.Game.Actor
                                     if (CheatManager.Singleton.IsActive((int)GameCheats.EnemyKillAll))
                                     {
                                         room.CanAdvanceWave = true;
-                                        fsm.ChangeState((byte)CharacterStates.Normal);
+                                        fsm.ChangeState((byte)States.Idle);
                                     }
                                     else
                                     {
@@ -925,7 +925,7 @@ namespace Paris.Game.Actor
                         {
                             Room room = (Scene2d.Active.UserdataContext as Room);
                             room.CanAdvanceWave = true;
-                            fsm.ChangeState((byte)CharacterStates.Normal);
+                            fsm.ChangeState((byte)States.Idle);
                         }
                     }
                     break;

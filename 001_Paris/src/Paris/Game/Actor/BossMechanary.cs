@@ -723,7 +723,7 @@ namespace Paris.Game.Actor {
 			// Editor previews idle in place. In game every reset starts the intro from the
 			// beginning.
 			if ( ContextManager.Singleton.EditorMode ) {
-				fsm.SetState((byte)CharacterStates.Normal);
+				fsm.SetState((byte)States.Idle);
 			}
 			else {
 				rippleGenerator = (RippleGenerator)GameObjectPoolManager.Singleton.SpawnObject("FX\\RippleGenerator", Position, false, false);
@@ -1315,7 +1315,7 @@ namespace Paris.Game.Actor {
 					if ( drillLeftStopped && drillRightStopped && drillLeftStopTimer >= DrillAttackOutroDuration && drillRightStopTimer >= DrillAttackOutroDuration ) {
 						animators[(int)BodySegments.DrillLeft].CurrentAnimation = 3;
 						animators[(int)BodySegments.DrillRight].CurrentAnimation = 3;
-						fsm.ChangeState((byte)CharacterStates.Normal);
+						fsm.ChangeState((byte)States.Idle);
 					}
 					break;
 				}
@@ -1722,7 +1722,7 @@ namespace Paris.Game.Actor {
 							fsm.ChangeState((byte)BossMechanaryStates.Tantrum);
 						}
 						else {
-							fsm.ChangeState((byte)CharacterStates.Normal);
+							fsm.ChangeState((byte)States.Idle);
 						}
 					}
 					break;
@@ -1817,7 +1817,7 @@ namespace Paris.Game.Actor {
 					// The boss leaves the tantrum only after TantrumDuration and once both drills
 					// have been clamped.
 					if ( tantrumTimer >= TantrumDuration && drillLeftStopped && drillRightStopped ) {
-						fsm.ChangeState((byte)CharacterStates.Normal);
+						fsm.ChangeState((byte)States.Idle);
 					}
 
 					break;
@@ -2223,7 +2223,7 @@ namespace Paris.Game.Actor {
 							}
 						}
 						else {
-							fsm.ChangeState((byte)CharacterStates.Normal);
+							fsm.ChangeState((byte)States.Idle);
 						}
 					}
 
@@ -2607,7 +2607,7 @@ namespace Paris.Game.Actor {
 		}
 
 		public override Rectangle GetSecondaryAttackBox(int bodyIndex) {
-			if ( fsm.IsInState((byte)CharacterStates.Dead) ) {
+			if ( fsm.IsInState((byte)States.Dead) ) {
 				return Rectangle.Empty;
 			}
 
@@ -2617,7 +2617,7 @@ namespace Paris.Game.Actor {
 		}
 
 		public override Rectangle GetSecondaryVulnerabilityBox(int bodyIndex) {
-			if ( fsm.IsInState((byte)CharacterStates.Dead) ) {
+			if ( fsm.IsInState((byte)States.Dead) ) {
 				return Rectangle.Empty;
 			}
 
@@ -2665,7 +2665,7 @@ namespace Paris.Game.Actor {
 					bodyComponents[i].Displacement.Enabled = freezePreviousRigidBodyStates[i];
 				}
 			}
-			if ( fsm.IsInState((byte)CharacterStates.Normal) || fsm.IsInState((byte)BossMechanaryStates.DrillLaunch) || fsm.IsInState((byte)BossMechanaryStates.DrillReturn) || fsm.IsInState((byte)BossMechanaryStates.DrillRecoil) ) {
+			if ( fsm.IsInState((byte)States.Idle) || fsm.IsInState((byte)BossMechanaryStates.DrillLaunch) || fsm.IsInState((byte)BossMechanaryStates.DrillReturn) || fsm.IsInState((byte)BossMechanaryStates.DrillRecoil) ) {
 				fsm.ChangeState((byte)BossMechanaryStates.DrillDisarm);
 			}
 

@@ -207,7 +207,7 @@ namespace Paris.Game.Actor
                     // When the open animation finishes, the egg returns to idle. Leaving
                     // Activating runs its Exit step, which enables the body again.
                     if (Animator.Finished)
-                        fsm.ChangeState((byte)CharacterStates.Normal);
+                        fsm.ChangeState((byte)States.Idle);
 
                     break;
 
