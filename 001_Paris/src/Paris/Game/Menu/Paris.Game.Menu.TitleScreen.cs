@@ -425,7 +425,7 @@ namespace Paris.Game.Menu
                 else
                 {
                     // Weekly challenges show a week number instead of a date.
-                    int week = Paris.GetWeekOfYear(nistTime);
+                    int week = nistTime.GetWeekOfYear();
                     challengeDateStr = challengeDateStr + " (";
                     challengeDateStr = challengeDateStr + string.Format(global::Paris.Engine.System.Localisation.LocManager.Singleton.GetString(0x331), week);
                     challengeDateStr = challengeDateStr + ")";

@@ -249,7 +249,7 @@ namespace Paris.Game.Menu
 					challengeDesc.Dlg.Play(string.Format(LocManager.Singleton.GetString((int)LocID.ChallengeScreenDaily), now.ToString(dateTimeFormat)), null);
 					break;
 				case CHALLENGE_PICK_WEEKLY:
-					challengeDesc.Dlg.Play(string.Format(LocManager.Singleton.GetString((int)LocID.ChallengeScreenWeekly), Paris.GetWeekOfYear(now), now.Year), null);
+					challengeDesc.Dlg.Play(string.Format(LocManager.Singleton.GetString((int)LocID.ChallengeScreenWeekly), now.GetWeekOfYear(), now.Year), null);
 					break;
 			}
 			// The action is disabled when leaderboards are unavailable or the chosen challenge

@@ -602,9 +602,9 @@ namespace Paris.Game.Menu
                         else if (GameInfo.Singleton.BountyType == BountyTypes.Weekly)
                         {
                             destinationHeading.Text = LocID.mnuWeekly;
-                            // The weekly subheading is a number from Paris.GetWeekOfYear,
+                            // The weekly subheading is a number from GetWeekOfYear,
                             // formatted into the localised weekly string.
-                            destinationSubHeading.OverrideString = string.Format(LocManager.Singleton.GetString((int)LocID.mnuWeeklyNum), Paris.GetWeekOfYear(DateHelper.GetNistTime()));
+                            destinationSubHeading.OverrideString = string.Format(LocManager.Singleton.GetString((int)LocID.mnuWeeklyNum), DateHelper.GetNistTime().GetWeekOfYear());
                         }
                         else
                         {
