@@ -1,7 +1,45 @@
-// Engine stand-in: Context (shell; to be written from its callers).
+// Engine stand-in: Context, one screen of the game (logo, menu, level) that the context manager runs.
+using Microsoft.Xna.Framework;
+
 namespace Paris.Engine.Context
 {
+	/// <summary>
+	/// A screen the context manager runs: Init once when it is loaded, Reset each time it becomes
+	/// the current one, then Tick and Render every frame, and Uninit when it is left.
+	/// </summary>
 	public class Context
 	{
+		/// <summary>
+		/// The name it was switched to by: a type name or a scene path.
+		/// </summary>
+		public string Name { get; internal set; }
+
+		/// <summary>
+		/// The colour the screen is cleared to before it renders.
+		/// </summary>
+		public virtual Color ClearColor
+		{
+			get { return Color.Black; }
+		}
+
+		public virtual void Init()
+		{
+		}
+
+		public virtual void Reset()
+		{
+		}
+
+		public virtual void Tick(float deltaTime)
+		{
+		}
+
+		public virtual void Render()
+		{
+		}
+
+		public virtual void Uninit()
+		{
+		}
 	}
 }
