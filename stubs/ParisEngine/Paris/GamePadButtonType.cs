@@ -1,10 +1,13 @@
-// Engine stand-in: GamePadButtonType, which kind of pad a player holds, so prompts show its buttons.
+// Engine stand-in: GamePadButtonType, the set of button glyphs that matches an input device.
 namespace Paris
 {
+	/// <summary>
+	/// Unknown shows no device's glyphs (a mouse click, no controller).
+	/// </summary>
 	public enum GamePadButtonType
 	{
-		Unknown,
 		Xbox360,
 		Keyboard,
+		Unknown,
 	}
 }

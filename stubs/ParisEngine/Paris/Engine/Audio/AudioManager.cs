@@ -351,6 +351,11 @@ namespace Paris.Engine.Audio
 			pausedSongPosition = TimeSpan.Zero;
 		}
 
+		public void StopMusic()
+		{
+			StopMusic(0f);
+		}
+
 		public void StopMusic(float fadeOutDuration)
 		{
 			StopPlayer();

@@ -68,7 +68,7 @@ namespace Paris.Engine.Context
 		{
 			AnimationList = new AnimationCollection();
 			TextureNames = new List<string>();
-			Textures = new List<Texture2D>();
+			Texture = new List<Texture2D>();
 		}
 
 		public AnimationCollection AnimationList { get; private set; }
@@ -78,7 +78,7 @@ namespace Paris.Engine.Context
 		/// </summary>
 		public List<string> TextureNames { get; private set; }
 
-		public List<Texture2D> Textures { get; private set; }
+		public List<Texture2D> Texture { get; private set; }
 
 		public bool IsPlaceholder
 		{
@@ -112,14 +112,14 @@ namespace Paris.Engine.Context
 		/// </summary>
 		public void LoadTextures(string folder)
 		{
-			if (Textures.Count == TextureNames.Count)
+			if (Texture.Count == TextureNames.Count)
 			{
 				return;
 			}
-			Textures.Clear();
+			Texture.Clear();
 			foreach (string name in TextureNames)
 			{
-				Textures.Add(ContextManager.Singleton.LoadContent<Texture2D>(folder + name, true));
+				Texture.Add(ContextManager.Singleton.LoadContent<Texture2D>(folder + name, true));
 			}
 		}
 
@@ -140,9 +140,9 @@ namespace Paris.Engine.Context
 			}
 			Frame current = anim.frame[frame];
 			Texture2D texture = overrideTexture;
-			if (texture == null && current.texture >= 0 && current.texture < Textures.Count)
+			if (texture == null && current.texture >= 0 && current.texture < Texture.Count)
 			{
-				texture = Textures[current.texture];
+				texture = Texture[current.texture];
 			}
 			if (texture == null)
 			{

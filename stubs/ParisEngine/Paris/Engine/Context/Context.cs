@@ -1,5 +1,6 @@
 // Engine stand-in: Context, one screen of the game (logo, menu, level) that the context manager runs.
 using Microsoft.Xna.Framework;
+using Paris.Engine.System.Networking;
 
 namespace Paris.Engine.Context
 {
@@ -26,6 +27,13 @@ namespace Paris.Engine.Context
 		{
 		}
 
+		/// <summary>
+		/// Called instead of Init when a context that was preloaded becomes the current one.
+		/// </summary>
+		public virtual void PreloadedInit()
+		{
+		}
+
 		public virtual void Reset()
 		{
 		}
@@ -39,6 +47,13 @@ namespace Paris.Engine.Context
 		}
 
 		public virtual void Uninit()
+		{
+		}
+
+		/// <summary>
+		/// Tells the context that saving to or loading from the cloud failed.
+		/// </summary>
+		public virtual void AddCrossSaveError(ParisNetworkErrorMessage message)
 		{
 		}
 	}

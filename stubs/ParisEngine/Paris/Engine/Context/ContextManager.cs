@@ -329,6 +329,7 @@ namespace Paris.Engine.Context
 			if (preloaded.TryGetValue(name, out context))
 			{
 				preloaded.Remove(name);
+				context.PreloadedInit();
 			}
 			else
 			{

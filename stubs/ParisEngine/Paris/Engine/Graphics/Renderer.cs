@@ -59,6 +59,25 @@ namespace Paris.Engine.Graphics
 
 		public static Renderer Singleton { get; private set; }
 
+		private const int SLOWMO_PLACEHOLDER_KEY = 0x534C4F57;
+
+		/// <summary>
+		/// The parameters of the slow-motion effect, by size in floats (0 for a texture).
+		/// </summary>
+		private static readonly Dictionary<string, int> SLOWMO_PARAMETERS = new Dictionary<string, int>
+		{
+			{ "Intensity", 1 },
+			{ "Timer", 1 },
+			{ "MaskStrength", 1 },
+			{ "MaskInvert", 1 },
+			{ "MaskTexture", 0 },
+			{ "MaskPos", 2 },
+			{ "MaskSize", 2 },
+			{ "ColorIntensity", 1 },
+			{ "GlowIntensity", 1 },
+			{ "DiffuseColor", 4 },
+		};
+
 		private readonly Microsoft.Xna.Framework.Game game;
 		private readonly GraphicsDeviceManager graphics;
 		private readonly Texture2D pixel;
@@ -66,6 +85,7 @@ namespace Paris.Engine.Graphics
 		private RenderTarget2D currentTarget;
 		private bool begun;
 		private Effect slowmoEffect;
+		private Rectangle shownArea;
 
 		public Renderer(Microsoft.Xna.Framework.Game game)
 		{
@@ -132,7 +152,8 @@ namespace Paris.Engine.Graphics
 		}
 
 		/// <summary>
-		/// The screen effect that menus draw through: the content's Effects\Slowmo.
+		/// The screen effect that menus draw through: the content's Effects\Slowmo, or a
+		/// placeholder with its parameters that draws unchanged.
 		/// </summary>
 		public Effect SlowmoEffect
 		{
@@ -141,6 +162,10 @@ namespace Paris.Engine.Graphics
 				if (slowmoEffect == null)
 				{
 					slowmoEffect = ContextManager.Singleton.LoadContentIfPresent<Effect>("Effects\\Slowmo");
+				}
+				if (slowmoEffect == null)
+				{
+					slowmoEffect = PlaceholderEffect.Create(GraphicsDevice, SLOWMO_PLACEHOLDER_KEY, SLOWMO_PARAMETERS);
 				}
 				return slowmoEffect;
 			}
@@ -176,9 +201,23 @@ namespace Paris.Engine.Graphics
 			float scale = Math.Min(window.Width / ScreenSize.X, window.Height / ScreenSize.Y);
 			int width = (int)(ScreenSize.X * scale);
 			int height = (int)(ScreenSize.Y * scale);
+			shownArea = new Rectangle((window.Width - width) / 2, (window.Height - height) / 2, width, height);
 			SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, SamplerState.PointClamp, null, null);
-			SpriteBatch.Draw(screenTarget, new Rectangle((window.Width - width) / 2, (window.Height - height) / 2, width, height), Color.White);
+			SpriteBatch.Draw(screenTarget, shownArea, Color.White);
 			SpriteBatch.End();
+		}
+
+		/// <summary>
+		/// Where the mouse is on the game's screen.
+		/// </summary>
+		public Point MousePosition()
+		{
+			Point mouse = Microsoft.Xna.Framework.Input.Mouse.GetState().Position;
+			if (shownArea.Width == 0 || shownArea.Height == 0)
+			{
+				return mouse;
+			}
+			return new Point((int)((mouse.X - shownArea.X) * ScreenSize.X / shownArea.Width), (int)((mouse.Y - shownArea.Y) * ScreenSize.Y / shownArea.Height));
 		}
 
 		/// <summary>
