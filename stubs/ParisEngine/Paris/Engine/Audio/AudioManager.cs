@@ -30,6 +30,7 @@ namespace Paris.Engine.Audio
 		private readonly List<SoundEffectInstance> paused = new List<SoundEffectInstance>();
 		private Type soundList;
 		private bool noSound;
+		private bool audioAvailable = true;
 		private float soundVolume = 1f;
 		private float musicVolume = 1f;
 		private float musicDimVolume = 1f;
@@ -46,6 +47,7 @@ namespace Paris.Engine.Audio
 			catch (Exception)
 			{
 				// No audio device: everything stays silent.
+				audioAvailable = false;
 				noSound = true;
 			}
 			IsInitialized = true;
@@ -54,14 +56,14 @@ namespace Paris.Engine.Audio
 		public bool IsInitialized { get; private set; }
 
 		/// <summary>
-		/// Mutes all sound and music.
+		/// Mutes all sound and music; always set on a machine with no audio device.
 		/// </summary>
 		public bool NoSound
 		{
 			get { return noSound; }
 			set
 			{
-				noSound = value;
+				noSound = value || !audioAvailable;
 				if (noSound)
 				{
 					StopAllSounds(true);

@@ -174,7 +174,7 @@ namespace Paris.Engine.Graphics
 		/// <summary>
 		/// Starts a frame: draws into the game's screen target, cleared to the given colour.
 		/// </summary>
-		public void BeginFrame(Color clearColor)
+		internal void BeginFrame(Color clearColor)
 		{
 			if (screenTarget == null || screenTarget.Width != (int)ScreenSize.X || screenTarget.Height != (int)ScreenSize.Y)
 			{
@@ -192,7 +192,7 @@ namespace Paris.Engine.Graphics
 		/// <summary>
 		/// Ends a frame: shows the game's screen in the window, scaled to fit and letterboxed.
 		/// </summary>
-		public void EndFrame()
+		internal void EndFrame()
 		{
 			End();
 			GraphicsDevice.SetRenderTarget(null);
@@ -210,7 +210,7 @@ namespace Paris.Engine.Graphics
 		/// <summary>
 		/// Where the mouse is on the game's screen.
 		/// </summary>
-		public Point MousePosition()
+		internal Point MousePosition()
 		{
 			Point mouse = Microsoft.Xna.Framework.Input.Mouse.GetState().Position;
 			if (shownArea.Width == 0 || shownArea.Height == 0)
