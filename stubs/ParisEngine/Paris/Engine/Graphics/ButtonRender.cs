@@ -3,6 +3,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Paris.Engine.Controller;
+using Paris.System.Input;
 
 namespace Paris.Engine.Graphics
 {
@@ -72,7 +73,10 @@ namespace Paris.Engine.Graphics
 		private const int MOUSE_ACTION_COUNT = 16;
 
 		private static readonly string[] PAD_LABELS = new string[] { "+", "A", "B", "X", "Y", "LB", "RB", "RS", "UP", "<", ">" };
-		private static readonly Keys[] DEFAULT_KEYS = new Keys[] { Keys.None, Keys.Enter, Keys.Escape, Keys.X, Keys.C, Keys.Q, Keys.E, Keys.Tab, Keys.Up, Keys.Left, Keys.Right };
+		/// <summary>
+		/// The keys a keyboard player presses for each button, as the game binds them by default.
+		/// </summary>
+		private static readonly Keys[] DEFAULT_KEYS = new Keys[] { Keys.None, Keys.Enter, Keys.Escape, Keys.X, Keys.Z, Keys.Q, Keys.E, Keys.None, Keys.E, Keys.Left, Keys.Right };
 
 		private readonly Keys[] shownKeys = new Keys[BUTTON_COUNT];
 		private KeyboardState keyboard;
@@ -144,9 +148,12 @@ namespace Paris.Engine.Graphics
 			UpdateKeyboardMapping();
 		}
 
+		/// <summary>
+		/// True when button has a key of its own and controller is the keyboard's.
+		/// </summary>
 		public bool HasKeyboardOverride(BaseController controller, BRButtons button)
 		{
-			return controller != null && OverrideKeyboardMapping[(int)button] != Keys.None;
+			return controller != null && controller.GetControllerType() == ParisInputType.Keyboard && OverrideKeyboardMapping[(int)button] != Keys.None;
 		}
 
 		public bool IsKeyboardOverridePressed(BaseController controller, BRButtons button)

@@ -143,6 +143,24 @@ namespace Paris.Engine.Menu.Control
 				return;
 			}
 
+			Vector2 direction = controller.GetMenuDirection(true);
+			if (direction.Y > 0)
+			{
+				MoveUp();
+			}
+			else if (direction.Y < 0)
+			{
+				MoveDown();
+			}
+			else if (direction.X < 0)
+			{
+				SelectedItem.PressedLeft();
+			}
+			else if (direction.X > 0)
+			{
+				SelectedItem.PressedRight();
+			}
+
 			if (!Renderer.Singleton.HasNoMouse)
 			{
 				MouseState mouseState = Mouse.GetState();
