@@ -10,6 +10,11 @@ namespace Paris.Engine
 	public class FX : AnimatedGameObject
 	{
 		/// <summary>
+		/// Set once the effect was stopped, until it is spawned again.
+		/// </summary>
+		protected bool dead;
+
+		/// <summary>
 		/// The effect ends when its animation is done.
 		/// </summary>
 		public bool DieOnFinish { get; set; }
@@ -24,7 +29,14 @@ namespace Paris.Engine
 		/// </summary>
 		public void Stop()
 		{
+			dead = true;
 			Active = false;
+		}
+
+		public override void Reset()
+		{
+			base.Reset();
+			dead = false;
 		}
 
 		public override void OnSuspendScene()

@@ -30,6 +30,12 @@ namespace Paris.Engine
 		private float priorityOverride;
 
 		/// <summary>
+		/// The sector (the place of the scene's room in the level layout) the object is in; the
+		/// stand-in plays one scene at a time, at sector zero.
+		/// </summary>
+		protected Vector2 sectorPos;
+
+		/// <summary>
 		/// The render priority UpdatePriority last computed.
 		/// </summary>
 		protected float priority;
@@ -48,6 +54,8 @@ namespace Paris.Engine
 		}
 
 		public int Id { get; private set; }
+
+		public string Name { get; set; }
 
 		/// <summary>
 		/// The content file (template) the object was made from.
@@ -254,6 +262,19 @@ namespace Paris.Engine
 
 		public virtual void OnEnterScene()
 		{
+		}
+
+		public virtual void OnLanguageChanged()
+		{
+		}
+
+		/// <summary>
+		/// Whether the object keeps ticking when out of the players' reach. The stand-in's scene
+		/// ticks every active object, reach is not modelled.
+		/// </summary>
+		public virtual bool ShouldTick
+		{
+			get { return false; }
 		}
 
 		/// <summary>

@@ -1,19 +1,72 @@
-// Engine stand-in: Scene2d, a level or screen: its playfield, its game objects and its cameras.
+// Engine stand-in: Scene2d, a level or screen: its playfield, its game objects, their groups and its cameras.
+using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Playfield;
+using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 
 namespace Paris.Engine.Scene
 {
 	/// <summary>
 	/// A scene: the playfield with its layers and the game objects of its object layer, the
-	/// cameras that show it. One scene is the active one.
+	/// collision manager that moves their bodies, the cameras that show it, and the groups of
+	/// objects (enemy waves, obstacle sets) it activates one at a time. Tick runs the active
+	/// objects, moves the bodies, meets attack boxes with vulnerability boxes (DoDamage and
+	/// AttackBoxCollided) and runs PostTick; Render draws the active objects by render priority
+	/// through the current camera. The scene being played is Active.
 	/// </summary>
 	public class Scene2d
 	{
+		/// <summary>
+		/// The kind of level a scene is.
+		/// </summary>
+		public enum LevelType
+		{
+			Normal,
+			Editor,
+			Horde,
+			Trial,
+			Supertrial,
+			Revenge,
+			Map2_GenerationRoom,
+			Map3_Hardcore,
+			Map4_FinalBattle,
+		}
+
+		private readonly Dictionary<GameObjectGroup.GroupType, int> pendingGroupSwitches = new Dictionary<GameObjectGroup.GroupType, int>();
+
+		private readonly List<SpecialLayerType> specialLayerRequests = new List<SpecialLayerType>();
+
+		private PlayfieldFlash flash;
+
+		/// <summary>
+		/// The template paths of the elite version of objects, by the path of their normal one.
+		/// </summary>
+		public static Dictionary<string, string> NormalToEliteGameObjects { get; private set; }
+
+		static Scene2d()
+		{
+			NormalToEliteGameObjects = new Dictionary<string, string>();
+		}
+
 		public Scene2d(Playfield playfield)
 		{
 			Playfield = playfield;
+			CollisionManager = new CollisionManager(playfield);
+			GameCameras = new List<GameCamera2d>();
+			EntityGroupList = new List<GameObjectGroup>();
+			ObstacleGroupList = new List<GameObjectGroup>();
+			EntityGroupIndex = -1;
+			ObstacleGroupIndex = -1;
+			DisappearingGameObjects = new List<int>();
+			DmgDisplay = new DamageDisplay();
+			SpeedRatio = 1f;
+			BackgroundAmbientColor = Color.White;
+			ForegroundAmbientColor = Color.White;
+			TypeOfLevel = LevelType.Normal;
 		}
 
 		/// <summary>
@@ -23,7 +76,143 @@ namespace Paris.Engine.Scene
 
 		public Playfield Playfield { get; private set; }
 
-		public GameCamera2d CurrentCamera { get; set; }
+		/// <summary>
+		/// The content path the playfield was loaded from.
+		/// </summary>
+		public string PlayfieldPath { get; set; }
+
+		public CollisionManager CollisionManager { get; private set; }
+
+		/// <summary>
+		/// The objects of the scene, as its object layer holds them.
+		/// </summary>
+		public List<GameObjectLayer.GameObjectData> GameObject2dList
+		{
+			get { return Playfield.GOLayer.GameObjects; }
+		}
+
+		public List<GameCamera2d> GameCameras { get; private set; }
+
+		/// <summary>
+		/// The index in GameCameras of the camera the scene is shown through.
+		/// </summary>
+		public int CurrentCameraIndex { get; set; }
+
+		public GameCamera2d CurrentCamera
+		{
+			get { return CurrentCameraIndex >= 0 && CurrentCameraIndex < GameCameras.Count ? GameCameras[CurrentCameraIndex] : null; }
+		}
+
+		/// <summary>
+		/// The object that spawns and keeps the players.
+		/// </summary>
+		public GameObject2d PlayerSpawner { get; set; }
+
+		/// <summary>
+		/// What the game keeps about the scene (a room).
+		/// </summary>
+		public SceneUserdata UserdataContext { get; set; }
+
+		/// <summary>
+		/// The heads-up display drawn over the scene.
+		/// </summary>
+		public ParisObject HUD { get; set; }
+
+		public DamageDisplay DmgDisplay { get; private set; }
+
+		public EnvironmentTypes EnvironmentType { get; set; }
+
+		public LevelType TypeOfLevel { get; set; }
+
+		/// <summary>
+		/// True once the scene was ticked.
+		/// </summary>
+		public bool Started { get; private set; }
+
+		/// <summary>
+		/// Set to ask that the scene be started again.
+		/// </summary>
+		public bool ShouldReset { get; set; }
+
+		/// <summary>
+		/// How fast the scene's time goes (below 1 in slow motion).
+		/// </summary>
+		public float SpeedRatio { get; set; }
+
+		/// <summary>
+		/// Seconds the scene's objects stay frozen (the pause that marks a heavy hit).
+		/// </summary>
+		public float DramaticPauseDuration { get; set; }
+
+		public bool DisableCameraShake { get; set; }
+
+		public bool DisableShaderGlow { get; set; }
+
+		/// <summary>
+		/// How strongly the scene's shader effect (slow motion) shows, 0 to 1.
+		/// </summary>
+		public float ShaderIntensity { get; set; }
+
+		public float ShaderColorIntensity { get; set; }
+
+		public Color BackgroundAmbientColor { get; set; }
+
+		public Color ForegroundAmbientColor { get; set; }
+
+		public bool FreezeTileAnimations { get; set; }
+
+		public bool FreezeTileSpeedModifiers { get; set; }
+
+		/// <summary>
+		/// A texture whose alpha masks the scene while set, sampled in AlphaMaskSampleRegion.
+		/// </summary>
+		public Texture2D AlphaMaskTexture { get; set; }
+
+		public Rectangle AlphaMaskSampleRegion { get; set; }
+
+		public string CustomRoomMusic { get; set; }
+
+		public string CustomBattleMusic { get; set; }
+
+		public bool NoRoomMusic { get; set; }
+
+		public bool NoBattleClearMusic { get; set; }
+
+		/// <summary>
+		/// The Ids of the objects that left the scene for good (they are not spawned again).
+		/// </summary>
+		public List<int> DisappearingGameObjects { get; private set; }
+
+		public List<GameObjectGroup> EntityGroupList { get; private set; }
+
+		public List<GameObjectGroup> ObstacleGroupList { get; private set; }
+
+		public int EntityGroupIndex { get; private set; }
+
+		public int ObstacleGroupIndex { get; private set; }
+
+		public GameObjectGroup EntityGroup
+		{
+			get { return EntityGroupIndex >= 0 && EntityGroupIndex < EntityGroupList.Count ? EntityGroupList[EntityGroupIndex] : null; }
+		}
+
+		public GameObjectGroup ObstacleGroup
+		{
+			get { return ObstacleGroupIndex >= 0 && ObstacleGroupIndex < ObstacleGroupList.Count ? ObstacleGroupList[ObstacleGroupIndex] : null; }
+		}
+
+		/// <summary>
+		/// Set while one group is shown on its own to try it out.
+		/// </summary>
+		public bool DebugGroupEnabled { get; set; }
+
+		/// <summary>
+		/// The special layers asked for since the scene started, in order.
+		/// </summary>
+		public List<SpecialLayerType> SpecialLayerRequests
+		{
+			get { return specialLayerRequests; }
+		}
 
 		/// <summary>
 		/// The area of the world the playfield covers.
@@ -35,6 +224,405 @@ namespace Paris.Engine.Scene
 				CollisionLayer layer = Playfield.CollisionLayer;
 				return new Rectangle(0, 0, layer.Width * layer.TileScale, layer.Height * layer.TileScale);
 			}
+		}
+
+		/// <summary>
+		/// Puts an object in the scene's object layer; a pool object is reused, not placed by the level.
+		/// </summary>
+		public GameObjectLayer.GameObjectData AddGameObject(GameObject2d gameObject, bool poolObject)
+		{
+			GameObjectLayer.GameObjectData data = Playfield.GOLayer.AddGameObject(gameObject);
+			data.poolObject = poolObject;
+			data.saveable = !poolObject;
+			GameCamera2d camera = gameObject as GameCamera2d;
+			if (camera != null && !GameCameras.Contains(camera))
+			{
+				GameCameras.Add(camera);
+			}
+			return data;
+		}
+
+		public void RemoveGameObject(GameObject2d gameObject)
+		{
+			Playfield.GOLayer.GameObjects.RemoveAll(d => d.gameObject == gameObject);
+			GameCameras.Remove(gameObject as GameCamera2d);
+			CollisionManager.InvalidateGameObject(gameObject);
+		}
+
+		/// <summary>
+		/// Whether the object is in the scene's play: there, active and not back in its pool.
+		/// </summary>
+		public bool ShouldProcessGameObject(GameObject2d gameObject)
+		{
+			return gameObject != null && gameObject.Active && !gameObject.Disposed;
+		}
+
+		public IEnumerable<T> GetGameObjectsOfType<T>() where T : GameObject2d
+		{
+			return GameObject2dList.Select(d => d.gameObject).OfType<T>().ToList();
+		}
+
+		/// <summary>
+		/// Whether a world rectangle is in the view of the current camera.
+		/// </summary>
+		public bool IsVisibleOnScreen(Rectangle rectangle)
+		{
+			GameCamera2d camera = CurrentCamera;
+			return camera == null || camera.ViewZone.Intersects(rectangle);
+		}
+
+		/// <summary>
+		/// Shakes every camera by up to amount for duration seconds.
+		/// </summary>
+		public void ApplyGeneralCameraShake(Vector2 amount, float duration)
+		{
+			if (DisableCameraShake)
+			{
+				return;
+			}
+			foreach (GameCamera2d camera in GameCameras)
+			{
+				camera.Shake(amount, duration);
+			}
+		}
+
+		/// <summary>
+		/// Shakes the cameras whose view's centre is within range of position.
+		/// </summary>
+		public void ApplyGeneralCameraShakeInRange(Vector2 position, float range, Vector2 amount, float duration)
+		{
+			if (DisableCameraShake)
+			{
+				return;
+			}
+			foreach (GameCamera2d camera in GameCameras)
+			{
+				Point center = camera.ViewZone.Center;
+				if (Vector2.Distance(new Vector2(center.X, center.Y), position) <= range)
+				{
+					camera.Shake(amount, duration);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Tints the given layers of the playfield: from startColor to endColor over blendDelay
+		/// seconds, at opacity, for duration seconds.
+		/// </summary>
+		public void ApplyPlayfieldFlash(Playfield.FlashLayers layers, Color startColor, Color endColor, float blendDelay, float opacity, float duration)
+		{
+			ClearFlash();
+			flash = new PlayfieldFlash
+			{
+				Layers = layers,
+				StartColor = startColor,
+				EndColor = endColor,
+				BlendDelay = blendDelay,
+				Opacity = opacity,
+				Duration = duration,
+			};
+			UpdateFlash(0f);
+		}
+
+		/// <summary>
+		/// Asks for a special layer (lasers, spikes, particles, tiles) to be laid over the scene.
+		/// </summary>
+		public void QueueRequestSpecialLayer(SpecialLayerType layerType)
+		{
+			specialLayerRequests.Add(layerType);
+		}
+
+		/// <summary>
+		/// Asks that the group at index (-1: none) become the active group of its kind; the switch
+		/// happens at the start of the next Tick.
+		/// </summary>
+		public void RequestGroupSwitch(GameObjectGroup.GroupType groupType, int index)
+		{
+			pendingGroupSwitches[groupType] = index;
+		}
+
+		public void OnLanguageChanged()
+		{
+			foreach (GameObjectLayer.GameObjectData data in GameObject2dList.ToList())
+			{
+				data.gameObject.OnLanguageChanged();
+			}
+		}
+
+		/// <summary>
+		/// Runs the scene for deltaTime seconds (scaled by SpeedRatio).
+		/// </summary>
+		public void Tick(float deltaTime)
+		{
+			ApplyGroupSwitches();
+			Started = true;
+			UpdateFlash(deltaTime);
+			foreach (GameCamera2d camera in GameCameras)
+			{
+				camera.TickShake(deltaTime);
+			}
+			if (DramaticPauseDuration > 0f)
+			{
+				DramaticPauseDuration -= deltaTime;
+				return;
+			}
+			float sceneTime = deltaTime * SpeedRatio;
+			List<GameObject2d> objects = GameObject2dList.Select(d => d.gameObject).ToList();
+			foreach (GameObject2d gameObject in objects)
+			{
+				if (ShouldProcessGameObject(gameObject))
+				{
+					gameObject.Tick(sceneTime);
+				}
+			}
+			CollisionManager.Update(sceneTime);
+			ProcessAttackBoxes(objects);
+			foreach (GameObject2d gameObject in objects)
+			{
+				if (ShouldProcessGameObject(gameObject))
+				{
+					gameObject.PostTick(sceneTime);
+				}
+			}
+			DmgDisplay.Tick(deltaTime);
+		}
+
+		/// <summary>
+		/// Draws the active objects through the current camera, back to front by render priority,
+		/// then their overlays and the damage numbers.
+		/// </summary>
+		public void Render()
+		{
+			Renderer renderer = Renderer.Singleton;
+			GameCamera2d camera = CurrentCamera;
+			Vector2 cameraPosition = camera != null ? camera.ShakenPosition : Vector2.Zero;
+			float zoom = camera != null && camera.Zoom > 0f ? camera.Zoom : 1f;
+			renderer.CameraTransform = Matrix.CreateTranslation(-cameraPosition.X, -cameraPosition.Y, 0f) * Matrix.CreateScale(zoom);
+			List<GameObject2d> objects = GameObject2dList.Select(d => d.gameObject).Where(ShouldProcessGameObject).OrderBy(o => o.GetRenderPriority()).ToList();
+			renderer.Begin(true, Vector2.Zero, SpriteSortMode.FrontToBack, Renderer.INVALID_VIEWPORT, 1f);
+			foreach (GameObject2d gameObject in objects)
+			{
+				gameObject.Render();
+			}
+			foreach (GameObject2d gameObject in objects)
+			{
+				gameObject.RenderOverlay();
+			}
+			DmgDisplay.Render();
+			renderer.End();
+			if (camera != null)
+			{
+				camera.Fader.Render();
+			}
+		}
+
+		private void ProcessAttackBoxes(List<GameObject2d> objects)
+		{
+			foreach (GameObject2d attacker in objects)
+			{
+				if (!ShouldProcessGameObject(attacker))
+				{
+					continue;
+				}
+				CollisionMask attackType = attacker.GetAttackBoxType();
+				if (attackType == CollisionMask.None)
+				{
+					continue;
+				}
+				List<KeyValuePair<Rectangle, Damage.DamageInfo>> attackBoxes = GetAttackBoxes(attacker);
+				if (attackBoxes.Count == 0)
+				{
+					continue;
+				}
+				foreach (GameObject2d victim in objects)
+				{
+					if (victim == attacker || !ShouldProcessGameObject(victim) || !ShouldProcessGameObject(attacker))
+					{
+						continue;
+					}
+					if ((victim.GetVulnerabilityType() & attackType) == CollisionMask.None)
+					{
+						continue;
+					}
+					foreach (KeyValuePair<Rectangle, Damage.DamageInfo> attack in attackBoxes)
+					{
+						if (Intersects(attack.Key, GetVulnerabilityBoxes(victim)))
+						{
+							victim.DoDamage(attacker, attack.Value);
+							attacker.AttackBoxCollided(victim);
+							break;
+						}
+					}
+				}
+			}
+		}
+
+		private static List<KeyValuePair<Rectangle, Damage.DamageInfo>> GetAttackBoxes(GameObject2d gameObject)
+		{
+			List<KeyValuePair<Rectangle, Damage.DamageInfo>> boxes = new List<KeyValuePair<Rectangle, Damage.DamageInfo>>();
+			Rectangle box = gameObject.GetAttackBox();
+			if (!box.IsEmpty)
+			{
+				boxes.Add(new KeyValuePair<Rectangle, Damage.DamageInfo>(box, gameObject.GetAttackBoxDamageInfo()));
+			}
+			IObjectWithMultipleBodyComponents multiple = gameObject as IObjectWithMultipleBodyComponents;
+			if (multiple != null && multiple.BodyComponents != null)
+			{
+				for (int i = 0; i < multiple.BodyComponents.Count; i++)
+				{
+					Rectangle secondary = gameObject.GetSecondaryAttackBox(i);
+					if (!secondary.IsEmpty)
+					{
+						boxes.Add(new KeyValuePair<Rectangle, Damage.DamageInfo>(secondary, gameObject.GetSecondaryAttackBoxDamageInfo(i)));
+					}
+				}
+			}
+			return boxes;
+		}
+
+		private static List<Rectangle> GetVulnerabilityBoxes(GameObject2d gameObject)
+		{
+			List<Rectangle> boxes = new List<Rectangle>();
+			Rectangle box = gameObject.GetVulnerabilityBox();
+			if (!box.IsEmpty)
+			{
+				boxes.Add(box);
+			}
+			IObjectWithMultipleBodyComponents multiple = gameObject as IObjectWithMultipleBodyComponents;
+			if (multiple != null && multiple.BodyComponents != null)
+			{
+				for (int i = 0; i < multiple.BodyComponents.Count; i++)
+				{
+					Rectangle secondary = gameObject.GetSecondaryVulnerabilityBox(i);
+					if (!secondary.IsEmpty)
+					{
+						boxes.Add(secondary);
+					}
+				}
+			}
+			return boxes;
+		}
+
+		private static bool Intersects(Rectangle box, List<Rectangle> boxes)
+		{
+			foreach (Rectangle other in boxes)
+			{
+				if (box.Intersects(other))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		private void ApplyGroupSwitches()
+		{
+			foreach (KeyValuePair<GameObjectGroup.GroupType, int> request in pendingGroupSwitches.ToList())
+			{
+				if (request.Key == GameObjectGroup.GroupType.Entity)
+				{
+					SwitchGroup(EntityGroup, request.Value, EntityGroupList);
+					EntityGroupIndex = request.Value;
+				}
+				else if (request.Key == GameObjectGroup.GroupType.Obstacle)
+				{
+					SwitchGroup(ObstacleGroup, request.Value, ObstacleGroupList);
+					ObstacleGroupIndex = request.Value;
+				}
+			}
+			if (pendingGroupSwitches.Count > 0)
+			{
+				pendingGroupSwitches.Clear();
+				foreach (GameObjectLayer.GameObjectData data in GameObject2dList.ToList())
+				{
+					data.gameObject.OnGroupRefresh();
+				}
+			}
+		}
+
+		private static void SwitchGroup(GameObjectGroup current, int index, List<GameObjectGroup> groups)
+		{
+			if (current != null)
+			{
+				foreach (GameObject2d member in current.Members.Values)
+				{
+					if (!member.ShouldPersistGroupSwitch())
+					{
+						member.Active = false;
+						member.OnGroupDeactivated();
+					}
+				}
+			}
+			if (index >= 0 && index < groups.Count)
+			{
+				foreach (GameObject2d member in groups[index].Members.Values)
+				{
+					member.Reset();
+					member.Active = true;
+					member.OnGroupActivated();
+				}
+			}
+		}
+
+		private void UpdateFlash(float deltaTime)
+		{
+			if (flash == null)
+			{
+				return;
+			}
+			flash.Time += deltaTime;
+			if (flash.Time >= flash.Duration)
+			{
+				ClearFlash();
+				return;
+			}
+			float blend = flash.BlendDelay > 0f ? MathHelper.Clamp(flash.Time / flash.BlendDelay, 0f, 1f) : 1f;
+			Color tint = Color.Lerp(Color.White, Color.Lerp(flash.StartColor, flash.EndColor, blend), MathHelper.Clamp(flash.Opacity, 0f, 1f));
+			foreach (Layer layer in FlashedLayers(flash.Layers))
+			{
+				layer.ForcedTint = tint;
+			}
+		}
+
+		private void ClearFlash()
+		{
+			if (flash == null)
+			{
+				return;
+			}
+			foreach (Layer layer in FlashedLayers(flash.Layers))
+			{
+				layer.ForcedTint = null;
+			}
+			flash = null;
+		}
+
+		/// <summary>
+		/// The layers behind the object layer are the background, it is the player's, the ones
+		/// after it the foreground.
+		/// </summary>
+		private IEnumerable<Layer> FlashedLayers(Playfield.FlashLayers layers)
+		{
+			int objectLayer = Playfield.LayerList.IndexOf(Playfield.GOLayer);
+			for (int i = 0; i < Playfield.LayerList.Count; i++)
+			{
+				Playfield.FlashLayers part = i < objectLayer ? Playfield.FlashLayers.Background : (i == objectLayer ? Playfield.FlashLayers.Player : Playfield.FlashLayers.Foreground);
+				if ((layers & part) != 0)
+				{
+					yield return Playfield.LayerList[i];
+				}
+			}
+		}
+
+		private class PlayfieldFlash
+		{
+			public Playfield.FlashLayers Layers;
+			public Color StartColor;
+			public Color EndColor;
+			public float BlendDelay;
+			public float Opacity;
+			public float Duration;
+			public float Time;
 		}
 	}
 }
