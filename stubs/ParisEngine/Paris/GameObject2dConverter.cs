@@ -1,7 +1,12 @@
-// Engine stand-in: GameObject2dConverter (shell; to be written from its callers).
+// Engine stand-in: GameObject2dConverter, the type converter the editor's property grid shows game objects with.
+using System.ComponentModel;
+
 namespace Paris
 {
-	public class GameObject2dConverter
+	/// <summary>
+	/// Shows a game object in a property grid as an expandable list of its properties.
+	/// </summary>
+	public class GameObject2dConverter : ExpandableObjectConverter
 	{
 	}
 }

@@ -315,6 +315,11 @@ namespace Paris
 			return OffsetExt(rectangle, gameObject.Position);
 		}
 
+		public static bool Contains(Rectangle rectangle, Vector2 point)
+		{
+			return point.X >= rectangle.Left && point.X < rectangle.Right && point.Y >= rectangle.Top && point.Y < rectangle.Bottom;
+		}
+
 		public static Vector2 Size(Rectangle rectangle)
 		{
 			return new Vector2(rectangle.Width, rectangle.Height);

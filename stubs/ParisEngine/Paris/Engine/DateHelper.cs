@@ -1,7 +1,15 @@
-// Engine stand-in: DateHelper (shell; to be written from its callers).
+// Engine stand-in: DateHelper, the date and time from a time service rather than from the player's clock.
 namespace Paris.Engine
 {
-	public class DateHelper
+	public static class DateHelper
 	{
+		/// <summary>
+		/// The current time in UTC. The stand-in has no network time service and reads this
+		/// machine's clock.
+		/// </summary>
+		public static global::System.DateTime GetNistTime()
+		{
+			return global::System.DateTime.UtcNow;
+		}
 	}
 }

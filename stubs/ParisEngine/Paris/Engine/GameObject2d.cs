@@ -19,6 +19,13 @@ namespace Paris.Engine
 		/// </summary>
 		public const byte INVALID_ID = 255;
 
+		/// <summary>
+		/// The message an attacker gets when its attack box reaches a vulnerability box, before
+		/// the hit is dealt (a DamageExtraInfo with the damage and the object reached). The game's
+		/// own messages are numbered after the engine's.
+		/// </summary>
+		public const int MESSAGE_DOING_DAMAGE = 1;
+
 		private static int nextId;
 
 		private readonly List<int> processedHits = new List<int>();
@@ -443,6 +450,15 @@ namespace Paris.Engine
 		/// </summary>
 		public virtual void PostCollision(RigidBody body)
 		{
+		}
+
+		/// <summary>
+		/// The editor links linkedObject to the property at mousePos; returns whether the object
+		/// took the link.
+		/// </summary>
+		public virtual bool EditProperty(string propertyName, Vector2 mousePos, GameObject.GameObjectHandle linkedObject)
+		{
+			return false;
 		}
 
 		/// <summary>

@@ -116,7 +116,7 @@ namespace Paris.Engine.Scene
 		/// <summary>
 		/// The heads-up display drawn over the scene.
 		/// </summary>
-		public ParisObject HUD { get; set; }
+		public GameHUD HUD { get; set; }
 
 		public DamageDisplay DmgDisplay { get; private set; }
 
@@ -448,6 +448,7 @@ namespace Paris.Engine.Scene
 					{
 						if (Intersects(attack.Key, GetVulnerabilityBoxes(victim)))
 						{
+							attacker.SendMessage(attacker, GameObject2d.MESSAGE_DOING_DAMAGE, new Damage.DamageExtraInfo(attack.Value, victim));
 							victim.DoDamage(attacker, attack.Value);
 							attacker.AttackBoxCollided(victim);
 							break;

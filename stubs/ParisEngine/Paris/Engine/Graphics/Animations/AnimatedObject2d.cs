@@ -54,6 +54,7 @@ namespace Paris.Engine.Graphics.Animations
 			Visible = true;
 			AnimColor = Color.White;
 			Scale = 1f;
+			PlaySpeed = 1f;
 		}
 
 		/// <summary>
@@ -96,6 +97,11 @@ namespace Paris.Engine.Graphics.Animations
 		public bool HorizontalFlipped { get; set; }
 
 		public bool VerticalFlipped { get; set; }
+
+		/// <summary>
+		/// How fast the animation plays (1 at its own speed).
+		/// </summary>
+		public float PlaySpeed { get; set; }
 
 		/// <summary>
 		/// While set, Tick does not advance the animation.
@@ -180,6 +186,14 @@ namespace Paris.Engine.Graphics.Animations
 			}
 		}
 
+		/// <summary>
+		/// How many animations the set has.
+		/// </summary>
+		public int AnimationCount
+		{
+			get { return AnimationData != null ? AnimationData.AnimationList.Count : 0; }
+		}
+
 		public int CurrentAnimationFrameCount
 		{
 			get
@@ -248,6 +262,7 @@ namespace Paris.Engine.Graphics.Animations
 			Replay();
 			Visible = true;
 			Paused = false;
+			PlaySpeed = 1f;
 			BlinkType = BlinkTypes.None;
 			IsBlinking = false;
 			blinkTimer = 0f;
@@ -301,6 +316,7 @@ namespace Paris.Engine.Graphics.Animations
 			{
 				return;
 			}
+			deltaTime *= PlaySpeed;
 			CurrentTimeInAnimation += deltaTime;
 			Delay += deltaTime;
 			while (true)
@@ -344,20 +360,24 @@ namespace Paris.Engine.Graphics.Animations
 
 		public void Render(float priority, int animation, int frame)
 		{
-			Render(priority, animation, frame, 0, AnimColor);
+			Render(priority, animation, frame, CurrentAnimationTexture, AnimColor);
 		}
 
-		public void Render(float priority, int animation, int frame, int renderMode, Color color)
+		public void Render(float priority, int animation, int frame, int texture, Color color)
 		{
-			Render(Position2D, priority, animation, frame, renderMode, HorizontalFlipped, VerticalFlipped, color);
+			Render(Position2D, priority, animation, frame, texture, HorizontalFlipped, VerticalFlipped, color);
+		}
+
+		public void Render(Vector2 position, float priority, int animation, int frame, int texture, bool horizontalFlipped, bool verticalFlipped)
+		{
+			Render(position, priority, animation, frame, texture, horizontalFlipped, verticalFlipped, AnimColor);
 		}
 
 		/// <summary>
-		/// Draws a frame of the set at position, tinted by color. Render mode 1 (the game's flash
-		/// and shadow passes, a silhouette of color) is drawn tinted as well: SpriteBatch has no
-		/// silhouette without a shader.
+		/// Draws a frame of the set at position, tinted by color, from the set's texture at index
+		/// texture (0 the frames' own, 1 their flash version, or a palette).
 		/// </summary>
-		public void Render(Vector2 position, float priority, int animation, int frame, int renderMode, bool horizontalFlipped, bool verticalFlipped, Color color)
+		public void Render(Vector2 position, float priority, int animation, int frame, int texture, bool horizontalFlipped, bool verticalFlipped, Color color)
 		{
 			if (!Visible || AnimationData == null)
 			{
@@ -371,7 +391,17 @@ namespace Paris.Engine.Graphics.Animations
 				}
 				color *= 0.5f;
 			}
-			AnimationData.Render(position, animation, frame, CurrentAnimationTexture, horizontalFlipped, verticalFlipped, Rotation, priority, Scale, color, OverrideTexture);
+			Texture2D drawn = OverrideTexture;
+			if (drawn == null && texture != 0)
+			{
+				AnimatedObject2dData.Frame current = GetFrame(animation, frame);
+				int index = (current != null ? current.texture : 0) + texture;
+				if (index >= 0 && index < AnimationData.Texture.Count)
+				{
+					drawn = AnimationData.Texture[index];
+				}
+			}
+			AnimationData.Render(position, animation, frame, texture, horizontalFlipped, verticalFlipped, Rotation, priority, Scale, color, drawn);
 		}
 
 		/// <summary>
@@ -467,6 +497,12 @@ namespace Paris.Engine.Graphics.Animations
 				blinkTimer -= BlinkTime;
 				IsBlinking = !IsBlinking;
 			}
+		}
+
+		private AnimatedObject2dData.Frame GetFrame(int animation, int frame)
+		{
+			AnimatedObject2dData.Animation anim = GetAnimation(animation);
+			return anim != null && frame >= 0 && frame < anim.frame.Count ? anim.frame[frame] : null;
 		}
 
 		private AnimatedObject2dData.Animation GetAnimation(int animation)
