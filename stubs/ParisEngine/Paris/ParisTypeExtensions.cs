@@ -1,4 +1,4 @@
-// Engine stand-in: ParisTypeExtensions, extension methods on XNA types: vector components by index, vectors in binary streams, colour mixing.
+// Engine stand-in: ParisTypeExtensions, extension methods: vector components by index, vectors and Guids in binary streams, colour mixing.
 using System.IO;
 using Microsoft.Xna.Framework;
 
@@ -69,6 +69,24 @@ namespace Paris
 			float x = reader.ReadSingle();
 			float y = reader.ReadSingle();
 			return new Vector2(x, y);
+		}
+
+		/// <summary>
+		/// Writes the 16 bytes of the Guid.
+		/// </summary>
+		public static void Write(this BinaryWriter writer, global::System.Guid guid)
+		{
+			writer.Write(guid.ToByteArray());
+		}
+
+		public static void Write(this global::System.Guid guid, BinaryWriter writer)
+		{
+			Write(writer, guid);
+		}
+
+		public static global::System.Guid ReadGuid(this BinaryReader reader)
+		{
+			return new global::System.Guid(reader.ReadBytes(16));
 		}
 
 		/// <summary>

@@ -97,8 +97,6 @@ namespace Paris.Engine
 		/// </summary>
 		public bool StartActive { get; set; }
 
-		public bool Initialized { get; private set; }
-
 		/// <summary>
 		/// Set while the object is back in its pool and free to be spawned again.
 		/// </summary>
@@ -177,7 +175,6 @@ namespace Paris.Engine
 		public override void Init()
 		{
 			base.Init();
-			Initialized = true;
 			UpdatePriority();
 		}
 
@@ -193,12 +190,6 @@ namespace Paris.Engine
 			processedHits.Clear();
 			priorityOverride = 0f;
 			UpdatePriority();
-		}
-
-		public override void Uninit()
-		{
-			base.Uninit();
-			Initialized = false;
 		}
 
 		/// <summary>

@@ -15,8 +15,14 @@ namespace Paris.Engine
 		/// </summary>
 		public static bool SerializingInstances { get; set; }
 
+		/// <summary>
+		/// True between Init and Uninit.
+		/// </summary>
+		public bool Initialized { get; private set; }
+
 		public virtual void Init()
 		{
+			Initialized = true;
 			AddMessageLinks();
 		}
 
@@ -26,6 +32,7 @@ namespace Paris.Engine
 
 		public virtual void Uninit()
 		{
+			Initialized = false;
 			MessageSystem.Singleton.UnlinkAll(this);
 		}
 

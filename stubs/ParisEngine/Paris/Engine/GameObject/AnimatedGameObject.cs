@@ -63,6 +63,15 @@ namespace Paris.Engine.GameObject
 			get { return !Animator.HorizontalFlipped; }
 		}
 
+		/// <summary>
+		/// Whether the Animator is mirrored (the object faces left).
+		/// </summary>
+		public bool HorizontalFlipped
+		{
+			get { return Animator.HorizontalFlipped; }
+			set { Animator.HorizontalFlipped = value; }
+		}
+
 		public override void Init()
 		{
 			base.Init();

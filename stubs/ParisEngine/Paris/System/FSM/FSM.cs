@@ -133,6 +133,11 @@ namespace Paris.System.FSM
 			/// </summary>
 			public const int Custom = 5;
 
+			/// <summary>
+			/// The id of the idle state (CoreState.Idle).
+			/// </summary>
+			public const int Idle = (int)CoreState.Idle;
+
 			public delegate void HandlerFunc(StateStep stateStep, float deltaTime);
 
 			public State(HandlerFunc handler)
