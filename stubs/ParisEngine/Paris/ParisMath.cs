@@ -106,17 +106,17 @@ namespace Paris
 			return value >= exclude ? value + 1 : value;
 		}
 
-		public static int Clamp(int value, int min, int max)
+		public static int Clamp(this int value, int min, int max)
 		{
 			return value < min ? min : (value > max ? max : value);
 		}
 
-		public static float Clamp(float value, float min, float max)
+		public static float Clamp(this float value, float min, float max)
 		{
 			return value < min ? min : (value > max ? max : value);
 		}
 
-		public static double Clamp(double value, double min, double max)
+		public static double Clamp(this double value, double min, double max)
 		{
 			return value < min ? min : (value > max ? max : value);
 		}
@@ -131,12 +131,12 @@ namespace Paris
 			return from + (to - from) * amount;
 		}
 
-		public static Vector2 Lerp(Vector2 from, Vector2 to, float amount)
+		public static Vector2 Lerp(this Vector2 from, Vector2 to, float amount)
 		{
 			return Vector2.Lerp(from, to, amount);
 		}
 
-		public static Vector3 Lerp(Vector3 from, Vector3 to, float amount)
+		public static Vector3 Lerp(this Vector3 from, Vector3 to, float amount)
 		{
 			return Vector3.Lerp(from, to, amount);
 		}
