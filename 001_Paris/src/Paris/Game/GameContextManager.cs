@@ -107,11 +107,11 @@ namespace Paris.Game
                     return;
                 case GameLoadingCutscene.SaveWarning:
                     loadingAnimation.Visible = false;
-                    saveWarningHeading = LocManager.Singleton.GetString((int)LocID.SaveHeading);
+                    saveWarningHeading = LocManager.Singleton.GetString((int)LocID.mnuWarning);
                     // Reuses the list; WrapString fills it, and earlier lines may still be
                     // present.
                     saveWarningTextLines = (saveWarningTextLines != null ? saveWarningTextLines : new List<string>());
-                    Renderer.Singleton.WrapString(1, LocManager.Singleton.GetString((int)LocID.SaveContent), 0, 290, saveWarningTextLines);
+                    Renderer.Singleton.WrapString(1, LocManager.Singleton.GetString((int)LocID.tipSaveUp), 0, 290, saveWarningTextLines);
                     break;
             }
         }
@@ -160,16 +160,16 @@ namespace Paris.Game
         public ItemInfo GetCheatSubweapon()
         {
             List<ItemInfo> items = GameInfo.Singleton.Items;
-            switch (CheatManager.Singleton.GetValue(CheatType.SetSubweapon))
+            switch (CheatManager.Singleton.GetValue(GameCheats.SubweaponCheat))
             {
                 case 1:
-                    return items[(int)ItemID.ScytheSubweapon];
+                    return items[(int)ItemType.SubBomb];
                 case 2:
-                    return items[(int)ItemID.BombSubweapon];
+                    return items[(int)ItemType.SubBuddy];
                 case 3:
-                    return items[(int)ItemID.MineSubweapon];
+                    return items[(int)ItemType.SubEMP];
                 case 4:
-                    return items[(int)ItemID.GrenadeSubweapon];
+                    return items[(int)ItemType.SubForceField];
             }
             return null;
         }

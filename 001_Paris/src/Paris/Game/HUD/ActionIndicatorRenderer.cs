@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Paris.AnimationData;
 using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
@@ -42,9 +43,9 @@ namespace Paris.Game.HUD
         {
             pressButtonIndicator.Reset();
             Focused = false;
-            // IDLE2 is the hidden or outgoing animation; setting it with Visible false makes the
+            // PressButtonDisappear is the hidden or outgoing animation; setting it with Visible false makes the
             // next focus start the transition from scratch.
-            pressButtonIndicator.CurrentAnimation = (int)PressButtonAnimations.IDLE2;
+            pressButtonIndicator.CurrentAnimation = (int)PressbuttonAnimList.PressButtonDisappear;
             pressButtonIndicator.Visible = false;
         }
 
@@ -60,26 +61,26 @@ namespace Paris.Game.HUD
                 pressButtonIndicator.Visible = true;
                 // Any animation other than the transition or IDLE restarts the transition, so
                 // focusing always enters through it.
-                if (pressButtonIndicator.CurrentAnimation != (int)PressButtonAnimations.TRANSITION_INTO_IDLE &&
-                    pressButtonIndicator.CurrentAnimation != (int)PressButtonAnimations.IDLE)
+                if (pressButtonIndicator.CurrentAnimation != (int)PressbuttonAnimList.PressButtonAppear &&
+                    pressButtonIndicator.CurrentAnimation != (int)PressbuttonAnimList.PressButtonIdle)
                 {
-                    pressButtonIndicator.CurrentAnimation = (int)PressButtonAnimations.TRANSITION_INTO_IDLE;
+                    pressButtonIndicator.CurrentAnimation = (int)PressbuttonAnimList.PressButtonAppear;
                 }
                 else
                 {
                     // Once the transition ends, loop in IDLE; the Finished check on IDLE itself is
                     // skipped so it is not reassigned each frame.
-                    if (pressButtonIndicator.Finished && pressButtonIndicator.CurrentAnimation != (int)PressButtonAnimations.IDLE)
+                    if (pressButtonIndicator.Finished && pressButtonIndicator.CurrentAnimation != (int)PressbuttonAnimList.PressButtonIdle)
                     {
-                        pressButtonIndicator.CurrentAnimation = (int)PressButtonAnimations.IDLE;
+                        pressButtonIndicator.CurrentAnimation = (int)PressbuttonAnimList.PressButtonIdle;
                     }
                 }
             }
             else
             {
-                if (pressButtonIndicator.CurrentAnimation != (int)PressButtonAnimations.IDLE2)
+                if (pressButtonIndicator.CurrentAnimation != (int)PressbuttonAnimList.PressButtonDisappear)
                 {
-                    pressButtonIndicator.CurrentAnimation = (int)PressButtonAnimations.IDLE2;
+                    pressButtonIndicator.CurrentAnimation = (int)PressbuttonAnimList.PressButtonDisappear;
                 }
                 else
                 {
@@ -104,7 +105,7 @@ namespace Paris.Game.HUD
             pressButtonIndicator.SetPosition(Position2D);
             pressButtonIndicator.Render(priority);
             // The glyph shows only during IDLE, not during transitions or IDLE2.
-            if (pressButtonIndicator.CurrentAnimation == (int)PressButtonAnimations.IDLE)
+            if (pressButtonIndicator.CurrentAnimation == (int)PressbuttonAnimList.PressButtonIdle)
             {
                 renderer.ButtonRender.Render(renderer.ButtonRender.CurrentPadType, Button, fontID,
                     Position2D + ACTION_BUTTON_OFFSET + (Vector2.UnitY * (actionIndicatorSize.Y / 2 + 2.0f)), Alignment, Color.White, priority);

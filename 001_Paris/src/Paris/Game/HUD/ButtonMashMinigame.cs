@@ -572,7 +572,7 @@ namespace Paris.Game.HUD
                     minigameSubheading.Text = LocID.coresCrushShellSubheading;
 
                     // Only exactly one core uses the singular text; zero takes the plural.
-                    pearlConfirmHeading.FormatLocID = itemCount == 1 ? LocID.coresFoundSingular : LocID.coresFoundMultiple;
+                    pearlConfirmHeading.FormatLocID = itemCount == 1 ? LocID.coresFoundSingularHeading : LocID.coresFoundPluralHeading;
                     pearlConfirmHeading.Value = itemCount;
 
                     pearlConfirmSubheading.FormatLocID = LocID.coresFoundRemaining;
@@ -909,7 +909,7 @@ namespace Paris.Game.HUD
                     PerkInfo perk = GameInfo.Singleton.Perks[(int)perkType];
 
                     // Just in case
-                    if (perk.Rarity == DropRarity.None || perk.Category == PerkCategory.None)
+                    if (perk.Rarity == DropRarity.None || perk.Category == PerkCategory.Count)
                     {
                         // An entry with no rarity or no category goes straight back to the top of
                         // the loop without using up an attempt.
@@ -1050,7 +1050,7 @@ namespace Paris.Game.HUD
                     {
                         if (minigameLastHurtSoundTimer <= 0f)
                         {
-                            AudioManager.Singleton.PlaySound((int)IDList.CORE_MINIGAME_INPUT);
+                            AudioManager.Singleton.PlaySound((int)SndID.HeroBulletsHitShield);
                             minigameLastHurtSoundTimer = 0.1f;
                         }
                         ApplyMinigameItemShake(new Vector2(3, 3), 0.2f);
@@ -1269,7 +1269,7 @@ namespace Paris.Game.HUD
                         itemSpawner.SpawnedCount = 0;
                         DropManager.Singleton.DropAllItems(itemSpawner, null, pearlConfirmItem.Position, status, hud.MinigameBonusItemCategory, null);
 
-                        AudioManager.Singleton.PlaySound((int)IDList.CORE_CRACK);
+                        AudioManager.Singleton.PlaySound((int)SndID.Shell_explode);
 
                         if (Scene2d.Active != null)
                         {
@@ -1414,7 +1414,7 @@ namespace Paris.Game.HUD
                         // that animation to finish.
                         if (pearlConfirmCompass.Animator.CurrentAnimation != 2) // COMPASS_MAGNET_START
                         {
-                            AudioManager.Singleton.PlaySound((int)IDList.MENU_SHELLOPEN);
+                            AudioManager.Singleton.PlaySound((int)SndID.CoreCompass_boxopen);
                             pearlConfirmCompass.Animator.CurrentAnimation = 2;
                         }
                         else if (pearlConfirmCompass.Animator.Finished)
@@ -1463,7 +1463,7 @@ namespace Paris.Game.HUD
                         {
                             pearlConfirmItem.Visible = false;
                             pearlConfirmCompass.Animator.CurrentAnimation = 0; // COMPASS_START
-                            AudioManager.Singleton.PlaySound((int)IDList.MENU_SHELLEATING);
+                            AudioManager.Singleton.PlaySound((int)SndID.CoreCompass_chomp);
                         }
                         else if (pearlConfirmCompass.Animator.Finished)
                         {
@@ -1506,7 +1506,7 @@ namespace Paris.Game.HUD
                     }
                     else
                     {
-                        AudioManager.Singleton.PlaySound((int)IDList.MENU_PEARL_COLLECT);
+                        AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_PickupOtherItems);
                         // EndGame does not count the core or play the collect sound.
                         GameInfo.Singleton.AddCoreCollected();
                     }
@@ -1544,7 +1544,7 @@ namespace Paris.Game.HUD
                     // replayed.
                     if (fsm.PreviousState != (byte)States.TutorialFoundCompassPart2)
                     {
-                        AudioManager.Singleton.PlaySound((int)IDList.MENU_SHELLCLOSE);
+                        AudioManager.Singleton.PlaySound((int)SndID.CoreCompass_boxclosing);
                         pearlConfirmCompass.Animator.CurrentAnimation = 7; // Start closing
                     }
                     buttonDisplay.ActiveButtons = MenuButtons.None;
@@ -1601,7 +1601,7 @@ namespace Paris.Game.HUD
             {
                 // start state
                 case FSM.StateStep.Start:
-                    AudioManager.Singleton.PlaySound((int)IDList.MENU_SHELLCLOSE);
+                    AudioManager.Singleton.PlaySound((int)SndID.CoreCompass_boxclosing);
                     pearlConfirmCompass.Animator.CurrentAnimation = 7; // Start closing
 
                     slideTimer = 0f;
@@ -1611,7 +1611,7 @@ namespace Paris.Game.HUD
                     }
                     else
                     {
-                        AudioManager.Singleton.PlaySound((int)IDList.MENU_PEARL_COLLECT);
+                        AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_PickupOtherItems);
                         GameInfo.Singleton.AddCoreCollected();
                     }
                     break;
@@ -1724,7 +1724,7 @@ namespace Paris.Game.HUD
                 case FSM.StateStep.Start:
                     slideTimer = 0f;
                     buttonDisplay.ActiveButtons = MenuButtons.None;
-                    AudioManager.Singleton.PlaySound((int)IDList.MENU_SHELLHIDE);
+                    AudioManager.Singleton.PlaySound((int)SndID.CoreCompass_boxclosing);
                     break;
                 
                 case FSM.StateStep.LoopIn:
@@ -1764,7 +1764,7 @@ namespace Paris.Game.HUD
                 case FSM.StateStep.Start:
                     pearlConfirmCompass.Animator.CurrentAnimation = 3; // Find anim
 
-                    AudioManager.Singleton.PlaySound((int)IDList.MENU_SHELLFINDING);
+                    AudioManager.Singleton.PlaySound((int)SndID.CoreCompass_found);
                     break;
                 case FSM.StateStep.LoopIn:
                     if (pearlConfirmCompass.Animator.Finished)
@@ -1859,7 +1859,7 @@ namespace Paris.Game.HUD
                             || buttonDisplay.JustClickedButton == MenuButtons.Confirm))
                     {
                         fsm.ChangeState((byte)States.CompassFoundHide);
-                        AudioManager.Singleton.PlaySound((int)IDList.MENU_CONFIRM);
+                        AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuVALID);
                     }
                     break;
                 
@@ -1956,7 +1956,7 @@ namespace Paris.Game.HUD
                     if (particleSystem != null)
                     {
                         particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.ShellBreak, minigameItemIcon.Position);
-                        AudioManager.Singleton.PlaySound((int)IDList.CORE_CRACK);
+                        AudioManager.Singleton.PlaySound((int)SndID.Shell_explode);
                     }
 
                     slideTimer = 0f;
@@ -1978,7 +1978,7 @@ namespace Paris.Game.HUD
                         {
                             boosterConfirmCardSubtitle.Text = LocID.mnuDuplicate;
                             boosterConfirmCardSubtitle.Visible = true;
-                            boosterConfirmCardDescription.Dlg.Play(LocManager.Singleton.GetString((int)LocID.boosterDescription));
+                            boosterConfirmCardDescription.Dlg.Play(LocManager.Singleton.GetString((int)LocID.boosterOpenPackSubheading));
                             ApplyBoosterCardShake(boosterConfirmCardGroup, new Vector2(3, 3), BOOSTER_CARD_DUPLICATE_SHAKE_DURATION);
                             perkGotDuplicate = true;
                         }
@@ -2088,7 +2088,7 @@ namespace Paris.Game.HUD
                                 if (particleSystem != null)
                                 {
                                     particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.ShellBreak, boosterConfirmCardIcon.Position);
-                                    AudioManager.Singleton.PlaySound((int)IDList.CORE_CRACK);
+                                    AudioManager.Singleton.PlaySound((int)SndID.Shell_explode);
                                 }
 
                                 itemSpawner.SpawnedCount = 0;
@@ -2121,7 +2121,7 @@ namespace Paris.Game.HUD
                                 || (menu.Ctrl.GetControllerType() == ParisInputType.MouseKeyboard && InputManager.Singleton.IsMouseLeftJustReleased())
                                 || buttonDisplay.JustClickedButton == MenuButtons.Confirm))
                         {
-                            AudioManager.Singleton.PlaySound((int)IDList.MENU_CONFIRM);
+                            AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuVALID);
                             if (IsGoldBoosterPack)
                             {
                                 fsm.ChangeState((byte)States.BoosterSecondCard);
@@ -2178,7 +2178,7 @@ namespace Paris.Game.HUD
                         {
                             boosterConfirmCardSubtitle.Text = LocID.mnuDuplicate;
                             boosterConfirmCardSubtitle.Visible = true;
-                            boosterConfirmCardDescription.Dlg.Play(LocManager.Singleton.GetString((int)LocID.boosterDescription));
+                            boosterConfirmCardDescription.Dlg.Play(LocManager.Singleton.GetString((int)LocID.boosterOpenPackSubheading));
                             ApplyBoosterCardShake(boosterConfirmSecondCardGroup, new Vector2(3, 3), BOOSTER_CARD_DUPLICATE_SHAKE_DURATION);
                             perkGotDuplicate = true;
                         }
@@ -2199,7 +2199,7 @@ namespace Paris.Game.HUD
                     if (particleSystem != null)
                     {
                         particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.ShellBreak, boosterConfirmSecondCardIcon.Position);
-                        AudioManager.Singleton.PlaySound((int)IDList.CORE_CRACK);
+                        AudioManager.Singleton.PlaySound((int)SndID.Shell_explode);
                     }
                     break;
                 
@@ -2213,7 +2213,7 @@ namespace Paris.Game.HUD
                             if (particleSystem != null)
                             {
                                 particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.ShellBreak, boosterConfirmSecondCardIcon.Position);
-                                AudioManager.Singleton.PlaySound((int)IDList.CORE_CRACK);
+                                AudioManager.Singleton.PlaySound((int)SndID.Shell_explode);
                             }
 
                             itemSpawner.SpawnedCount = 0;
@@ -2234,7 +2234,7 @@ namespace Paris.Game.HUD
                             || (menu.Ctrl.GetControllerType() == ParisInputType.MouseKeyboard && InputManager.Singleton.IsMouseLeftJustReleased())
                             || buttonDisplay.JustClickedButton == MenuButtons.Confirm))
                     {
-                        AudioManager.Singleton.PlaySound((int)IDList.MENU_CONFIRM);
+                        AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuVALID);
                         fsm.ChangeState((byte)States.BoosterHide);
                     }
                     break;
@@ -2418,7 +2418,7 @@ namespace Paris.Game.HUD
                     {
                         if (pearlConfirmCompass.Animator.CurrentAnimation == 8) // COMPASS_END
                         {
-                            AudioManager.Singleton.PlaySound((int)IDList.MENU_SHELLCLOSE);
+                            AudioManager.Singleton.PlaySound((int)SndID.CoreCompass_boxclosing);
                             pearlConfirmCompass.Animator.CurrentAnimation = 7; // Start closing
                         }
 
@@ -2450,7 +2450,7 @@ namespace Paris.Game.HUD
                                         || buttonDisplay.JustClickedButton == MenuButtons.Confirm))
                                 {
                                     fsm.ChangeState((byte)States.CompassHide);
-                                    AudioManager.Singleton.PlaySound((int)IDList.MENU_CONFIRM);
+                                    AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuVALID);
                                     break;
                                 }
                             }
@@ -2485,7 +2485,7 @@ namespace Paris.Game.HUD
                         particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.ShellBreak, minigameItemIcon.Position);
                     }
 
-                    AudioManager.Singleton.PlaySound((int)IDList.CORE_CRACK);
+                    AudioManager.Singleton.PlaySound((int)SndID.Shell_explode);
 
                     slideTimer = 0f;
 
@@ -2554,7 +2554,7 @@ namespace Paris.Game.HUD
                                 || (menu.Ctrl.GetControllerType() == ParisInputType.MouseKeyboard && InputManager.Singleton.IsMouseLeftJustReleased())
                                 || buttonDisplay.JustClickedButton == MenuButtons.Confirm))
                         {
-                            AudioManager.Singleton.PlaySound((int)IDList.MENU_CONFIRM);
+                            AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuVALID);
                             fsm.ChangeState((byte)States.BountyCardHide);
                         }
                     }
@@ -2626,8 +2626,8 @@ namespace Paris.Game.HUD
                     pearlConfirmItem.Visible = false;
                     pearlConfirmCompass.Visible = false;
                     pearlConfirmHeadingGroup.Position2D = -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2;
-                    pearlConfirmHeading.Format = LocManager.Singleton.GetString((int)LocID.whistleWonLabel);
-                    pearlConfirmSubheading.Format = LocManager.Singleton.GetString((int)LocID.whistleWonDesc);
+                    pearlConfirmHeading.Format = LocManager.Singleton.GetString((int)LocID.whistleMinigameCleanedHeading);
+                    pearlConfirmSubheading.Format = LocManager.Singleton.GetString((int)LocID.whistleMinigameCleanedSubHeading);
 
                     // Whistles _can_ produce core shells if you collected enough.
                     itemSpawner.SpawnedCount = 0;
@@ -2643,7 +2643,7 @@ namespace Paris.Game.HUD
                     if (particleSystem != null)
                     {
                         particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.ShellBreak, minigameItemIcon.Position);
-                        AudioManager.Singleton.PlaySound((int)IDList.CORE_CRACK);
+                        AudioManager.Singleton.PlaySound((int)SndID.Shell_explode);
                     }
 
                     // Replaces the icon animation StartMinigame chose. The prompt waits for this
@@ -2700,7 +2700,7 @@ namespace Paris.Game.HUD
                                 || (menu.Ctrl.GetControllerType() == ParisInputType.MouseKeyboard && InputManager.Singleton.IsMouseLeftJustReleased())
                                 || buttonDisplay.JustClickedButton == MenuButtons.Confirm))
                         {
-                            AudioManager.Singleton.PlaySound((int)IDList.MENU_CONFIRM);
+                            AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuVALID);
                             fsm.ChangeState((byte)States.WhistleHide);
                         }
                     }

@@ -228,7 +228,7 @@ namespace Paris.Game.HUD {
         public void StartBlackMarketRestockedBountyDefeated (BountyTypes bounty)
         {
             Prepare ();
-            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.levelUpHeader);
+            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.blackMarketRestockedDefeatedBountyHeading);
             subheading.Text = LocID.blackMarketRestockedSubHeading;
             subheading.Visible = true;
             levelUpIcon.Visible = false;
@@ -244,7 +244,7 @@ namespace Paris.Game.HUD {
         public void StartBlackMarketFirstTime ()
         {
             Prepare ();
-            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.blackMarketMustSpendResourcesHeader);
+            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.blackMarketFirstTimeHeading);
             // The subheading is hidden on this screen, so LocID.Count only fills the field and is
             // never displayed.
             subheading.Text = LocID.Count;
@@ -265,7 +265,7 @@ namespace Paris.Game.HUD {
         public void StartBlackMarketLockedOut ()
         {
             Prepare ();
-            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.blackMarketHeader);
+            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.blackMarketLockedOutHeading);
             subheading.Text = LocID.Count;
             subheading.Visible = false;
             levelUpIcon.Visible = false;
@@ -281,7 +281,7 @@ namespace Paris.Game.HUD {
         public void StartChallengesLockedOut (ParisNetworkErrorMessage message)
         {
             Prepare ();
-            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.networkErrorChallenge);
+            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.challengesLockedOutHeading);
             subheading.Text = LocID.Count;
             subheading.Visible = false;
             levelUpIcon.Visible = false;
@@ -308,7 +308,7 @@ namespace Paris.Game.HUD {
         public void StartNetworkError (ParisNetworkErrorMessage message)
         {
             Prepare ();
-            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.networkErrorHeader);
+            heading.StringValue = LocManager.Singleton.GetString ((int)LocID.mnuNetworkError);
             subheading.Text = LocID.Count;
             subheading.Visible = false;
             levelUpIcon.Visible = false;
@@ -399,7 +399,7 @@ namespace Paris.Game.HUD {
                 Visible = true;
                 menuActive = true;
                 slideTimer = 0f;
-                AudioManager.Singleton.PlaySound ((int)SFXID.UIConfirmDialog);
+                AudioManager.Singleton.PlaySound ((int)SndID.PlaceholderSound_MenuVALID);
                 break;
             case FSM.StateStep.Tick:
                 // The heading slides down from one screen height above, and the content slides up
@@ -416,7 +416,7 @@ namespace Paris.Game.HUD {
                     // the active controller is the mouse, or a click on the on-screen Confirm
                     // button.
                     if (menu.Ctrl != null && (menu.Ctrl.Accept () || (menu.Ctrl.GetControllerType () == ParisInputType.MOUSE && InputManager.Singleton.IsMouseLeftJustReleased ()) || buttonDisplay.JustClickedButton == MenuButtons.Confirm)) {
-                        AudioManager.Singleton.PlaySound ((int)SFXID.UIClick);
+                        AudioManager.Singleton.PlaySound ((int)SndID.PlaceholderSound_MenuSELECT);
                         fsm.ChangeState ((byte)States.Hide);
                     }
                 }
@@ -433,7 +433,7 @@ namespace Paris.Game.HUD {
                 slideTimer = 0f;
                 buttonDisplay.ActiveButtons = MenuButtons.None;
                 slideTimer = 0f;
-                AudioManager.Singleton.PlaySound ((int)SFXID.UIConfirmDialog);
+                AudioManager.Singleton.PlaySound ((int)SndID.PlaceholderSound_MenuVALID);
                 {
                     // The help-viewed flag goes on the host player's save no matter which
                     // controller dismissed the panel. The save is only requested when the flag

@@ -307,7 +307,7 @@ namespace Paris.Game.HUD
                             (menu.Ctrl.GetControllerType() == ParisInputType.MouseRaw && InputManager.Singleton.IsMouseLeftJustReleased())
                             || (buttonDisplay.JustClickedButton == MenuButtons.Confirm))
                             {
-                                AudioManager.Singleton.PlaySound((int)Engine.GameState.CommonSoundEffectTranslationTable.SFX_MENU_UNPAUSE, -1);
+                                AudioManager.Singleton.PlaySound((int)Data.SndID.PlaceholderSound_MenuBACK, -1);
                                 fsm.ChangeState((byte)States.Hide);
                             }
                         }

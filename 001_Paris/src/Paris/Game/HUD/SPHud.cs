@@ -22,6 +22,7 @@ using Paris.Engine.Types;
 using Paris.Game;
 using Paris.Game.Actor;
 using Paris.Game.Controller;
+using Paris.AnimationData;
 using Paris.Game.Data;
 using Paris.Game.Effects;
 using Paris.Game.Menu;
@@ -31,6 +32,7 @@ using Paris.Menu;
 using Paris.System;
 using Paris.System.FSM;
 using Paris.System.Input;
+using FontType = Paris.FontData.FontType;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -868,12 +870,12 @@ namespace Paris.Game.HUD
                         AudioManager.Singleton.PauseAllSounds();
                         // In demo mode the demo pause screen replaces the pause menu, and no open
                         // sound plays.
-                        if (CheatManager.Singleton.IsActive(CheatManager.Cheats.Demo_Mode)) {
+                        if (CheatManager.Singleton.IsActive(GameCheats.DemoMode)) {
                             fsm.ChangeState((byte)States.DemoPaused);
                             return;
                         }
 
-                        AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_OPEN, -1);
+                        AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuVALID, -1);
                         fsm.ChangeState((Byte)States.Paused);
                     } else {
                         AudioManager.Singleton.ResumeAllSounds();
@@ -903,7 +905,7 @@ namespace Paris.Game.HUD
                     return false;
                 }
 
-                return (GameInfo.Singleton.Condition == GameInfo.GameCondition.Demo) || (GameInfo.Singleton.Condition == GameInfo.GameCondition.InRun);
+                return CheatManager.Singleton.IsActive(GameCheats.DemoMode) || (GameInfo.Singleton.Condition == GameInfo.GameCondition.InRun);
             }
         }
 
@@ -1444,7 +1446,7 @@ namespace Paris.Game.HUD
             MinigameBonusItemCategory = DropCategoryType.None;
 
             mouseCursorAnim.Reset();
-            mouseCursorAnim.CurrentAnimation = (Int32)MouseAnimStates.Move;
+            mouseCursorAnim.CurrentAnimation = (Int32)ReticuleAnimList.Reticulemouse;
 
             // Ends in Idle; the zero-length Tick then applies the cleared values to the controls.
             fsm.SetState((Byte)States.Idle);
@@ -1559,8 +1561,8 @@ namespace Paris.Game.HUD
                 base.Paused = true;
                 AudioManager.Singleton.PauseAllSounds();
 
-                if (!CheatManager.Singleton.IsActive(CheatManager.Cheats.Demo_Mode)) {
-                    AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_OPEN, -1);
+                if (!CheatManager.Singleton.IsActive(GameCheats.DemoMode)) {
+                    AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuVALID, -1);
                     fsm.ChangeState((Byte)States.StatusMenu);
                 }
             }
@@ -1762,13 +1764,13 @@ namespace Paris.Game.HUD
             // Items are matched by reference against the GameInfo entries. Indices 0 to 3 must
             // match the subweapon icon's animation set, and -1 means no known subweapon.
             var items = GameInfo.Singleton.Items;
-            if (effectInfo == items[(int)ItemTypes.BattleAxe]) {
+            if (effectInfo == items[(int)ItemType.SubBomb]) {
                 return 0;
-            } else if (effectInfo == items[(int)ItemTypes.Dynamite]) {
+            } else if (effectInfo == items[(int)ItemType.SubBuddy]) {
                 return 1;
-            } else if (effectInfo == items[(int)ItemTypes.EMPGauntlet]) {
+            } else if (effectInfo == items[(int)ItemType.SubEMP]) {
                 return 2;
-            } else if (effectInfo == items[(int)ItemTypes.IceCrystal]) {
+            } else if (effectInfo == items[(int)ItemType.SubForceField]) {
                 return 3;
             }
             return -1;
@@ -1781,7 +1783,7 @@ namespace Paris.Game.HUD
         public void UpdateBossHealth(float deltaTime)
         {
             // In demo mode the boss bar is never shown or updated.
-            if (CheatManager.Singleton.IsActive(CheatManager.Cheats.Demo_Mode)) {
+            if (CheatManager.Singleton.IsActive(GameCheats.DemoMode)) {
                 return;
             }
 
@@ -1917,7 +1919,7 @@ namespace Paris.Game.HUD
             if (EnemyManager.Singleton.IsPlayingBattleIntro && !battleIntroPlayed) {
                 battleIntroPlayed = true;
                 battleIntroAnim.Visible = true;
-                battleIntroAnim.CurrentAnimation = (Int32)BattleIntroAnimStates.JupiterBumpsInto;
+                battleIntroAnim.CurrentAnimation = (Int32)BattlewarningAnimList.WarningIntro;
 
                 battleWarningSoundTimer = 0f;
                 battleWarningSoundCounter = BATTLE_WARNING_SOUND_COUNT;
@@ -1928,7 +1930,7 @@ namespace Paris.Game.HUD
                 // The rest follow every 0.8 s until BATTLE_WARNING_SOUND_COUNT (3) have played, so
                 // the last one starts 1.6 s in.
                 if (battleWarningSoundTimer <= 0f && battleWarningSoundCounter > 0f) {
-                    AudioManager.Singleton.PlaySound((Int32)AudioIDs.SOUND_HUD_BATTLE, -1);
+                    AudioManager.Singleton.PlaySound((Int32)SndID.Warning02, -1);
 
                     battleWarningSoundTimer = BATTLE_WARNING_SOUND_INTERVAL;
                     --battleWarningSoundCounter;
@@ -1937,7 +1939,7 @@ namespace Paris.Game.HUD
                 battleWarningSoundTimer -= deltaTime;
 
                 switch (battleIntroAnim.CurrentAnimation) {
-                    case (Int32)BattleIntroAnimStates.JupiterBumpsInto:
+                    case (Int32)BattlewarningAnimList.WarningIntro:
                     {
                         // The black overlay ramps from alpha 0 to 127 over this animation. The
                         // flashing phase holds alpha 96, and the fade-out phase ramps from 127
@@ -1945,11 +1947,11 @@ namespace Paris.Game.HUD
                         overlayColor = Color.FromNonPremultiplied(0, 0, 0, (Int32)(ParisMath.Clamp(battleIntroAnim.GetCurrentAnimTimeRatio(), 0f, 1f) * 127f));
 
                         if (battleIntroAnim.Finished) {
-                            battleIntroAnim.CurrentAnimation = (Int32)BattleIntroAnimStates.Flashing;
+                            battleIntroAnim.CurrentAnimation = (Int32)BattlewarningAnimList.WarningMiddle;
                         }
                     }
                     break;
-                    case (Int32)BattleIntroAnimStates.Flashing:
+                    case (Int32)BattlewarningAnimList.WarningMiddle:
                     {
                         var totalT = battleIntroAnim.CurrentTimeInAnimation;
 
@@ -1983,11 +1985,11 @@ namespace Paris.Game.HUD
                         overlayColor = Color.FromNonPremultiplied(r, g, b, 96);
 
                         if (battleIntroAnim.Finished) {
-                            battleIntroAnim.CurrentAnimation = (Int32)BattleIntroAnimStates.FadeOut;
+                            battleIntroAnim.CurrentAnimation = (Int32)BattlewarningAnimList.WarningOutro;
                         }
                     }
                     break;
-                    case (Int32)BattleIntroAnimStates.FadeOut:
+                    case (Int32)BattlewarningAnimList.WarningOutro:
                     {
                         overlayColor = Color.FromNonPremultiplied(0, 0, 0, (Int32)((1f - ParisMath.Clamp(battleIntroAnim.GetCurrentAnimTimeRatio(), 0f, 1f)) * 127f));
 
@@ -2001,10 +2003,10 @@ namespace Paris.Game.HUD
                                 Player.Status.HasPerfectReward = (Player.Status.Stats.BattleRewardPefect != 0);
                                 Player.Status.SpeedRewardTimer = 0f;
 
-                                // Rooms without a Room context count as Bonus and keep both
+                                // Rooms without a Room context count as no type and keep both
                                 // rewards. Boss-type rooms switch both off. A 99999 s timer is
                                 // already past any limit UpdatePlayerStatus uses (50 or 120 s).
-                                switch ((Scene2d.Active.UserdataContext != null ? ((Room)Scene2d.Active.UserdataContext).Type : LevelType.Bonus)) {
+                                switch ((Scene2d.Active.UserdataContext != null ? ((Room)Scene2d.Active.UserdataContext).Type : LevelType.Count)) {
                                     case LevelType.Boss:
                                     case LevelType.LastBoss:
                                     case LevelType.GhostHardcore:
@@ -2360,7 +2362,7 @@ namespace Paris.Game.HUD
 
             // A master key replaces the key counter. Its sparkle and flash run once, when it first
             // appears.
-            if (status.Stats.MasterKey != MasterKeyTypes.None) {
+            if (status.Stats.MasterKey != 0) {
                 if (!masterKeyControl.Visible) {
                     masterKeyControl.AddSparkle(ParticleSystem, 0);
 
@@ -2430,7 +2432,7 @@ namespace Paris.Game.HUD
             // Slot 1 of SlottedEffects holds the subweapon. A nonzero Specific_Subweapon cheat
             // replaces it.
             IEffectInfo subweaponInfo = status.SlottedEffects[1];
-            if (CheatManager.Singleton.GetValue(CheatManager.Cheats.Specific_Subweapon) != 0) {
+            if (CheatManager.Singleton.GetValue(GameCheats.SubweaponCheat) != 0) {
                 subweaponInfo = ((GameContextManager)ContextManager.Singleton).GetCheatSubweapon();
             }
             subweaponArea.Visible = true;
@@ -2442,7 +2444,7 @@ namespace Paris.Game.HUD
 
             // The icon is reset to Empty each frame, so a slot with no recognised subweapon
             // (GetSubweaponAnim returns -1) shows Empty.
-            subweaponIcon.Animator.CurrentAnimation = (Int32)(SubweaponAnimStates.Empty);
+            subweaponIcon.Animator.CurrentAnimation = (Int32)(SubweaponAnimList.SwEmpty);
             Int32 subweaponAnim = GetSubweaponAnim(subweaponInfo);
 
             if (subweaponAnim >= 0) {
@@ -2454,7 +2456,7 @@ namespace Paris.Game.HUD
             if (subweaponNoWeaponUseTimer > 0f) {
                 subweaponNoWeaponUseTimer -= deltaTime;
 
-                subweaponIcon.Animator.CurrentAnimation = (Int32)(SubweaponAnimStates.NoWeapon);
+                subweaponIcon.Animator.CurrentAnimation = (Int32)(SubweaponAnimList.SwDisabled);
 
                 // During the 0.3 s no-weapon feedback, the icon jitters by up to about 1 px while
                 // more than 0.1 s remains (EMP_COLOR_FADE_IN_DURATION is reused here). It holds
@@ -2472,10 +2474,10 @@ namespace Paris.Game.HUD
             if (currentAnimation != subweaponIcon.Animator.CurrentAnimation || PickedUpNewSubweapon) {
                 // Changes into or out of NoWeapon do not flash; otherwise the end of each
                 // no-weapon feedback would flash like a new subweapon.
-                if (currentAnimation != (Int32)(SubweaponAnimStates.NoWeapon) && subweaponIcon.Animator.CurrentAnimation != (Int32)(SubweaponAnimStates.NoWeapon)) {
+                if (currentAnimation != (Int32)(SubweaponAnimList.SwDisabled) && subweaponIcon.Animator.CurrentAnimation != (Int32)(SubweaponAnimList.SwDisabled)) {
                     subweaponAreaFlashTimer = SUBWEAPON_FLASH_TIME;
 
-                    if (subweaponIcon.Animator.CurrentAnimation != (Int32)(SubweaponAnimStates.Empty)) {
+                    if (subweaponIcon.Animator.CurrentAnimation != (Int32)(SubweaponAnimList.SwEmpty)) {
                         ParticleSystem.SpawnPattern(Effects.ParticlePattern.ParticlePatternTypes.WhiteStar, subweaponIcon.Position);
                     }
                 }
@@ -2610,7 +2612,7 @@ namespace Paris.Game.HUD
 
                 // Daily and weekly runs reuse the core counter for missions completed.
                 if (GameInfo.Singleton.IsDailyWeekly) {
-                    coreIcon.Animator.CurrentAnimation = (Int32)(CoreIconAnimStates.MissionsCompleted);
+                    coreIcon.Animator.CurrentAnimation = (Int32)(HubAnimList.WhistleIdle);
 
                     if (coreCountControl.Value < GameInfo.Singleton.MissionsCompleted) {
                         coreIcon.FlashTimer = SUBWEAPON_FLASH_TIME;
@@ -2622,11 +2624,11 @@ namespace Paris.Game.HUD
 
                     coreHasRequirement = true;
                 } else {
-                    coreIcon.Animator.CurrentAnimation = (Int32)(CoreIconAnimStates.Cores);
+                    coreIcon.Animator.CurrentAnimation = (Int32)(HubAnimList.CoreIdle);
                 }
 
                 // These formats have no placeholder, so both numbers render as a literal "?".
-                if (bounty == BountyTypes.DemoTutorial || (((bounty == BountyTypes.DemoBounty) &&
+                if (bounty == BountyTypes.DemoTutorialAndSingleMission || (((bounty == BountyTypes.DemoBounty) &&
                     (GameInfo.Singleton.CurrentMission != null && GameInfo.Singleton.CurrentMission.Info.Type == MissionTypes.Tutorial)))) {
                     coreCountControl.Format = "?";
                     coreMaxControl.Format = "?";
@@ -2691,7 +2693,7 @@ namespace Paris.Game.HUD
             deathTimer = 0f;
 
             deathPlayerAnim.Replay();
-            deathPlayerAnim.CurrentAnimation = (Int32)AnimationStates.Death;
+            deathPlayerAnim.CurrentAnimation = (Int32)JupiterAnimList.Death01;
             deathPlayerAnim.Visible = true;
             deathPlayerAnim.HorizontalFlipped = horizontalFlipped;
 
@@ -2941,12 +2943,12 @@ namespace Paris.Game.HUD
                 // Slow motion mixes a dark tint into the background at ShaderIntensity × 0.25,
                 // though the check is on ShaderColorIntensity.
                 if (activeScene2d.ShaderColorIntensity > 0f) {
-                    backgroundAmbientColor = Paris.Engine.System.Helper.Helpers.MixColorMerge(new Color(SLOWMO_COLOR, activeScene2d.ShaderIntensity * SLOWMO_OPACITY), backgroundAmbientColor);
+                    backgroundAmbientColor = Helpers.MixColorMerge(new Color(SLOWMO_COLOR, activeScene2d.ShaderIntensity * SLOWMO_OPACITY), backgroundAmbientColor);
                 }
 
                 if (empEffectIntensity > 0f) {
                     foregroundAmbientColor =
-                        Paris.Engine.System.Helper.Helpers.MixColorMerge(new Color(EMP_AMBIENT_COLOR, empEffectIntensity * EMP_AMBIENT_OPACITY), foregroundAmbientColor);
+                        Helpers.MixColorMerge(new Color(EMP_AMBIENT_COLOR, empEffectIntensity * EMP_AMBIENT_OPACITY), foregroundAmbientColor);
                 }
 
                 // Music dims to 0.15 in slow motion and goes silent during EMP. EMP wins when both
@@ -3262,8 +3264,8 @@ namespace Paris.Game.HUD
             subweaponNoWeaponUseTimer = SUBWEAPON_NOWEAPON_TIME;
             // A repeated press restarts the 0.3 s visual but not the sound while it is still
             // playing.
-            if (!AudioManager.Singleton.IsSoundPlaying((Int32)AudioIDs.SOUND_TRIED_ITEM)) {
-                AudioManager.Singleton.PlaySound((Int32)AudioIDs.SOUND_TRIED_ITEM, -1);
+            if (!AudioManager.Singleton.IsSoundPlaying((Int32)SndID.Buzzer)) {
+                AudioManager.Singleton.PlaySound((Int32)SndID.Buzzer, -1);
             }
         }
 
@@ -3308,7 +3310,7 @@ namespace Paris.Game.HUD
                     // Fire is mapped to the left mouse button for the minigame, and End clears the
                     // overrides again.
                     Renderer.Singleton.ButtonRender.ClearKeyboardOverrides();
-                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonActions.Fire] = ButtonRender.MouseActions.MouseLeft;
+                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonRender.BRButtons.SECONDARY_ACTION] = ButtonRender.MouseActions.MouseLeft;
                     Renderer.Singleton.ButtonRender.UpdateKeyboardMapping(true);
                     buttonDisplay.RefreshStartPos();
 
@@ -3368,7 +3370,7 @@ namespace Paris.Game.HUD
                     Paused = false;
 
                     Renderer.Singleton.ButtonRender.ClearKeyboardOverrides();
-                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonActions.Fire] = ButtonRender.MouseActions.MouseLeft;
+                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonRender.BRButtons.SECONDARY_ACTION] = ButtonRender.MouseActions.MouseLeft;
                     Renderer.Singleton.ButtonRender.UpdateKeyboardMapping(true);
                     buttonDisplay.RefreshStartPos();
 
@@ -3490,7 +3492,7 @@ namespace Paris.Game.HUD
                     pauseMenu.Visible = true;
                     menu.Ctrl = controller;
                     menu.Focus = pauseMenuSelectionControl;
-                    pauseMenuSelectionControl.MoveSound = AudioIDs.SOUND_HUD_MENU_CHANGE;
+                    pauseMenuSelectionControl.MoveSound = (Int32)SndID.Woosh2;
                     // The cursor returns to Resume only when pausing from gameplay. Coming back
                     // from status or options keeps its place.
                     if (fsm.PreviousState == (Byte)States.Idle) {
@@ -3510,7 +3512,7 @@ namespace Paris.Game.HUD
                         pauseMenuDestinationBossDescription.Dlg.Play(LocManager.Singleton.GetString((Int32)BountyData.BOUNTIES[(Int32)currentBounty].BossShipDescription), null);
                     }
 
-                    pauseMenuDestinationName.Text = (GameInfo.Singleton.CurrentMission != null ? GameInfo.Singleton.CurrentMission.Name : LocID.MissionNames_Tutorial);
+                    pauseMenuDestinationName.Text = (GameInfo.Singleton.CurrentMission != null ? GameInfo.Singleton.CurrentMission.Name : LocID.bountyTitleTutorial);
                     pauseMenuDestinationName.Visible = (pauseMenuDestinationName.Text != LocID.Count);
 
                     Vector3 spaceUnderName = new Vector3(0f, -11f, 0f);
@@ -3521,7 +3523,7 @@ namespace Paris.Game.HUD
                         pauseMenuDestinationName.InitialPosition * Vector3.UnitX + pauseMenuDestinationBuffsControl.InitialPosition * Vector3.UnitY + ParisMath.ToVector3(pauseMenuDestinationBuffsControl.GetTextCenterTopOffset()) + spaceUnderName);
 
                     // Exit confirmation state is reset whenever we open the menu so we don't confuse the player.
-                    exitConfirmSelection.MoveSound = AudioIDs.SOUND_HUD_MENU_CHANGE;
+                    exitConfirmSelection.MoveSound = (Int32)SndID.Woosh2;
                     exitConfirmSelection.Selection = 0;
                     exitConfirmDialog.Visible = false;
 
@@ -3558,8 +3560,8 @@ namespace Paris.Game.HUD
                     // banTime is the linear ratio driving the background dim, up to alpha 200;
                     // time is the eased ratio moving the panels. Example: 0.17 s in, banTime 0.5
                     // gives alpha 100, while time = sin(π/4) ≈ 0.71.
-                    Single banTime = (Single)Paris.Engine.System.Helper.ParisMath.Clamp(pauseTimer / PAUSE_TRANSITION_TIME, 0.0, 1.0);
-                    Single time = (Single)Paris.Engine.System.Helper.ParisMath.Clamp((pauseTimer / PAUSE_TRANSITION_TIME), 0.0, 1.0);
+                    Single banTime = (Single)ParisMath.Clamp(pauseTimer / PAUSE_TRANSITION_TIME, 0.0, 1.0);
+                    Single time = (Single)ParisMath.Clamp((pauseTimer / PAUSE_TRANSITION_TIME), 0.0, 1.0);
                     time = (Single)Math.Sin((Double)time * Math.PI / 2.0);
 
                     // Coming back from the status or options menu keeps the dim at full instead of
@@ -3653,10 +3655,10 @@ namespace Paris.Game.HUD
                                 menu.Focus = null;
 
                                 saveCompleteShouldSendToTitle = true;
-                                AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_OPEN, -1);
+                                AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuVALID, -1);
                                 fsm.ChangeState((Byte)States.WaitForSaveFinish);
                             } else if ((accepted && exitConfirmSelection.Selection == 1) || cancelled) {
-                                AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_CLOSE, -1);
+                                AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuBACK, -1);
                                 exitConfirmDialog.Visible = false;
                                 pauseMenuSelectionControl.Visible = true;
                                 menu.Focus = pauseMenuSelectionControl;
@@ -3707,10 +3709,10 @@ namespace Paris.Game.HUD
                                         break;
                                 }
 
-                                AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_OPEN, -1);
+                                AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuVALID, -1);
                             } else if (cancelled) {
                                 buttonDisplay.ActiveButtons = MenuButtons.None;
-                                AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_CLOSE, -1);
+                                AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuBACK, -1);
                                 pauseNextState = States.Idle;
                                 pauseTimer = 0f;
                             }
@@ -3740,8 +3742,8 @@ namespace Paris.Game.HUD
 
                     // Entering sets the change sound; it goes back to the navigation sound on the
                     // way out.
-                    pauseMenuSelectionControl.MoveSound = AudioIDs.SOUND_HUD_MENU_NAV;
-                    exitConfirmSelection.MoveSound = AudioIDs.SOUND_HUD_MENU_NAV;
+                    pauseMenuSelectionControl.MoveSound = (Int32)SndID.PlaceholderSound_MenuSELECT;
+                    exitConfirmSelection.MoveSound = (Int32)SndID.PlaceholderSound_MenuSELECT;
                     pauseMenu.Visible = false;
                     exitConfirmDialog.Visible = false;
                     menu.Focus = null;
@@ -3756,7 +3758,7 @@ namespace Paris.Game.HUD
             // None, counts as ended. Only an ended run gets the restart option and the end text.
             Boolean endedRun = (GameInfo.Singleton.BountyType != BountyTypes.DemoSingleMission &&
                 GameInfo.Singleton.BountyType != BountyTypes.DemoTutorialAndSingleMission &&
-                GameInfo.Singleton.BountyType != BountyTypes.DemoTutorial &&
+                GameInfo.Singleton.BountyType != BountyTypes.DemoTutorialAndSingleMission &&
                 GameInfo.Singleton.BountyType != BountyTypes.None);
 
             switch (stateStep) {
@@ -3802,13 +3804,13 @@ namespace Paris.Game.HUD
                 {
                     // Drawing for this state is done in its Resume step.
                     Renderer.Singleton.DrawBox(new Rectangle(0, 0, (Int32)Constants.GAME_SCREENSIZE.X, (Int32)Constants.GAME_SCREENSIZE.Y), Color.FromNonPremultiplied(0, 0, 0, 128));
-                    String demoText = LocManager.Singleton.GetString((Int32)LocID.demoScreenTitle);
+                    String demoText = LocManager.Singleton.GetString((Int32)LocID.pauseDemoScreenHeader);
                     Renderer.Singleton.DrawTextAligned((Int32)FontType.ElementaryGoticBoldLarge, Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * 2f, demoText,
                         Color.Black, Color.Transparent, Renderer.Alignment.MiddleCenter);
                     Renderer.Singleton.DrawTextAligned((Int32)FontType.ElementaryGoticBoldLarge, Constants.GAME_SCREENSIZE / 2f, demoText,
                         Color.White, Color.Transparent, Renderer.Alignment.MiddleCenter);
 
-                    String demoNameText = LocManager.Singleton.GetString((Int32)(endedRun ? LocID.demoScreenEnd : LocID.demoScreenFinished1));
+                    String demoNameText = LocManager.Singleton.GetString((Int32)(endedRun ? LocID.pauseDemoScreenMessage : LocID.pauseDemoScreenMessageNoRandomize));
                     Renderer.Singleton.DrawTextAligned((Int32)FontType.ElementaryGoticBoldMedium, Constants.GAME_SCREENSIZE / 2f + 41 * Vector2.UnitY, demoNameText,
                         Color.Black, Color.Transparent, Renderer.Alignment.MiddleCenter);
                     Renderer.Singleton.DrawTextAligned((Int32)FontType.ElementaryGoticBoldMedium, Constants.GAME_SCREENSIZE / 2f + 40 * Vector2.UnitY, demoNameText,
@@ -3845,7 +3847,7 @@ namespace Paris.Game.HUD
                         GameInfo.Singleton.CompleteMission();
                         GameInfo.Singleton.PrepareResults(this.Player, GameInfo.GameCondition.LevelCompleted);
 
-                        if (CheatManager.Singleton.IsActive(CheatManager.Cheats.Demo_Mode)) {
+                        if (CheatManager.Singleton.IsActive(GameCheats.DemoMode)) {
                             GameInfo.Singleton.AdvanceDemoBounty();
                         } else {
                             GameInfo.Singleton.LoadMenu(true);
@@ -3866,14 +3868,14 @@ namespace Paris.Game.HUD
                     Renderer.Singleton.DrawBox(new Rectangle(0, 0, (Int32)Constants.GAME_SCREENSIZE.X, (Int32)Constants.GAME_SCREENSIZE.Y), Color.FromNonPremultiplied(0, 0, 0, (Int32)(t * 128f)));
 
                     Vector2 endCenter = Constants.GAME_SCREENSIZE / 2f;
-                    String showcaseEndText = LocManager.Singleton.GetString((Int32)LocID.demoScreenFinished2);
+                    String showcaseEndText = LocManager.Singleton.GetString((Int32)LocID.demoEndScreenHeader);
                     Vector2 showcaseEndPos = new Vector2(endCenter.X * t, endCenter.Y);
                     Renderer.Singleton.DrawTextAligned((Int32)FontType.ElementaryGoticBoldLarge, showcaseEndPos + Vector2.UnitY * 2f, showcaseEndText,
                         Color.Black, Color.Transparent, Renderer.Alignment.MiddleCenter);
                     Renderer.Singleton.DrawTextAligned((Int32)FontType.ElementaryGoticBoldLarge, showcaseEndPos, showcaseEndText,
                         FlinthookColors.Gold, Color.Transparent, Renderer.Alignment.MiddleCenter);
 
-                    String demoItemDescText = LocManager.Singleton.GetString((Int32)LocID.demoScreenFinished3);
+                    String demoItemDescText = LocManager.Singleton.GetString((Int32)LocID.demoEndScreenMessage);
                     Vector2 demoItemDescPos = new Vector2(endCenter.X * (2f - t), endCenter.Y) + 24 * Vector2.UnitY;
                     Renderer.Singleton.DrawTextAligned((Int32)FontType.ElementaryGoticBoldMedium, demoItemDescPos + (1 * Vector2.UnitY), demoItemDescText,
                         Color.Black, Color.Transparent, Renderer.Alignment.MiddleCenter);
@@ -3919,7 +3921,7 @@ namespace Paris.Game.HUD
                     if (activeStatusPerks.Count > 0) {
                         var hasAnyEquipped = false;
                         foreach (var perk in activeStatusPerks) {
-                            if (perk.Category != PerkCategoryTypes.Hindrance) {
+                            if (perk.Category != PerkCategory.Curse) {
                                 var perkIndex = -1;
                                 // When the key is missing, TryGetValue sets perkIndex to 0, not
                                 // -1.
@@ -3960,7 +3962,7 @@ namespace Paris.Game.HUD
 
                         var hasAnyCursed = false;
                         foreach (var perk in activeStatusPerks) {
-                            if (perk.Category == PerkCategoryTypes.Hindrance) {
+                            if (perk.Category == PerkCategory.Curse) {
                                 statusMenuPickControl.AddItem(new PickControl.PickItem() {
                                     Name = perk.Name,
                                     Title = perk.Subtitle,
@@ -4091,8 +4093,8 @@ namespace Paris.Game.HUD
 
                     pauseTimer += deltaTime;
 
-                    Single banTime = (Single)Paris.Engine.System.Helper.ParisMath.Clamp(pauseTimer / PAUSE_TRANSITION_TIME, 0.0, 1.0);
-                    Single time = (Single)Paris.Engine.System.Helper.ParisMath.Clamp((pauseTimer / PAUSE_TRANSITION_TIME), 0.0, 1.0);
+                    Single banTime = (Single)ParisMath.Clamp(pauseTimer / PAUSE_TRANSITION_TIME, 0.0, 1.0);
+                    Single time = (Single)ParisMath.Clamp((pauseTimer / PAUSE_TRANSITION_TIME), 0.0, 1.0);
                     time = (Single)Math.Sin((Double)time * Math.PI / 2.0);
 
                     if (fsm.PreviousState != (Byte)States.Idle) {
@@ -4157,7 +4159,7 @@ namespace Paris.Game.HUD
                         ((fsm.PreviousState == (Byte)States.Idle && controller.ShowSubMenu()) || controller.Cancel() || buttonDisplay.JustClickedButton == MenuButtons.Cancel)) {
                         buttonDisplay.ActiveButtons = MenuButtons.None;
 
-                        AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_CLOSE, -1);
+                        AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuBACK, -1);
                         pauseNextState = (States)fsm.PreviousState;
                         pauseTimer = 0f;
                     }
@@ -4213,7 +4215,7 @@ namespace Paris.Game.HUD
                 {
                     pauseTimer += deltaTime;
 
-                    Single xPosRatio = (Single)Paris.Engine.System.Helper.ParisMath.Clamp(pauseTimer / PAUSE_TRANSITION_TIME, 0.0, 1.0);
+                    Single xPosRatio = (Single)ParisMath.Clamp(pauseTimer / PAUSE_TRANSITION_TIME, 0.0, 1.0);
 
                     // The frame that changes state still sets the position below.
                     if (pauseNextState != States.Count) {
@@ -4242,7 +4244,7 @@ namespace Paris.Game.HUD
                             // Cancel leaves the menu only when optionsMenuBehavior.Cancel returns
                             // true.
                             if (optionsMenuBehavior.Cancel()) {
-                                AudioManager.Singleton.PlaySound(AudioIDs.SOUND_HUD_MENU_CLOSE, -1);
+                                AudioManager.Singleton.PlaySound((Int32)SndID.PlaceholderSound_MenuBACK, -1);
 
                                 pauseNextState = (States)fsm.PreviousState;
                                 pauseTimer = 0f;
@@ -4310,7 +4312,7 @@ namespace Paris.Game.HUD
                     Paused = false;
 
                     Renderer.Singleton.ButtonRender.ClearKeyboardOverrides();
-                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonActions.Fire] = ButtonRender.MouseActions.MouseLeft;
+                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonRender.BRButtons.SECONDARY_ACTION] = ButtonRender.MouseActions.MouseLeft;
                     Renderer.Singleton.ButtonRender.UpdateKeyboardMapping(true);
                     buttonDisplay.RefreshStartPos();
 
@@ -4371,7 +4373,7 @@ namespace Paris.Game.HUD
                     Paused = false;
 
                     Renderer.Singleton.ButtonRender.ClearKeyboardOverrides();
-                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonActions.Fire] = ButtonRender.MouseActions.MouseLeft;
+                    Renderer.Singleton.ButtonRender.OverrideMouseActions[(Int32)ButtonRender.BRButtons.SECONDARY_ACTION] = ButtonRender.MouseActions.MouseLeft;
                     Renderer.Singleton.ButtonRender.UpdateKeyboardMapping(true);
                     buttonDisplay.RefreshStartPos();
 
@@ -4431,7 +4433,7 @@ namespace Paris.Game.HUD
                     CoreGroupVisible = false;
                     buttonMashMinigame.Visible = false;
 
-                    SendMessageAll((Int32)Paris.Engine.Messaging.MessageTypes.Game_FlyToSaka, null);
+                    SendMessageAll((Int32)MessageType.EndGameGhostGemCollected, null);
                 }
                 break;
             }

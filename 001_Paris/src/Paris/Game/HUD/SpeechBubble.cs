@@ -1,5 +1,11 @@
 namespace Paris.Game.HUD
 {
+    using Engine;
+    using Engine.Context;
+    using Engine.Controller;
+    using Engine.Graphics;
+    using Engine.System.Localisation;
+    using Data;
     using Microsoft.Xna.Framework;
     using Microsoft.Xna.Framework.Graphics;
     using Paris.System.FSM;
@@ -63,7 +69,7 @@ namespace Paris.Game.HUD
 
         public void Reset()
         {
-            dialog.FontType = Font_.Yellow;
+            dialog.FontType = (int)FontID.FONTS_DEFAULT;
             dialog.TextColor = Color.Black;
             dialog.LineOffset = new Vector2(0, 11);
             dialog.Init();

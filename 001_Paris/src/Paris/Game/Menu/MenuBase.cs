@@ -207,7 +207,7 @@ namespace Paris.Game.Menu
             {
                 // If we have a mouse and didn't just click a menu button,
                 //  treat a mouse release as an accept
-                if (!Renderer.Singleton.HasNoMouse && buttonDisplay.JustClickedButton == MenuButtons.NONE && InputManager.Singleton.IsMouseLeftJustReleased())
+                if (!Renderer.Singleton.HasNoMouse && buttonDisplay.JustClickedButton == MenuButtons.None && InputManager.Singleton.IsMouseLeftJustReleased())
                 {
                     Accept(true);
                 }

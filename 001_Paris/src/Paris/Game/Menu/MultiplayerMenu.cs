@@ -89,7 +89,7 @@ namespace Paris.Game.Menu
 
             for (int i = 0; i < (int)NetworkMenuItems.Count; i++)
             {                
-                this.menuControl.Add(new TextSelectionItem(LocManager.Singleton.GetString(MULTIMENU_ITEMS_LOC[i]), (int)FontID.MENU_TEXTAREA, Color.Red, Color.White, Color.Gray));
+                this.menuControl.Add(new TextSelectionItem(LocManager.Singleton.GetString(MULTIMENU_ITEMS_LOC[i]), (int)FontID.FONTS_DEFAULT, Color.Red, Color.White, Color.Gray));
             } // end for
 
             // Item indices follow NetworkMenuItems: 0 hosts a game, 1 searches for games.
@@ -223,7 +223,7 @@ namespace Paris.Game.Menu
             foreach (KeyValuePair<string, object> pair in list)
             {
                 string label = "Available session from " + pair.Key;
-                TextSelectionItem item = new TextSelectionItem(label, (int)FontID.MENU_TEXTAREA, Color.Red, Color.White, Color.Gray);
+                TextSelectionItem item = new TextSelectionItem(label, (int)FontID.FONTS_DEFAULT, Color.Red, Color.White, Color.Gray);
                 // The network manager's session object is stored on the item and passed back to
                 // JoinGame when it is selected.
                 item.Tag = pair.Value;

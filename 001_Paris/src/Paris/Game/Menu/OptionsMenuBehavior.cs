@@ -295,7 +295,7 @@ namespace Paris.Game.Menu
 			if (ButtonDisplay != null)
 			{
 				ButtonDisplay.SetOverrideText(MenuButtons.MenuActionY, String.Format("{0}: {1}",
-					LocManager.Singleton.GetString((int)LocID.mnuKeyboardControlScheme),
+					LocManager.Singleton.GetString((int)LocID.mnuKeyboardMapping),
 					(string)CONTROL_SCHEME_LABELS[InputManager.ControlPresetID]));
 			}
 		}

@@ -82,11 +82,11 @@ namespace Paris.Game.Menu
                             SaveGame save = (SaveGame) global::Paris.Engine.System.PlayerManager.Singleton.HostPlayer.Save;
                             // The cheat bypasses unlock checks. Both unlock and an existing board
                             // are required before leaving.
-                            bool isUnlocked = CheatManager.Singleton.IsActive(global::Paris.Game.Data.CheatID.UnlockStuff) || global::Paris.Game.Data.BountyData.IsBountyUnlocked(this.leaderboardCurrentBounty, save);
+                            bool isUnlocked = CheatManager.Singleton.IsActive(GameCheats.BountyCheat) || global::Paris.Game.Data.BountyData.IsBountyUnlocked(this.leaderboardCurrentBounty, save);
                             if (isUnlocked && global::Paris.Game.Data.BountyData.BOUNTIES[(int) this.leaderboardCurrentBounty].HasLeaderboard)
                             {
                                 this.leaderboardType = TitleScreen.LeaderboardTypes.Bounties;
-                                global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuSlide, -1);
+                                global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Woosh, -1);
                                 // Recorded so leaving the leaderboard returns to the screen it was
                                 // entered from.
                                 this.leaderboardPreviousState = TitleScreen.TitleScreenStates.Bounty;
@@ -98,7 +98,7 @@ namespace Paris.Game.Menu
                     case TitleScreen.TitleScreenStates.Challenges:
                         if (this.CanUseLeaderboards)
                         {
-                            global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuSlide, -1);
+                            global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Woosh, -1);
                             // Selection 0 is daily and 1 is weekly. Any other selection keeps
                             // whichever bounty was set before.
                             switch (this.challengePick.GetEventSelection(false))
@@ -125,7 +125,7 @@ namespace Paris.Game.Menu
                             // must hold at least three entries.
                             this.leaderboardDisplay.Filter = (global::Paris.Engine.System.Leaderboards.LeaderboardManagerBase.FilterType) (((int) (this.leaderboardDisplay.Filter + 1)) % 3);
                             this.UpdateLeaderboardData();
-                            global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuSlide, -1);
+                            global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Woosh, -1);
                         }
                         break;
 
@@ -134,7 +134,7 @@ namespace Paris.Game.Menu
                         // minigame or while the HUD menu is up.
                         if (!this.perkHelpActive && !this.perkBoosterMinigameActive && !this.hud.InMenu)
                         {
-                            global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuSlide, -1);
+                            global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Woosh, -1);
                             // Clears focus and buttons and blocks category input so the help owns
                             // all input until it ends.
                             this.menu.Focus = null;
@@ -156,7 +156,7 @@ namespace Paris.Game.Menu
                                 // Daily and weekly runs open the challenge boards. Other runs open
                                 // the bounty boards.
                                 this.leaderboardType = GameInfo.Singleton.IsDailyWeekly ? TitleScreen.LeaderboardTypes.Challenges : TitleScreen.LeaderboardTypes.Bounties;
-                                global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuSlide, -1);
+                                global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Woosh, -1);
                                 this.TransitionTo(TitleScreen.TitleScreenStates.Leaderboards, 0.5f);
                             }
                         }
@@ -243,7 +243,7 @@ namespace Paris.Game.Menu
                     this.perkPickChanged = true;
                     // Starts the shake that Tick applies until the timer runs out.
                     this.menuShakeTimer = SHAKE_TIME;
-                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuSelect, -1);
+                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.PlaceholderSound_MenuSELECT, -1);
                 }
             }
         }
@@ -270,7 +270,7 @@ namespace Paris.Game.Menu
                             // wrap to uint.MaxValue, and Math.Min clamps that to 11, the last of
                             // the 12 indexes. So 5 becomes 4 and 0 becomes 11.
                             this.leaderboardCurrentBounty = (global::Paris.Game.Data.BountyTypes) Math.Min(((uint) this.leaderboardCurrentBounty) - 1, 11);
-                            if (CheatManager.Singleton.IsActive(global::Paris.Game.Data.CheatID.UnlockStuff))
+                            if (CheatManager.Singleton.IsActive(GameCheats.BountyCheat))
                             {
                                 isUnlocked = true;
                             }
@@ -330,7 +330,7 @@ namespace Paris.Game.Menu
                             // Steps forward with wrap-around over the 12 bounty indexes, so 11
                             // becomes 0.
                             this.leaderboardCurrentBounty = (global::Paris.Game.Data.BountyTypes) (((int) (this.leaderboardCurrentBounty + 1)) % 12);
-                            if (CheatManager.Singleton.IsActive(global::Paris.Game.Data.CheatID.UnlockStuff))
+                            if (CheatManager.Singleton.IsActive(GameCheats.BountyCheat))
                             {
                                 isUnlocked = true;
                             }
@@ -381,7 +381,7 @@ namespace Paris.Game.Menu
                     // and is clamped to 1, and 1 becomes 0. The selection is later cast straight
                     // to a LeaderboardType, so it must stay 0 or 1.
                     this.leaderboardCategory.Selection = (int) Math.Min((uint) (this.leaderboardCategory.Selection - 1), 1);
-                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuChangePanels, -1);
+                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Woosh2, -1);
                     this.UpdateLeaderboardData();
                 }
             }
@@ -396,7 +396,7 @@ namespace Paris.Game.Menu
                 {
                     // Cycles the two categories, so 1 wraps to 0.
                     this.leaderboardCategory.Selection = (this.leaderboardCategory.Selection + 1) % 2;
-                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(global::Paris.Game.Data.SoundData.SFX.MenuChangePanels, -1);
+                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Woosh2, -1);
                     this.UpdateLeaderboardData();
                 }
             }
@@ -416,16 +416,16 @@ namespace Paris.Game.Menu
                 DateTime nistTime = global::Paris.Engine.DateHelper.GetNistTime();
                 if (this.leaderboardCurrentBounty == global::Paris.Game.Data.BountyTypes.Daily)
                 {
-                    // The Preview language gets a fixed year/month/day pattern. Every other
+                    // Japanese gets a fixed year/month/day pattern. Every other
                     // language uses the current culture's short date.
-                    string format = (global::Paris.Engine.System.Localisation.LocManager.Singleton.CurrentLanguage == global::Paris.Game.Defs.Language.Preview) ? "yyyy/M/d" : CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
+                    string format = (global::Paris.Engine.System.Localisation.LocManager.Singleton.CurrentLanguage == global::Paris.Engine.System.Localisation.Language.Japanese) ? "yyyy/M/d" : CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
                     string[] dateParts = new string[] { " (", nistTime.ToString(format), ")" };
                     challengeDateStr = string.Concat(dateParts);
                 }
                 else
                 {
                     // Weekly challenges show a week number instead of a date.
-                    int week = Paris.GetWeekOfYear(nistTime);
+                    int week = nistTime.GetWeekOfYear();
                     challengeDateStr = challengeDateStr + " (";
                     challengeDateStr = challengeDateStr + string.Format(global::Paris.Engine.System.Localisation.LocManager.Singleton.GetString(0x331), week);
                     challengeDateStr = challengeDateStr + ")";
@@ -433,7 +433,7 @@ namespace Paris.Game.Menu
             }
             // The angle brackets frame the name to show that left and right cycle it. Hardcore
             // adds a prefix code before the name.
-            this.leaderboardBountyName.OverrideString = $"< {(isHardcore ? "|<3>" : string.Empty)}{global::Paris.Engine.System.Localisation.LocManager.Singleton.GetString((int) global::Paris.Game.Data.BountyData.BOUNTIES[(int) this.leaderboardCurrentBounty].Name)}{challengeDateStr} >";
+            this.leaderboardBountyName.OverrideString = $"< {(isHardcore ? "|<3>" : string.Empty)}{(global::Paris.Engine.System.Localisation.LocManager.Singleton.GetString((int) global::Paris.Game.Data.BountyData.BOUNTIES[(int) this.leaderboardCurrentBounty].Name))}{challengeDateStr} >";
             int highScoreLeaderboard = global::Paris.Game.Data.BountyData.BOUNTIES[(int) this.leaderboardCurrentBounty].GetLeaderboard(isHardcore, global::Paris.Game.Data.LeaderboardData.LeaderboardType.HighScore);
             int bestTimeLeaderboard = global::Paris.Game.Data.BountyData.BOUNTIES[(int) this.leaderboardCurrentBounty].GetLeaderboard(isHardcore, global::Paris.Game.Data.LeaderboardData.LeaderboardType.BestTime);
             // The refresh is skipped unless the bounty has both a high-score and a best-time board
@@ -606,9 +606,9 @@ namespace Paris.Game.Menu
         {
             this.gameCopyright.OverrideString = COPYRIGHT_TEXT;
             this.gameVersion.OverrideString = VERSION_TEXT;
-            if (CheatManager.Singleton.IsActive(global::Paris.Game.Data.CheatID.DemoMode) && this.gameCopyright.Visible)
+            if (CheatManager.Singleton.IsActive(GameCheats.DemoMode) && this.gameCopyright.Visible)
             {
-                this.gameVersionDemoInfo.OverrideString = "DEMO VERSION (" + ((DemoModeSettings) ((int) CheatManager.Singleton.GetValue(global::Paris.Game.Data.CheatID.DemoMode))) + ")";
+                this.gameVersionDemoInfo.OverrideString = "DEMO VERSION (" + ((DemoModeSettings) ((int) CheatManager.Singleton.GetValue(GameCheats.DemoMode))) + ")";
                 this.gameVersionDemoInfo.Visible = true;
             }
             else

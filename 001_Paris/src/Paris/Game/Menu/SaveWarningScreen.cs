@@ -45,7 +45,7 @@ namespace Paris.Game.Menu
 
                 // With the intro skip cheat on, goes straight to the main menu with a shorter
                 // fade.
-                if (CheatManager.Singleton.IsActive((int)FlinthookCheatID.IntroSkipper))
+                if (CheatManager.Singleton.IsActive((int)GameCheats.SkipIntro))
 				{
                     ContextManager.Singleton.SwitchToContext(GameConstants.PROJECT_MAIN_MENU, 1.0f, Color.Black);
 				}

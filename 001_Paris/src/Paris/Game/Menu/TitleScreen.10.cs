@@ -15,6 +15,7 @@ using Paris.Menu;
 using Paris.Engine.Save;
 using Paris.Engine.Controller;
 using Paris.Game;
+using Paris.AnimationData;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 using Paris.Game.Menu.Control;
@@ -131,13 +132,13 @@ namespace Paris.Game.Menu
                                 // Colour codes are inline markup that the dialog parses. Each
                                 // label is followed by a white code so only the value is white.
                                 // The second label first switches back to DarkTealGrey.
-                                text.AppendFormat("{0} ", LocManager.Singleton.GetString((int)TextResources.BestRunTime));
+                                text.AppendFormat("{0} ", LocManager.Singleton.GetString((int)LocID.mnuYourBestTime));
                                 text.Append(FlinthookColors.ToTributeTextCode(Color.White));
                                 text.AppendFormat("{0:D2}:{1:D2}:{2:D2}", bestRunTime.Hours, bestRunTime.Minutes, bestRunTime.Seconds);
                                 text.AppendLine();
 
                                 text.Append(FlinthookColors.ToTributeTextCode(FlinthookColors.DarkTealGrey));
-                                text.AppendFormat("{0} ", LocManager.Singleton.GetString((int)TextResources.BestRunRitchMax));
+                                text.AppendFormat("{0} ", LocManager.Singleton.GetString((int)LocID.mnuYourHighScore));
                                 text.Append(FlinthookColors.ToTributeTextCode(Color.White));
                                 text.Append(bestRunMax);
                                 text.AppendLine();
@@ -203,7 +204,7 @@ namespace Paris.Game.Menu
                         this.buttonDisplay.ActiveButtons == MenuButtons.None)
                     {
                         LeaderboardManagerBase.Singleton.HasError = false;
-                        AudioManager.Singleton.PlaySound((int)GameSounds.MENU_BACK);
+                        AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuBACK);
                         this.TransitionTo(this.leaderboardPreviousState, 0.5f);
                     }
                     break;
@@ -240,7 +241,7 @@ namespace Paris.Game.Menu
                     // Passing the same state as both source and target, at progress 1, snaps the
                     // menu layout straight to this state with no blend.
                     this.ApplyTransitionProgress((TitleScreenStates)this.fsm.CurrentState, (TitleScreenStates)this.fsm.CurrentState, 1);
-                    this.mediumShip.CurrentAnimation = (int)SpacePirateShipAnimations.FighterV2_Idle;
+                    this.mediumShip.CurrentAnimation = (int)FlinthookmediumshipAnimList.FlinthookMediumshipBoosteridle;
                     // The fighter starts one screen height below its resting spot and slides in
                     // from there.
                     this.mediumShip.SetPosition(Constants.GAME_SCREENSIZE * Vector2.UnitY + DEPARTURE_INTRO_MEDIUM_SHIP_POSITION);
@@ -267,7 +268,7 @@ namespace Paris.Game.Menu
                     if (this.departureIntroTimer >= PRE_DELAY &&
                         prevDepartureIntroTimer < PRE_DELAY)
                     {
-                        AudioManager.Singleton.PlaySound((int)GameSounds.TITLE_SHIP_EVADE);
+                        AudioManager.Singleton.PlaySound((int)SndID.ShipMenuTransitionsDownUp);
                     }
 
                     hubBigShipMotionUp = (float)Math.Sin(hubBigShipMotionUp * Math.PI);
@@ -294,10 +295,10 @@ namespace Paris.Game.Menu
                     // The hook starts 1 s after the slide-in ends. Checking the current animation
                     // makes the sound and the switch happen once.
                     if (mediumShipDepartureIntroTimer - DEPARTURE_INTRO_MEDIUM_SHIP_SLIDE_IN_DURATION >= 1 &&
-                        this.mediumShip.CurrentAnimation != (int)SpacePirateShipAnimations.FighterV2_Hook)
+                        this.mediumShip.CurrentAnimation != (int)FlinthookmediumshipAnimList.FlinthookMediumshipHook)
                     {
-                        AudioManager.Singleton.PlaySound((int)GameSounds.TITLE_SHIP_CATCH);
-                        this.mediumShip.CurrentAnimation = (int)SpacePirateShipAnimations.FighterV2_Hook;
+                        AudioManager.Singleton.PlaySound((int)SndID.HookConnect01);
+                        this.mediumShip.CurrentAnimation = (int)FlinthookmediumshipAnimList.FlinthookMediumshipHook;
                     }
 
                     if (mediumShipDepartureIntroTimer - DEPARTURE_INTRO_MEDIUM_SHIP_SLIDE_IN_DURATION - 1 >= DEPARTURE_INTRO_MEDIUM_SHIP_HOOK_DURATION)
@@ -318,7 +319,7 @@ namespace Paris.Game.Menu
                         if (wipeProgress >= 1 && this.targetMissionContextSwitch == false)
                         {
                             this.targetMissionContextSwitch = true;
-                            if (CheatManager.Singleton.IsActive((int)CheatManager.CheatIndices.TriggerDepartureCutscene) == false)
+                            if (CheatManager.Singleton.IsActive((int)GameCheats.ForceTitleCutscene) == false)
                             {
                                 GameInfo.Singleton.LoadMission(this.targetMission);
                             }
@@ -356,11 +357,11 @@ namespace Paris.Game.Menu
 
                     this.pressStartText.Visible = false;
                     this.ApplyTransitionProgress((TitleScreenStates)this.fsm.CurrentState, (TitleScreenStates)this.fsm.CurrentState, 1);
-                    this.mediumShip.CurrentAnimation = (int)SpacePirateShipAnimations.FighterV2_Idle;
+                    this.mediumShip.CurrentAnimation = (int)FlinthookmediumshipAnimList.FlinthookMediumshipBoosteridle;
                     this.mediumShip.SetPosition(Constants.GAME_SCREENSIZE * Vector2.UnitY + MIDGAME_GWARLOCK_CHASE_MEDIUM_SHIP_POSITION);
                     this.playedGwarlockShipSound = false;
 
-                    this.gwarlockShip.CurrentAnimation = (int)GwarlockAnimations.Ship;
+                    this.gwarlockShip.CurrentAnimation = (int)GwarlockhoodAnimList.GwarlockhoodedShip;
                     // The Gwarlock ship starts one screen width to the left of its anchor.
                     this.gwarlockShip.SetPosition(-Constants.GAME_SCREENSIZE * Vector2.UnitX + MIDGAME_GWARLOCK_CHASE_GWARLOCK_SHIP_POSITION);
                     
@@ -389,7 +390,7 @@ namespace Paris.Game.Menu
                     // edge of the screen.
                     if (gwarlockShipRect.Right >=  0 && this.playedGwarlockShipSound == false)
                     {
-                        AudioManager.Singleton.PlaySound((int)GameSounds.SEND_GWARLOCK_SHIP);
+                        AudioManager.Singleton.PlaySound((int)SndID.ShipMenuTransitionsChasingGwarlock);
                         this.playedGwarlockShipSound = true;
                     }
 
@@ -409,7 +410,7 @@ namespace Paris.Game.Menu
                     if (this.departureIntroTimer >= hearbeatDelay &&
                         prevDepartureIntroTimer < hearbeatDelay)
                     {
-                        Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)Paris.Game.Data.GameSounds.TITLE_SHIP_EVADE);
+                        Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)Paris.Game.Data.SndID.ShipMenuTransitionsDownUp);
                     }
 
                     heartbeatUp = (float)Math.Sin(heartbeatUp * Math.PI);
@@ -431,7 +432,7 @@ namespace Paris.Game.Menu
                     if (headBang >= attackStart &&
                         prevHeadBang < attackStart)
                     {
-                        AudioManager.Singleton.PlaySound((int)GameSounds.TITLE_SHIP_WHIP);
+                        AudioManager.Singleton.PlaySound((int)SndID.Woosh3);
                     }
 
                     headBangUp = (float)Math.Sin(headBangUp * Math.PI / 2);
@@ -463,8 +464,8 @@ namespace Paris.Game.Menu
                             this.targetMissionContextSwitch = true;
                             // With the cutscene cheat on, the switch still happens if the cheat
                             // value is 10.
-                            if (CheatManager.Singleton.IsActive((int)CheatManager.CheatIndices.TriggerDepartureCutscene) == false ||
-                                CheatManager.Singleton.GetValue((int)CheatManager.CheatIndices.TriggerDepartureCutscene) == 10)
+                            if (CheatManager.Singleton.IsActive((int)GameCheats.ForceTitleCutscene) == false ||
+                                CheatManager.Singleton.GetValue((int)GameCheats.ForceTitleCutscene) == 10)
                             {
                                 GameContextManager gcm = (GameContextManager)Engine.Context.ContextManager.Singleton;
                                 gcm.SetLoadingCutscene(GameLoadingCutscene.Standard);
@@ -505,7 +506,7 @@ namespace Paris.Game.Menu
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    this.lighthouseIntroAnim.CurrentAnimation = (int)LightHouseAnimations.Open;
+                    this.lighthouseIntroAnim.CurrentAnimation = (int)EnemyshipAnimList.DestinationLighthouse;
                     this.departureIntroTimer = 0;
                     ((Paris.Engine.MenuObject)this.hubBigShip).Visible = false;
                     this.ActiveButtons = MenuButtons.None;
@@ -572,7 +573,7 @@ namespace Paris.Game.Menu
                         if (wipeProgress >= 1 && this.targetMissionContextSwitch == false)
                         {
                             this.targetMissionContextSwitch = true;
-                            if (CheatManager.Singleton.IsActive((int)CheatManager.CheatIndices.TriggerDepartureCutscene) == false)
+                            if (CheatManager.Singleton.IsActive((int)GameCheats.ForceTitleCutscene) == false)
                             {
                                 // Unless the LevelUpToLastMission cheat is on, the run state is
                                 // reset again just before the mission is created. This way the

@@ -65,7 +65,7 @@ namespace Paris.Game.Menu
                                 categoryTotal++;
                                 // A perk is listed only when it is not locked, unless the
                                 // unlock-all cheat is active.
-                                if (save.PerkState[i] != PerkLockState.Locked || CheatManager.Singleton.IsActive(CheatType.UnlockAllPerksItems))
+                                if (save.PerkState[i] != PerkLockState.Locked || CheatManager.Singleton.IsActive(GameCheats.PerkCheat))
                                 {
                                     if (empty)
                                     {
@@ -435,11 +435,11 @@ namespace Paris.Game.Menu
 
                     // Cheat level 2 or higher makes every perk equippable. Without the cheat, a
                     // perk that is still locked can never be equipped.
-                    if (CheatManager.Singleton.GetValue(CheatType.UnlockAllPerksItems) >= 2)
+                    if (CheatManager.Singleton.GetValue(GameCheats.PerkCheat) >= 2)
                     {
                         canEquip = true;
                     }
-                    else if (!CheatManager.Singleton.IsActive(CheatType.UnlockAllPerksItems) && save != null && save.PerkState[itemTag] == PerkLockState.Locked)
+                    else if (!CheatManager.Singleton.IsActive(GameCheats.PerkCheat) && save != null && save.PerkState[itemTag] == PerkLockState.Locked)
                     {
                         canEquip = false;
                     }
@@ -477,10 +477,10 @@ namespace Paris.Game.Menu
                 // The overrides are cleared before the perk-menu keys are mapped, so mappings from
                 // another screen do not stay active.
                 Renderer.Singleton.ButtonRender.ClearKeyboardOverrides();
-                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)InputButtons.Control] = Microsoft.Xna.Framework.Input.Keys.Space;
-                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)InputButtons.Cancel] = Microsoft.Xna.Framework.Input.Keys.Enter;
-                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)InputButtons.MenuActionX] = Microsoft.Xna.Framework.Input.Keys.Delete;
-                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)InputButtons.MenuActionY] = Microsoft.Xna.Framework.Input.Keys.H;
+                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ButtonRender.BRButtons.PRIMARY_ACTION] = Microsoft.Xna.Framework.Input.Keys.Space;
+                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ButtonRender.BRButtons.SECONDARY_MINOR_ACTION] = Microsoft.Xna.Framework.Input.Keys.Enter;
+                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ButtonRender.BRButtons.SECONDARY_ACTION] = Microsoft.Xna.Framework.Input.Keys.Delete;
+                Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ButtonRender.BRButtons.TERTIARY_ACTION] = Microsoft.Xna.Framework.Input.Keys.H;
                 Renderer.Singleton.ButtonRender.UpdateKeyboardMapping(true);
             }
         }
@@ -531,11 +531,11 @@ namespace Paris.Game.Menu
                     }
                 }
 
-                if (CheatManager.Singleton.GetValue(CheatType.UnlockAllPerksItems) >= 2)
+                if (CheatManager.Singleton.GetValue(GameCheats.PerkCheat) >= 2)
                 {
                     canEquip = true;
                 }
-                else if (!CheatManager.Singleton.IsActive(CheatType.UnlockAllPerksItems) && save != null && save.PerkState[tag] == PerkLockState.Locked)
+                else if (!CheatManager.Singleton.IsActive(GameCheats.PerkCheat) && save != null && save.PerkState[tag] == PerkLockState.Locked)
                 {
                     canEquip = false;
                 }
@@ -589,10 +589,10 @@ namespace Paris.Game.Menu
                     // Equipping needs enough free points and an unlocked perk. Cheat level 2 or
                     // higher skips the point check, and any active cheat level also allows perks
                     // that are still locked.
-                    if ((status.MaxPP - save.UsedPP >= perkInfo.PerksPrice || CheatManager.Singleton.GetValue(CheatType.UnlockAllPerksItems) >= 2)
+                    if ((status.MaxPP - save.UsedPP >= perkInfo.PerksPrice || CheatManager.Singleton.GetValue(GameCheats.PerkCheat) >= 2)
                         && (save.PerkState[(int)type] == PerkLockState.UnlockedInactive
                             || save.PerkState[(int)type] == PerkLockState.JustUnlockedInactive
-                            || CheatManager.Singleton.GetValue(CheatType.UnlockAllPerksItems) >= 1))
+                            || CheatManager.Singleton.GetValue(GameCheats.PerkCheat) >= 1))
                     {
                         save.PerkState[(int)type] = PerkLockState.UnlockedActive;
                         status.AddStartingEffect(perkInfo);
@@ -654,9 +654,9 @@ namespace Paris.Game.Menu
             }
 
             //Play sound if not already playing
-            if (!AudioManager.Singleton.IsSoundPlaying((int)ForgeValues.CollectableSound.Gear))
+            if (!AudioManager.Singleton.IsSoundPlaying((int)SndID.Buzzer))
             {
-                AudioManager.Singleton.PlaySound((int)ForgeValues.CollectableSound.Gear, -1);
+                AudioManager.Singleton.PlaySound((int)SndID.Buzzer, -1);
             }
             perkPick.ApplyActionShake(SHAKE_TIME);
             return currentState;
@@ -694,7 +694,7 @@ namespace Paris.Game.Menu
                             // are available to buy.
                             bool stocked = save.RewardState[i] == RewardLockState.Stocked || save.RewardState[i] == RewardLockState.JustStocked;
 
-                            if (CheatManager.Singleton.IsActive(CheatType.UnlockAllRewardsItems) || (save != null && save.RewardState[i] != RewardLockState.Locked))
+                            if (CheatManager.Singleton.IsActive(GameCheats.BlackMarket) || (save != null && save.RewardState[i] != RewardLockState.Locked))
                             {
                                 PickControl.PickItem item = rewardsPick.AddItem(new PickControl.PickItem()
                                     {
@@ -786,7 +786,7 @@ namespace Paris.Game.Menu
                 bool canEquip = (stocked && coins >= info.MarketPrice)
                     || state == RewardLockState.UnlockedInactive;
 
-                if (CheatManager.Singleton.GetValue(CheatType.UnlockAllRewardsItems) >= 2)
+                if (CheatManager.Singleton.GetValue(GameCheats.BlackMarket) >= 2)
                 {
                     canEquip = stocked || state == RewardLockState.UnlockedInactive;
                 }
@@ -856,7 +856,7 @@ namespace Paris.Game.Menu
                         && (save.RewardState[(int)type] == RewardLockState.Stocked
                          || save.RewardState[(int)type] == RewardLockState.JustStocked);
 
-                    if (CheatManager.Singleton.GetValue(CheatType.UnlockAllRewardsItems) >= 2)
+                    if (CheatManager.Singleton.GetValue(GameCheats.BlackMarket) >= 2)
                     {
                         validToBuy = save.RewardState[(int)type] == RewardLockState.Stocked
                             || save.RewardState[(int)type] == RewardLockState.JustStocked;
@@ -870,7 +870,7 @@ namespace Paris.Game.Menu
                         save.LastSelectedReward = rewardsPick.GetEventSelection(mouseClick);
 
                         //Cost BlackMarket coins
-                        if (CheatManager.Singleton.GetValue(CheatType.UnlockAllRewardsItems) < 2)
+                        if (CheatManager.Singleton.GetValue(GameCheats.BlackMarket) < 2)
                         {
                             save.BlackMarketCoins = Math.Max(save.BlackMarketCoins - rewardInfo.MarketPrice, 0);
                         }
@@ -878,7 +878,7 @@ namespace Paris.Game.Menu
                         rewardsPick.Items[rewardsPick.GetEventSelection(mouseClick)].Value.Value = 0;
                         rewardsPick.ActionText = LocID.Count;
 
-                        AudioManager.Singleton.PlaySound((int)ForgeValues.CollectableSound.PerkReady, -1);
+                        AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuEQUIP, -1);
 
                         UpdateRewardInfo();
 
@@ -907,9 +907,9 @@ namespace Paris.Game.Menu
                     {
                         
                         //Play sound if not already playing
-                        if (!AudioManager.Singleton.IsSoundPlaying((int)ForgeValues.CollectableSound.Gear))
+                        if (!AudioManager.Singleton.IsSoundPlaying((int)SndID.Buzzer))
                         {
-                            AudioManager.Singleton.PlaySound((int)ForgeValues.CollectableSound.Gear, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.Buzzer, -1);
                         }
                         rewardsPick.ApplyActionShake(SHAKE_TIME);
                         return currentState;

@@ -29,6 +29,7 @@ using Paris.Menu;
 using Paris.Engine.Menu.Control;
 using System.Linq;
 using Paris.Engine.System.Networking;
+using Alignment = Paris.Engine.Graphics.Renderer.Alignment;
 
 
 namespace Paris.Game.Menu
@@ -374,7 +375,7 @@ namespace Paris.Game.Menu
                 noItem.Alignement = Alignment.CENTER;
                 noItem.Case = TextCase.Uppercase;
                 confirmPopupSelection.Add(noItem);
-                confirmPopupSelection.MoveSound = (int)SoundTag.HUBDisplayPickup; // SLIDE PICKUP LEFT RIGHT
+                confirmPopupSelection.MoveSound = (int)SndID.PlaceholderSound_MenuSELECT; // SLIDE PICKUP LEFT RIGHT
                 // Positions are refreshed once, after both items exist.
                 confirmPopupSelection.RefreshPositioning();
             }
@@ -390,44 +391,45 @@ namespace Paris.Game.Menu
             menuShakeTimer = 0.0f;
             delayNextStateTimer = 0f;
             // Invalid marks that no delayed state change is pending.
-            delayNextState = (int)States.Invalid;
+            delayNextState = byte.MaxValue;
 
             // This will exist if we just came back from another level
             PlayerStatus[] statuses = GameInfo.Singleton.PlayerStatuses;
 
-            if (CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.SSBoss)
+            if (CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.DepartureIntro)
             {
-                fsm.SetState((byte)(States.DifficultySelect));
+                fsm.SetState((byte)(TitleScreenStates.DepartureIntro));
                 return;
             }
-            else if (CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.NoSaviorBoss ||
-                CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.CyborgBoss ||
-                CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.DualBoss ||
-                CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.EndBoss)
+            else if (CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.ArmadaIntro1 ||
+                CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.ArmadaIntro2 ||
+                CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.ArmadaIntro3 ||
+                CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.ArmadaIntro4)
             {
-                fsm.SetState((byte)States.FinalBossCutscenes);
+                fsm.SetState((byte)TitleScreenStates.ArmadaIntro);
                 return;
             }
-            else if (CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.CosmosMission)
+            else if (CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.LighthouseIntro)
             {
-                fsm.SetState((byte)States.FinalCosmosScreen);
+                fsm.SetState((byte)TitleScreenStates.LighthouseIntro);
                 return;
             }
-            else if (CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.EpilogueCutscene ||
-                CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.CreditsScreen)
+            else if (CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.Getaway ||
+                CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.GetawayGhost)
             {
-                fsm.SetState((byte)States.EpilogueCutscene);
+                fsm.SetState((byte)TitleScreenStates.Getaway);
                 return;
             }
-            else if (CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.IntroMission)
+            else if (CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.MidGameGwarlockChaseScene)
             {
-                // Intro and tutorial debug starts both go through the normal next-mission load.
-                fsm.SetState((byte)States.LoadNextMission);
+                // The chase scene alone and the full mid-game sequence both start on the chase
+                // scene.
+                fsm.SetState((byte)TitleScreenStates.MidGameGwarlockChaseScene);
                 return;
             }
-            else if (CheatManager.Singleton.GetValue(CheatsConstants.START_LEVEL_ID) == (byte)CheatsConstants.StartLevelID.TutorialMission)
+            else if (CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene) == (byte)TitleCutsceneCheat.MidGameGwarlockFull)
             {
-                fsm.SetState((byte)States.LoadNextMission);
+                fsm.SetState((byte)TitleScreenStates.MidGameGwarlockChaseScene);
                 return;
             }
 
@@ -449,7 +451,7 @@ namespace Paris.Game.Menu
                         GameInfo.Singleton.Condition = GameInfo.GameCondition.Title;
                         GameInfo.Singleton.RestartRun();
                         GameInfo.Singleton.ResetBounty(GameInfo.Singleton.BountyType);
-                        fsm.SetState((byte)(States.Title));
+                        fsm.SetState((byte)(TitleScreenStates.Intro));
                         break;
                     }
 
@@ -468,11 +470,11 @@ namespace Paris.Game.Menu
                         // PlayerStatuses is indexed by the host's PlayerID, so it must have an
                         // entry for that ID.
                         hud.Status = GameInfo.Singleton.PlayerStatuses[player.PlayerID];
-                        fsm.SetState((byte)(States.DisplayingBountyResults));
+                        fsm.SetState((byte)(TitleScreenStates.Results));
                     }
                     else
                     {
-                        fsm.SetState((byte)(States.LoadNextMission));
+                        fsm.SetState((byte)(TitleScreenStates.Getaway));
                     }
 
                 } break;
@@ -486,7 +488,7 @@ namespace Paris.Game.Menu
                         GameInfo.Singleton.Condition = GameInfo.GameCondition.Title;
                         GameInfo.Singleton.RestartRun();
                         GameInfo.Singleton.ResetBounty(GameInfo.Singleton.BountyType);
-                        fsm.SetState((byte)(States.Title));
+                        fsm.SetState((byte)(TitleScreenStates.Intro));
                     }
                     else
                     {
@@ -510,7 +512,7 @@ namespace Paris.Game.Menu
                     PlayerInfo player = PlayerManager.Singleton.HostPlayer;
                     this.Controller = player.Controller;
                     hud.Status = GameInfo.Singleton.PlayerStatuses[player.PlayerID];
-                    fsm.SetState((byte)(States.PrepareHub));
+                    fsm.SetState((byte)(TitleScreenStates.Hub));
 
                 } break;
 
@@ -532,7 +534,7 @@ namespace Paris.Game.Menu
                         // path.
                         hud.CoreGroupVisible = false;
                         
-                        fsm.SetState((byte)(States.Title));
+                        fsm.SetState((byte)(TitleScreenStates.Intro));
 
                 } break;
             }
@@ -546,7 +548,7 @@ namespace Paris.Game.Menu
             if (GameInfo.Singleton.Condition == GameInfo.GameCondition.Title)
             {
                 hud.CoreGroupVisible = false;
-                fsm.SetState((byte)(States.Title));
+                fsm.SetState((byte)(TitleScreenStates.Intro));
             }
         }
 
@@ -641,7 +643,7 @@ namespace Paris.Game.Menu
             }
 
             // The state is set last, once the list is complete.
-            fsm.SetState((byte)(States.DisplayingResults));
+            fsm.SetState((byte)(TitleScreenStates.Results));
         }
     }
 }

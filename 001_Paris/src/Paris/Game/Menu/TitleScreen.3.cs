@@ -51,8 +51,8 @@ namespace Paris.Game.Menu
 					bountyOrHubChanged = true;
 				}
 				BountyTypes bType = BountyData.BOUNTY_ORDER[pickValue];
-				// God mode shows every bounty as selectable whatever the save says.
-				if (CheatManager.Singleton.IsActive(Cheat.GodMode) || BountyData.IsBountyUnlocked(bType, save))
+				// The bounty cheat shows every bounty as selectable whatever the save says.
+				if (CheatManager.Singleton.IsActive(GameCheats.BountyCheat) || BountyData.IsBountyUnlocked(bType, save))
 				{
 					hud.BountyOverride = bType;
 					hud.CoreGroupVisible = true;
@@ -246,10 +246,10 @@ namespace Paris.Game.Menu
 					// Japanese uses a fixed year/month/day pattern. Other languages use the
 					// current culture's short date.
 					string dateTimeFormat = LocManager.Singleton.CurrentLanguage == Language.Japanese ? "yyyy/M/d" : CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
-					challengeDesc.Dlg.Play(string.Format(LocManager.Singleton.GetString((int)LocID.ChallengeScreenDaily), now.ToString(dateTimeFormat)), null);
+					challengeDesc.Dlg.Play(string.Format(LocManager.Singleton.GetString((int)LocID.mnuDailyDescription), now.ToString(dateTimeFormat)), null);
 					break;
 				case CHALLENGE_PICK_WEEKLY:
-					challengeDesc.Dlg.Play(string.Format(LocManager.Singleton.GetString((int)LocID.ChallengeScreenWeekly), Paris.GetWeekOfYear(now), now.Year), null);
+					challengeDesc.Dlg.Play(string.Format(LocManager.Singleton.GetString((int)LocID.mnuWeeklyDescription), now.GetWeekOfYear(), now.Year), null);
 					break;
 			}
 			// The action is disabled when leaderboards are unavailable or the chosen challenge
@@ -308,7 +308,7 @@ namespace Paris.Game.Menu
 			{
 				hud.Visible = false;
 			}
-			DelayChangeState((int)TitleScreenStates.StateTransition);
+			DelayChangeState((int)TitleScreenStates.Transition);
 		}
 
 		#endregion

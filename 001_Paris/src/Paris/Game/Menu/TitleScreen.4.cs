@@ -11,6 +11,7 @@ using Paris.Engine.Controller;
 using Paris.Engine.Graphics;
 using Paris.Engine.Menu.Control;
 using Paris.Engine.Save;
+using Paris.Engine.Steam;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
 using Paris.Engine.System.Networking;
@@ -34,7 +35,7 @@ namespace Paris.Game.Menu
         float GetCreditsBottom()
         {
             // Measures a line of capitals to get a full line height for the detail font.
-            float itemHeight = Renderer.Singleton.MeasureString((int)global::System.Content.FontID.Detail, "ABCDEFGHIKLMNOPQRSTUVWXYZ").Y;
+            float itemHeight = Renderer.Singleton.MeasureString((int)FontID.FONTS_DEFAULT, "ABCDEFGHIKLMNOPQRSTUVWXYZ").Y;
             Vector2 iterator = new Vector2(0, itemHeight + 6); // +6 for effect padding
 
             // Includes the current scroll offset, so the returned bottom moves up as the credits
@@ -82,7 +83,7 @@ namespace Paris.Game.Menu
                         // and the intro animations start only once.
                         if (titleBackground.Animator.Visible == false)
                         {
-                            AudioManager.Singleton.PlaySound(AmbientSoundFX.wind, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.LogoIntro, -1);
                             titleLogo.Animator.Visible = true;
                             titleLogo.Animator.CurrentAnimation = 2;
                             titleBackground.Animator.Visible = true;
@@ -92,8 +93,8 @@ namespace Paris.Game.Menu
 
                         ApplyMenuMusic();
 
-                        // Check if there's at least one controller, or the title skip cheat is off
-                        detectedController = InputManager.Singleton.HasPluggedInController() != ConnectionStates.Nobody || !CheatManager.Singleton.IsActive(CheatManager.CheatID.SkipTitleScreen);
+                        // Check if there's at least one controller, or the demo mode cheat is off
+                        detectedController = InputManager.Singleton.HasPluggedInController() != -1 || !CheatManager.Singleton.IsActive(GameCheats.DemoMode);
 
                         // ParisInputType.Count means nobody pressed anything, so any press skips
                         // the rest of the logo animation.
@@ -166,16 +167,16 @@ namespace Paris.Game.Menu
                             // Grab the controller type of the host player
                             Renderer.Singleton.ButtonRender.CurrentPadType = PlayerManager.Singleton.HostPlayer.Controller.GetButtonType();
 
-                            AudioManager.Singleton.PlaySound(UISoundFX.menu_title, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_MenuVALID, -1);
 
                             // Bypass everything
-                            if (CheatManager.Singleton.IsActive(CheatManager.CheatID.SkipTitleScreen))
+                            if (CheatManager.Singleton.IsActive(GameCheats.DemoMode))
                             {
                                 GameInfo.Singleton.RestartRun();
 
                                 // The cheat value picks the demo entry point: 1 and 2 load a
                                 // mission at once, and 3 goes to the lighthouse intro.
-                                switch (CheatManager.Singleton.GetValue(CheatManager.CheatID.SkipTitleScreen))
+                                switch (CheatManager.Singleton.GetValue(GameCheats.DemoMode))
                                 {
                                     // 3: Enter demo lighthouse island
                                     case 3:
@@ -225,8 +226,8 @@ namespace Paris.Game.Menu
                     idleTimer += deltaTime;
 
                     // Attract mode is off while either cheat is active.
-                    if (!CheatManager.Singleton.IsActive(CheatManager.CheatID.SkipTitleScreen) &&
-                        !CheatManager.Singleton.IsActive(CheatManager.CheatID.DisableAttractMode))
+                    if (!CheatManager.Singleton.IsActive(GameCheats.DemoMode) &&
+                        !CheatManager.Singleton.IsActive(GameCheats.SkipIntro))
                     {
                         // After more than 41 s without a press, the game switches to the intro
                         // cutscene. The timer is reset on each entry to this state.
@@ -353,19 +354,19 @@ namespace Paris.Game.Menu
                     mainMenuHeading.Text = LocID.mnuMenu;
                     mainMenuHeading.Visible = true;
 
-                    mainMenu.MoveSound = UISoundFX.nav_menu_move;
+                    mainMenu.MoveSound = (int)SndID.PlaceholderSound_MenuSELECT;
                     mainMenu.Visible = true;
 
-                    // French text needs the menu 2 px lower. The 11 and 13 thresholds make the
+                    // Japanese text needs the menu 2 px lower. The 11 and 13 thresholds make the
                     // shift apply once per language switch. For example, an offset of 11 becomes
-                    // 13 in French and stays 13 on later entries, then goes back to 11 in another
+                    // 13 in Japanese and stays 13 on later entries, then goes back to 11 in another
                     // language.
-                    if (LocManager.Singleton.CurrentLanguage == (int)LocLanguage.FRENCH && mainMenu.Offset.Y < 13)
+                    if (LocManager.Singleton.CurrentLanguage == (int)Language.Japanese && mainMenu.Offset.Y < 13)
                     {
                         mainMenu.Offset = new Vector2(mainMenu.Offset.X, mainMenu.Offset.Y + 2.0f);
                         mainMenu.RefreshPositioning();
                     }
-                    else if (LocManager.Singleton.CurrentLanguage != (int)LocLanguage.FRENCH && mainMenu.Offset.Y > 11)
+                    else if (LocManager.Singleton.CurrentLanguage != (int)Language.Japanese && mainMenu.Offset.Y > 11)
                     {
                         mainMenu.Offset = new Vector2(mainMenu.Offset.X, mainMenu.Offset.Y - 2.0f);
                         mainMenu.RefreshPositioning();
@@ -428,7 +429,7 @@ namespace Paris.Game.Menu
                     menu.Focus = null;
                     pressStartText.Visible = false;
 
-                    saveSelectMenu.MoveSound = Engine.Audio.UISoundFX.nav_menu_move;
+                    saveSelectMenu.MoveSound = (int)SndID.PlaceholderSound_MenuSELECT;
                     saveSelectMenu.Visible = true;
 
                     idleTimer = 0.0f;
@@ -445,13 +446,13 @@ namespace Paris.Game.Menu
                         }
                     }
                     
-                    // Same 2 px French offset rule as the main menu.
-                    if (LocManager.Singleton.CurrentLanguage == (int)LocLanguage.FRENCH && saveSelectMenu.Offset.Y < 13)
+                    // Same 2 px Japanese offset rule as the main menu.
+                    if (LocManager.Singleton.CurrentLanguage == (int)Language.Japanese && saveSelectMenu.Offset.Y < 13)
                     {
                         saveSelectMenu.Offset = new Vector2(saveSelectMenu.Offset.X, saveSelectMenu.Offset.Y + 2.0f);
                         saveSelectMenu.RefreshPositioning();
                     }
-                    else if (LocManager.Singleton.CurrentLanguage != (int)LocLanguage.FRENCH && saveSelectMenu.Offset.Y > 11)
+                    else if (LocManager.Singleton.CurrentLanguage != (int)Language.Japanese && saveSelectMenu.Offset.Y > 11)
                     {
                         saveSelectMenu.Offset = new Vector2(saveSelectMenu.Offset.X, saveSelectMenu.Offset.Y - 2.0f);
                         saveSelectMenu.RefreshPositioning();
@@ -459,7 +460,7 @@ namespace Paris.Game.Menu
                     
                     // The Y pad button is mapped to the Delete key only while this screen is
                     // active. End clears the override.
-                    Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ParisPadButton.Y] = Keys.Delete;
+                    Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ButtonRender.BRButtons.TERTIARY_ACTION] = Keys.Delete;
                     Renderer.Singleton.ButtonRender.UpdateKeyboardMapping(true);
 
                     buttonDisplay.RefreshStartPos();
@@ -514,11 +515,11 @@ namespace Paris.Game.Menu
                                     // Otherwise it shows the experience level.
                                     if (save.Loaded)
                                     {
-                                        item.Text = string.Format(LocManager.Singleton.GetString((int)LocID.mnuExperienceLevel), save.ExperienceLevel);
+                                        item.Text = string.Format(LocManager.Singleton.GetString((int)LocID.mnuSaveRank), save.ExperienceLevel);
                                     }
                                     else
                                     {
-                                        item.Text = LocManager.Singleton.GetString((int)LocID.mnuProfileNew);
+                                        item.Text = LocManager.Singleton.GetString((int)LocID.mnuSaveNewGame);
                                     }
                                 }
                             }
@@ -586,9 +587,9 @@ namespace Paris.Game.Menu
                             destinationHeading.Text = LocID.mnuDaily;
 
                             string dateFormat = "";
-                            // French uses a fixed year/month/day pattern. Other languages use the
+                            // Japanese uses a fixed year/month/day pattern. Other languages use the
                             // current culture's short date pattern.
-                            if (LocManager.Singleton.CurrentLanguage == (int)LocLanguage.FRENCH)
+                            if (LocManager.Singleton.CurrentLanguage == (int)Language.Japanese)
                             {
                                 dateFormat = "yyyy/M/d";
                             }
@@ -602,9 +603,9 @@ namespace Paris.Game.Menu
                         else if (GameInfo.Singleton.BountyType == BountyTypes.Weekly)
                         {
                             destinationHeading.Text = LocID.mnuWeekly;
-                            // The weekly subheading is a number from Paris.GetWeekOfYear,
+                            // The weekly subheading is a number from GetWeekOfYear,
                             // formatted into the localised weekly string.
-                            destinationSubHeading.OverrideString = string.Format(LocManager.Singleton.GetString((int)LocID.mnuWeeklyNum), Paris.GetWeekOfYear(DateHelper.GetNistTime()));
+                            destinationSubHeading.OverrideString = string.Format(LocManager.Singleton.GetString((int)LocID.mnuWeek), DateHelper.GetNistTime().GetWeekOfYear());
                         }
                         else
                         {

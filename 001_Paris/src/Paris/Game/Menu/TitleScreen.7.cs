@@ -11,6 +11,7 @@ using Paris.Engine.Controller;
 using Paris.Engine.Graphics;
 using Paris.Engine.Save;
 using Paris.Engine.System;
+using Paris.AnimationData;
 using Paris.Game.Data;
 using Paris.Game.Menu.Control;
 
@@ -41,7 +42,7 @@ namespace Paris.Game.Menu {
                     Renderer.Singleton.ButtonRender.ClearKeyboardOverrides();
                     // During the results, Confirm is shown on the L key. The override is cleared
                     // again on Exit.
-                    Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)VirtualPad.VirtualButtons.Confirm] = Keys.L;
+                    Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ButtonRender.BRButtons.PRIMARY_ACTION] = Keys.L;
                     Renderer.Singleton.ButtonRender.UpdateKeyboardMapping();
 
                     menu.Focus = null;
@@ -101,10 +102,10 @@ namespace Paris.Game.Menu {
 
                     if (GameInfo.Singleton.Condition == GameInfo.GameCondition.GameOver) {
                         resultHeading.Text = Data.LocID.resultHeadingGameOver;
-                        leftPortrait.Animator.CurrentAnimation = (int)Data.CharacterAnim.Anim.LostPortrait;
+                        leftPortrait.Animator.CurrentAnimation = (int)ResultscreenAnimList.MenusPortraitGameover;
                     } else if (GameInfo.Singleton.Condition == GameInfo.GameCondition.LevelCompleted) {
                         resultHeading.Text = Data.LocID.resultHeadingLevelComplete;
-                        leftPortrait.Animator.CurrentAnimation = (int)Data.CharacterAnim.Anim.WinPortrait;
+                        leftPortrait.Animator.CurrentAnimation = (int)ResultscreenAnimList.MenusPortraitResultscreen;
                     } else if (GameInfo.Singleton.Condition == GameInfo.GameCondition.BountyDefeated) {
                         resultHeading.Text = Data.LocID.resultHeadingCongratulations;
                         if (!GameInfo.Singleton.IsDailyWeekly) {
@@ -128,7 +129,7 @@ namespace Paris.Game.Menu {
                                     ts.Hours, ts.Minutes, ts.Seconds);
                             }
                         }
-                        leftPortrait.Animator.CurrentAnimation = (int)Data.CharacterAnim.Anim.WinPortrait;
+                        leftPortrait.Animator.CurrentAnimation = (int)ResultscreenAnimList.MenusPortraitResultscreen;
                     }
                     resultNextExperience.OverrideString = string.Format("{0}/{1}", results.StartExperience, GameInfo.Singleton.ExperienceForLevel(results.StartExperience));
 
@@ -189,10 +190,10 @@ namespace Paris.Game.Menu {
 
                     resultChestBig = false;
                     if (GameInfo.Singleton.Condition == GameInfo.GameCondition.BountyDefeated) {
-                        resultChestAnim.Animator.CurrentAnimation = (int)Data.MenuAnim.Anim.WinTreasureChestClosed;
+                        resultChestAnim.Animator.CurrentAnimation = (int)TreasurechestAnimList.BossIdle;
                         resultChestBig = true;
                     } else {
-                        resultChestAnim.Animator.CurrentAnimation = (int)Data.MenuAnim.Anim.TreasureChestClosed;
+                        resultChestAnim.Animator.CurrentAnimation = (int)TreasurechestAnimList.LargeIdle;
                     }
 
                     Rectangle newFrame = resultChestAnim.Animator.GetCurrentFrameRect();
@@ -224,10 +225,10 @@ namespace Paris.Game.Menu {
                     // Coming back from the leaderboards skips the fade-in and shows the chest
                     // right away.
                     if (transitionPrevState != TitleScreenStates.Leaderboards) {
-                        resultFSM.ChangeState((byte)ResultsStates.FadeIn);
+                        resultFSM.ChangeState((byte)ResultStates.Start);
                     } else {
                         resultChestAnim.Visible = true;
-                        resultFSM.ChangeState((byte)ResultsStates.PostLeaderboards);
+                        resultFSM.ChangeState((byte)ResultStates.Finish);
                     }
 
                     experienceSoundTimer = 0f;
@@ -294,7 +295,7 @@ namespace Paris.Game.Menu {
                     if (experienceCurrentTween.Active) {
                         experienceSoundTimer -= deltaTime;
                         if (experienceSoundTimer < 0f) {
-                            AudioManager.Singleton.PlaySound((int)SoundNames.UI_ExperienceFill);
+                            AudioManager.Singleton.PlaySound((int)SndID.XPbarloop);
                             experienceSoundTimer = MENU_RESULT_EXP_SOUND_INTERVAL;
                         }
                     } else {
@@ -357,7 +358,7 @@ namespace Paris.Game.Menu {
 
                     // Checked every Update, but the flag limits it to one addition per visit to
                     // this state. It is skipped when there is no save data.
-                    if (saveData != null && saveData.RelicLockState[(int)MenuRelics.Relics.AllAchievements] == LockState.Locked && !resultAddedAllAchievementsRelic) {
+                    if (saveData != null && saveData.RelicLockState[(int)RelicType.AchievementAllAchievements] == LockState.Locked && !resultAddedAllAchievementsRelic) {
                         AddLateAchievementUnlockToResults(AchievementID.AllAchievements);
                         resultAddedAllAchievementsRelic = true;
                     }
@@ -431,11 +432,11 @@ namespace Paris.Game.Menu {
                     Controller = activePlayer.Controller;
                     hud.Status = GameInfo.Singleton.PlayerStatuses[(int)activePlayer.PlayerID];
 
-                    nanoShip.CurrentAnimation = (int)MenuAnim.Anim.Idle;
+                    nanoShip.CurrentAnimation = (int)FlinthooknanoshipAnimList.Nanoship;
                     nanoShip.HorizontalFlipped = true;
 
                     Mission mission = GameInfo.Singleton.CurrentMission;
-                    enemyShip.CurrentAnimation = mission != null && mission.EnvironmentIcon != null ? (int)mission.EnvironmentIcon.AnimatedIdle : (int)MenuAnim.Anim.GreenLight;
+                    enemyShip.CurrentAnimation = mission != null && mission.EnvironmentIcon != null ? (int)mission.EnvironmentIcon.AnimatedIdle : (int)EnemyshipAnimList.DestinationBasicMedium;
                     enemyShip.HorizontalFlipped = true;
 
                     getawayExplosion.CurrentAnimation = 0;
@@ -460,8 +461,8 @@ namespace Paris.Game.Menu {
 
                     getawayTakingOff = false;
 
-                    if (CheatManager.Singleton.IsActive((int)CheatManager.Cheat.ForceGhostShip)) {
-                        getawayIsGhost = CheatManager.Singleton.GetValue((int)CheatManager.Cheat.ForceGhostShip) == (int)MissionTypes.GhostShip;
+                    if (CheatManager.Singleton.IsActive((int)GameCheats.GhostShip)) {
+                        getawayIsGhost = CheatManager.Singleton.GetValue((int)GameCheats.GhostShip) == (int)MissionTypes.GhostShip;
                         if (getawayIsGhost) {
                             enemyShip.CurrentAnimation = (int)global::Paris.Game.Data.EnvironmentData.GHOST_SHIP_ICON.AnimatedIdle;
                         }
@@ -487,7 +488,7 @@ namespace Paris.Game.Menu {
                     if (!SaveSystemBase.Singleton.Saving) {
                         if (!getawayTakingOff) {
                             GameInfo.Singleton.SwitchMusic(GameInfo.SongType.Normal, false, "00_Flinthook_Explosion");
-                            AudioManager.Singleton.PlaySound((int)SoundNames.Takeoff);
+                            AudioManager.Singleton.PlaySound((int)SndID.FlinthookShip);
                             getawayTakingOff = true;
                         }
                         getawayPlayerDisplacement.Tick(deltaTime);
@@ -503,12 +504,12 @@ namespace Paris.Game.Menu {
                             if (getawayIsGhost) {
                                 if (!getawayGhostExploded) {
                                     getawayGhostExplosion.Visible = true;
-                                    getawayGhostExplosion.CurrentAnimation = (int)Data.MenuAnim.Anim.GhostExplosion;
+                                    getawayGhostExplosion.CurrentAnimation = (int)GhostshipdisappearsAnimList.GhostshipDisappears;
                                     getawayGhostExplosion.Replay();
                                     getawayGhostExploded = true;
                                     // The ship flashes white for 0.1 seconds and is then hidden.
                                     getawayGhostShipFlashTimer = 0.1f;
-                                    AudioManager.Singleton.PlaySound((int)SoundNames.GhostExplosion);
+                                    AudioManager.Singleton.PlaySound((int)SndID.ghostshipexplode);
                                 } else {
                                     if (getawayGhostShipFlashTimer <= 0f) {
                                         enemyShip.Visible = false;
@@ -531,14 +532,14 @@ namespace Paris.Game.Menu {
                                 // and ShipExplosionMid.
                                 switch (getawayExplosion.CurrentAnimation) {
                                     case 0:
-                                        getawayExplosion.CurrentAnimation = (int)Data.MenuAnim.Anim.ShipExplosion;
-                                        AudioManager.Singleton.PlaySound((int)SoundNames.LittleExplosions);
+                                        getawayExplosion.CurrentAnimation = (int)ShipexplosionAnimList.IncendiePart02;
+                                        AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall);
                                         break;
                                     case 1:
                                         if (getawayExplosion.Finished) {
-                                            getawayExplosion.CurrentAnimation = (int)Data.MenuAnim.Anim.ShipExplosionMid;
+                                            getawayExplosion.CurrentAnimation = (int)ShipexplosionAnimList.IncendiePart03;
                                             getawayShakeTimer = GETAWAY_SHAKE_DURATION;
-                                            AudioManager.Singleton.PlaySound((int)SoundNames.LargeExplosions);
+                                            AudioManager.Singleton.PlaySound((int)SndID.EnemyShipExplosion);
                                         }
                                         break;
                                     case 2:
@@ -561,8 +562,8 @@ namespace Paris.Game.Menu {
                                     // With the forced-ghost cheat the sequence stays here. Demo
                                     // mode moves to the next demo bounty instead of showing the
                                     // hub ship.
-                                    if (!CheatManager.Singleton.IsActive((int)CheatManager.Cheat.ForceGhostShip)) {
-                                        if (CheatManager.Singleton.IsActive((int)CheatManager.Cheat.DemoMode)) {
+                                    if (!CheatManager.Singleton.IsActive((int)GameCheats.GhostShip)) {
+                                        if (CheatManager.Singleton.IsActive((int)GameCheats.DemoMode)) {
                                             GameInfo.Singleton.AdvanceDemoBounty();
                                         } else {
                                             // The hub ship eases in over 0.5 seconds along a sine

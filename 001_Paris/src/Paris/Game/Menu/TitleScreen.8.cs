@@ -178,20 +178,20 @@ namespace Paris.Game.Menu
         #region Hub Menu Items
 
         /// <summary>
-        /// One check per hub entry, in the same order as HUB_ITEM_NAMES and HubType. A null save is
+        /// One check per hub entry, in the same order as HUB_ITEM_NAMES and HubItems. A null save is
         /// always locked, unless a cheat unlocks that entry; Play has no cheat.
         /// </summary>
         private static readonly Func<SaveGame, bool>[] HubIsUnlocked = new Func<SaveGame, bool>[]
             {
-                save => save != null && save.HubLockState[(int)HubType.Hub] != LockState.Unavailable,
-                save => CheatManager.Singleton.IsActive(CheatManager.CheatType.EasyUnlockChallenges) ||
-                        (save != null && save.HubLockState[(int)HubType.Challenges] != LockState.Unavailable),
-                save => CheatManager.Singleton.IsActive(CheatManager.CheatType.EasyUnlockLore) ||
-                        (save != null && save.HubLockState[(int)HubType.Lore] != LockState.Unavailable),
-                save => CheatManager.Singleton.IsActive(CheatManager.CheatType.EasyUnlockRelics) ||
-                        (save != null && save.HubLockState[(int)HubType.Relics] != LockState.Unavailable),
-                save => CheatManager.Singleton.IsActive(CheatManager.CheatType.EasyUnlockBlackmarket) ||
-                        (save != null && save.HubLockState[(int)HubType.Blackmarket] != LockState.Unavailable),
+                save => save != null && save.HubLockState[(int)HubItems.Bounty] != LockState.Unavailable,
+                save => CheatManager.Singleton.IsActive(GameCheats.Challenge) ||
+                        (save != null && save.HubLockState[(int)HubItems.Challenges] != LockState.Unavailable),
+                save => CheatManager.Singleton.IsActive(GameCheats.LoreCheat) ||
+                        (save != null && save.HubLockState[(int)HubItems.Lore] != LockState.Unavailable),
+                save => CheatManager.Singleton.IsActive(GameCheats.RelicCheat) ||
+                        (save != null && save.HubLockState[(int)HubItems.Relic] != LockState.Unavailable),
+                save => CheatManager.Singleton.IsActive(GameCheats.BlackMarket) ||
+                        (save != null && save.HubLockState[(int)HubItems.BlackMarket] != LockState.Unavailable),
             };
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace Paris.Game.Menu
 
             // Locked entries stay in the list so positions and percentages keep their meaning;
             // they are only masked as unknown with a black icon, unless the reveal cheat is on.
-            if (!CheatManager.Singleton.IsActive(CheatID.RevealLores)
+            if (!CheatManager.Singleton.IsActive(GameCheats.LoreCheat)
                 && save != null && save.LoreLockState[i] == LockState.Locked)
             {
               pickItem.IconTint = Color.Black;
@@ -296,7 +296,7 @@ namespace Paris.Game.Menu
             pickItem.IsNew = save.RelicLockState[i] == LockState.NewUnlock;
           }
 
-          if (!CheatManager.Singleton.IsActive(CheatID.RevealRelics)
+          if (!CheatManager.Singleton.IsActive(GameCheats.RelicCheat)
               && save != null && save.RelicLockState[i] == LockState.Locked)
           {
             pickItem.Name = LocID.bountyUnknown;
@@ -552,7 +552,7 @@ namespace Paris.Game.Menu
 
           Renderer.Singleton.ButtonRender.ClearKeyboardOverrides();
           // On keyboard, MenuActionY maps to L while this screen is open; End clears the override.
-          Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)KeyboardButton.MenuActionY] = Microsoft.Xna.Framework.Input.Keys.L;
+          Renderer.Singleton.ButtonRender.OverrideKeyboardMapping[(int)ButtonRender.BRButtons.TERTIARY_ACTION] = Microsoft.Xna.Framework.Input.Keys.L;
           Renderer.Singleton.ButtonRender.UpdateKeyboardMapping(true);
 
           menu.Focus = challengePick;

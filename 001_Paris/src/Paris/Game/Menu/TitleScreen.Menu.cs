@@ -14,7 +14,6 @@ using Paris.Game.Data;
 using Paris.Game.Menu.Control;
 using Paris.Engine.Save;
 
-using xact = Paris.Game.Audio;
 using Paris.Engine;
 
 
@@ -205,7 +204,7 @@ namespace Paris.Game.Menu
                     {
                         return base.Accept(mouseClick);
                     }
-                    switch ((MainMenuItems)((MultipleChoice<TextSelectionItem>)this.mainMenu).Selection)
+                    switch ((MainMenuItems)this.mainMenu.Selection)
                     {
                         case MainMenuItems.Play:
 							AudioManager.Singleton.PlaySound(206);
@@ -243,7 +242,7 @@ namespace Paris.Game.Menu
 						this.confirmPopup.Visible = false;
 						this.menu.Focus = this.saveSelectMenu;
 						// Selection 0 confirms the delete. The delete is only requested here, the
-						// slot label changes to the abort text, and the button set drops to
+						// slot label changes to the new-game text, and the button set drops to
 						// Cancel.
 						if (savegame != null && this.confirmPopupSelection.Selection == 0) {
 							AudioManager.Singleton.PlaySound(0xCE);
@@ -251,7 +250,7 @@ namespace Paris.Game.Menu
 							savegame.RequestDelete = true;
 							TextSelectionItem textSelectionItem = this.saveSelectMenu.SelectedItem as TextSelectionItem;
 							if (textSelectionItem != null) {
-								textSelectionItem.Text = global::Paris.Engine.System.Localisation.LocManager.Singleton.GetString((ushort) LocID.SavedGame_AbortDelete);
+								textSelectionItem.Text = global::Paris.Engine.System.Localisation.LocManager.Singleton.GetString((ushort) LocID.mnuSaveNewGame);
 							}
 						}
 						else if (savegame == null || this.confirmPopupSelection.Selection == 1) {
@@ -298,7 +297,7 @@ namespace Paris.Game.Menu
 
                 case TitleScreenStates.Hub: {
 					SaveGame savegame2 = (SaveGame)PlayerManager.Singleton.HostPlayer.Save;
-					if (this.confirmPopup.Visible && (HubMenuItems)this.hubPick.MainSelectionItemTag == HubMenuItems.SavedRun) {
+					if (this.confirmPopup.Visible && (HubItems)this.hubPick.MainSelectionItemTag == HubItems.Bounty) {
 						if (mouseClick && !this.confirmPopupSelection.IsMouseOverSelection()) {
 							return base.Accept(mouseClick);
 						}
@@ -400,7 +399,7 @@ namespace Paris.Game.Menu
 					this.hubBigShip.Visible = false;
 					this.TransitionTo(TitleScreenStates.LighthouseIntro);
 				}
-				else if (CheatManager.Singleton.IsActive(CheatType.BountyUnlockV) ||
+				else if (CheatManager.Singleton.IsActive(GameCheats.BountyCheat) ||
 						(savegame3 != null 
 						&& BountyData.IsBountyUnlocked(bounty, savegame3))) { // has played before and has enough levels clear
 					AudioManager.Singleton.PlaySound(0xCE);
@@ -471,9 +470,9 @@ namespace Paris.Game.Menu
 					// options, so it is cleared before any challenge run.
 					GameInfo.Singleton.IsHardcore = false; // Should already be false when first entering, need to reset after pass through options
 					GameInfo.Singleton.RestartRun();
-					// The challenge bounty is DailyChallenge plus the pick index, so the challenge
-					// pick order must match the enum order that follows DailyChallenge.
-					GameInfo.Singleton.ResetBounty((BountyTypes)(BountyTypes.DailyChallenge + this.challengePick.GetEventSelection(mouseClick)));
+					// The challenge bounty is Daily plus the pick index, so the challenge
+					// pick order must match the enum order that follows Daily.
+					GameInfo.Singleton.ResetBounty((BountyTypes)(BountyTypes.Daily + this.challengePick.GetEventSelection(mouseClick)));
 					this.TransitionTo(TitleScreenStates.Perks, 0.5f);
 				} else if (this.challengePick.ActionDisabled) {
 					if (!AudioManager.Singleton.IsSoundPlaying(18)) {
@@ -489,7 +488,7 @@ namespace Paris.Game.Menu
 				break;
 
                 case TitleScreenStates.Results:
-                    if (resultFSM.IsInState((byte)ResultsState.AtResults))
+                    if (resultFSM.IsInState((byte)ResultStates.Finish))
                     {
                         // On the results screen only a button press continues; a mouse click is
                         // passed straight to the base handling.
@@ -498,7 +497,7 @@ namespace Paris.Game.Menu
                             return base.Accept(mouseClick);
                         }
                         AudioManager.Singleton.PlaySound(0xCE);
-                        if (!CheatManager.Singleton.IsActive(CheatType.DemoMode))
+                        if (!CheatManager.Singleton.IsActive(GameCheats.DemoMode))
                         {
                             // Outside demo mode, runs with no bounty or a demo bounty are switched
                             // to BountyA so the hub has a real bounty to show.
@@ -517,7 +516,7 @@ namespace Paris.Game.Menu
                                 // over restarts the run and goes back to the hub, or to the bounty
                                 // list when no bounty is set.
                                 GameInfo.Singleton.Condition = GameInfo.GameCondition.Title;
-                                if (CheatManager.Singleton.IsActive(CheatType.DemoMode))
+                                if (CheatManager.Singleton.IsActive(GameCheats.DemoMode))
                                 {
                                     GameInfo.Singleton.Condition = GameInfo.GameCondition.Title;
                                     GameInfo.Singleton.RestartRun();
@@ -548,7 +547,7 @@ namespace Paris.Game.Menu
 
                             default:
                                 GameInfo.Singleton.Condition = GameInfo.GameCondition.Title;
-                                if (CheatManager.Singleton.IsActive(CheatType.DemoMode))
+                                if (CheatManager.Singleton.IsActive(GameCheats.DemoMode))
                                 {
                                     ContextManager.Singleton.SwitchToContext(GameConstants.PROJECT_MAIN_MENU);
                                 }
@@ -782,12 +781,12 @@ namespace Paris.Game.Menu
             }
             GameInfo.Singleton.IsHardcore = isHardcore;
             // The X prompt names the mode that the next press switches to.
-            this.buttonDisplay.SetLocID(MenuButtons.MenuActionX, GameInfo.Singleton.IsHardcore ? LocID.Option_NormalMode : LocID.Option_HardcoreMode);
+            this.buttonDisplay.SetLocID(MenuButtons.MenuActionX, GameInfo.Singleton.IsHardcore ? LocID.mnuNormalIcon : LocID.mnuHardcoreIcon);
             this.bountyPick.Items[this.bountyPick.MainSelection].ShowLargeOverlay = GameInfo.Singleton.IsHardcore;
             this.bountyPick.Items[this.bountyPick.MainSelection].Difficulty.Value = GameInfo.Singleton.IsHardcore ? BountyData.BOUNTIES[(int)bountyType].MenuDifficultyHardcore : BountyData.BOUNTIES[(int)bountyType].MenuDifficulty;
             GameInfo.Singleton.PlayerStatuses[0].Reset();
             this.menuShakeTimer = SHAKE_TIME;
-            AudioManager.Singleton.PlaySound(GameInfo.Singleton.IsHardcore ? (int) AudioOneShot.UI_HardcoreMode_On : (int) AudioOneShot.UI_HardcoreMode_Off);
+            AudioManager.Singleton.PlaySound(GameInfo.Singleton.IsHardcore ? (int) SndID.PlaceholderSound_MenuEQUIP : (int) SndID.PlaceholderSound_MenuUNEQUIP);
         }
 #endregion
     }

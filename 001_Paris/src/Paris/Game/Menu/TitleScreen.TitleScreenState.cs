@@ -3,6 +3,7 @@
 
 using System;
 using Microsoft.Xna.Framework;
+using Paris.AnimationData;
 using Paris.Game.Data;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
@@ -35,7 +36,7 @@ namespace Paris.Game.Menu
                         }
 
                         // Display it... the target boss, or the one before it (or, no boss if bounty is depart).
-                        switch (CheatManager.Singleton.GetValue(CheatManager.CheatQueries.ArmadaBounty))
+                        switch (CheatManager.Singleton.GetValue(GameCheats.ForceTitleCutscene))
                         {
                             case 2:
                                 targetBountyType = BountyTypes.BountyA;
@@ -180,7 +181,7 @@ namespace Paris.Game.Menu
                         // on the frame that crosses 0.4 seconds, whatever the frame length.
                         if (departureIntroTimer >= 0.4f && oldTimer < 0.4f)
                         {
-                            AudioManager.Singleton.PlaySound(Paris.Game.Sound.SoundID.armada_first_hurt, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.ShipMenuTransitionsDownUp, -1);
                         }
 
                         // Displaying boss ship animation
@@ -199,7 +200,7 @@ namespace Paris.Game.Menu
                         // sound plays once, 0.5 seconds into the departure.
                         if (newIntroTimer >= 0.5f && previousIntroTimer < 0.5f)
                         {
-                            AudioManager.Singleton.PlaySound(Paris.Game.Sound.SoundID.armada_level_start, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.ShipMenuTransitionsArmada, -1);
                         }
 
                         // The player's ship eases from half a screen off the left edge to its slot
@@ -261,7 +262,7 @@ namespace Paris.Game.Menu
                         {
                             // The wipe and the music fade start only once, because wipeDirection
                             // is no longer None after the first call.
-                            if (wipeDirection == WipeDirections.None)
+                            if (wipeDirection == PathDirections.None)
                             {
                                 ScreenWipeOut(PathDirections.Up, 0.4f, 3f);
                                 GameInfo.Singleton.StopMusic(1.5f);
@@ -273,7 +274,7 @@ namespace Paris.Game.Menu
                             {
                                 targetMissionContextSwitch = true;
 
-                                if (!CheatManager.Singleton.IsActive(CheatManager.Cheats.ArmadaBounty))
+                                if (!CheatManager.Singleton.IsActive(GameCheats.ForceTitleCutscene))
                                     GameInfo.Singleton.LoadMission(targetMission);
                             }
                         }
@@ -351,7 +352,7 @@ namespace Paris.Game.Menu
                         resultTreasureGaveExperience = true;
 
                         if (!resultSkipping)
-                            AudioManager.Singleton.PlaySound(Sound.SoundID.ui_screenshow_hud, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_Menu_ResultScreen_Impact, -1);
                     } break;
                 case FSM.StateStep.Begin:
                     {
@@ -364,7 +365,7 @@ namespace Paris.Game.Menu
                         resultChestTimer += deltaTime;
                         // Both the normal and the big chest enum values are checked, because the
                         // same animator plays either set depending on resultChestBig.
-                        if (resultChestAnim.Animator.CurrentAnimation == (int)ChestAnimation.Idle || resultChestAnim.Animator.CurrentAnimation == (int)ChestBigAnimation.Idle)
+                        if (resultChestAnim.Animator.CurrentAnimation == (int)TreasurechestAnimList.LargeIdle || resultChestAnim.Animator.CurrentAnimation == (int)TreasurechestAnimList.BossIdle)
                         {
                             // Wait to show next when item to be revealed was just awarded
                             if (resultTreasureItemRevealNextTimer > 0f)
@@ -372,21 +373,21 @@ namespace Paris.Game.Menu
                                 resultShowNextTimer += deltaTime;
                                 if (resultShowNextTimer >= MENU_RESULT_SHOW_NEXT_DELAY)
                                 {
-                                    resultFSM.ChangeState((byte)ResultStates.Stats);
+                                    resultFSM.ChangeState((byte)ResultStates.Finish);
                                 }
                             }
                             else if (resultChestTimer >= MENU_RESULT_TREASURE_CHEST_OPEN_DELAY)
                             {
-                                AudioManager.Singleton.PlaySound(Sound.SoundID.ui_treasure_chest_open, -1);
+                                AudioManager.Singleton.PlaySound((int)SndID.Chest_Opening, -1);
 
                                 if (resultChestBig)
                                 {
-                                    resultChestAnim.Animator.CurrentAnimation = (byte)ChestBigAnimation.OpenClose;
+                                    resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.BossOpening;
                                     particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.SparkleBurst, resultChestAnim.Position - Vector3.UnitY * 40);
                                 }
                                 else
                                 {
-                                    resultChestAnim.Animator.CurrentAnimation = (byte)ChestAnimation.OpenClose;
+                                    resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.LargeOpening;
                                     particleSystem.SpawnPattern(ParticlePattern.ParticlePatternTypes.SparkleBurst, resultChestAnim.Position - Vector3.UnitY * 24);
                                 }
 
@@ -395,29 +396,29 @@ namespace Paris.Game.Menu
                         else if (resultChestAnim.Animator.Finished)
                         {
                             // Idle animation for open
-                            if (resultChestAnim.Animator.CurrentAnimation == (byte)ChestBigAnimation.OpenClose || resultChestAnim.Animator.CurrentAnimation == (byte)ChestAnimation.OpenClose)
+                            if (resultChestAnim.Animator.CurrentAnimation == (byte)TreasurechestAnimList.BossOpening || resultChestAnim.Animator.CurrentAnimation == (byte)TreasurechestAnimList.LargeOpening)
                             {
                                 if (resultChestBig)
-                                    resultChestAnim.Animator.CurrentAnimation = (byte)ChestBigAnimation.OpenIdle;
+                                    resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.BossOpen;
                                 else
-                                    resultChestAnim.Animator.CurrentAnimation = (byte)ChestAnimation.OpenIdle;
+                                    resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.LargeOpen;
                                 // Breaking here skips the reveal block on the frame the animation
                                 // switches to OpenIdle, so item reveal starts on the next tick.
                                 break;
                             }
 
                             // Close animation normal idle
-                            if (resultChestAnim.Animator.CurrentAnimation == (byte)ChestBigAnimation.CloseOpen || resultChestAnim.Animator.CurrentAnimation == (byte)ChestAnimation.CloseOpen)
+                            if (resultChestAnim.Animator.CurrentAnimation == (byte)TreasurechestAnimList.BossClosing || resultChestAnim.Animator.CurrentAnimation == (byte)TreasurechestAnimList.LargeClosing)
                             {
                                 if (resultChestBig)
-                                    resultChestAnim.Animator.CurrentAnimation = (byte)ChestBigAnimation.Idle;
+                                    resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.BossIdle;
                                 else
-                                    resultChestAnim.Animator.CurrentAnimation = (byte)ChestAnimation.Idle;
+                                    resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.LargeIdle;
                             }
                         }
 
                         // Reveal items
-                        if (resultChestAnim.Animator.CurrentAnimation == (byte)ChestBigAnimation.OpenIdle || resultChestAnim.Animator.CurrentAnimation == (byte)ChestAnimation.OpenIdle)
+                        if (resultChestAnim.Animator.CurrentAnimation == (byte)TreasurechestAnimList.BossOpen || resultChestAnim.Animator.CurrentAnimation == (byte)TreasurechestAnimList.LargeOpen)
                         {
                             // Treasure item flash
                             resultTreasureItemFlashTimer -= deltaTime;
@@ -470,7 +471,7 @@ namespace Paris.Game.Menu
 
                                         var anim = treasureItem.Anim;
                                         var containerAnim = treasureItem.ContainerAnim;
-                                        if (treasureItem.ContainerType != ItemContainerData.ItemContainer.None)
+                                        if (treasureItem.ContainerType != ItemContainerType.None)
                                         {
                                             if (ItemContainerData.INFO[(int)treasureItem.ContainerType].Anim != null)
                                             {
@@ -500,10 +501,10 @@ namespace Paris.Game.Menu
                                         treasureItem.Row = resultTreasureCurrentRow;
 
                                         // Overlap container item, for supplies even rows need negative offset
-                                        if (treasureItem.ContainerType != ItemContainerData.ItemContainer.None)
+                                        if (treasureItem.ContainerType != ItemContainerType.None)
                                         {
                                             // Item in container.. make small
-                                            if (resultTreasureItemIndex > 0 && resultTreasureItems[resultTreasureItemIndex - 1].ContainerType != ItemContainerData.ItemContainer.None)
+                                            if (resultTreasureItemIndex > 0 && resultTreasureItems[resultTreasureItemIndex - 1].ContainerType != ItemContainerType.None)
                                                 spaceRect.X -= 3;
                                             else
                                                 spaceRect.X -= 7;
@@ -513,7 +514,7 @@ namespace Paris.Game.Menu
                                         var position = resultTreasureSpawnOffset
                                             - spaceRect.X * Vector2.UnitX
                                             + (resultTreasureItemIndex % 2 == 0 ? 0 : -4) * Vector2.UnitY
-                                            + (treasureItem.ContainerType == ItemContainerData.ItemContainer.None ? 0 : -3) * Vector2.UnitY;
+                                            + (treasureItem.ContainerType == ItemContainerType.None ? 0 : -3) * Vector2.UnitY;
                                         containerAnim.SetPosition(position);
                                         anim.SetPosition(position + ItemContainerData.INFO[(int)treasureItem.ContainerType].ItemOffset.ToVector2());
 
@@ -564,18 +565,18 @@ namespace Paris.Game.Menu
                                         resultTreasureItemIndex += 1;
 
                                         if (!resultSkipping)
-                                            AudioManager.Singleton.PlaySound(Sound.SoundID.ui_treasure_item_reveal, -1);
+                                            AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_PickupOtherItems, -1);
 
                                     }
                                     else if (resultTreasureItemIndex >= resultTreasureItems.Count && resultTreasureItemRevealNextTimer >= MENU_RESULT_TREASURE_CHEST_CLOSE_DELAY)
                                     {
                                         if (resultChestBig)
-                                            resultChestAnim.Animator.CurrentAnimation = (byte)ChestBigAnimation.CloseOpen;
+                                            resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.BossClosing;
                                         else
-                                            resultChestAnim.Animator.CurrentAnimation = (byte)ChestAnimation.CloseOpen;
+                                            resultChestAnim.Animator.CurrentAnimation = (byte)TreasurechestAnimList.LargeClosing;
 
                                         if (!resultSkipping)
-                                            AudioManager.Singleton.PlaySound(Sound.SoundID.ui_treasure_chest_close, -1);
+                                            AudioManager.Singleton.PlaySound((int)SndID.Chest_Closing, -1);
                                     }
                                 }
                             }
@@ -588,7 +589,7 @@ namespace Paris.Game.Menu
                         // On leaving the state, flash overrides are cleared and every item is
                         // shown. A skip therefore lands on the finished layout.
                         resultChestAnim.Animator.OverrideTexture = null;
-                        resultChestAnim.Animator.CurrentAnimation = (resultChestBig) ? (byte)ChestBigAnimation.Idle : (byte)ChestAnimation.Idle;
+                        resultChestAnim.Animator.CurrentAnimation = (resultChestBig) ? (byte)TreasurechestAnimList.BossIdle : (byte)TreasurechestAnimList.LargeIdle;
 
                         for (var i = 0; i < resultTreasureItems.Count; i++)
                         {
@@ -620,7 +621,7 @@ namespace Paris.Game.Menu
                         // so neither repeats.
                         if (transitionPrevState != TitleScreenStates.Leaderboards)
                         {
-                            AudioManager.Singleton.PlaySound(Sound.SoundID.ui_screenshow_hud, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_Menu_ResultScreen_Impact, -1);
                         }
 
                         // Unlock mission!

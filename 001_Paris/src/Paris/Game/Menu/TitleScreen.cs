@@ -581,7 +581,7 @@ namespace Paris.Game.Menu
             this.particleSystem = new MenuParticleSystem();
             // Reserves room for 16 SparkleBurst patterns up front. It is the only pattern type
             // given a hint here; other types get no reservation.
-            this.particleSystem.ReservedPatterns.Add(new MenuParticleSystem.PatternAllocationHint(ParticlePatternTypes.SparkleBurst, 16));
+            this.particleSystem.ReservedPatterns.Add(new MenuParticleSystem.PatternAllocationHint(ParticlePattern.ParticlePatternTypes.SparkleBurst, 16));
             this.hud = new SPHud();
             // Starts on the planet-less starfield view.
             this.starfield = StarfieldView.NoPlanetStarfieldView;

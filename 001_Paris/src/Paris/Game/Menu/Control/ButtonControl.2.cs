@@ -5,6 +5,7 @@ using Paris;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
+using BRButtons = Paris.Engine.Graphics.ButtonRender.BRButtons;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
 using Paris.Game.Data;

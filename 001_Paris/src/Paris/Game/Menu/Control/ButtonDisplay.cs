@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework.Input;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
+using BRButtons = Paris.Engine.Graphics.ButtonRender.BRButtons;
 using Paris.Engine.System.Localisation;
 using Paris.Game.Data;
 using Paris.System.Input;

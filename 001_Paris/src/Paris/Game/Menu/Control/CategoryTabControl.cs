@@ -169,7 +169,7 @@ namespace Paris.Game.Menu.Control
 				currentName = LocManager.Singleton.GetString((int)cat.Name);
 				if (ShowPercent)
 				{
-					currentName += " - " + string.Format(LocManager.Singleton.GetString((int)LocID.unlocks_completion), cat.Percent);
+					currentName += " - " + string.Format(LocManager.Singleton.GetString((int)LocID.mnuPercentFormat), cat.Percent);
 				}
 				if (ShowButtons)
 				{

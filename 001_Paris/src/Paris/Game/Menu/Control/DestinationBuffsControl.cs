@@ -118,12 +118,12 @@ namespace Paris.Game.Menu.Control
 		public Vector2 GetTextCenterTopOffset()
 		{
 			// In Japanese the text offset is not raised by the line height.
-			if (LocManager.Singleton.CurrentLanguage == (int)LocID.Japanese)
+			if (LocManager.Singleton.CurrentLanguage == (int)Language.Japanese)
 			{
 				return TEXT_OFFSET;
 			}
 
-			string titleTxt = LocManager.Singleton.GetString((int)LocID.emptyVariant);
+			string titleTxt = LocManager.Singleton.GetString((int)LocID.variantNothing);
 			Vector2 textSize = Renderer.Singleton.MeasureString((int)FontData.FontType.SharpKnifeSlim, titleTxt);
 			float yoff = textSize.Y;
 
@@ -179,7 +179,7 @@ namespace Paris.Game.Menu.Control
 
 				Vector2 textOffset = Position2D - (textWidth / 2.0f) * Vector2.UnitX + GetTextCenterTopOffset();
 
-				if (LocManager.Singleton.CurrentLanguage == (int)LocID.Japanese)
+				if (LocManager.Singleton.CurrentLanguage == (int)Language.Japanese)
 				{
 					textHeight += 2.0f; // Hardcoded fix for Japanese fonts (they're too scaled off to feel right)
 				}
@@ -190,7 +190,7 @@ namespace Paris.Game.Menu.Control
 					textOffset.Y += textHeight;
 				}
 
-				if (LocManager.Singleton.CurrentLanguage == (int)LocID.Japanese)
+				if (LocManager.Singleton.CurrentLanguage == (int)Language.Japanese)
 				{
 					textHeight -= 2.0f; // Remove hardcoded Japanese text offset
 				}
@@ -217,7 +217,7 @@ namespace Paris.Game.Menu.Control
 			}
 			else if(ShowNoVariants)
 			{
-				string noVariantText = LocManager.Singleton.GetString((int)LocID.emptyVariant);
+				string noVariantText = LocManager.Singleton.GetString((int)LocID.variantNothing);
 
 				int noVariantWidth = (int)renderer.MeasureString((int)FontData.FontType.SharpKnifeSlim, noVariantText).X;
 				Vector2 noVariantTextOffset = Position2D - (noVariantWidth / 2) * Vector2.UnitX + GetTextCenterTopOffset();

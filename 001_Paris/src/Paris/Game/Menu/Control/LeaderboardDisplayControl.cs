@@ -118,7 +118,7 @@ namespace Paris.Game.Menu.Control
 
         private string GetGamerTagColumnHeading()
         {
-            return string.Format("{0} ({1})", LocManager.Singleton.GetString((int)LocID.mnuLeaderboardPlayer), LocManager.Singleton.GetString((int)FILTER_NAMES[(int)Filter]));
+            return string.Format("{0} ({1})", LocManager.Singleton.GetString((int)LocID.mnuLeaderboardGamertag), LocManager.Singleton.GetString((int)FILTER_NAMES[(int)Filter]));
         }
 
         private bool gamerTagButtonHover;
@@ -250,7 +250,7 @@ namespace Paris.Game.Menu.Control
 
             // Columns
             string gamerTagHeading = GetGamerTagColumnHeading();
-            r.DrawTextDropShadow((int)FontData.FontType.HarvestS, this.Position2D, _alignment, LocManager.Singleton.GetString((int)LocID.mnuLeaderboardRank), FlinthookColors.Pink);
+            r.DrawTextDropShadow((int)FontData.FontType.HarvestS, this.Position2D, _alignment, LocManager.Singleton.GetString((int)LocID.mnuRank), FlinthookColors.Pink);
 
             GamePadButtonType type = PlayerManager.Singleton.HostPlayer?.Controller.GetButtonType() ?? default(GamePadButtonType);
             Vector2 buttonSize = r.ButtonRender.MeasureButton(type, ButtonRender.BRButtons.y, (int)FontData.FontType.HarvestS);

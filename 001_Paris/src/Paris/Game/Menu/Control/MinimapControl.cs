@@ -331,7 +331,7 @@ namespace Paris.Game.Menu.Control
 
             // A mission with NoMinimap replaces the whole map with the disabled icon, unless the
             // RevealMap cheat is active.
-            if (GameInfo.Singleton.CurrentMission != null && GameInfo.Singleton.CurrentMission.VariantStats.NoMinimap != 0 && !CheatManager.Singleton.IsActive(CheatManager.Cheat.RevealMap))
+            if (GameInfo.Singleton.CurrentMission != null && GameInfo.Singleton.CurrentMission.VariantStats.NoMinimap != 0 && !CheatManager.Singleton.IsActive(GameCheats.RevealMap))
             {
                 RenderDisabledMap();
                 return;
