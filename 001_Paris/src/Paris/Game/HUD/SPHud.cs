@@ -2612,7 +2612,7 @@ namespace Paris.Game.HUD
 
                 // Daily and weekly runs reuse the core counter for missions completed.
                 if (GameInfo.Singleton.IsDailyWeekly) {
-                    coreIcon.Animator.CurrentAnimation = (Int32)(HubAnimList.WhistleIdle);
+                    coreIcon.Animator.CurrentAnimation = (Int32)(IconsAnimList.WhistleIdle);
 
                     if (coreCountControl.Value < GameInfo.Singleton.MissionsCompleted) {
                         coreIcon.FlashTimer = SUBWEAPON_FLASH_TIME;
@@ -2624,7 +2624,7 @@ namespace Paris.Game.HUD
 
                     coreHasRequirement = true;
                 } else {
-                    coreIcon.Animator.CurrentAnimation = (Int32)(HubAnimList.CoreIdle);
+                    coreIcon.Animator.CurrentAnimation = (Int32)(IconsAnimList.CoreIdle);
                 }
 
                 // These formats have no placeholder, so both numbers render as a literal "?".

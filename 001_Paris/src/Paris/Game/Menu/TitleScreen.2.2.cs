@@ -65,7 +65,7 @@ namespace Paris.Game.Menu
                                 categoryTotal++;
                                 // A perk is listed only when it is not locked, unless the
                                 // unlock-all cheat is active.
-                                if (save.PerkState[i] != PerkLockState.Locked || CheatManager.Singleton.IsActive(GameCheats.PerkCheat))
+                                if (save.PerkState[i] != PerkLockState.Hidden || CheatManager.Singleton.IsActive(GameCheats.PerkCheat))
                                 {
                                     if (empty)
                                     {
@@ -146,7 +146,7 @@ namespace Paris.Game.Menu
                     int num = 0;
                     for (int i = 0; i < save.PerkState.Length; i++)
                     {
-                        if (save.PerkState[i] == PerkLockState.Locked)
+                        if (save.PerkState[i] == PerkLockState.Hidden)
                         {
                             num++;
                         }
@@ -439,7 +439,7 @@ namespace Paris.Game.Menu
                     {
                         canEquip = true;
                     }
-                    else if (!CheatManager.Singleton.IsActive(GameCheats.PerkCheat) && save != null && save.PerkState[itemTag] == PerkLockState.Locked)
+                    else if (!CheatManager.Singleton.IsActive(GameCheats.PerkCheat) && save != null && save.PerkState[itemTag] == PerkLockState.Hidden)
                     {
                         canEquip = false;
                     }
@@ -535,7 +535,7 @@ namespace Paris.Game.Menu
                 {
                     canEquip = true;
                 }
-                else if (!CheatManager.Singleton.IsActive(GameCheats.PerkCheat) && save != null && save.PerkState[tag] == PerkLockState.Locked)
+                else if (!CheatManager.Singleton.IsActive(GameCheats.PerkCheat) && save != null && save.PerkState[tag] == PerkLockState.Hidden)
                 {
                     canEquip = false;
                 }
@@ -694,7 +694,7 @@ namespace Paris.Game.Menu
                             // are available to buy.
                             bool stocked = save.RewardState[i] == RewardLockState.Stocked || save.RewardState[i] == RewardLockState.JustStocked;
 
-                            if (CheatManager.Singleton.IsActive(GameCheats.BlackMarket) || (save != null && save.RewardState[i] != RewardLockState.Locked))
+                            if (CheatManager.Singleton.IsActive(GameCheats.BlackMarket) || (save != null && save.RewardState[i] != RewardLockState.Hidden))
                             {
                                 PickControl.PickItem item = rewardsPick.AddItem(new PickControl.PickItem()
                                     {

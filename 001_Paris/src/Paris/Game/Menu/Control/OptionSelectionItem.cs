@@ -17,6 +17,15 @@ namespace Paris.Game.Menu.Control
     public class OptionSelectionItem : TextSelectionItem
     {
         /// <summary>
+        /// Values of the window mode option, in the order its options are added.
+        /// </summary>
+        public enum OptionFullscreen
+        {
+            Windowed,
+            Fullscreen,
+        }
+
+        /// <summary>
         /// Starts on option 0 with font 0 and the same color for selected, unselected and disabled;
         /// the offset is the horizontal gap from the label to the option text.
         /// </summary>

@@ -908,15 +908,15 @@ namespace Paris.Game.Menu.Control
 		private static readonly string[] VALUE_ICON_PATHS = new string[]
 		{
 			null,
-			"2d\\Animations\\Menu\\Hub\\Hub",
-			"2d\\Animations\\Menu\\Hub\\Hub",
+			"2d\\Animations\\Menu\\HUD\\Icons\\Icons",
+			"2d\\Animations\\Menu\\HUD\\Icons\\Icons",
 			"2d\\Animations\\Menu\\PerkScreen\\Perkscreen",
 		};
 		private static readonly int[] VALUE_ICON_ANIMS = new int[]
 		{
 			0,
-			(int)HubAnimList.HudCoinIdle,
-			(int)HubAnimList.HudGhostcoinIdle,
+			(int)IconsAnimList.HudCoinIdle,
+			(int)IconsAnimList.HudGhostcoinIdle,
 			(int)PerkscreenAnimList.MenusPerkpointActive,
 		};
 
