@@ -6,10 +6,12 @@ using Microsoft.Xna.Framework.Graphics;
 using Paris.AnimationData;
 using Paris.Engine;
 using Paris.Engine.Context;
+using Paris.Engine.Controller;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.System;
 using Paris.Engine.System.Localisation;
+using Paris.Engine.Types;
 using Paris.Game.Data;
 using Paris.System.Input;
 
@@ -17,9 +19,10 @@ namespace Paris.Game.Menu.Control
 {
 	/// <summary>
 	/// Row of cards, one per item, centred on the main selection: the selected card shows its
-	/// Large visual, its neighbours their Medium one and the others their Small one. Left and right
-	/// move the selection, the mouse hovers and clicks cards, and toggling items (equip, buy) goes
-	/// through ValidateToggleCallback. Separators split the items into categories.
+	/// Large visual, its neighbours their Medium one and the others their Small one. While it has
+	/// the menu's focus, left and right move the selection; the mouse hovers and clicks cards;
+	/// toggling items (equip, buy) goes through ValidateToggleCallback. Separators split the items
+	/// into categories.
 	/// </summary>
 	public class PickControl : MenuObject
 	{
@@ -47,25 +50,6 @@ namespace Paris.Game.Menu.Control
 			Green,
 			Cursed,
 			DefaultNoAction,
-		}
-
-		/// <summary>
-		/// A number shown on a card; a negative Value is not shown.
-		/// </summary>
-		public class ValueDisplay
-		{
-			public int Value = -1;
-			public string Format = "{0}";
-
-			public bool IsShown
-			{
-				get { return Value >= 0; }
-			}
-
-			public override string ToString()
-			{
-				return string.Format(Format, Value);
-			}
 		}
 
 		/// <summary>
@@ -208,9 +192,12 @@ namespace Paris.Game.Menu.Control
 			public object Tag;
 			public bool IsNew;
 			public bool ToggledOn;
-			public ValueDisplay Value = new ValueDisplay();
-			public ValueDisplay Difficulty = new ValueDisplay();
-			public ValueDisplay Cores = new ValueDisplay();
+			/// <summary>
+			/// Numbers shown on the card; a negative value is not shown.
+			/// </summary>
+			public IntString Value = new IntString();
+			public IntString Difficulty = new IntString();
+			public IntString Cores = new IntString();
 			/// <summary>
 			/// Shows the value on this card even when the control does not show values on cards.
 			/// </summary>
@@ -477,22 +464,32 @@ namespace Paris.Game.Menu.Control
 			actionShakeTimer = duration;
 		}
 
-		public override void PressedLeft()
+		/// <summary>
+		/// Left and right move the selection, the page buttons move by category, and confirm
+		/// switches the selected item when items toggle with accept.
+		/// </summary>
+		public override void TickFocus(float deltaTime, BaseController controller)
 		{
-			base.PressedLeft();
-			StepSelection(-1);
-		}
+			base.TickFocus(deltaTime, controller);
 
-		public override void PressedRight()
-		{
-			base.PressedRight();
-			StepSelection(1);
-		}
-
-		public override void Accept()
-		{
-			base.Accept();
-			if (ToggleItems && ToggleWithAccept)
+			Vector2 direction = controller.GetMenuDirection(true);
+			if (direction.X < 0)
+			{
+				StepSelection(-1);
+			}
+			else if (direction.X > 0)
+			{
+				StepSelection(1);
+			}
+			else if (controller.FlipPageLeft(false))
+			{
+				FlipPageLeft();
+			}
+			else if (controller.FlipPageRight(false))
+			{
+				FlipPageRight();
+			}
+			else if (controller.Accept() && ToggleItems && ToggleWithAccept)
 			{
 				Toggle(false);
 			}
@@ -625,19 +622,19 @@ namespace Paris.Game.Menu.Control
 				}
 
 				Vector2 textPos = new Vector2(rect.Center.X, rect.Bottom + TEXT_LINE);
-				if ((ShowValueOnItem || item.ForceValueOnItem) && item.Value.IsShown)
+				if ((ShowValueOnItem || item.ForceValueOnItem) && item.Value.Value >= 0)
 				{
 					RenderValue(textPos, item.Value);
 					textPos.Y += TEXT_LINE;
 				}
-				if (ShowDifficultyOnItem && item.Difficulty.IsShown)
+				if (ShowDifficultyOnItem && item.Difficulty.Value >= 0)
 				{
-					renderer.DrawTextAligned(FONT, textPos, item.Difficulty.ToString(), Color.White, Color.Black, Renderer.Alignment.Center);
+					renderer.DrawTextAligned(FONT, textPos, FormatValue(item.Difficulty), Color.White, Color.Black, Renderer.Alignment.Center);
 					textPos.Y += TEXT_LINE;
 				}
-				if (ShowCoresOnItem && item.Cores.IsShown)
+				if (ShowCoresOnItem && item.Cores.Value >= 0)
 				{
-					renderer.DrawTextAligned(FONT, textPos, item.Cores.ToString(), FlinthookColors.Gold, Color.Black, Renderer.Alignment.Center);
+					renderer.DrawTextAligned(FONT, textPos, FormatValue(item.Cores), FlinthookColors.Gold, Color.Black, Renderer.Alignment.Center);
 				}
 			}
 
@@ -803,7 +800,7 @@ namespace Paris.Game.Menu.Control
 				renderer.DrawTextAligned(FONT, namePos, LocManager.Singleton.GetString((int)item.Title), FlinthookColors.DarkTealGrey, Color.Transparent, Renderer.Alignment.Center);
 				namePos.Y += TEXT_LINE;
 			}
-			if (ShowValueUnderSelectionName && item.Value.IsShown)
+			if (ShowValueUnderSelectionName && item.Value.Value >= 0)
 			{
 				RenderValue(namePos, item.Value);
 			}
@@ -836,9 +833,14 @@ namespace Paris.Game.Menu.Control
 			}
 		}
 
-		private void RenderValue(Vector2 position, ValueDisplay value)
+		private static string FormatValue(IntString value)
 		{
-			string text = value.ToString();
+			return string.Format(string.IsNullOrEmpty(value.Format) ? "{0}" : value.Format, value.Value);
+		}
+
+		private void RenderValue(Vector2 position, IntString value)
+		{
+			string text = FormatValue(value);
 			if (ValueIconType != ValueIconTypes.None)
 			{
 				float width = Renderer.Singleton.MeasureString(FONT, text).X;
