@@ -14,7 +14,8 @@ namespace Paris.Game
 	/// <summary>
 	/// Text typed out letter by letter in a box: wrapped to the box width, shown one block of lines
 	/// (as many as the box height holds) at a time, with a sound as letters appear. A colour code
-	/// "[#RRGGBBAA]" in the text switches the colour of what follows.
+	/// "|cRRGGBBAA|" (FlinthookColors.ToTributeTextCode) in the text switches the colour of what
+	/// follows.
 	/// </summary>
 	public class Dialog
 	{
@@ -371,7 +372,7 @@ namespace Paris.Game
 		{
 			color = Color.White;
 			uint rgba;
-			if (index + COLOR_CODE_LENGTH > text.Length || text[index] != '[' || text[index + 1] != '#' || text[index + COLOR_CODE_LENGTH - 1] != ']' ||
+			if (index + COLOR_CODE_LENGTH > text.Length || text[index] != '|' || text[index + 1] != 'c' || text[index + COLOR_CODE_LENGTH - 1] != '|' ||
 				!uint.TryParse(text.Substring(index + 2, 8), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgba))
 			{
 				return false;
