@@ -3,7 +3,7 @@ using Paris.Engine;
 namespace Paris.Game.Menu.Control
 {
 	/// <summary>
-	/// Place of the slow-motion gauge in the HUD menu; the gauge itself is drawn by the player.
+	/// The slow-motion gauge's place in the HUD menu; it carries no settings of its own.
 	/// </summary>
 	public class SlowdownGaugeControl : MenuObject
 	{
