@@ -731,7 +731,7 @@ namespace Paris.Game.Menu
             this.resultNeedToSaveLateAchievementRelics = true;
         }
 
-        public void ScreenWipeOut(PathDirections direction, float duration, float delay, float hold)
+        public void ScreenWipeOut(PathDirections direction, float duration, float delay = 0f, float hold = 0f)
         {
             this.wipeDirection = direction;
             // Negative durations and holds are clamped to zero.

@@ -295,7 +295,7 @@ namespace Paris.Game.Menu
 			resultFSM.AddState(new FSM.State(ResultStateFinish));
 		}
 
-		void TransitionTo(TitleScreenStates nextState, float duration)
+		void TransitionTo(TitleScreenStates nextState, float duration = 0.5f)
 		{
 			transitionTimer = 0.0f;
 			transitionDuration = duration;

@@ -332,7 +332,7 @@ namespace Paris.Game.Menu
 						TitleScreenStates state = TitleScreenStates.Count;
 						// num is -1 when the clicked item has no tag, and it is then used directly
 						// as the index into HubIsUnlocked.
-						if (this.HubIsUnlocked[num](savegame2)) {
+						if (HubIsUnlocked[num](savegame2)) {
 							AudioManager.Singleton.PlaySound(206);
 							switch (num) {
 								case 0: // Departure
