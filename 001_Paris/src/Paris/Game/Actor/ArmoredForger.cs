@@ -92,7 +92,7 @@ namespace Paris.Game.Actor
             /// Numbering starts at the base enum's Count so these values follow the inherited
             /// states; the AddState order below must match.
             /// </summary>
-            Attack = (int)States.Count,
+            Attack = (int)EnemyStates.Count,
             VulnerabilityReveal,
             VulnerabilityExpose,
             VulnerabilityRetract,

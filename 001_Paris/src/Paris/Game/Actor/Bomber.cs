@@ -28,7 +28,7 @@ namespace Paris.Game.Actor
             /// Custom states are numbered after the base Enemy states, so their ids never clash
             /// with StateID values.
             /// </summary>
-            Turn = StateCount,
+            Turn = (int)EnemyStates.Count,
             Preattack,
             Attack,
 
@@ -170,7 +170,7 @@ namespace Paris.Game.Actor
             StopZoneDamage();
             UpdateAttackZone();
 
-            fsm.SetState((int)StateID.Idle);
+            fsm.SetState((int)States.Idle);
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace Paris.Game.Actor
                         }
                         else
                         {
-                            fsm.ChangeState((int)StateID.Idle);
+                            fsm.ChangeState((int)States.Idle);
                         }
                     }
                     break;
@@ -335,7 +335,7 @@ namespace Paris.Game.Actor
 
                     if (Animator.Finished)
                     {
-                        fsm.ChangeState((int)StateID.Idle);
+                        fsm.ChangeState((int)States.Idle);
                     }
                     break;
                 case FSM.StateStep.Exit:

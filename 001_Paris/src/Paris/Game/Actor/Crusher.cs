@@ -17,7 +17,7 @@ using Paris.System.FSM;
 namespace Paris.Game.Actor {
 	public class Crusher : Enemy {
 		protected enum CrusherStates {
-			Crushing = States.Custom,
+			Crushing = (int)EnemyStates.Custom,
 			RestorePosition,
 
 			Count,

@@ -17,7 +17,7 @@ namespace Paris.Game.Actor
     {
         public enum ElectrocutioneerStates
         {
-            Electrocute = StateCount,
+            Electrocute = (int)EnemyStates.Count,
             Turn,
 
             Count,
@@ -157,7 +157,7 @@ namespace Paris.Game.Actor
                         }
                         else if (Animator.CurrentAnimation == 2)
                         {
-                            fsm.ChangeState((int)StateID.Idle);
+                            fsm.ChangeState((int)States.Idle);
                         }
                     }
                     break;
@@ -175,7 +175,7 @@ namespace Paris.Game.Actor
                     
                     if (Animator.Finished)
                     {
-                        fsm.ChangeState((int)StateID.Idle);
+                        fsm.ChangeState((int)States.Idle);
                     }
                     break;
                 case FSM.StateStep.Exit:

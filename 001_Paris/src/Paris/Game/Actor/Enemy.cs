@@ -326,8 +326,8 @@ public abstract class Enemy : Character, IFreezable
                     // peer dealt the killing damage locally, so the death spreads from the peer
                     // that saw it.
                     return !shouldBeDead && fsm.HasChanged &&
-                           ((PSpawner.IsInReach(sectorPos, true) && NetworkManagerBase.Singleton.IsHost && !fsm.IsInState((byte)CharacterStates.Dead)) ||
-                            (fsm.IsInState((byte)CharacterStates.Dead) && damageDoneLocally));
+                           ((PSpawner.IsInReach(sectorPos, true) && NetworkManagerBase.Singleton.IsHost && !fsm.IsInState((byte)States.Dead)) ||
+                            (fsm.IsInState((byte)States.Dead) && damageDoneLocally));
                 }
 
                 return base.ShouldUpdateNetwork;
@@ -345,7 +345,7 @@ public abstract class Enemy : Character, IFreezable
                     Scene2d.Active.TypeOfLevel == Engine.Scene.Scene2d.LevelType.Trial ||
                     Scene2d.Active.TypeOfLevel == Engine.Scene.Scene2d.LevelType.Supertrial ||
                     Scene2d.Active.TypeOfLevel == Engine.Scene.Scene2d.LevelType.Revenge ||
-                    fsm.IsInState((byte)CharacterStates.Dead) || 
+                    fsm.IsInState((byte)States.Dead) || 
                     fsm.IsInState((byte)EnemyStates.WaitForRespawn);
             }
         }
@@ -478,7 +478,7 @@ public abstract class Enemy : Character, IFreezable
             base.Reset();
             // The state is set before the body is restored below, so the new state's Start sees
             // the body as it was.
-            fsm.SetState((byte)CharacterStates.Normal);
+            fsm.SetState((byte)States.Idle);
 
             if (BodyComponent != null)
             {
@@ -846,7 +846,7 @@ public abstract class Enemy : Character, IFreezable
         public override bool CanNetworkChangeToState(byte newState)
         {
             //if dead, only to wait for respawn
-            if (fsm.IsInState((byte)CharacterStates.Dead))
+            if (fsm.IsInState((byte)States.Dead))
                 return newState == (byte)EnemyStates.WaitForRespawn;
             return base.CanNetworkChangeToState(newState);
         }
@@ -1076,7 +1076,7 @@ public abstract class Enemy : Character, IFreezable
                             {
                                 Animator.Visible = true;
                                 BodyComponent.Enabled = true;
-                                fsm.ChangeState((byte)CharacterStates.Normal);
+                                fsm.ChangeState((byte)States.Idle);
                             }
                             break;
                     }
@@ -1134,7 +1134,7 @@ public abstract class Enemy : Character, IFreezable
                             // The base deactivation put off in OnGroupDeactivated runs here, once
                             // the effect has finished.
                             base.OnGroupDeactivated();
-                            fsm.ChangeState((byte)CharacterStates.Normal);
+                            fsm.ChangeState((byte)States.Idle);
                         }
                     }
                     break;
@@ -1258,7 +1258,7 @@ public abstract class Enemy : Character, IFreezable
                     if (HP <= 0)
                         GoToDeadState(false);
                     else if (Animator.Finished)
-                        fsm.ChangeState((byte)CharacterStates.Normal);
+                        fsm.ChangeState((byte)States.Idle);
                     break;
                 case FSM.StateStep.End:
                     break;

@@ -23,7 +23,7 @@ namespace Paris.Game.Actor
         /// </summary>
         enum PufferStates : int
         {
-            Fly = States.Custom,
+            Fly = (int)EnemyStates.Custom,
             Turn,
 
             Count,

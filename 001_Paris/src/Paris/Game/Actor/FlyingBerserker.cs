@@ -21,7 +21,7 @@ namespace Paris.Game.Actor
 		#region States
 		protected enum FlyingBerserkerStates
 		{
-			Fly = States.Custom,
+			Fly = (int)EnemyStates.Custom,
 			Turn,
 			Pause,
 			Count,

@@ -276,7 +276,7 @@ namespace Paris.Game.Actor
                 ray.IgnoreFallThru = true;
             }
 
-            fsm.SetState((byte)EnemyState.Idle);
+            fsm.SetState((byte)States.Idle);
         }
 
         /// <summary>
@@ -584,7 +584,7 @@ namespace Paris.Game.Actor
 
                     if (moveTimer <= 0)
                     {
-                        fsm.ChangeState((byte)EnemyState.Idle);
+                        fsm.ChangeState((byte)States.Idle);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -663,7 +663,7 @@ namespace Paris.Game.Actor
                             else
                                 Animator.HorizontalFlipped = moveDirection.X > 0;
 
-                            fsm.ChangeState((byte)EnemyState.Idle);
+                            fsm.ChangeState((byte)States.Idle);
                         }
                     }
                     break;

@@ -140,7 +140,7 @@ namespace Paris.Game.Actor
             /// <summary>
             /// Custom states start after the base class states so the ids do not collide.
             /// </summary>
-            Slowmo = States.Custom,
+            Slowmo = (int)EnemyStates.Custom,
 
             Count,
             Custom = Count

@@ -23,7 +23,7 @@ namespace Paris.Game.Actor
     {
         protected enum GrenadeGordonStates
         {
-            Shoot = StateCount,
+            Shoot = (int)EnemyStates.Count,
             Turn,
 
             Count,
@@ -236,7 +236,7 @@ namespace Paris.Game.Actor
                             if (grenadeCount >= GrenadeCount)
                             {
                                 shootTimer = ShootDelay;
-                                fsm.ChangeState((int)StateID.Idle);
+                                fsm.ChangeState((int)States.Idle);
                             }
                             else
                             {
@@ -265,7 +265,7 @@ namespace Paris.Game.Actor
 
                     if (Animator.Finished)
                     {
-                        fsm.ChangeState((int)StateID.Idle);
+                        fsm.ChangeState((int)States.Idle);
                     }
                     break;
                 case FSM.StateStep.Exit:

@@ -47,7 +47,7 @@ namespace Paris.Game.Actor
             /// Custom states are numbered after the base class's custom range so they do not
             /// collide with inherited state IDs.
             /// </summary>
-            Jump= (int)DeriveForStates.Custom+1,
+            Jump= (int)EnemyStates.Custom+1,
             Fall,
             Land,
             Count,
@@ -166,7 +166,7 @@ namespace Paris.Game.Actor
     {
 
         protected enum FlyingChaserStates : int {
-            Fly= (int)DeriveForStates.Custom + 1,
+            Fly= (int)EnemyStates.Custom + 1,
             Turn,
             Count,
             Custom= Count

@@ -15,8 +15,8 @@ namespace Paris.Game.Actor
     {
         protected enum KamikazeStates : int
         {
-            Turn = StateType.Custom,
-            Count = StateType.Custom + 1,
+            Turn = (int)EnemyStates.Custom,
+            Count = (int)EnemyStates.Custom + 1,
             Custom = Count,
         }
 
@@ -76,7 +76,7 @@ namespace Paris.Game.Actor
             BodyComponent.Displacement.Speed = new Microsoft.Xna.Framework.Vector3(RunSpeed * (Animator.HorizontalFlipped ? -1 : 1), 0, 0);
             BodyComponent.Displacement.Acceleration = new Microsoft.Xna.Framework.Vector3(RunAccel, PlayerSettings.GRAVITY_ACCEL.Y, 0);
             // The state is set after the body is configured, so Idle's INIT sees the reset speeds.
-            fsm.SetState(StateType.Initial);
+            fsm.SetState((int)States.Idle);
 
             StopZoneDamage();
         }
@@ -96,7 +96,7 @@ namespace Paris.Game.Actor
             // kamikaze is already going down.
             if ((attackee is Player) && !IsDead && !IsDying)
             {
-                fsm.ChangeState((int)StateType.Attack);
+                fsm.ChangeState((int)States.Dead);
             }
         }
 
@@ -168,7 +168,7 @@ namespace Paris.Game.Actor
                         // The flip happens only once the turn animation ends. Idle's INIT then
                         // reapplies the walk speed for the new facing.
                         Animator.HorizontalFlipped = !Animator.HorizontalFlipped;
-                        fsm.ChangeState((int)StateType.Idle);
+                        fsm.ChangeState((int)States.Idle);
                     }
                     break;
                 default:

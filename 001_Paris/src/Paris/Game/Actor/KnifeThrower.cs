@@ -17,11 +17,11 @@ namespace Paris.Game.Actor
     {
         private enum KnifeThrowerStates
         {
-            Preattack = StateType.Custom,
-            Attack = StateType.Custom + 1,
-            Turn = StateType.Custom + 2,
+            Preattack = (int)EnemyStates.Custom,
+            Attack = (int)EnemyStates.Custom + 1,
+            Turn = (int)EnemyStates.Custom + 2,
 
-            Count = StateType.Custom + 3,
+            Count = (int)EnemyStates.Custom + 3,
             Custom = Count,
         }
 
@@ -101,7 +101,7 @@ namespace Paris.Game.Actor
         public override void Reset()
         {
             base.Reset();
-            fsm.SetState(StateType.Initial);
+            fsm.SetState((int)States.Idle);
 
             attackedAlready = false;
             shootTimer = 0;
@@ -283,7 +283,7 @@ namespace Paris.Game.Actor
                         // Set only when the attack animation completes, so an interrupted first
                         // volley keeps InitialDelay in force.
                         attackedAlready = true;
-                        fsm.ChangeState((int)StateType.Idle);
+                        fsm.ChangeState((int)States.Idle);
                     }
                     break;
                 default:
@@ -315,7 +315,7 @@ namespace Paris.Game.Actor
                         if (Animator.Finished)
                         {
                             Animator.HorizontalFlipped = !Animator.HorizontalFlipped;
-                            fsm.ChangeState((int)StateType.Idle);
+                            fsm.ChangeState((int)States.Idle);
                         }
                     }
                     break;

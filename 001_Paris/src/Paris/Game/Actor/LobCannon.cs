@@ -25,7 +25,7 @@ namespace Paris.Game.Actor
         /// </summary>
         public enum CannonStates : int
         {
-            Shoot = States.Custom,
+            Shoot = (int)EnemyStates.Custom,
 
             Count,
             Custom = Count,

@@ -143,7 +143,7 @@ namespace Paris.Game.Actor
 
         private enum PufferStates
         {
-            Fly = Enemy.Custom,
+            Fly = (int)EnemyStates.Custom,
             Turn,
             Count,
             Custom = Count

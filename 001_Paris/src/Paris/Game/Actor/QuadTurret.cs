@@ -101,7 +101,7 @@ namespace Paris.Game.Actor
 
         private enum QuadTurretStates
         {
-            Shoot = Enemy.Custom,
+            Shoot = (int)EnemyStates.Custom,
             Count,
             Custom = Count
         }

@@ -574,7 +574,7 @@ namespace Paris.Game.Actor
                                     // Displacement is turned back on only here, on the normal end
                                     // of the burst.
                                     BodyComponent.Displacement.Enabled = true;
-                                    fsm.ChangeState((byte)GeneralStates.Idle);
+                                    fsm.ChangeState((byte)States.Idle);
                                 }
                             }
                         }

@@ -12,7 +12,7 @@ using Paris.Game.Actor.Objects;
 namespace Paris.Game.Actor {
 	public class Shaman : Enemy {
 		protected enum ShamanStates {
-			Shoot = States.Custom,
+			Shoot = (int)EnemyStates.Custom,
 			Turn,
 
 			// Do not change From here down

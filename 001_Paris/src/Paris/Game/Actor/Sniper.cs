@@ -258,7 +258,7 @@ namespace Paris.Game.Actor
             base.Reset();
 
             // Forces Idle so a sniper reset mid-attack or mid-turn starts over cleanly.
-            fsm.SetState((byte)GeneralStates.Idle);
+            fsm.SetState((byte)States.Idle);
 
             shootTimer = InitialDelay;
         }
@@ -375,7 +375,7 @@ namespace Paris.Game.Actor
                             }
                             else
                             {
-                                fsm.ChangeState((byte)GeneralStates.Idle);
+                                fsm.ChangeState((byte)States.Idle);
                             }
                         }
                     }
@@ -427,7 +427,7 @@ namespace Paris.Game.Actor
                         else if (Animator.Finished)
                         {
                             Animator.HorizontalFlipped = !Animator.HorizontalFlipped;
-                            fsm.ChangeState((byte)GeneralStates.Idle);
+                            fsm.ChangeState((byte)States.Idle);
                         }
                     }
                     break;

@@ -241,7 +241,7 @@ namespace Paris.Game.Actor
 
             // SetState rather than ChangeState, so a pooled swarm re-enters Idle without running
             // the previous state's end step.
-            this.fsm.SetState((byte)StateEnum.Idle);    //Initial State
+            this.fsm.SetState((byte)States.Idle);    //Initial State
             this.chargeTimer = 0f;
             this.deathTimer = 0f;
             this.chargeDirection = Vector3.Zero;
@@ -277,7 +277,7 @@ namespace Paris.Game.Actor
 
             //Reflect damaging hits back while drifting after the spawn
             if ((dmg.DamageProperties & DamageProperties.Damaging) != 0 || dmg.RawDamage > 0f)
-                if (this.fsm.IsInState((byte)StateEnum.Idle))
+                if (this.fsm.IsInState((byte)States.Idle))
                 {
                     //Redirect the damage back to owner
                     DeflectDamage(hurtFrom, dmg, GetVulnerabilityBox());
@@ -306,7 +306,7 @@ namespace Paris.Game.Actor
             this.BodyComponent.Enabled = true;
             // ChangeState, so Idle's start step reruns and resets the charge timer for this
             // launch.
-            this.fsm.ChangeState((byte)StateEnum.Idle);
+            this.fsm.ChangeState((byte)States.Idle);
         }
 
         #endregion

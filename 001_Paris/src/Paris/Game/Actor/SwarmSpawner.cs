@@ -215,7 +215,7 @@ namespace Paris.Game.Actor
             swarmSpawnList.Clear();
 
             //Return to idle
-            this.fsm.SetState((byte)StateEnum.Idle);
+            this.fsm.SetState((byte)States.Idle);
 
             //Delay initial shot
             this.shootTimer = InitialDelay;
@@ -395,7 +395,7 @@ namespace Paris.Game.Actor
                     }
                     else if (Animator.CurrentAnimation == (uint)Animations.Close && Animator.Finished)
                     {
-                        fsm.ChangeState((byte)StateEnum.Idle);
+                        fsm.ChangeState((byte)States.Idle);
                     }
 
                     break;
@@ -431,7 +431,7 @@ namespace Paris.Game.Actor
                         // turns in step with its art.
                         Animator.HorizontalFlipped = !Animator.HorizontalFlipped;
 
-                        fsm.ChangeState((byte)StateEnum.Idle);
+                        fsm.ChangeState((byte)States.Idle);
                     }
 
                     break;

@@ -28,7 +28,7 @@ namespace Paris.Game.Actor
             /// Numbering continues from the base States so the two sets of ids never overlap in the
             /// shared FSM. Custom lets subclasses keep extending the list.
             /// </summary>
-            Alert = States.Custom,
+            Alert = (int)EnemyStates.Custom,
             Shoot,
 
             Count,

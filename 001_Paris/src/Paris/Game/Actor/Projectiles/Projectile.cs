@@ -602,7 +602,7 @@ namespace Paris.Game.Actor.Projectiles
             }
         }
 
-        public static Projectile Spawn(Character owner, Vector3 position, Vector3 speed, DamageInfo dmgInfo, ProjectileSettingType projectileSetting, BulletFlags extraFlags, bool sendNetwork)
+        public static Projectile Spawn(Character owner, Vector3 position, Vector3 speed, DamageInfo dmgInfo, ProjectileSettingType projectileSetting, BulletFlags extraFlags = BulletFlags.None, bool sendNetwork = false)
         {
             string bulletTemplate = BulletData.GetInfo(projectileSetting).Template;
 
