@@ -9,6 +9,7 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Audio;
 using Paris.Engine.Messaging;
 using Paris.AnimationData;
+using Paris.Game.Actor.Objects;
 using Microsoft.Xna.Framework;
 
 namespace Paris.Game

@@ -9,6 +9,7 @@ using Paris.Engine.Scene;
 using Paris.Damage;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Data;
+using Paris.System.FSM;
 
 namespace Paris.Game.Actor
 {

@@ -311,7 +311,7 @@ namespace Paris.Game.Actor
                 GameObject2d gameObject = gameObjects[h].gameObject;
 
                 // Only consider visible player attacks
-                if (!gameObject.Active || (gameObject.GetAttackBoxType() & Paris.Game.GameManager.AttackType.Enemy) == 0 ||
+                if (!gameObject.Active || (gameObject.GetAttackBoxType() & CollisionMask.Enemy) == 0 ||
                     !gameObject.IsVisibleOnScreen ||
                     gameObject is Player ||
                     gameObject is HookShot)
@@ -522,7 +522,7 @@ namespace Paris.Game.Actor
                 BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                 Animator.BlinkType = AnimatedObject2d.BlinkTypes.NoBlink;
                 Animator.Visible = false;
-                Paris.Game.GameFX.Spawn(Paris.Game.GameFX.Types.Explosion, Position);
+                Paris.Game.Actor.GameFX.Spawn(Paris.Game.Actor.GameFX.Types.Explosion, Position);
             }
         }
 

@@ -280,7 +280,7 @@ namespace Paris.Game.Actor
         {
             base.AddMessageLinks();
 
-            LinkMessage((int)Scripting.MessageType.BoostAccepted);
+            LinkMessage((int)MessageType.BoostAccepted);
         }
 
         public override void Reset()
@@ -635,9 +635,9 @@ namespace Paris.Game.Actor
         {
             base.ProcessMessage(sender, messageType, param);
 
-            switch ((Scripting.MessageType)messageType)
+            switch ((MessageType)messageType)
             {
-                case Scripting.MessageType.BoostAccepted:
+                case MessageType.BoostAccepted:
                 {
                     // Only the reply to this chain's own latest request counts; the equality check
                     // compares against the reused message object.

@@ -136,7 +136,7 @@ namespace Paris.Game.Actor
                     return PrioritySettings.Priority.AlwaysFront;
                 }
 
-                return global::Paris.Engine.PrioritySettings.Priority.High;
+                return global::Paris.PrioritySettings.Priority.High;
             }
         }
 

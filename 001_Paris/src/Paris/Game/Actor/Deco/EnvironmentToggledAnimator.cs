@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.GameObject;
 using Paris.Engine.Scene;
@@ -33,7 +34,7 @@ namespace Paris.Game.Actor.Deco
             base.Reset();
             // A random start frame keeps neighbouring props from animating in step, using an
             // inclusive 0..count-1 range.
-            Animator.CurrentFrameID = Paris.Services.ParisMath.GetRandom(0, Animator.CurrentAnimationFrameCount - 1);
+            Animator.CurrentFrameID = Paris.ParisMath.GetRandom(0, Animator.CurrentAnimationFrameCount - 1);
         }
 
         public bool IsUsedByCurrentEnvironment()

@@ -10,7 +10,6 @@ using Paris.Engine.System;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 using Paris.System.FSM;
-using RectangleF = Microsoft.Xna.Framework.RectangleF;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using System.Linq;
 

@@ -4,6 +4,8 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Physic;
 using Paris.System.FSM;
+using Physic = Paris.Engine.Physic;
+using Scene = Paris.Engine.Scene;
 using System;
 using System.ComponentModel;
 

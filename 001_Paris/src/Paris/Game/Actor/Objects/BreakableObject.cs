@@ -8,6 +8,7 @@ using Paris.Engine.Scene;
 using Paris.Engine.System;
 using Paris.Engine.System.Networking;
 using Paris.Game.Data;
+using Paris.System.FSM;
 using Paris.Engine.Audio;
 using Paris.Engine.Physic;
 using Microsoft.Xna.Framework;

@@ -255,7 +255,7 @@ namespace Paris.Game.Actor.Objects
                             owner.PersonalHUD.ParticleSystem.SpawnPattern(Paris.Game.Effects.ParticlePattern.ParticlePatternTypes.FreezeGlobeBreak, Position);
                         }
 
-                        Engine.Audio.AudioManager.Singleton.PlaySound((int)Data.AudioDatabase.AudioCue.EMPExplode);
+                        Engine.Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.SubweaponEMP);
 
                         break;
                     }

@@ -146,7 +146,7 @@ namespace Paris.Game.Actor.Objects
 			facingForward = movingForward;
 			pauseTimer = 0;
 			UpdateRotationAndFlip ();
-			Animator.CurrentAnimation = (int)Paris.Engine.Animation.WallSawAnimatorDefinition.Animations.ROTATE_CYCLE;
+			Animator.CurrentAnimation = (int)Paris.AnimationData.WallsawAnimList.SawHorizontalIdle;
 			fsm.ChangeState ((byte)States.Idle);
 		}
 
@@ -334,9 +334,9 @@ namespace Paris.Game.Actor.Objects
 				case FSM.StateStep.Execute:
 					{
 						// Finished transition
-						if (Animator.Finished && Animator.CurrentAnimation != (int)Paris.Engine.Animation.WallSawAnimatorDefinition.Animations.ROTATE_CYCLE)
+						if (Animator.Finished && Animator.CurrentAnimation != (int)Paris.AnimationData.WallsawAnimList.SawHorizontalIdle)
 						{
-							Animator.CurrentAnimation = (int)Paris.Engine.Animation.WallSawAnimatorDefinition.Animations.ROTATE_CYCLE;
+							Animator.CurrentAnimation = (int)Paris.AnimationData.WallsawAnimList.SawHorizontalIdle;
 							facingForward = movingForward;
 						}
 
@@ -386,7 +386,7 @@ namespace Paris.Game.Actor.Objects
 									movingForward = !movingForward;
 									pauseTimer = 0;
 
-									Animator.CurrentAnimation = (int)Paris.Engine.Animation.WallSawAnimatorDefinition.Animations.TRANSITION;
+									Animator.CurrentAnimation = (int)Paris.AnimationData.WallsawAnimList.SawHorizontalBounceturn;
 								}
 							} else {
 								// Same edge test as the vertical case, on the X axis against Left
@@ -405,7 +405,7 @@ namespace Paris.Game.Actor.Objects
 									movingForward = !movingForward;
 									pauseTimer = 0;
 									
-									Animator.CurrentAnimation = (int)Paris.Engine.Animation.WallSawAnimatorDefinition.Animations.TRANSITION;
+									Animator.CurrentAnimation = (int)Paris.AnimationData.WallsawAnimList.SawHorizontalBounceturn;
 								}
 							}
 

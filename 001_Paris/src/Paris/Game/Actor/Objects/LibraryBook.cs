@@ -247,7 +247,7 @@ namespace Paris.Game.Actor.Objects
                 case FSM.StateStep.Enter:
                     {
                         Animator.CurrentAnimation = 1;
-                        Engine.Audio.AudioManager.Singleton.PlaySound((int)Data.AudioDatabase.AudioCue.LibraryOpenBook);
+                        Engine.Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.LibraryBook);
                         break;
                     }
                 case FSM.StateStep.Normal:

@@ -1,5 +1,14 @@
 namespace Paris.Game.Actor.Objects
 {
+    using Engine;
+    using Engine.Context;
+    using Engine.Graphics;
+    using Engine.Graphics.Animations;
+    using Engine.Physic;
+    using Engine.Scene;
+    using Game;
+    using Game.Data;
+    using Game.Effects;
     using Microsoft.Xna.Framework;
     using global::System;
     using global::System.Collections.Generic;

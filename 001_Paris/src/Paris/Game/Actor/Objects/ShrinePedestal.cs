@@ -305,7 +305,7 @@ namespace Paris.Game.Actor.Objects
 				}
 			}
 
-            ParisRandom random = GameInfo.Singleton.LevelRandom;
+            Random random = GameInfo.Singleton.LevelRandom;
 			DropSequenceEntry drop = DropManager.Singleton.GetFirstDropInChain(random, player != null ? player.Status : null, IsCursed ? DropCategoryType.Curse : DropCategoryType.Buff);
 
             // A null drop yields InvalidRune; a non-null drop's ForeignIndex is used as a RuneList

@@ -104,9 +104,9 @@ internal class TrapDoor : Actor2d
         Animator.CurrentFrameID = 3;
     }
 
-    public override GroupType GetGroupType()
+    public override GameObjectGroup.GroupType GetGroupType()
     {
-        return GroupType.Logic;
+        return GameObjectGroup.GroupType.Logic;
     }
 
     public override void RenderEditor()

@@ -646,7 +646,7 @@ namespace Paris.Game.Actor.Projectiles
             // and damage.
             if (sendNetwork && NetworkManagerBase.Singleton.IsConnected)
             {
-                NetworkManagerBase.Singleton.PacketMan.Write((byte)NetworkingPackets.Type.ShootProjectile,
+                NetworkManagerBase.Singleton.PacketMan.Write((byte)GamePacketType.ShootProjectile,
                     new ShootProjectileExtraInfo(owner, position, speed, dmgInfo, projectileSetting, extraFlags), false);
             }
 
