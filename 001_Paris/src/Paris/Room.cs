@@ -653,7 +653,7 @@ namespace Paris
                         CurrentWaveIndex++;
                         nextWaveStarted = true;
 
-                        AudioManager.Singleton.PlaySound(SoundBank.SndAlert1, -1);
+                        AudioManager.Singleton.PlaySound((int)SndID.EnemyWavePortal, -1);
                         return;
                     }
                 }

@@ -749,7 +749,7 @@ namespace Paris.Game
 							}
 
 							// The pull message is sent for every hook contact, keyed or not.
-							SendMessage(hook, (int)GameMessages.Pull, new HookMessageInfo(childBody));
+							SendMessage(hook, (int)MessageType.HookPullBegin, new HookMessageInfo(childBody));
 						}
 					}
 				}
@@ -833,7 +833,7 @@ namespace Paris.Game
 			CheckSecretDoorSpawn();
 			
 			GameFX.Spawn(GameFX.Types.Explosion, Position + PathDirectionsHelper.ToVector3(Direction) * 10.0f);
-			AudioManager.Singleton.PlaySound((int)AudioGame.Types.treasureLockBreak);
+			AudioManager.Singleton.PlaySound((int)SndID.UnlockDoorKey);
 
 			int animID;
 			for (int i = 0; i < 20; ++i)
@@ -1020,7 +1020,7 @@ namespace Paris.Game
 					if (shieldAction != DoorShieldActions.Shielding)
 					{
 						if (!MuteSound)
-							AudioManager.Singleton.PlaySound((int)AudioGame.Types.doorCmBlock);
+							AudioManager.Singleton.PlaySound((int)SndID.ShieldDoor);
 						shieldAction = DoorShieldActions.Shielding;
 					}
 					// Animation finished?
@@ -1041,7 +1041,7 @@ namespace Paris.Game
 					if (shieldAction != DoorShieldActions.Unshielding)
 					{
 						if (!MuteSound)
-							AudioManager.Singleton.PlaySound((int)AudioGame.Types.doorCmUnblock);
+							AudioManager.Singleton.PlaySound((int)SndID.UnshieldDoor);
 						shieldAction = DoorShieldActions.Unshielding;
 					}
 					// Animation finished?
@@ -1152,7 +1152,7 @@ namespace Paris.Game
 							fx.Animator.HorizontalFlipped = LOCK_INFO[(int)direction].Flip;
 
 							if (!MuteSound)
-								AudioManager.Singleton.PlaySound((int)AudioGame.Types.doorCmBreak);
+								AudioManager.Singleton.PlaySound((int)SndID.UnlockDoorBreak);
 						}
 					}
 				}
@@ -1179,7 +1179,7 @@ namespace Paris.Game
 					else if (Animator.CurrentAnimation != (int)AnimationData.DoorsAnimList.DoorUnlockedDoorCmUnshieldingLeft)
 					{
 						if (!MuteSound)
-							AudioManager.Singleton.PlaySound((int)AudioGame.Types.doorOpen);
+							AudioManager.Singleton.PlaySound((int)SndID.OpenDoor);
 
 						Animator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedDoorCmUnshieldingLeft;
 						tubeFirstAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeUnshieldingLeft;

@@ -252,7 +252,7 @@ namespace Paris.Game
             // the timer restarts at zero for this hit.
             GameObjectPoolManager.Singleton.SpawnObject(Barrier.POP_EFFECT_TEMPLATES[1], this.Position, false, false);
 
-            SendMessageAll((int)MessageType.SwitchActivation, null, true, true);
+            SendMessageAll((int)MessageType.SwitchActivate, null, true, true);
             AudioManager.Singleton.PlaySound(5);
 
             bubbleBackground.Visible = false;
@@ -456,7 +456,7 @@ namespace Paris.Game
                 if (activationTimer > GetCurrentColorDuration())
                 {
                     AudioManager.Singleton.PlaySound(4);
-                    SendMessageAll((int)Messaging.MessageType.SwitchChange);
+                    SendMessageAll((int)MessageType.SwitchActivate);
                 }
             
 
@@ -472,7 +472,7 @@ namespace Paris.Game
                     if(!sentWarning)
                     {
                         sentWarning = true;
-                        SendMessageAll((int)Messaging.MessageType.SwitchWarning);
+                        SendMessageAll((int)MessageType.SwitchWarning);
                         AudioManager.Singleton.PlaySound(166);
 
                         Animator.CurrentAnimation = (int)GetTransitionAnimation(prevColor, RedBlueSwitch.GetNextColor(prevColor));

@@ -139,7 +139,7 @@ namespace Paris.Game
             GameObject2d go = otherBody.Owner;
             if (go != null)
             {
-                SendMessage(go, Message.Triggered, null);
+                SendMessage(go, (int)MessageType.Trigger, null);
             }
 
             return false;

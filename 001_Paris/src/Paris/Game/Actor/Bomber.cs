@@ -299,7 +299,7 @@ namespace Paris.Game.Actor
                         Shoot(BombSpawnOffset, Vector3.Zero, ProjectileSettingType.Bomber);
                     }
 
-                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom(BomberSnd.BombDrop1, BomberSnd.BombDrop2), -1);
+                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.SP_FlyingBomber_puke01, (int)SndID.SP_FlyingBomber_puke02), -1);
                     break;
                 case FSM.StateStep.Update:
 

@@ -356,11 +356,14 @@ namespace Paris.Game.Actor
             return new DamageInfo(this, 0f);
         }
 
+        /// <summary>
+        /// Shoots a projectile from the offset, mirrored with the facing, at the speed as given.
+        /// </summary>
         public virtual Projectile Shoot(Vector3 offset, Vector3 speed, ProjectileSettingType projectileSetting, DamageInfo dmg = null)
         {
             if (dmg == null)
                 dmg = GetShootDmg();
-            return Projectile.Spawn(this, Position + offset, speed, dmg, projectileSetting);
+            return Projectile.Spawn(this, Position + ParisMath.InvertFacing(offset, IsFacingRight), speed, dmg, projectileSetting);
         }
 
         #endregion

@@ -588,7 +588,7 @@ public abstract class Enemy : Character, IFreezable
         {
             base.PlayHurtSound(dmg);
             if (IsVisibleOnScreen)
-                AudioManager.Singleton.PlaySound((int)EnemySounds.OrganicHitLightSound, -1);
+                AudioManager.Singleton.PlaySound((int)SndID.HeroBulletHitEnemy, -1);
         }
         #endregion
 
@@ -897,7 +897,7 @@ public abstract class Enemy : Character, IFreezable
                 owner = playerSpawner.Players[0];
             // A reward is only unlocked from Locked, so repeat kills do not show the popup again.
             // The save is only flagged here, not written.
-            if (owner != null && owner.CurrentSave != null && owner.CurrentSave.RewardState[(int)reward] == RewardLockState.Locked)
+            if (owner != null && owner.CurrentSave != null && owner.CurrentSave.RewardState[(int)reward] == RewardLockState.Hidden)
             {
                 owner.CurrentSave.RewardState[(int)reward] = RewardLockState.UnlockedActive;
                 owner.CurrentSave.RequestSave = true;

@@ -188,7 +188,7 @@ namespace Paris.Game.Actor
 		{
 			// Hitting the player counts only while flying; it starts the HurtPlayerDelay wait in
 			// Pause before the berserker may chase again.
-			if (messageType == ((int)Message.EntityCollideWithTarget) &&
+			if (messageType == ((int)MessageType.DidDamage) &&
 					fsm.IsInState((byte)FlyingBerserkerStates.Fly))
 			{
 				waitTimer = HurtPlayerDelay;
@@ -258,7 +258,7 @@ namespace Paris.Game.Actor
 					// applied only once Idle starts again.
 					if (wasChasing)
 					{
-						AudioManager.Singleton.PlaySound( (int) SFXFlinthook.flyingBerserkerUncloak, -1);
+						AudioManager.Singleton.PlaySound( (int) Data.SndID.SP_Chaser_Cloak, -1);
 						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.CloakRecover;
 					}
 					else
@@ -343,8 +343,8 @@ namespace Paris.Game.Actor
 						// ChaseStopDelay; with the defaults the berserker gives up only after
 						// 10.22 seconds unseen.
 						chaseStopTimer = -ChaseWarningDuration;
-						AudioManager.Singleton.PlaySound((ParisMath.GetRandom((int) SFXFlinthook.flyingBerserkerAlert1,
-								(int) SFXFlinthook.flyingBerserkerAlert2)), -1);
+						AudioManager.Singleton.PlaySound((ParisMath.GetRandom((int) Data.SndID.SP_Chaser_UnCloak01,
+								(int) Data.SndID.SP_Chaser_UnCloak02)), -1);
 
 						// Face the last seen spot at once on reveal, without the Turn animation.
 						Vector3 displacement = lastSeen - Position;

@@ -620,7 +620,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Enter:
                     Animator.CurrentAnimation = (byte)EnemyAnimations.Bump;
-                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)GameSound.Type.Enemy_Flinthook_Dodge1, (int)GameSound.Type.Enemy_Flinthook_Dodge2), -1);
+                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.SP_FlyingDodger01dodge01, (int)SndID.SP_FlyingDodger01dodge02), -1);
                     moveTimer = DodgeDuration;
                     dodgeCooldownTimer = DodgeCooldown;
                     break;

@@ -564,7 +564,7 @@ namespace Paris.Game.Actor
                             Animator.CurrentAnimation = (byte)Animations.PreRecoil;
                             break;
                     }
-                    AudioManager.Singleton.PlaySound((int)GameCue.BugPreCharge);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SP_FlyingRusherprerush);
                     break;
 
                 case FSM.StateStep.Update:
@@ -589,7 +589,7 @@ namespace Paris.Game.Actor
                     BodyComponent.Displacement.MaxSpeed = ApplyRotatedMotion(new Vector3(ChargeSpeed * (!attackWasFacingRight ? -1.0f : 1.0f), 0.0f, 0.0f));
                     BodyComponent.Displacement.Acceleration = ApplyRotatedMotion(new Vector3(ChargeAccel, ChargeAccel, 0.0f));
                     BodyComponent.FallThru = true;
-                    AudioManager.Singleton.PlaySound((int)GameCue.BugCharge);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SP_FlyingRusherrush);
                     smokeTimer = 0.0f;
                     break;
 
@@ -619,7 +619,7 @@ namespace Paris.Game.Actor
                     // and lasts 0.3 seconds.
                     Scene2d.Active.ApplyGeneralCameraShakeInRange(Position2D, 800.0f, new Vector2(10.0f, 10.0f), 0.3f);
                     Animator.CurrentAnimation = (byte)Animations.PreBrake;
-                    AudioManager.Singleton.PlaySound((int)GameCue.BigBossDownLarge);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.EnemySmashWall);
                     break;
 
                 case FSM.StateStep.Update:

@@ -747,7 +747,7 @@ namespace Paris.Game.Actor
                             // Calculate direction
                             Vector3 dir = Vector3.Normalize(targetPos - pos) * 75f;
 
-                            AudioManager.Singleton.PlaySound((int)SFX.ShieldyPopup, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.EnemyMissileFire, -1);
 
                             // Shoot it
                             Shoot(Vector3.Zero, dir.InvertFacing(IsFacingRight), ProjectileSettingType.Seeker);
@@ -849,7 +849,7 @@ namespace Paris.Game.Actor
                                 else
                                 {
                                     Animator.CurrentAnimation = 2;
-                                    AudioManager.Singleton.PlaySound((int)SFX.Teleport, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.SP_FlyingTeleporter_OUT, -1);
                                 }
                             }
                             break;
@@ -894,7 +894,7 @@ namespace Paris.Game.Actor
                                 if (Animator.Finished)
                                 {
                                     Animator.CurrentAnimation = 1;
-                                    AudioManager.Singleton.PlaySound((int)SFX.NPCMBlink, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.SP_FlyingTeleporter_IN, -1);
                                 }
                             }
                             break;

@@ -308,7 +308,7 @@ namespace Paris.Game.Actor {
             case MessageType.DidDamage:
                 // Damage done by this FX's attack box is credited to the owner of its damage info.
                 if( attackBoxDmgInfo != null && attackBoxDmgInfo.Owner != null ) { 
-                    SendMessage( attackBoxDmgInfo.Owner, (int)MessageType.RaiseDamageDealt, param );
+                    SendMessage( attackBoxDmgInfo.Owner, (int)MessageType.DidDamage, param );
                 }
                 break;
             }

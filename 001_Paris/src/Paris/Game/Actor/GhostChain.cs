@@ -726,7 +726,7 @@ namespace Paris.Game.Actor
                                 boostMessage.BoostSpeed = RepulseSpeed;
                                 boostSent = true;
 
-                                SendMessage(player, (int)MessageType.BoostRequest, boostMessage);
+                                SendMessage(player, (int)MessageType.Boost, boostMessage);
                             }
                         }
                     }

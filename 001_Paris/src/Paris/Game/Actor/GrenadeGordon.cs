@@ -193,7 +193,7 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.Enter:
 
                     grenadeCount = 0;
-                    AudioManager.Singleton.PlaySound(EnemySnd.GrenadeWind, -1);
+                    AudioManager.Singleton.PlaySound((int)SndID.BombThrower01_preThrow, -1);
                     Animator.CurrentAnimation = (int)GrenadeGordonAnim.Throw;
                     // The facing is snapped toward the target when each volley begins.
                     Animator.HorizontalFlipped = !IsTargetOnRight();
@@ -227,7 +227,7 @@ namespace Paris.Game.Actor
                             grenadeCount++;
                             Animator.CurrentAnimation = (int)GrenadeGordonAnim.Cooldown;
 
-                            AudioManager.Singleton.PlaySound(ParisMath.GetRandom(EnemySnd.GrenadeThrow1, EnemySnd.GrenadeThrow2), -1);
+                            AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.BombThrower01_Throw01, (int)SndID.BombThrower01_Throw02), -1);
                         }
                         else if (Animator.CurrentAnimation == (int)GrenadeGordonAnim.Cooldown)
                         {

@@ -297,7 +297,7 @@ namespace Paris.Game.Actor
         public override void ProcessMessage(ParisObject sender, int messageType, MessageExtraInfo param) {
             // Only a hit landed while flying starts the pause; the base handler still runs for
             // every message.
-            if(messageType == (int) Message.HURT && fsm.IsInState((byte) FlyingChaserStates.Fly)) {
+            if(messageType == (int) MessageType.DidDamage && fsm.IsInState((byte) FlyingChaserStates.Fly)) {
                 waitTimer= HurtPlayerDelay;
                 fsm.ChangeState((byte)State.Idle);
             }

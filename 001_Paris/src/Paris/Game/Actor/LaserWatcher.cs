@@ -562,7 +562,7 @@ namespace Paris.Game.Actor
             {
                 if (action == BeamActions.WarningAttack)
                 {
-                    Audio.AudioManager.Singleton.PlaySound((int)Audio.AudioManager.InGameSoundsList.IGNPC_LASERWATCHER_FIREATTACK_01);
+                    Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.LaserWarning);
                 }
 
                 beamAction = action;
@@ -636,7 +636,7 @@ namespace Paris.Game.Actor
         {
             if (beamAction == BeamActions.Attack || beamAction == BeamActions.AttackBegin)
             {
-                Audio.AudioManager.Singleton.PlaySound((int)Audio.AudioManager.InGameSoundsList.IGHE_LITTLELASER_ATTACK_01);
+                Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.Laserbeam);
             }
         }
 

@@ -703,7 +703,7 @@ namespace Paris.Game.Actor
             // goes inactive.
             if (targetPlayer != null) {
                 SendMessageAll(
-                    (int)MessageType.Collected,
+                    (int)MessageType.Pickup,
                     new PickupMessageInfo() {
                         ItemInfo = itemInfo,
                         Player = targetPlayer,

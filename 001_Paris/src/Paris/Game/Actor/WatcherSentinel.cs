@@ -392,7 +392,7 @@ namespace Paris.Game.Actor
                                 // mirrors it again based on facing.
                                 Shoot(BulletOffset, ParisMath.InvertFacing(toPlayer, IsFacingRight) * global::Paris.Game.Data.BulletData.GetInfo(ProjectileType).Speed, ProjectileType, null);
 
-                                global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(SoundCueList.Enemy_Special_LaserShot);
+                                global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)global::Paris.Game.Data.SndID.Laserbeam);
                             }
                             else
                                 fsm.ChangeState((int)WatcherStates.Alert);

@@ -31,7 +31,7 @@ namespace Paris.Game.Actor.Deco
 
             Animator.CurrentAnimation = 0;
 
-            AudioManager.Singleton.StopSound((int)SfxTypes.AwWizorb);
+            AudioManager.Singleton.StopSound((int)Data.SndID.arcadeWizorb);
 
             // player is only set once someone has interacted, so it can be null here.
             if (player != null)
@@ -51,7 +51,7 @@ namespace Paris.Game.Actor.Deco
                         // scene suspend, but not in Deinit.
                         player.PersonalHUD.DefaultVolumeRatio = 0.2f;
                         // -1 is passed so the tune loops until StopSound is called.
-                        AudioManager.Singleton.PlaySound((int)SfxTypes.AwWizorb, -1);
+                        AudioManager.Singleton.PlaySound((int)Data.SndID.arcadeWizorb, -1);
 
                         Animator.CurrentAnimation = 1;
                     }

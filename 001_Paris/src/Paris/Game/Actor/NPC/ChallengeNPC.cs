@@ -88,7 +88,7 @@ namespace Paris.Game.Actor.NPC
         /// Battle itself counts as Ready.
         /// </summary>
         public bool Leaving { get { return fsm.IsInState((byte)ChallengeStates.LightUp) || fsm.IsInState((byte)ChallengeStates.LightUpWait)
-            || fsm.IsInState((byte)ChallengeStates.PrepareBattle) || fsm.IsInState((byte)ChallengeStates.WaitForDark) || fsm.IsInState((byte)DefaultStates.Inactive); } }
+            || fsm.IsInState((byte)ChallengeStates.PrepareBattle) || fsm.IsInState((byte)ChallengeStates.WaitForDark) || fsm.IsInState((byte)States.Inactive); } }
 
         protected override void AddStates()
         {
@@ -122,13 +122,13 @@ namespace Paris.Game.Actor.NPC
         {
             switch (messageType)
             {
-                case HLMessageTypes.INTERACT:
+                case (int)MessageType.PlayerInteract:
                     // Activate only if we're in the idle state
                     if (CanInteract())
                     {
                         player = (Player)sender;
-                        SendMessage(player, HLMessageTypes.BEGIN_CUTSCENE, new CutsceneStartMessageInfo(HLConstants.CUTSCENE_PAUSE_DELAY));
-                        fsm.ChangeState((byte)DefaultStates.Talking);
+                        SendMessage(player, (int)MessageType.CutsceneStart, new CutsceneStartMessageInfo(CUTSCENE_PAUSE_DELAY));
+                        fsm.ChangeState((byte)TalkNPCStates.Talk);
                     }
                     break;
             }
@@ -143,7 +143,7 @@ namespace Paris.Game.Actor.NPC
             light.Tick(deltaTime);
             // Fades only while the talking animation is on frame 9 or later; any other animation
             // snaps the colour back to full white.
-            if (Animator.CurrentAnimation == (byte)TalkingState.Talking && Animator.CurrentFrameID >= 9)
+            if (Animator.CurrentAnimation == (byte)AnimationData.NpcchallengeAnimList.Npchallengeaction && Animator.CurrentFrameID >= 9)
             {
                 disapearRatio -= deltaTime * FADE_SPEED;
                 // Clamped so the colour multiplier never goes negative.
@@ -243,7 +243,7 @@ namespace Paris.Game.Actor.NPC
             switch (stateStep)
             {
                 case FSM.FSM.StateStep.Begin:
-                    Animator.CurrentAnimation = (byte)TalkingState.PreTalking;
+                    Animator.CurrentAnimation = (byte)AnimationData.NpcchallengeAnimList.Npchallengeidle;
                     break;
                 case FSM.FSM.StateStep.Leave:
                 case FSM.FSM.StateStep.Update:
@@ -260,10 +260,10 @@ namespace Paris.Game.Actor.NPC
                     // Inactive starts the leaving sequence: visibility and tint both restart from
                     // full.
                     disapearRatio = 1.0f;
-                    Animator.CurrentAnimation = (byte)NPCDefaultAnimations.Activation;
+                    Animator.CurrentAnimation = (byte)AnimationData.NpcchallengeAnimList.Npchallengeaction;
                     Animator.CycleOnLastFrame = true;
                     tintRatio = 1.0f;
-                    AudioManager.Singleton.PlaySound(AudioID.ChallengeNPCInteract);
+                    AudioManager.Singleton.PlaySound((int)SndID.ChallengeNPC);
                     break;
                 case FSM.FSM.StateStep.Leave:
                     // The music stops just once, on the frame where the animation first reaches
@@ -390,7 +390,7 @@ namespace Paris.Game.Actor.NPC
                 case FSM.FSM.StateStep.Begin:
                     // The player gets control back here, half a second before the NPC reports
                     // Ready.
-                    SendMessage(player, HLMessageTypes.END_CUTSCENE);
+                    SendMessage(player, (int)MessageType.CutsceneStop);
                     localTimer = 0.5f;
                     break;
                 case FSM.FSM.StateStep.Leave:

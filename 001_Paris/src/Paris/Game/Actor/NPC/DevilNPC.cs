@@ -113,7 +113,7 @@ namespace Paris.Game.Actor.NPC
             {
                 case FSM.FSM.StateStep.Begin:
                     skull.CurrentAnimation = 1;
-                    AudioManager.Singleton.PlaySound(AudioID.DevilBreak);
+                    AudioManager.Singleton.PlaySound((int)SndID.DevilsDeal);
                     break;
 
                 case FSM.FSM.StateStep.Leave:

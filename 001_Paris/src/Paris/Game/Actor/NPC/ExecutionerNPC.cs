@@ -97,14 +97,14 @@ namespace Paris.Game.Actor.NPC
         {
             switch (messageType)
             {
-                case HLMessageTypes.INTERACT:
+                case (int)MessageType.PlayerInteract:
 
                     // Activate only if we're in the idle state
                     if (CanInteract())
                     {
                         player = (Player)sender;
-                        SendMessage(player, HLMessageTypes.BEGIN_CUTSCENE, new CutsceneStartMessageInfo(HLConstants.CUTSCENE_PAUSE_DELAY));
-                        fsm.ChangeState((byte)DefaultStates.Talking);
+                        SendMessage(player, (int)MessageType.CutsceneStart, new CutsceneStartMessageInfo(CUTSCENE_PAUSE_DELAY));
+                        fsm.ChangeState((byte)TalkNPCStates.Talk);
                     }
                     break;
             }
@@ -116,8 +116,8 @@ namespace Paris.Game.Actor.NPC
             switch (stateStep)
             {
                 case FSM.FSM.StateStep.Begin:
-                    Animator.CurrentAnimation = (int)ExecutionerConstants.AnimationState.Type;
-                    AudioManager.Singleton.PlaySound(AudioID.ExecutionerClose);
+                    Animator.CurrentAnimation = (int)AnimationData.NpcexecutionerAnimList.Npcexecutioneraction;
+                    AudioManager.Singleton.PlaySound((int)SndID.Executioner);
                     break;
 
                 case FSM.FSM.StateStep.Leave:
@@ -125,7 +125,7 @@ namespace Paris.Game.Actor.NPC
                     {
                         // The cutscene ends once the closing animation has finished, before the
                         // fade starts.
-                        SendMessage(player, HLMessageTypes.END_CUTSCENE);
+                        SendMessage(player, (int)MessageType.CutsceneStop);
                         fsm.ChangeState((byte)ExecutionerStates.Fadeout);
                     }
                     break;

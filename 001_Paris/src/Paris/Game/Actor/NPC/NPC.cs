@@ -16,6 +16,11 @@ namespace Paris.Game.Actor.NPC
 	/// </summary>
 	public class NPC : Actor2d, IInteractionTarget
 	{
+		/// <summary>
+		/// Time given to the cutscene a player enters when talking to an NPC.
+		/// </summary>
+		protected const float CUTSCENE_PAUSE_DELAY = 60f;
+
 		protected Player player;
         
         protected ActionIndicatorRenderer actionIndicator = new ActionIndicatorRenderer();
@@ -132,7 +137,7 @@ namespace Paris.Game.Actor.NPC
 		{
 			switch (messageType)
 			{
-				case (int)Messages.MessageTypes.GHOST_INTERACT:
+				case (int)MessageType.PlayerInteract:
 					if (CanInteract())
 					{
 						// The interacting player is kept so states can act on that player, such as

@@ -43,7 +43,7 @@ namespace Paris.Game.Actor.NPC
                 RewardType rewardType = RewardType.Tribute;
                 // The reward is only granted when still Locked, so repeating the code does not add
                 // it again.
-                if (player != null && player.CurrentSave != null && player.CurrentSave.RewardState[(int)rewardType] == RewardLockState.Locked)
+                if (player != null && player.CurrentSave != null && player.CurrentSave.RewardState[(int)rewardType] == RewardLockState.Hidden)
                 {
                     player.CurrentSave.RewardState[(int)rewardType] = RewardLockState.JustStocked;
                     // -1 clears the remembered reward selection.
@@ -52,7 +52,7 @@ namespace Paris.Game.Actor.NPC
                     player.PersonalHUD.AddPopup(GameInfo.Singleton.Rewards[(int)rewardType].Name, LocID.popupGhostSirenAddedMessage, Vector2.Zero, "2d\\Animations\\GameObjects\\Pickups\\Pickups", iconIndex, String.Empty);
                 }
 
-                AudioManager.Singleton.PlaySound(AudioID.ShopFlintockClose);
+                AudioManager.Singleton.PlaySound((int)SndID.Chest_Closing);
             }
         }
     }

@@ -138,7 +138,7 @@ namespace Paris.Game.Actor.Objects
 							if (soundTimer <= 0)
 							{
 								soundTimer = 0.2f;
-								AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SoundId.BoostPadStart, (int)SoundId.BoostPadLoop), -1);
+								AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)Data.SndID.Woosh, (int)Data.SndID.Woosh2), -1);
 							}
 							if (Animator.CurrentAnimation != 1)
 							{
@@ -188,7 +188,7 @@ namespace Paris.Game.Actor.Objects
 					boostMessage.BoostDirection = boostOrientation;
 					boostMessage.BoostSpeed = BoostSpeed;
                     boostSent = true;
-                    SendMessage(other, (int)MessageType.BoostPlayer, boostMessage);
+                    SendMessage(other, (int)MessageType.Boost, boostMessage);
 					return true;
 				}
 			}

@@ -10,7 +10,7 @@ using Paris.System.FSM;
 namespace Paris.Game.Actor.Objects
 {
 	/// <summary>
-	/// Boss cover that closes on ActivatePlatform and reopens on DeactivatePlatform after a 0.5 s
+	/// Boss cover that closes on BossPlatformHide and reopens on BossPlatformRestore after a 0.5 s
 	/// pause. It is solid only while raised.
 	/// </summary>
 	class BossPlatform : Engine.Actor2d
@@ -80,8 +80,8 @@ namespace Paris.Game.Actor.Objects
 		protected override void AddMessageLinks()
 		{
 			base.AddMessageLinks();
-			LinkMessage((int)MessageType.ActivatePlatform);
-			LinkMessage((int)MessageType.DeactivatePlatform);
+			LinkMessage((int)MessageType.BossPlatformHide);
+			LinkMessage((int)MessageType.BossPlatformRestore);
 		}
 
 		public override void Reset()
@@ -103,7 +103,7 @@ namespace Paris.Game.Actor.Objects
 			base.ProcessMessage(sender, messageType, param);
 			switch (messageType)
 			{
-				case (int)MessageType.ActivatePlatform:
+				case (int)MessageType.BossPlatformHide:
 					{
 						// With the walk-through-walls cheat on, the cover never changes state.
 						// Repeat signals while it is already closing or closed are ignored.
@@ -116,7 +116,7 @@ namespace Paris.Game.Actor.Objects
 						break;
 					}
 
-				case (int)MessageType.DeactivatePlatform:
+				case (int)MessageType.BossPlatformRestore:
 					{
 						// A deactivate signal that arrives while the cover is raising, raised or
 						// already pausing does nothing.
@@ -157,7 +157,7 @@ namespace Paris.Game.Actor.Objects
 				case FSM.StateStep.Init:
 					{
 						Animator.CurrentAnimation = (int)CurrentAnimations.Close;
-						AudioManager.Singleton.PlaySound((int)SoundId.BossCoverClose, -1);
+						AudioManager.Singleton.PlaySound((int)Data.SndID.PlatformBossIN, -1);
 						break;
 					}
 
@@ -234,7 +234,7 @@ namespace Paris.Game.Actor.Objects
 				case FSM.StateStep.Init:
 					{
 						Animator.CurrentAnimation = (int)CurrentAnimations.Open;
-						AudioManager.Singleton.PlaySound((int)SoundId.BossCoverOpen, -1);
+						AudioManager.Singleton.PlaySound((int)Data.SndID.PlatformBossOUT, -1);
 						break;
 					}
 

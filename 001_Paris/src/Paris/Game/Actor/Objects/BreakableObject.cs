@@ -737,7 +737,7 @@ namespace Paris.Game.Actor.Objects
 
                     if(HasExplosionTrap)
                     {
-                        AudioManager.Singleton.PlaySound((byte)MenuSounds.Explosion, AudioManager.INVALID_AUDIO_INDEX);
+                        AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall, AudioManager.INVALID_AUDIO_INDEX);
 
                         GameFX explosion = GameFX.Spawn(GameFX.Types.Explosion, Position + new Vector3(0f, -20f, 0f));
 
@@ -752,7 +752,7 @@ namespace Paris.Game.Actor.Objects
 
                     if(HasPoisonTrap)
                     {
-                        AudioManager.Singleton.PlaySound((byte)MenuSounds.Explosion, AudioManager.INVALID_AUDIO_INDEX);
+                        AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall, AudioManager.INVALID_AUDIO_INDEX);
 
                         PoisonCloud.Spawn(this, Position, false, PoisonCloud.SpawnAnimations.BarrelExplode, true);
 

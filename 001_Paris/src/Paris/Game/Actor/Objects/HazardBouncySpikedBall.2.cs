@@ -148,7 +148,7 @@ namespace Paris.Game.Actor.Objects
             {
                 ((IDeflectable)hurtFrom).Deflect();
                 GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                AudioManager.Singleton.PlaySound((int)Sound.ProjectileBallDeflectWall);
+                AudioManager.Singleton.PlaySound((int)Data.SndID.Bounce01);
                 return false;
             }
             return false;

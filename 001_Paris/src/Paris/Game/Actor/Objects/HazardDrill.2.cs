@@ -312,7 +312,7 @@ namespace Paris.Game.Actor.Objects
             {
                 ((Projectiles.IDeflectable)hurtFrom).Deflect();
                 GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                AudioManager.Singleton.PlaySound(SFX.BEAM_BLAT);
+                AudioManager.Singleton.PlaySound((int)Data.SndID.HeroBulletsHitShield);
                 return false;
             }
 
@@ -481,7 +481,7 @@ namespace Paris.Game.Actor.Objects
                             fxBottom.Animator.Rotation = rotation + (float)Math.PI / 2;
                             fxBottom.Animator.HorizontalFlipped = this.Rotate90;
 
-                            AudioManager.Singleton.PlaySound(SFX.BOSS_DRILL_SNAP);
+                            AudioManager.Singleton.PlaySound((int)Data.SndID.WarningSteam);
                         }
                         break;
                     }
@@ -507,7 +507,7 @@ namespace Paris.Game.Actor.Objects
 
                         this.Animator.CurrentAnimation = 2;
 
-                        AudioManager.Singleton.PlaySound(SFX.BOSS_DRILL_RUN);
+                        AudioManager.Singleton.PlaySound((int)Data.SndID.DrillAttack);
 
                         // The body's collision mask and motion changed in this step, so the cached
                         // collision data is refreshed. Without this the launch would run with the
@@ -534,7 +534,7 @@ namespace Paris.Game.Actor.Objects
                                 this.drillStopped = true;
                                 this.drillStopTimer = 0;
 
-                                AudioManager.Singleton.PlaySound(SFX.BOSS_DRILL_HIT);
+                                AudioManager.Singleton.PlaySound((int)Data.SndID.DrillSmash);
                                 Paris.Engine.Scene.Scene2d.Active.ApplyGeneralCameraShakeInRange(this.Position2D, 800f, DRILL_HIT_IMPACT_SHAKE_OFFSET, DRILL_HIT_IMPACT_SHAKE_DURATION);
 
                                 if (!string.IsNullOrEmpty(this.CrushDebrisAnimationSet))

@@ -446,7 +446,7 @@ namespace Paris.Game.Actor.Objects
                 case FSM.StateStep.Init:
                     ApplyAnimation(SpikeTrapAnimTypes.Warning, beam, Position2D, Width, Direction);
                     Scene2d.Active.CollisionManager.InvalidateGameObject(this);
-                    AudioManager.Singleton.PlaySound((int)Sound.ObjectSpikeActivateSet1);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SpikesTrap_pushtrigger);
                     break;
                 case FSM.StateStep.Logic:
                     // Warning lasts until all three pieces finish their animation.
@@ -468,7 +468,7 @@ namespace Paris.Game.Actor.Objects
                     // the first logic step.
                     attackTimer = 0;
                     Scene2d.Active.CollisionManager.InvalidateGameObject(this);
-                    AudioManager.Singleton.PlaySound((int)Sound.ObjectSpikeOutSet1);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SpikesTrap_spikesout);
                     break;
                 case FSM.StateStep.Logic:
                     attackTimer += deltaTime;
@@ -487,7 +487,7 @@ namespace Paris.Game.Actor.Objects
                 case FSM.StateStep.Init:
                     ApplyAnimation(SpikeTrapAnimTypes.Retract, beam, Position2D, Width, Direction);
                     Scene2d.Active.CollisionManager.InvalidateGameObject(this);
-                    AudioManager.Singleton.PlaySound((int)Sound.ObjectSpikeDeactivateSet1);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SpikesTrap_spikesin);
                     break;
                 case FSM.StateStep.Logic:
                     // Idle resumes only once every piece has finished retracting.

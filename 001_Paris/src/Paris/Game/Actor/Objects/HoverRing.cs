@@ -227,7 +227,7 @@ namespace Paris.Game.Actor.Objects
 			if( otherBody.Owner != null && ( otherBody.CollideWith & CollisionMask.Player ) == CollisionMask.Player && BodyComponent.Enabled )
 			{
 				// Hit the player every frame so long as collision is occurring.
-				this.SendMessage( otherBody.Owner, (int)MessageType.PlayerHit, new HookMessageInfo( childBody ) );
+				this.SendMessage( otherBody.Owner, (int)MessageType.HookAttached, new HookMessageInfo( childBody ) );
 			}
 
 			return base.OnCollision( childBody, otherBody );

@@ -457,7 +457,7 @@ namespace Paris.Game.Actor.Objects
                     Scene2d.Active.ApplyGeneralCameraShake(new Vector2(4f, 4f), 0.1f);
 
                     // Break noise
-                    AudioManager.Singleton.PlaySound((int)ObjectAudioType.RopeBreak, -1);
+                    AudioManager.Singleton.PlaySound((int)SndID.CrateBreak, -1);
 
                     // spawn ceiling debris
                     SpawnDebris(ropeEndPosition + new Vector3(0.0f, 24.0f, 0.0f), ParisMath.Angle(new Vector3(0f, 1f, 0f)));
@@ -557,7 +557,7 @@ namespace Paris.Game.Actor.Objects
                     BodyComponent.Enabled = false;
                     timer = 0f;
                     // Smash noise
-                    AudioManager.Singleton.PlaySound((int)ObjectAudioType.CeilingSmash, -1);
+                    AudioManager.Singleton.PlaySound((int)SndID.EnemySmashWall, -1);
 
                     // Ground debris 1
                     SpawnDebris(Position + new Vector3(-24.0f, -24.0f, 0.0f), ParisMath.Angle(new Vector3(0f, -1f, 0f)));
@@ -637,7 +637,7 @@ namespace Paris.Game.Actor.Objects
                         Animator.CurrentAnimation = (int)Introoutro_levelsAnimList.Anchor; // Back to idle
                         SpawnDebris(Position + new Vector3(-24.0f, -24.0f, 0.0f), ParisMath.Angle(new Vector3(0f, -1f, 0f)));
                         SpawnDebris(Position + new Vector3(24.0f, -24.0f, 0.0f), ParisMath.Angle(new Vector3(0f, -1f, 0f)));
-                        AudioManager.Singleton.PlaySound((int)ObjectAudioType.CeilingSmash, -1);
+                        AudioManager.Singleton.PlaySound((int)SndID.EnemySmashWall, -1);
                     }
 
                     // Hide rope beam

@@ -295,7 +295,7 @@ namespace Paris.Game.Actor.Objects
 					
 					Scene2d.Active.DramaticPauseDuration = 0.04f;
 
-					SendMessage(owner, (int) MessageType.TriggerRandomHitAnim, param);
+					SendMessage(owner, (int) MessageType.DidDamage, param);
 
 					// Make impact
 					impactAnim.Visible = true;

@@ -109,7 +109,7 @@ namespace Paris.Game.Actor.Objects
 
         public void Throw(Vector3 direction, Player owner)
         {
-            AudioManager.Singleton.PlaySound(Sound.each.Player_MineThrow);
+            AudioManager.Singleton.PlaySound((int)SndID.ThrowLowPitch);
             BodyComponent.Displacement.Speed = direction * PlayerSettings.MINE_THROW_DIRECTIONAL_IMPULSE + PlayerSettings.MINE_THROW_EXTRA_IMPULSE;
 
             this.owner = owner;
@@ -271,7 +271,7 @@ namespace Paris.Game.Actor.Objects
             {
                 case FSM.StateStep.Init:
                     {
-                        AudioManager.Singleton.PlaySound(Sound.each.SFX_XplosionMine);
+                        AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall);
                         Animator.Visible = false;
                         BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                         BodyComponent.Displacement.Speed = Vector3.Zero;

@@ -1630,7 +1630,7 @@ namespace Paris.Game.Actor.Objects
                 // dormant. Other platforms deflect hookshots.
                 if (BodyComponent.Enabled == true && PlatformType == PlatformTypes.Ring)
                 {
-                    SendMessage(otherBody.Owner, (int)HookShot.BehaviorState.HoldRing, new HookMessageInfo(childBody));
+                    SendMessage(otherBody.Owner, (int)MessageType.HookAttached, new HookMessageInfo(childBody));
                 }
                 else if (otherBody.Owner is HookShot)
                 {
@@ -1691,7 +1691,7 @@ namespace Paris.Game.Actor.Objects
             if (PlatformType == PlatformTypes.Hurt && hurtFrom is IDeflectable && ((IDeflectable)hurtFrom).Deflect() == true)
             {
                 GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                AudioManager.Singleton.PlaySound((int)Sound.Hook_Deflect);
+                AudioManager.Singleton.PlaySound((int)SndID.HookHitObstacle_gen);
             }
 
             return false;

@@ -116,7 +116,7 @@ namespace Paris.Game.Actor.Objects
 				if (owner != null) {
 					// Every hit that deals damage gives ammo back to the thrower, with the damage
 					// details passed on.
-					SendMessage(owner, (int)MessageType.RestoreAmmo, param);
+					SendMessage(owner, (int)MessageType.DidDamage, param);
 				}
 				break;
 			}

@@ -911,7 +911,7 @@ namespace Paris.Game.Actor.Objects
 						// not only once.
 						if (ContextManager.Singleton.Fadestate == FadeState.FadingOut)
 						{
-							SendMessageAll(MessageId.CutscenePlayerVictoryRequested, new CutscenePlayerVictoryRequestedMessageInfo
+							SendMessageAll((int)MessageType.CutscenePlayerVictoryRequested, new CutscenePlayerVictoryRequestedMessageInfo
 							{
 								DisableWipe = true
 							});

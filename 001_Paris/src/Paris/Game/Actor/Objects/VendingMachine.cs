@@ -368,7 +368,7 @@ namespace Paris.Game.Actor.Objects
                                         Pickup.PickupMessageInfo messageInfo = new Pickup.PickupMessageInfo();
                                         messageInfo.Player = player;
                                         messageInfo.ItemInfo = itemInfo;
-                                        SendMessageAll((int)MessageType.Acquire,
+                                        SendMessageAll((int)MessageType.Pickup,
                                             messageInfo);
                                     }
                                 }
@@ -377,9 +377,9 @@ namespace Paris.Game.Actor.Objects
                             {
                                 // The failure sound is not restarted while it is already playing,
                                 // so repeated presses do not stack copies of it.
-                                if (!AudioManager.Singleton.IsSoundPlaying(SoundList.RewardAtmWithdrawFailure))
+                                if (!AudioManager.Singleton.IsSoundPlaying((int)SndID.Buzzer))
                                 {
-                                    AudioManager.Singleton.PlaySound(SoundList.RewardAtmWithdrawFailure);
+                                    AudioManager.Singleton.PlaySound((int)SndID.Buzzer);
                                 }
                                 // Starts a short shake of the overlay and framing. RenderOverlay
                                 // applies it while the timer is positive, and Tick counts it down.

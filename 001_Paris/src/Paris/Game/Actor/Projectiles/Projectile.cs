@@ -269,7 +269,7 @@ namespace Paris.Game.Actor.Projectiles
                     if (projectileHit.Deflect())
                     {
                         GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                        AudioManager.Singleton.PlaySound((int)MusicSoundType.Sfx.EnemyProjectileDeflect);
+                        AudioManager.Singleton.PlaySound((int)SndID.HeroBulletsHitShield);
                     }
                 }
                 return false;
@@ -1049,7 +1049,7 @@ namespace Paris.Game.Actor.Projectiles
                             {
                                 if (IsFriendly && IsVisibleOnScreen)
                                 {
-                                    AudioManager.Singleton.PlaySound((int)MusicSoundType.Sfx.ProjectileHitWall);
+                                    AudioManager.Singleton.PlaySound((int)SndID.HeroBulletsHitOther);
                                 }
                                 hitWall = true;
                                 Kill();

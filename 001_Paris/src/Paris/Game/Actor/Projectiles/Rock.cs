@@ -204,7 +204,7 @@ namespace Paris.Game.Actor.Projectiles
                 return false;
             }
 
-            this.SendMessage((ParisObject)hurtFrom, MsgNames.RockHitsField,
+            this.SendMessage((ParisObject)hurtFrom, (int)MessageType.DidDamage,
                 new DamageExtraInfo(dmg, this));
 
 			// hits is set from maxHits in UpdateRockProperties: 3 for Medium and Large, 1 for the

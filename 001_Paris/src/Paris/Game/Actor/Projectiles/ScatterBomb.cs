@@ -163,14 +163,14 @@ namespace Paris.Game.Actor.Projectiles
                 if (deflectable.IsFriendly && deflectable.Deflect())
                 {
                     GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(SoundCueList.Enemy_Mine_Slam);
+                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)SndID.HeroBulletsHitShield);
                 }
 
                 return false;
             }
 
             else
-                SendMessage(hurtFrom, (int)MessageType.Hurt, new DamageExtraInfo(dmg, this));
+                SendMessage(hurtFrom, (int)MessageType.DidDamage, new DamageExtraInfo(dmg, this));
             return true;
         }
 
@@ -306,7 +306,7 @@ namespace Paris.Game.Actor.Projectiles
                         Animator.Delay = time;
                         Animator.CurrentFrameID = curFrame;
 
-                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(SoundCueList.Enemy_Mine_Beep);
+                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)SndID.ProxiMinesDetect);
                     }
                     break;
 
@@ -354,7 +354,7 @@ namespace Paris.Game.Actor.Projectiles
 
                         Scene2d.Active.ApplyGeneralCameraShake(new Xna.Vector2(2f, 2f), 0.3f);
                         Scene2d.Active.ApplyPlayfieldFlash(Graphics.Playfield.Playfield.FlashLayers.Background, BACKGROUND_FLASH_COLOR_START, BACKGROUND_FLASH_COLOR_END, BACKGROUND_FLASH_COLOR_BLEND_DELAY, BaCKGROUND_OPACITY, BACKGROUND_FLASH_DELAY);
-                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(SoundCueList.Explosion);
+                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall);
                     }
                     break;
             }
