@@ -205,7 +205,7 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.Init:
                     BodyComponent.CollisionType &= ~CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.Attack;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.Attack;
                     // Contact with the attack box carries the Death flag.
                     attackBoxDmgInfo = new Damage.DamageInfo(this, RawDamage, Damage.DamageFlag.Death);
                     break;
@@ -225,7 +225,7 @@ namespace Paris.Game.Actor
                     // when Idle is entered again.
                     BodyComponent.CollisionType |= CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.VulnerabilityReveal;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.RingavailableStart;
                     break;
                 case FSM.StateStep.Tick:
                     if (Animator.Finished)
@@ -242,7 +242,7 @@ namespace Paris.Game.Actor
                     localTimer = 0;
                     BodyComponent.CollisionType |= CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.VulnerabilityExpose;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.RingavailableLoop;
                     break;
                 case FSM.StateStep.Tick:
                     localTimer += deltaTime;
@@ -261,7 +261,7 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.Init:
                     BodyComponent.CollisionType |= CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.VulnerabilityRetract;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.RingavailableEnd;
                     break;
                 case FSM.StateStep.Tick:
                     if (Animator.Finished)
@@ -280,7 +280,7 @@ namespace Paris.Game.Actor
                 // animation plays.
                 BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                 Animator.BlinkType = AnimatedObject2d.BlinkTypes.None;
-                Animator.CurrentAnimation = (int)EnemyAnimation.DeathVulnerabilityNoGravity;
+                Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.Explode;
             }
         }
         #endregion

@@ -232,7 +232,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)BomberAnim.Idle;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberIdle;
                     break;
                 case FSM.StateStep.Update:
                     // The cooldown keeps counting down while patrolling, so the attack can start
@@ -267,7 +267,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)BomberAnim.BombPreattack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberPreattack;
                     break;
                 case FSM.StateStep.Update:
 
@@ -286,7 +286,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Enter:
 
-                    Animator.CurrentAnimation = (int)BomberAnim.Attack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberAttack;
 
                     if (IsGhost)
                     {
@@ -329,7 +329,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)BomberAnim.Turn;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberTurn;
                     break;
                 case FSM.StateStep.Update:
 

@@ -306,13 +306,13 @@ namespace Paris.Game.Actor {
 
 					#region Find Facing
 					if(dir.Y < 0.0f) {
-						Animator.CurrentAnimation = ANIM_IDLE_UP;
+						Animator.CurrentAnimation = (int)AnimationData.Sp_stompAnimList.StompAttackUp;
 						Animator.HorizontalFlipped = false;
 					} else if(dir.Y > 0.0f) {
-						Animator.CurrentAnimation = ANIM_IDLE_DOWN;
+						Animator.CurrentAnimation = (int)AnimationData.Sp_stompAnimList.StompAttackDown;
 						Animator.HorizontalFlipped = false;
 					} else {
-						Animator.CurrentAnimation = ANIM_IDLE;
+						Animator.CurrentAnimation = (int)AnimationData.Sp_stompAnimList.StompAttackRight;
 						Animator.HorizontalFlipped = dir.X < 0.0f;
 					}
 					#endregion
@@ -320,7 +320,7 @@ namespace Paris.Game.Actor {
 					hitPlayer = false;
 					timer = 0;
 
-					AudioManager.Singleton.PlaySound(GameData.Sounds.env_crush_start, -1);
+					AudioManager.Singleton.PlaySound((int)Data.SndID.Woosh3, -1);
 				}
 				break;
 
@@ -339,7 +339,7 @@ namespace Paris.Game.Actor {
 							deflectSparkTimer = SPARK_INTERVAL;
 
 							if(IsVisibleOnScreen) {
-								AudioManager.Singleton.PlaySound(GameData.Sounds.cmn_hit_cling, -1);
+								AudioManager.Singleton.PlaySound((int)Data.SndID.HeroBulletsHitShield, -1);
 								deflectSoundTimer = INITIAL_DEFLECT_SOUND_INTERVAL;
 								// Both crushers get the same cooldown, so the pair does not play
 								// the cling sound twice for one contact.
@@ -367,7 +367,7 @@ namespace Paris.Game.Actor {
 							timer = ReturnDelay;
 
 							Animator.HorizontalFlipped = false;
-							Animator.CurrentAnimation = ANIM_IDLE_DEFLECT;
+							Animator.CurrentAnimation = (int)AnimationData.Sp_stompAnimList.StompHitWall;
 
 							if(!string.IsNullOrEmpty(CrushDebrisAnimationSet)) {
 								// Spawn additional debris
@@ -392,7 +392,7 @@ namespace Paris.Game.Actor {
 							if(IsVisibleOnScreen) {
 								// The shake lasts as long as the initial deflect sound interval.
 								Scene2d.Active.ApplyGeneralCameraShakeInRange(Position2D, 800, new Vector2(3f, 3f), INITIAL_DEFLECT_SOUND_INTERVAL);
-								AudioManager.Singleton.PlaySound(GameData.Sounds.env_crusher_crush, -1);
+								AudioManager.Singleton.PlaySound((int)Data.SndID.EnemySmashWall, -1);
 							}
 						}
 					}
@@ -421,8 +421,8 @@ namespace Paris.Game.Actor {
 					#region Animation setup
 					// A deflect animation still running is left to finish, and Execute switches to
 					// the return animation once it ends.
-					if(Animator.Finished || (Animator.CurrentAnimation != ANIM_IDLE_DEFLECT)) {
-						Animator.CurrentAnimation = ANIM_IDLE_RETURN;
+					if(Animator.Finished || (Animator.CurrentAnimation != (int)AnimationData.Sp_stompAnimList.StompHitWall)) {
+						Animator.CurrentAnimation = (int)AnimationData.Sp_stompAnimList.StompGoingBack;
 					}
 					Animator.HorizontalFlipped = false;
 					#endregion
@@ -441,7 +441,7 @@ namespace Paris.Game.Actor {
 					Vector3 spd = BodyComponent.Displacement.Speed;
 
 					if(Animator.Finished) {
-						Animator.CurrentAnimation = ANIM_IDLE_RETURN;
+						Animator.CurrentAnimation = (int)AnimationData.Sp_stompAnimList.StompGoingBack;
 					}
 
 					// Decrease Sound and spark timer, so that we are allowed to play again.
@@ -462,7 +462,7 @@ namespace Paris.Game.Actor {
 							}
 
 							if(IsVisibleOnScreen && (deflectSoundTimer <= 0.0f)) {
-								AudioManager.Singleton.PlaySound(GameData.Sounds.cmn_hit_cling, -1);
+								AudioManager.Singleton.PlaySound((int)Data.SndID.HeroBulletsHitShield, -1);
 								deflectSoundTimer = RETURNING_DEFLECT_SOUND_INTERVAL;
 								deflector.deflectSoundTimer = RETURNING_DEFLECT_SOUND_INTERVAL;
 							}

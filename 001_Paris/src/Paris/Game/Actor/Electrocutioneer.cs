@@ -79,7 +79,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)ElectrocutioneerAnim.IdleNeutral;
+                    Animator.CurrentAnimation = (int)AnimationData.ElectrocutionerAnimList.Idle;
                     // Idle time restarts on every entry, so after a turn the full delay passes
                     // again before firing.
                     mTimer = 0;
@@ -169,7 +169,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)ElectrocutioneerAnim.Turn;
+                    Animator.CurrentAnimation = (int)AnimationData.ElectrocutionerAnimList.Turn;
                     break;
                 case FSM.StateStep.Update:
                     
@@ -195,7 +195,7 @@ namespace Paris.Game.Actor
                 // each side.
                 EnemyItem.Spawn(EnemyItem.Types.Electrode, Position + ELECTRO_BULLET_OFFSET, false);
                 EnemyItem.Spawn(EnemyItem.Types.Electrode, Position + ParisMath.InvertX(ELECTRO_BULLET_OFFSET), true);
-                Animator.CurrentAnimation = (int)ElectrocutioneerAnim.Death;
+                Animator.CurrentAnimation = (int)AnimationData.ElectrocutionerAnimList.Die;
             }
         }
     }

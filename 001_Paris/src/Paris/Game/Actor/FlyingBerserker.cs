@@ -259,11 +259,11 @@ namespace Paris.Game.Actor
 					if (wasChasing)
 					{
 						AudioManager.Singleton.PlaySound( (int) Data.SndID.SP_Chaser_Cloak, -1);
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.CloakRecover;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Cloak;
 					}
 					else
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Idle;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Idle;
 						Animator.AnimColor = new Color(1f, 1f, 1f, CloakOpacity);
 					}
 					wasChasing = false;
@@ -281,9 +281,9 @@ namespace Paris.Game.Actor
 
 				case FSM.StateStep.Update: {
 					BodyComponent.FallThru = true;
-					if (Animator.Finished && Animator.CurrentAnimation != (int) FlyingBerserkerAnimations.Idle)
+					if (Animator.Finished && Animator.CurrentAnimation != (int) AnimationData.Sp_chaser01AnimList.Chaser01Idle)
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Idle;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Idle;
 						Animator.AnimColor = new Color(1f, 1f, 1f, CloakOpacity);
 					}
 
@@ -331,7 +331,7 @@ namespace Paris.Game.Actor
 				case FSM.StateStep.Enter:
 					if (!wasChasing)
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.CloakReact;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Uncloak;
 						// Holds off the first steering update until the warning has played, so
 						// MaxSpeed stays zero from Idle and the berserker stays put while
 						// revealing.
@@ -354,7 +354,7 @@ namespace Paris.Game.Actor
 					}
 					else
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Fly;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingIdle;
 						updateDirectionTimer = 0f;
 					}
 					wasChasing = true;
@@ -378,9 +378,9 @@ namespace Paris.Game.Actor
 						lastSeen = GetTargetPlayer().GetVulnerabilityBox().Center.ToVector3();
 					}
 
-					if (Animator.Finished && Animator.CurrentAnimation != (int) FlyingBerserkerAnimations.Fly)
+					if (Animator.Finished && Animator.CurrentAnimation != (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingIdle)
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Fly;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingIdle;
 					}
 
 					if (updateDirectionTimer <= 0f)
@@ -400,7 +400,7 @@ namespace Paris.Game.Actor
                             // when its animation ends.
                             if (displacement.X < 0f && IsFacingRight || displacement.X > 0f &&
                                 !IsFacingRight && Animator.CurrentAnimation !=
-                                (int) FlyingBerserkerAnimations.CloakReact)
+                                (int) AnimationData.Sp_chaser01AnimList.Chaser01Uncloak)
                             {
                                 fsm.ChangeState((byte) FlyingBerserkerStates.Turn);
                                 break;
@@ -468,7 +468,7 @@ namespace Paris.Game.Actor
 			{
 				case FSM.StateStep.Enter:
 					BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
-					Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.ChangeDirection;
+					Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingTurn;
 					break;
 
 				case FSM.StateStep.Update:

@@ -433,7 +433,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Idle;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerIdle;
                     BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                     BodyComponent.Displacement.Acceleration = new Vector3(IdleAccel, IdleAccel, 0);
                     moveTimer = IdleDuration;
@@ -535,7 +535,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Idle;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerIdle;
                     moveTimer = (float)ParisMath.GetRandom() * (FlyDurationMax - FlyDurationMin) + FlyDurationMin;
                     lastCollision = Vector3.Zero;
                     break;
@@ -600,7 +600,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Emerge;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerTurn;
                     break;
                 case FSM.StateStep.Update:
                     if (Animator.Finished)
@@ -619,7 +619,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Bump;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerDodge;
                     AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.SP_FlyingDodger01dodge01, (int)SndID.SP_FlyingDodger01dodge02), -1);
                     moveTimer = DodgeDuration;
                     dodgeCooldownTimer = DodgeCooldown;

@@ -354,7 +354,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Init:
                     turnTimer = 0.0f;
-                    Animator.CurrentAnimation = (byte)Animations.Idle;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherIdle;
                     SetAttackDirection(PathDirections.None);
                     BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                     break;
@@ -429,7 +429,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Init:
                     SetAttackDirection(PathDirections.None);
-                    Animator.CurrentAnimation = (byte)Animations.Turn;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherTurn;
                     break;
 
                 case FSM.StateStep.Update:
@@ -555,13 +555,13 @@ namespace Paris.Game.Actor
                     switch (attackDirection)
                     {
                         case PathDirections.Up:
-                            Animator.CurrentAnimation = (byte)Animations.VerticalChargeUp;
+                            Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherPreChargesUp;
                             break;
                         case PathDirections.Down:
-                            Animator.CurrentAnimation = (byte)Animations.PreRecoil;
+                            Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherPreCharges;
                             break;
                         default:
-                            Animator.CurrentAnimation = (byte)Animations.PreRecoil;
+                            Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherPreCharges;
                             break;
                     }
                     AudioManager.Singleton.PlaySound((int)Data.SndID.SP_FlyingRusherprerush);
@@ -581,7 +581,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Init:
-                    Animator.CurrentAnimation = (byte)Animations.Charge;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherCharges;
                     SetAttackDirection(attackDirection);
                     BodyComponent.Displacement.Speed = Vector3.Zero;
                     // The speed is set from zero toward a signed cap along the charge axis. The
@@ -618,7 +618,7 @@ namespace Paris.Game.Actor
                     // The shake reaches 800 units around the impact, has strength 10 on each axis
                     // and lasts 0.3 seconds.
                     Scene2d.Active.ApplyGeneralCameraShakeInRange(Position2D, 800.0f, new Vector2(10.0f, 10.0f), 0.3f);
-                    Animator.CurrentAnimation = (byte)Animations.PreBrake;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherBumps01Hit;
                     AudioManager.Singleton.PlaySound((int)Data.SndID.EnemySmashWall);
                     break;
 
@@ -652,13 +652,13 @@ namespace Paris.Game.Actor
                     switch (attackDirection)
                     {
                         case PathDirections.Up:
-                            Animator.CurrentAnimation = (byte)Animations.VerticalChargeDown;
+                            Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherBumpsDownRecoil;
                             break;
                         case PathDirections.Down:
-                            Animator.CurrentAnimation = (byte)Animations.RecoilUp;
+                            Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherBumpsUpRecoil;
                             break;
                         default:
-                            Animator.CurrentAnimation = (byte)Animations.RecoilInward;
+                            Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherBumps02Recoil;
                             break;
                     }
                     break;
@@ -683,7 +683,7 @@ namespace Paris.Game.Actor
                     BodyComponent.Displacement.Acceleration =
                         BodyComponent.Displacement.Speed =
                         BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
-                    Animator.CurrentAnimation = (byte)Animations.Hit;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherStunnedLoop;
                     SetAttackDirection(PathDirections.None);
                     Animator.HorizontalFlipped = !attackWasFacingRight;
                     // localTimer counts the time spent dazed against DazeDuration.
@@ -705,7 +705,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Init:
-                    Animator.CurrentAnimation = (byte)Animations.TurnHit;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingrusher01AnimList.FlyingrusherStunnedEnd;
                     break;
 
                 case FSM.StateStep.Update:

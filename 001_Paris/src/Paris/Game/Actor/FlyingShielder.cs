@@ -195,7 +195,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Begin:
-                    this.Animator.CurrentAnimation = (byte)FlyingShielderAnimations.Idle;
+                    this.Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingshielder01AnimList.FlyingshielderIdle;
                     break;
                 case FSM.StateStep.Update:
                     if (!this.DisableShieldSound)

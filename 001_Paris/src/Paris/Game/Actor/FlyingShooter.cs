@@ -141,7 +141,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Begin:
-                    this.Animator.CurrentAnimation = (byte)FlyingShooterAnimations.Idle;
+                    this.Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingshooter01AnimList.FlyingshooterIdle;
                     break;
                 case FSM.StateStep.Update:
                     this.shootTimer -= deltaTime;
@@ -159,7 +159,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Begin:
-                    this.Animator.CurrentAnimation = (byte)FlyingShooterAnimations.Attack;
+                    this.Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingshooter01AnimList.FlyingshooterAttack;
                     AudioManager.Singleton.PlaySound(252, -1);
                     
                     // Resetting to 0 means frames from 0 up to the current frame are checked on

@@ -157,7 +157,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)GrenadeGordonAnim.Idle;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_bombthrower01AnimList.BombthrowerIdle;
                     break;
                 case FSM.StateStep.Update:
                     shootTimer -= deltaTime;
@@ -172,7 +172,7 @@ namespace Paris.Game.Actor
                         // entering the shoot state handles it.
                         if (Animator.HorizontalFlipped != !IsTargetOnRight() && 
                             target != null && Math.Abs(target.Position.X - Position.X) > 8 &&
-                            shootTimer > Animator.GetAnimationDuration((int)GrenadeGordonAnim.Turn))
+                            shootTimer > Animator.GetAnimationDuration((int)AnimationData.Sp_bombthrower01AnimList.BombthrowerTurn))
                         {
                             fsm.ChangeState((int)GrenadeGordonStates.Turn);
                         }
@@ -194,7 +194,7 @@ namespace Paris.Game.Actor
 
                     grenadeCount = 0;
                     AudioManager.Singleton.PlaySound((int)SndID.BombThrower01_preThrow, -1);
-                    Animator.CurrentAnimation = (int)GrenadeGordonAnim.Throw;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_bombthrower01AnimList.BombthrowerAttack;
                     // The facing is snapped toward the target when each volley begins.
                     Animator.HorizontalFlipped = !IsTargetOnRight();
                     break;
@@ -203,7 +203,7 @@ namespace Paris.Game.Actor
 
                     if (Animator.Finished)
                     {
-                        if (Animator.CurrentAnimation == (int)GrenadeGordonAnim.Throw)
+                        if (Animator.CurrentAnimation == (int)AnimationData.Sp_bombthrower01AnimList.BombthrowerAttack)
                         {
                             GrenadeTypes type = GrenadeTypes.Normal;
                             if (IsGhost) type = GrenadeTypes.Ghost;
@@ -225,11 +225,11 @@ namespace Paris.Game.Actor
                             Grenade.Throw(this, Position + ParisMath.InvertFacing(ShootOffset, IsFacingRight), ParisMath.InvertFacing(grenadeThrowSpeed, IsFacingRight),
                                 type, grenadeDamage);
                             grenadeCount++;
-                            Animator.CurrentAnimation = (int)GrenadeGordonAnim.Cooldown;
+                            Animator.CurrentAnimation = (int)AnimationData.Sp_bombthrower01AnimList.BombthrowerPreattack;
 
                             AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.BombThrower01_Throw01, (int)SndID.BombThrower01_Throw02), -1);
                         }
-                        else if (Animator.CurrentAnimation == (int)GrenadeGordonAnim.Cooldown)
+                        else if (Animator.CurrentAnimation == (int)AnimationData.Sp_bombthrower01AnimList.BombthrowerPreattack)
                         {
                             // Throw and cooldown animations alternate until the volley count is
                             // reached. Only then does the delay before the next volley start.
@@ -240,7 +240,7 @@ namespace Paris.Game.Actor
                             }
                             else
                             {
-                                Animator.CurrentAnimation = (int)GrenadeGordonAnim.Throw;
+                                Animator.CurrentAnimation = (int)AnimationData.Sp_bombthrower01AnimList.BombthrowerAttack;
                             }
                         }
                     }
@@ -256,7 +256,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)GrenadeGordonAnim.Turn;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_bombthrower01AnimList.BombthrowerTurn;
                     break;
                 case FSM.StateStep.Update:
                     // The shot timer keeps running during a turn, which is why idle checks that

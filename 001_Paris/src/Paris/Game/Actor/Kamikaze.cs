@@ -112,7 +112,7 @@ namespace Paris.Game.Actor
                     attackBoxDmgInfo = new DamageInfo(this, RawDamage, DamageFlag.None);
                     attackBoxDmgInfo.DamageID = int.MinValue;
 
-                    Animator.CurrentAnimation = EnemyAnimType.Run;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_kamikaze01AnimList.KamikazeRun;
                     SetWalkSpeed(RunAccel, RunSpeed);
                     break;
                 case FSM.StateStep.PLAY:
@@ -160,7 +160,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.INIT:
-                    Animator.CurrentAnimation = EnemyAnimType.Turn;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_kamikaze01AnimList.KamikazeTurn;
                     break;
                 case FSM.StateStep.PLAY:
                     if (Animator.Finished)

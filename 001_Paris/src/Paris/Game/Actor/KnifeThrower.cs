@@ -133,7 +133,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.INIT:
                     turnTimer = 0;
-                    Animator.CurrentAnimation = EnemyAnimType.Idle;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerIdle01;
                     break;
                 case FSM.StateStep.PLAY:
                     shootTimer += deltaTime;
@@ -196,7 +196,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.INIT:
-                    Animator.CurrentAnimation = EnemyAnimType.PreAttack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerPreattack01;
                     // The timer restarts here, so every delay counts from the start of the windup.
                     shootTimer = 0;
                     AudioManager.Singleton.PlaySound(ParisMath.GetRandom(263, 265), -1);
@@ -206,9 +206,9 @@ namespace Paris.Game.Actor
                     // target. Only after that finishes does the thrower enter the Attack state.
                     if (Animator.Finished)
                     {
-                        if (Animator.CurrentAnimation != EnemyAnimType.Attack)
+                        if (Animator.CurrentAnimation != (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerPreattack02)
                         {
-                            Animator.CurrentAnimation = EnemyAnimType.Attack;
+                            Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerPreattack02;
                             if (UpdateTarget(true))
                             {
                                 Animator.HorizontalFlipped = !IsTargetOnRight();
@@ -230,7 +230,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.INIT:
-                    Animator.CurrentAnimation = EnemyAnimType.Attack2;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerAttack01;
 
                     // where to fire shot towards
                     Player target = EnemyManager.Singleton.GetPlayer(TargetPlayerID);
@@ -296,7 +296,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.INIT:
-                    Animator.CurrentAnimation = EnemyAnimType.Turning;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerTurn01;
                     break;
                 case FSM.StateStep.PLAY:
                     // The shoot timer keeps running during the turn. If it fires mid-turn, the

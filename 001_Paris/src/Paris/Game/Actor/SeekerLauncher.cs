@@ -92,7 +92,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.ENTER:
-                    Animator.CurrentAnimation = (int)Animations.Idle;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_seekercannon01AnimList.Seekercannon01Idle;
                     break;
 
                 case FSM.StateStep.EXECUTE:
@@ -105,7 +105,7 @@ namespace Paris.Game.Actor
                         // Turn only when the sprite faces away from the target, the target is more
                         // than 8 units away horizontally, and enough time is left on the shot
                         // timer to play the whole turn animation, so a turn never delays a shot.
-                        if (Animator.HorizontalFlipped != !this.IsTargetOnRight() && target != null && Math.Abs(target.Position.X - this.Position.X) > 8 && shootTimer > Animator.GetAnimationDuration((int)Animations.Turn))
+                        if (Animator.HorizontalFlipped != !this.IsTargetOnRight() && target != null && Math.Abs(target.Position.X - this.Position.X) > 8 && shootTimer > Animator.GetAnimationDuration((int)AnimationData.Sp_seekercannon01AnimList.Seekercannon01Turn))
                         {
                             fsm.ChangeState((int)SeekerLauncherStates.Turn);
                         }
@@ -127,7 +127,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.ENTER:
-                    Animator.CurrentAnimation = (int)Animations.Attack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_seekercannon01AnimList.Seekercannon01Preattack;
                     shootTimer = ShootDelay;
 
                     AudioManager.Singleton.PlaySound(269);
@@ -140,9 +140,9 @@ namespace Paris.Game.Actor
                     {
                         // Shooting plays two animations in sequence: the projectile is fired when
                         // Attack finishes, and the state ends when AttackUp finishes.
-                        if (Animator.CurrentAnimation == (int)Animations.Attack)
+                        if (Animator.CurrentAnimation == (int)AnimationData.Sp_seekercannon01AnimList.Seekercannon01Preattack)
                         {
-                            Animator.CurrentAnimation = (int)Animations.AttackUp;
+                            Animator.CurrentAnimation = (int)AnimationData.Sp_seekercannon01AnimList.Seekercannon01Attack;
 
                             this.UpdateTarget(true);
                             // Fired straight upward at the seeker's configured speed, then
@@ -169,7 +169,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.ENTER:
-                    Animator.CurrentAnimation = (int)Animations.Turn;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_seekercannon01AnimList.Seekercannon01Turn;
                     break;
 
                 case FSM.StateStep.EXECUTE:

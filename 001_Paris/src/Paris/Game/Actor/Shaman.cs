@@ -109,7 +109,7 @@ namespace Paris.Game.Actor {
 		public override void StateIdle(FSM.StateStep stateStep, float deltaTime) {
 			switch(stateStep) {
 				case FSM.StateStep.Init:
-					Animator.CurrentAnimation = ANIM_IDLE;
+					Animator.CurrentAnimation = (int)AnimationData.Sp_shaman01AnimList.ShamanIdle;
 					break;
 
 				case FSM.StateStep.Execute:
@@ -124,7 +124,7 @@ namespace Paris.Game.Actor {
 							// below it.
 							if(Math.Abs(target.Position.X - Position.X) > 8f) {
 								// Only turn if we have time for it
-								if(shootTimer > Animator.GetAnimationDuration(ANIM_TURN)) {
+								if(shootTimer > Animator.GetAnimationDuration((int)AnimationData.Sp_shaman01AnimList.ShamanTurn)) {
 									fsm.ChangeState(ShamanStates.Turn);
 								}
 							}
@@ -142,9 +142,9 @@ namespace Paris.Game.Actor {
 		public void StateShoot(FSM.StateStep stateStep, float deltaTime) {
 			switch(stateStep) {
 				case FSM.StateStep.Init:
-					Animator.CurrentAnimation = ANIM_SHOOT_START;
+					Animator.CurrentAnimation = (int)AnimationData.Sp_shaman01AnimList.ShamanLongPreAttack;
 
-					AudioManager.Singleton.PlaySound(GameData.Sounds.enm_shaman_warm_up, -1);
+					AudioManager.Singleton.PlaySound((int)Data.SndID.SP_Shaman_longshot01, -1);
 					bulletsRemaining = ShootBulletCount;
 					// ShootDelay is reloaded when the burst begins, so the delay between bursts
 					// also includes the burst itself.
@@ -154,10 +154,10 @@ namespace Paris.Game.Actor {
 				case FSM.StateStep.Execute: {
 					bool Bshot = false;
 					if(Animator.Finished) {
-						if(Animator.CurrentAnimation == ANIM_SHOOT_START) {
-							Animator.CurrentAnimation = ANIM_SHOOT_END;
-							AudioManager.Singleton.PlaySound(GameData.Sounds.enm_shaman_ending_start,-1);
-						} else if(Animator.CurrentAnimation == ANIM_SHOOT_END) {
+						if(Animator.CurrentAnimation == (int)AnimationData.Sp_shaman01AnimList.ShamanLongPreAttack) {
+							Animator.CurrentAnimation = (int)AnimationData.Sp_shaman01AnimList.ShamanLongPreAttack2;
+							AudioManager.Singleton.PlaySound((int)Data.SndID.SP_Shaman_longshot02,-1);
+						} else if(Animator.CurrentAnimation == (int)AnimationData.Sp_shaman01AnimList.ShamanLongPreAttack2) {
 							Animator.CurrentAnimation = 1;
 							Bshot = true;
 						} else if(Animator.CurrentAnimation == 4) {
@@ -200,7 +200,7 @@ namespace Paris.Game.Actor {
 		public void StateTurn(FSM.StateStep stateStep, float deltaTime) {
 			switch(stateStep) {
 				case FSM.StateStep.Init:
-					Animator.CurrentAnimation = ANIM_TURN;
+					Animator.CurrentAnimation = (int)AnimationData.Sp_shaman01AnimList.ShamanTurn;
 					break;
 
 				case FSM.StateStep.Execute:

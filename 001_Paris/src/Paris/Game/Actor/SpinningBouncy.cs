@@ -226,7 +226,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.ENTER:
-                    Animator.CurrentAnimation = (int)Animations.Idle;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbouncing02AnimList.SpinningstarfishIdle;
                     break;
 
                 case FSM.StateStep.EXECUTE:
@@ -250,7 +250,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.ENTER:
                     Animator.HorizontalFlipped = !attackFaceRight;
-                    Animator.CurrentAnimation = attackFaceDown ? (int)Animations.AttackDown : (int)Animations.AttackUp;
+                    Animator.CurrentAnimation = attackFaceDown ? (int)AnimationData.Sp_flyingbouncing02AnimList.SpinningstarfishImpulseDown : (int)AnimationData.Sp_flyingbouncing02AnimList.SpinningstarfishImpulseUp;
                     AudioManager.Singleton.PlaySound(ParisMath.GetRandom(240, 243));
 
                     break;
@@ -271,7 +271,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.ENTER:
-                    Animator.CurrentAnimation = (int)Animations.Attack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbouncing02AnimList.SpinningstarfishSpin;
                     AudioManager.Singleton.PlaySound(245);
                     // Always a diagonal at equal X and Y speed. For example, Speed 100 facing left
                     // and down gives (-100, 100), which is about 141 along the diagonal.

@@ -357,7 +357,7 @@ namespace Paris.Game.Actor
                     this.chargeTimer = 0f;
 
                     //Use the walking animation
-                    this.Animator.CurrentAnimation = (uint)Animations.Walk;
+                    this.Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01EggIdle;
 
                     //No blink
                     this.Animator.BlinkType = AnimatedObject2d.BlinkTypes.None;
@@ -435,7 +435,7 @@ namespace Paris.Game.Actor
                     UpdateMovement();
 
                     //Use the charge animation
-                    this.Animator.CurrentAnimation = (uint)Animations.Charge;
+                    this.Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01EggGrowing;
                     // Speed is zeroed after UpdateMovement, so the charge begins from rest and
                     // accelerates toward the new cap.
                     this.BodyComponent.Displacement.Speed = Vector3.Zero;
@@ -451,9 +451,9 @@ namespace Paris.Game.Actor
                     }
                     // The charge animation plays once as a wind-up, then the looping run animation
                     // takes over.
-                    if (Animator.CurrentAnimation == (uint)Animations.Charge && Animator.Finished)
+                    if (Animator.CurrentAnimation == (int)AnimationData.Sp_spawner01AnimList.Spawner01EggGrowing && Animator.Finished)
                     {
-                        Animator.CurrentAnimation = (uint)Animations.Run;
+                        Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01EggRushing;
                     }
                     // Facing only updates for nonzero horizontal speed, so a purely vertical
                     // moment keeps the last facing.

@@ -279,7 +279,7 @@ namespace Paris.Game.Actor
 
                     //Stop movement
                     turnTimer = TurnDelay;
-                    Animator.CurrentAnimation = (uint)Animations.Idle; 
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01Idle; 
                     // Idle holds the spawner fully still: acceleration, speed and cap are all
                     // zeroed.
                     BodyComponent.Displacement.Acceleration = BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
@@ -306,11 +306,11 @@ namespace Paris.Game.Actor
                         if (this.Animator.HorizontalFlipped != !IsTargetOnRight() && player != null && Math.Abs(player.Position.X - this.Position.X) > 8)
                         {
                             //If it's time to turn, and we have enough time to both turn and shoot (ie: shootTimer is greater than the turn duration)
-                            if (turnTimer < 0 || shootTimer < (turnTimer + this.Animator.GetAnimationDuration((uint)Animations.Pivot)))
+                            if (turnTimer < 0 || shootTimer < (turnTimer + this.Animator.GetAnimationDuration((int)AnimationData.Sp_spawner01AnimList.Spawner01Turn)))
                             {
                                  // A turn is only started if the whole pivot animation fits before
                                  // the next shot.
-                                 if(shootTimer > this.Animator.GetAnimationDuration((uint)Animations.Pivot))
+                                 if(shootTimer > this.Animator.GetAnimationDuration((int)AnimationData.Sp_spawner01AnimList.Spawner01Turn))
                                     fsm.ChangeState((byte)SwarmSpawnerStates.Turn);
                             }
                         }
@@ -338,7 +338,7 @@ namespace Paris.Game.Actor
                     // The volley size is copied at entry, so changing SwarmSpawnAmount mid-volley
                     // does not alter it.
                     swarmSpawnTotal = SwarmSpawnAmount;
-                    Animator.CurrentAnimation = (uint)Animations.Aim;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01PrePuke;
                     AudioManager.Singleton.PlaySound(276);
                     break;
 
@@ -347,7 +347,7 @@ namespace Paris.Game.Actor
                     hoverTimer += deltaTime;
                     shootTimer += deltaTime;
 
-                    if (Animator.CurrentAnimation == (uint)Animations.Aim)
+                    if (Animator.CurrentAnimation == (int)AnimationData.Sp_spawner01AnimList.Spawner01PrePuke)
                     {
                         if (Animator.Finished)
                         {
@@ -414,7 +414,7 @@ namespace Paris.Game.Actor
             {
                 //Initialize
                 case FSM.FSM.StateStep.Start:
-                    Animator.CurrentAnimation = (uint)Animations.Pivot; //Start
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01Turn; //Start
 
                     break;
 

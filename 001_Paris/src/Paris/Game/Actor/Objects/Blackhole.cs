@@ -84,7 +84,7 @@ namespace Paris.Game.Actor.Objects
 			turnTimer = 0.0f;
 			// Zero damage. The hit exists only so AttackBoxCollided runs and poisons the player.
 			attackBoxDmgInfo = new Damage.DamageInfo(this, 0.0f, Damage.DamageFlag.IndestructibleBy) { DamageID = int.MinValue, };
-			Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+			Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64;
 			fsm.ChangeState((byte)States.Idle);
 		}
 
@@ -222,7 +222,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+						Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64;
 						wasInReach = false;
 						if (BodyComponent != null)
 						{
@@ -245,10 +245,10 @@ namespace Paris.Game.Actor.Objects
 						// The flip is applied when the 0.12 s turn animation ends, not when it
 						// starts.
 						if (turnTimer <= 0.0f &&
-							Animator.CurrentAnimation == (int)CurrentAnimations.Turn)
+							Animator.CurrentAnimation == (int)AnimationData.BlackholeAnimList.Size64turn)
 						{
 							Animator.HorizontalFlipped = desiredHorizontalFlip;
-							Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+							Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64;
 						}
 
 						// Horizontal patrollers face their travel direction, so only vertical or
@@ -271,7 +271,7 @@ namespace Paris.Game.Actor.Objects
 									if ((diff.X < 0 && Animator.HorizontalFlipped)
 										|| (diff.X > 0 && !Animator.HorizontalFlipped))
 									{
-										Animator.CurrentAnimation = (int)CurrentAnimations.Turn;
+										Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64turn;
 										desiredHorizontalFlip = diff.X > 0;
 										turnTimer = 0.12f;
 									}
@@ -317,7 +317,7 @@ namespace Paris.Game.Actor.Objects
 									BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed;
 									movingForward = !movingForward;
 									pauseTimer = 0.0f;
-									Animator.CurrentAnimation = (int)CurrentAnimations.Turn;
+									Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64turn;
 									// Facing follows the new direction once the turn animation
 									// ends.
 									desiredHorizontalFlip = movingForward;

@@ -200,9 +200,9 @@ namespace Paris.Game.Actor.Objects
         {
             base.Tick(deltaTime);
 			soundTimer -= deltaTime;
-			if (Animator.CurrentAnimation == (int)CurrentAnimations.Activate && Animator.Finished)
+			if (Animator.CurrentAnimation == 1 && Animator.Finished)
 			{
-				Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+				Animator.CurrentAnimation = 4;
 			}
         }
 	}

@@ -140,7 +140,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Raised;
 						break;
 					}
 			}
@@ -156,7 +156,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Close;
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Closing;
 						AudioManager.Singleton.PlaySound((int)Data.SndID.PlatformBossIN, -1);
 						break;
 					}
@@ -190,7 +190,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Closed;
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Closed;
 						break;
 					}
 			}
@@ -233,7 +233,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Open;
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Raising;
 						AudioManager.Singleton.PlaySound((int)Data.SndID.PlatformBossOUT, -1);
 						break;
 					}

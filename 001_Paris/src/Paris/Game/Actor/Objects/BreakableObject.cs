@@ -744,7 +744,7 @@ namespace Paris.Game.Actor.Objects
                         // Blast damage is credited to the player who last hit the object, so kills
                         // count for them. Otherwise the breakable itself is the source.
                         GameObject2d dmgDealer = lastHitOwner as Player != null ? lastHitOwner : this;
-                        explosion.Animator.CurrentAnimation = (int)ExplosionList.Explosion;
+                        explosion.Animator.CurrentAnimation = (int)ExplosionsAnimList.ExplosionLarge96;
                         explosion.SetAttackBox(CollisionMask.ENEMY | CollisionMask.PLAYER | CollisionMask.DAMAGE | CollisionMask.OBSTACLE, new DamageInfo(dmgDealer, 20f, (DamageFlag)0x41));
 
                         Scene2d.Active.ApplyGeneralCameraShake(new Vector2(2.0f, 2.0f), HIT_FLASH_DURATION);

@@ -454,10 +454,10 @@ namespace Paris.Game.Actor.Objects
 				// If on top of the ring, animate.
 				if( Scene2d.Active.CollisionManager.IsContactedByAny( BodyComponent.GetCollisionAtWorldPos(), CollisionMask.Platform | CollisionMask.Rail, CollisionMask.Player, 1.0f ) )
 				{
-					Animator.CurrentAnimation = (int)Animation.HoverRingActive;
+					Animator.CurrentAnimation = (int)AnimationData.HoverringAnimList.RingShake;
 				}
 
-				if( Animator.CurrentAnimation == (int)Animation.HoverRingActive )
+				if( Animator.CurrentAnimation == (int)AnimationData.HoverringAnimList.RingShake )
 				{
 					Animator.Tick( deltaTime );
 				}
@@ -490,7 +490,7 @@ namespace Paris.Game.Actor.Objects
 			switch( stateStep )
 			{
 				case FSM.StateStep.Init:
-					Animator.CurrentAnimation = (int)Animation.HoverRingIdle;
+					Animator.CurrentAnimation = (int)AnimationData.HoverringAnimList.RingIdle;
 					BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
 					break;
 
@@ -506,11 +506,11 @@ namespace Paris.Game.Actor.Objects
 							// If the player is on the ring, use standing animation.
 							if( Scene2d.Active.CollisionManager.IsContactedByAny( BodyComponent.GetCollisionAtWorldPos(), CollisionMask.Platform | CollisionMask.Rail, CollisionMask.Player, 1.0f ) )
 							{
-								Animator.CurrentAnimation = (int)Animation.HoverRingActive;
+								Animator.CurrentAnimation = (int)AnimationData.HoverringAnimList.RingShake;
 							}
 							else if( Animator.Finished )
 							{
-								Animator.CurrentAnimation = (int)Animation.HoverRingIdle;
+								Animator.CurrentAnimation = (int)AnimationData.HoverringAnimList.RingIdle;
 							}
 						}
 					}

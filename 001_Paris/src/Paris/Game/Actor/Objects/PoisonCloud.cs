@@ -142,12 +142,12 @@ namespace Paris.Game.Actor.Objects
 			if (ContextManager.Singleton.EditorMode)
 			{
 				// When in edit mode, start user requested animation.
-				Animator.CurrentAnimation = (int) Animations.Idle;
+				Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudIdle01;
 			}
 			else
 			{
 				// In game mode, start the first animation.
-				Animator.CurrentAnimation = (int) Animations.Appear;
+				Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudAppear01;
 			}
 
 			nextFacingDirection = false;
@@ -234,10 +234,10 @@ namespace Paris.Game.Actor.Objects
 				switch (spawnAnimation)
 				{
 					case SpawnAnimations.Appear:
-						result.Animator.CurrentAnimation = (int) Animations.Appear;
+						result.Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudAppear01;
 						break;
 					case SpawnAnimations.BarrelExplode:
-						result.Animator.CurrentAnimation = (int) Animations.BarrelExplode;
+						result.Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudBarrilexplod;
 						break;
 				}
 
@@ -464,18 +464,18 @@ namespace Paris.Game.Actor.Objects
 
 					// Holds the cloud in place during the barrel explosion. The finish branch
 					// below re-enables movement.
-					if (Animator.CurrentAnimation == (int) Animations.BarrelExplode)
+					if (Animator.CurrentAnimation == (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudBarrilexplod)
 					{
 						BodyComponent.Displacement.Enabled = false;
 					}
 
 					// If the poison was just spawned, we need to change back to idle.
-					if (Animator.Finished && (Animator.CurrentAnimation != (int) Animations.Idle))
+					if (Animator.Finished && (Animator.CurrentAnimation != (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudIdle01))
 					{
 						// Set the body component back to moving mode.
 						BodyComponent.Displacement.Enabled = true;
 
-						if (Animator.CurrentAnimation == (int) Animations.Turn)
+						if (Animator.CurrentAnimation == (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudTurn01)
 						{
 							// The Turn animation plays unflipped toward the new side, so flipping
 							// only after it finishes makes the idle face the new way.
@@ -483,7 +483,7 @@ namespace Paris.Game.Actor.Objects
 						}
 
 						// Change back to idle.
-						Animator.CurrentAnimation = (int) Animations.Idle;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudIdle01;
 					}
 
 					// Update timers
@@ -497,7 +497,7 @@ namespace Paris.Game.Actor.Objects
 							RANDOM_IDLE_MAX_DELAY);
 
 						// Set the random idle animation trigger.
-						Animator.CurrentAnimation = (int) Animations.RandomIdle;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudIdleRandom01;
 					}
 
 					// Count down to self destruction.
@@ -521,13 +521,13 @@ namespace Paris.Game.Actor.Objects
 					// from triggering a turn every frame.
 					if (nextFacingDirection != Animator.HorizontalFlipped)
 					{
-						if ((Animator.CurrentAnimation == (int) Animations.Idle) ||
-						    (Animator.CurrentAnimation == (int) Animations.Turn))
+						if ((Animator.CurrentAnimation == (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudIdle01) ||
+						    (Animator.CurrentAnimation == (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudTurn01))
 						{
 							nextFacingDelay -= deltaTime;
 							if (nextFacingDelay <= 0.0f)
 							{
-								Animator.CurrentAnimation = (int) Animations.Turn;
+								Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudTurn01;
 
 								nextFacingDelay = (float) ParisMath.GetRandom()*0.6f + 0.3f;
 							}
@@ -545,7 +545,7 @@ namespace Paris.Game.Actor.Objects
 			switch (stateStep)
 			{
 				case FSM.StateStep.OnStart:
-					Animator.CurrentAnimation = (int) Animations.Dying;
+					Animator.CurrentAnimation = (int) AnimationData.Sp_poisoncloud01AnimList.PoisonCloudDisappear01;
 
 					// Disable damage.
 					attackBoxDmgInfo = null;

@@ -365,28 +365,28 @@ namespace Paris.Game.Actor.Projectiles
 		    {
                 case RockTypes.Dust: 
                     {
-                        this.Animator.CurrentAnimation = (uint)RockAnimationList.dustAnimation; 
+                        this.Animator.CurrentAnimation = (int)AnimationData.RockAnimList.RockscreeIdle; 
                         break;
                     }
                 case RockTypes.Tiny: 
                     {
-                        this.Animator.CurrentAnimation = (uint)RockAnimationList.tinyAnimation; 
+                        this.Animator.CurrentAnimation = (int)AnimationData.RockAnimList.Rock04Idle; 
                         break;
                     }
                 case RockTypes.Small: 
                     {
-                        this.Animator.CurrentAnimation = (uint)RockAnimationList.smallAnimation; 
+                        this.Animator.CurrentAnimation = (int)AnimationData.RockAnimList.Rock03Idle; 
                         break;
                     }
                 case RockTypes.Medium: 
                     {
-                        this.Animator.CurrentAnimation = (uint)RockAnimationList.mediumAnimation;
+                        this.Animator.CurrentAnimation = (int)AnimationData.RockAnimList.Rock02Idle;
                         this.maxHits = MEDIUM_ROCK_HITS;
                         break;
                     }
                 case RockTypes.Large: 
                     {
-                        this.Animator.CurrentAnimation = (uint)RockAnimationList.largeAnimation;
+                        this.Animator.CurrentAnimation = (int)AnimationData.RockAnimList.Rock01Idle;
                         this.maxHits = LARGE_ROCK_HITS;
                         break;
                     }
@@ -533,7 +533,7 @@ namespace Paris.Game.Actor.Projectiles
                             if (this.timeAlive < FAILSAFE_TIME_LIMIT || this.IsVisibleOnScreen)
 							{
 								var fx = GameFX.Spawn(GameFX.Types.Explosion, ParisMath.ToVector3(collisionRect.Center));
-								fx.Animator.CurrentAnimation = (uint)RockAnimationList.regularExplAnimation;
+								fx.Animator.CurrentAnimation = (int)AnimationData.ExplosionsAnimList.RockBigExplode01;
 
 								// Large scatters 10 rocks, Medium 7.
 								int spawnCount = this.rockType == RockTypes.Large ? 10 : 7;
