@@ -3,11 +3,12 @@ using Microsoft.Xna.Framework;
 namespace Paris
 {
 	/// <summary>
-	/// Steps, vectors and opposites of the PathDirections. Y grows downward; None gives zero.
+	/// Steps, vectors and opposites of the PathDirections, also callable on a direction. Y grows
+	/// downward; None gives zero.
 	/// </summary>
 	public static class PathDirectionsHelper
 	{
-		public static int GetX(PathDirections direction)
+		public static int GetX(this PathDirections direction)
 		{
 			switch (direction)
 			{
@@ -20,7 +21,7 @@ namespace Paris
 			}
 		}
 
-		public static int GetY(PathDirections direction)
+		public static int GetY(this PathDirections direction)
 		{
 			switch (direction)
 			{
@@ -33,7 +34,7 @@ namespace Paris
 			}
 		}
 
-		public static PathDirections GetOpposite(PathDirections direction)
+		public static PathDirections GetOpposite(this PathDirections direction)
 		{
 			switch (direction)
 			{
@@ -50,12 +51,12 @@ namespace Paris
 			}
 		}
 
-		public static Vector2 ToVector2(PathDirections direction)
+		public static Vector2 ToVector2(this PathDirections direction)
 		{
 			return new Vector2(GetX(direction), GetY(direction));
 		}
 
-		public static Vector3 ToVector3(PathDirections direction)
+		public static Vector3 ToVector3(this PathDirections direction)
 		{
 			return new Vector3(GetX(direction), GetY(direction), 0f);
 		}

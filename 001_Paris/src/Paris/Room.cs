@@ -339,7 +339,7 @@ namespace Paris
 
                 // The fixed-difficulty cheat overrides the ghost ship value. The debug cheat below
                 // overrides both.
-                if (CheatManager.Singleton.IsActive(CheatID.CheatFixedDifficulty))
+                if (CheatManager.Singleton.IsActive((int)GameCheats.DifficultyDebug))
                 {
                     //sometimes certain artifacts affect the difficulty, so we reset it to two here to let the cheat go through
                     thisRoomDifficultyModifier = 0;
@@ -573,7 +573,7 @@ namespace Paris
                 int entityGroupIndex = Scene2d.Active.EntityGroupIndex;
                 // Unloading the entity group stops more spawns, unless the group cache cheat keeps
                 // it loaded.
-                if (entityGroupIndex >= 0 && !CheatManager.Singleton.IsActive(CheatID.CacheGroups))
+                if (entityGroupIndex >= 0 && !CheatManager.Singleton.IsActive((int)GameCheats.LevelGeneratorDebug))
                     Scene2d.Active.RequestGroupSwitch(GameObjectGroup.GroupType.Entity, -1);//forbids further spawns
 
                 clearMusicTimer -= deltaTime;
@@ -702,7 +702,7 @@ namespace Paris
                 {
                     // The modifier label is shown only while a wave from the list is active. The
                     // index check stops it reading past the list.
-                    string str = CheatManager.Singleton.IsActive(CheatID.CacheGroups) || CurrentWaveIndex <= 0 || CurrentWaveIndex > waveOrder.Count || CurrentWaveIndex >= waveDifficultyModifiers.Count ?
+                    string str = CheatManager.Singleton.IsActive((int)GameCheats.LevelGeneratorDebug) || CurrentWaveIndex <= 0 || CurrentWaveIndex > waveOrder.Count || CurrentWaveIndex >= waveDifficultyModifiers.Count ?
                         "" : " (" + (waveDifficultyModifiers[CurrentWaveIndex - 1] >= 0 ? "+" : "") + waveDifficultyModifiers[CurrentWaveIndex - 1] + ")";
 
                     Renderer.Singleton.DrawTextAligned(0, new Vector2(Constants.GAME_SCREENSIZE.X - 10, Constants.GAME_SCREENSIZE.Y - 30),

@@ -5,7 +5,7 @@ namespace Paris.AnimationData
 	/// <summary>
 	/// The set of all Anims used by Paris.AnimationData.Pickups.
     ///
-    /// There are 15 anims in this set.
+    /// There are 16 anims in this set.
 	/// </summary>
 	public enum PickupsAnimList
 	{
@@ -24,6 +24,7 @@ namespace Paris.AnimationData
 		TreasureCup01 = 12,
 		TutorialBoots = 13,
 		TutorialBootsUnselected = 14,
+		CreditAppear = 15,
     }
 }
 

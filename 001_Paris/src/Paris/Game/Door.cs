@@ -771,7 +771,7 @@ namespace Paris.Game
 			{
 				// A DestroyTarget hit breaks the stash outright. Otherwise HP drops by the
 				// truncated raw damage, and from MaxHP 20 a hit of 7.9 costs 7.
-				if ((dmg.DamageProperties & DamageProperties.DestroyTarget) != 0)
+				if ((dmg.DamageProperties & DamageFlag.DestroyTarget) != 0)
 					HP = 0;
 				else
 					HP -= (int)dmg.RawDamage;
@@ -784,7 +784,7 @@ namespace Paris.Game
 					AudioManager.Singleton.PlaySound(ParisMath.GetRandom(220, 222));
 
 					GameFX dust = GameFX.Spawn(GameFX.Types.Dust, entryPos.ToVector3());
-					dust.Animator.CurrentAnimation = (int)GameFX.Spritelist.GreenhouseMushroom;
+					dust.Animator.CurrentAnimation = (int)AnimationData.DustAnimList.Airpuff;
 				}
 
 				return true;
@@ -843,22 +843,22 @@ namespace Paris.Game
 				switch (ParisMath.GetRandom(1, 5))
 				{
 					case 1:
-						animID = (int)BodyPartFX.Spritelist.PotSmall;
+						animID = (int)AnimationData.BreakablesAnimList.Jug01Break01;
 						break;
 					case 2:
-						animID = (int)BodyPartFX.Spritelist.PotLarge;
+						animID = (int)AnimationData.BreakablesAnimList.Jug02Break01;
 						break;
 					case 3:
-						animID = (int)BodyPartFX.Spritelist.BreakableLogLarge;
+						animID = (int)AnimationData.BreakablesAnimList.Crate01Break01;
 						break;
 					case 4:
-						animID = (int)BodyPartFX.Spritelist.BreakableLogLong;
+						animID = (int)AnimationData.BreakablesAnimList.Crate01Break02;
 						break;
 					case 5:
-						animID = (int)BodyPartFX.Spritelist.BreakableLogHuge;
+						animID = (int)AnimationData.BreakablesAnimList.Crate02Break01;
 						break;
 					default:
-						animID = (int)BodyPartFX.Spritelist.PotSmall;
+						animID = (int)AnimationData.BreakablesAnimList.Jug01Break01;
 						break;
 				}
 				
@@ -1161,9 +1161,9 @@ namespace Paris.Game
 				{
 					exitTimer -= deltaTime;
 
-					Animator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedDoorScaryLeft;
-					tubeFirstAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeScaryLeft;
-					tubeRepeatAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeScaryMiddle;
+					Animator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedDoorLeavingroom;
+					tubeFirstAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedTubeLeavingroom;
+					tubeRepeatAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedTubeLeavingroom2ndtube;
 				}
 				else if (IsEntering)
 				{
@@ -1172,18 +1172,18 @@ namespace Paris.Game
 
 					if (enterAnimationDelayTimer > 0.0f)
 					{
-						Animator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedDoorDoorLeft;
-						tubeFirstAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeClosedirLeft;
-						tubeRepeatAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeClosedirLeft;
+						Animator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedDoorIdle;
+						tubeFirstAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeShielded;
+						tubeRepeatAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeShielded;
 					}
-					else if (Animator.CurrentAnimation != (int)AnimationData.DoorsAnimList.DoorUnlockedDoorCmUnshieldingLeft)
+					else if (Animator.CurrentAnimation != (int)AnimationData.DoorsAnimList.DoorUnlockedDoorCmUnshielding)
 					{
 						if (!MuteSound)
 							AudioManager.Singleton.PlaySound((int)SndID.OpenDoor);
 
-						Animator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedDoorCmUnshieldingLeft;
-						tubeFirstAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeUnshieldingLeft;
-						tubeRepeatAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeUnshieldingLeft;
+						Animator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedDoorCmUnshielding;
+						tubeFirstAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeUnshielding;
+						tubeRepeatAnimator.CurrentAnimation = (int)AnimationData.DoorsAnimList.DoorUnlockedCmTubeUnshielding;
 					}
 
 					// Once the entry timer runs out in this same tick, the resting shield

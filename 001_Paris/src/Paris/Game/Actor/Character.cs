@@ -7,6 +7,7 @@ using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Scene;
 using Paris.Game.Actor.Objects;
+using Paris.Game.Actor.Pickups;
 using Paris.Game.Actor.Projectiles;
 using Paris.Game.Data;
 using Paris.System.FSM;
@@ -539,6 +540,30 @@ namespace Paris.Game.Actor
                 return;
             bool onGround = BodyComponent.PlayfieldCollision.Y < 0 && (!falling || BodyComponent.Displacement.Speed.Y >= 0);
             groundAirTimer = onGround ? 0f : groundAirTimer + deltaTime;
+        }
+
+        #endregion
+
+        #region Walk
+
+        /// <summary>
+        /// Sets the horizontal walk: the acceleration as given and the top speed towards the
+        /// facing, and the current speed too when one is given. Vertical motion is left alone.
+        /// </summary>
+        protected void SetWalkSpeed(float acceleration, float maxSpeed, float? speed = null)
+        {
+            if (BodyComponent == null)
+                return;
+            float direction = IsFacingRight ? 1f : -1f;
+            Vector3 displacement = BodyComponent.Displacement.Acceleration;
+            BodyComponent.Displacement.Acceleration = new Vector3(acceleration, displacement.Y, displacement.Z);
+            displacement = BodyComponent.Displacement.MaxSpeed;
+            BodyComponent.Displacement.MaxSpeed = new Vector3(maxSpeed * direction, displacement.Y, displacement.Z);
+            if (speed.HasValue)
+            {
+                displacement = BodyComponent.Displacement.Speed;
+                BodyComponent.Displacement.Speed = new Vector3(speed.Value * direction, displacement.Y, displacement.Z);
+            }
         }
 
         #endregion

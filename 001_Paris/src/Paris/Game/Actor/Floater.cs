@@ -212,7 +212,7 @@ namespace Paris.Game.Actor
             // Captain floaters start in the spawn idle state instead of the normal idle.
             if (this.IsCaptainFloater)
             {
-                this.fsm.ChangeState((byte)EnemyStates.SpawnIdle);
+                this.fsm.ChangeState((byte)EnemyStates.Appear);
             }
             else
             {

@@ -242,7 +242,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Update:
-                    this.fsm.ChangeState((byte)EnemyStates.Idle);
+                    this.fsm.ChangeState((byte)States.Idle);
                     break;
                 case FSM.StateStep.End:
                     this.Animator.HorizontalFlipped = !this.Animator.HorizontalFlipped;

@@ -204,7 +204,7 @@ namespace Paris.Game.Actor
 
                         if (this.attackCounter <= 0)
                         {
-                            this.fsm.ChangeState((byte)EnemyStates.Idle);
+                            this.fsm.ChangeState((byte)States.Idle);
                         }
                     }
                     

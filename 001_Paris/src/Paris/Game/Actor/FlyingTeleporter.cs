@@ -439,7 +439,7 @@ namespace Paris.Game.Actor
                 GameObject2d rGameObject = rObjects[i].gameObject;
 
                 // Check if gameobject is capable of hurting
-                if (!rGameObject.Active || (rGameObject.GetAttackBoxType() & AttackBoxType.Projectile) == 0 || !rGameObject.IsVisibleOnScreen || rGameObject is Player || rGameObject is Objects.HookShot)
+                if (!rGameObject.Active || (rGameObject.GetAttackBoxType() & CollisionMask.Projectile) == 0 || !rGameObject.IsVisibleOnScreen || rGameObject is Player || rGameObject is Objects.HookShot)
                     continue;
 
                 IObjectWithBodyComponent rBodyComponent = rGameObject as IObjectWithBodyComponent;

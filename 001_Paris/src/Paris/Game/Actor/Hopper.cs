@@ -94,7 +94,7 @@ namespace Paris.Game.Actor
         public override void Init()
         {
             base.Init();
-            fsm.SetState((byte)State.Idle);
+            fsm.SetState((byte)States.Idle);
             UpdateViewZone(ViewDistance);
         }
 
@@ -105,7 +105,7 @@ namespace Paris.Game.Actor
             BodyComponent.Displacement.MaxSpeed= PlayerSettings.GRAVITY_MAX;
             BodyComponent.Displacement.Acceleration= PlayerSettings.GRAVITY_ACCEL;
             BodyComponent.CollideWithTiles= (PlayfieldMask.Traversable | PlayfieldMask.Walkable | PlayfieldMask.Up);
-            fsm.SetState((byte)State.Idle);
+            fsm.SetState((byte)States.Idle);
             Animator.CurrentAnimation= IDLE_ANIM;
         }
 
@@ -291,7 +291,7 @@ namespace Paris.Game.Actor
             updateDirectionTimer= 0;
             chaseStopTimer= 0;
             lastSeen= Position;
-            fsm.SetState((byte)State.Idle);
+            fsm.SetState((byte)States.Idle);
         }
 
         public override void ProcessMessage(ParisObject sender, int messageType, MessageExtraInfo param) {
@@ -299,7 +299,7 @@ namespace Paris.Game.Actor
             // every message.
             if(messageType == (int) MessageType.DidDamage && fsm.IsInState((byte) FlyingChaserStates.Fly)) {
                 waitTimer= HurtPlayerDelay;
-                fsm.ChangeState((byte)State.Idle);
+                fsm.ChangeState((byte)States.Idle);
             }
             base.ProcessMessage(sender, messageType, param);
         }
@@ -386,7 +386,7 @@ namespace Paris.Game.Actor
                         // The give-up check runs only on recalculation ticks, so the chase can
                         // outlast ChaseStopDelay by up to one direction delay.
                         if(chaseStopTimer >= ChaseStopDelay) {
-                            fsm.ChangeState((byte)State.Idle);
+                            fsm.ChangeState((byte)States.Idle);
                             return;
                         }
                         Vector3 v= lastSeen - Position;

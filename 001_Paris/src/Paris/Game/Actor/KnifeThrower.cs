@@ -256,11 +256,11 @@ namespace Paris.Game.Actor
                         {
                             // knife
                             case 0:
-                                type = i == 1 ? ThrowingKnifeType.Kunai : ThrowingKnifeType.Knife;
+                                type = i == 1 ? ThrowingKnifeType.Axe : ThrowingKnifeType.Knife;
                                 break;
                             // kunai
                             case 1:
-                                type = i == 1 ? ThrowingKnifeType.Knife : ThrowingKnifeType.Kunai;
+                                type = i == 1 ? ThrowingKnifeType.Knife : ThrowingKnifeType.Axe;
                                 break;
                         }
 

@@ -562,7 +562,7 @@ namespace Paris.Game.Actor
             {
                 if (action == BeamActions.WarningAttack)
                 {
-                    Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.LaserWarning);
+                    Engine.Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.LaserWarning);
                 }
 
                 beamAction = action;
@@ -636,7 +636,7 @@ namespace Paris.Game.Actor
         {
             if (beamAction == BeamActions.Attack || beamAction == BeamActions.AttackBegin)
             {
-                Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.Laserbeam);
+                Engine.Audio.AudioManager.Singleton.PlaySound((int)Data.SndID.Laserbeam);
             }
         }
 
@@ -938,7 +938,7 @@ namespace Paris.Game.Actor
                                     residue = true;
                                     laserResidueEndPosition = laserEndPosition;
                                 }
-                                fsm.ChangeState((byte)EnemyStates.Idle);
+                                fsm.ChangeState((byte)States.Idle);
                             }
                             else
                             {

@@ -244,8 +244,8 @@ namespace Paris.Game.Actor
             itemContainer.Reset();
             framingLeft.Reset();
             framingRight.Reset();
-            framingLeft.CurrentAnimation = (int)FramingAnimList.Framing_Left;
-            framingRight.CurrentAnimation = (int)FramingAnimList.Framing_Right;
+            framingLeft.CurrentAnimation = (int)FramingAnimList.PickupFramingLeft;
+            framingRight.CurrentAnimation = (int)FramingAnimList.PickupFramingRight;
             shakeFrame = -1;
 
             ApplyItemInfo();

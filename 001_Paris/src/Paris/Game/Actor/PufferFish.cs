@@ -232,7 +232,7 @@ namespace Paris.Game.Actor
                 ray.IgnoreFallThru = true;
             }
 
-            fsm.SetState((byte)EnemyStates.Idle);
+            fsm.SetState((byte)States.Idle);
         }
 
         public override void Uninit()
@@ -601,7 +601,7 @@ namespace Paris.Game.Actor
                         moveTimer -= deltaTime;
                         if (moveTimer <= 0)
                         {
-                            fsm.ChangeState((byte)EnemyStates.Idle);
+                            fsm.ChangeState((byte)States.Idle);
                         }
 
                         UpdateHealth(deltaTime);

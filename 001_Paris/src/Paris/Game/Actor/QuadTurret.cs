@@ -279,7 +279,7 @@ namespace Paris.Game.Actor
                             shootTimer = ShootDelay;
                             spinCannonTimer = SpinCannonDelay;
                             warningAnimator.Visible = false;
-                            fsm.ChangeState((byte)EnemyStates.Idle);
+                            fsm.ChangeState((byte)States.Idle);
                         }
                     }
                     break;

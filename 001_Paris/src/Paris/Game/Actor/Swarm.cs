@@ -276,7 +276,7 @@ namespace Paris.Game.Actor
                 return false;
 
             //Reflect damaging hits back while drifting after the spawn
-            if ((dmg.DamageProperties & DamageProperties.Damaging) != 0 || dmg.RawDamage > 0f)
+            if ((dmg.DamageProperties & DamageFlag.Damaging) != 0 || dmg.RawDamage > 0f)
                 if (this.fsm.IsInState((byte)States.Idle))
                 {
                     //Redirect the damage back to owner

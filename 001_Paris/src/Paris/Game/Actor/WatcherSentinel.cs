@@ -283,7 +283,7 @@ namespace Paris.Game.Actor
                     // Uses the smaller detect radius. Once the sentinel is engaged, Alert switches
                     // to AlertRadius.
                     TargetPlayerID = EnemyManager.Singleton.FindTargetInRadius(Position2D, DetectRadius, true);
-                    if (TargetPlayerID != Player.NULL_ID)
+                    if (TargetPlayerID != EnemyManager.INVALID_PLAYER)
                     {
                         hoverTimer = 0.0f;
                         fsm.ChangeState((int)WatcherStates.Shoot);
@@ -303,9 +303,9 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Init:
                     {
-                        Animator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackBodyAlt;
+                        Animator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackBody;
                         mouthAnimator.Visible = true;
-                        mouthAnimator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthHoldSeq;
+                        mouthAnimator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthidle;
                         mouthAnimator.Replay();
                         Player player = EnemyManager.Singleton.GetPlayer(TargetPlayerID);
                         eyeAnimator.Visible = true;
@@ -322,7 +322,7 @@ namespace Paris.Game.Actor
                         hoverOffset = Xna.Vector3.UnitY * (float)global::System.Math.Cos(hoverTimer * 20.0f) * 2.0f;
 
                         TargetPlayerID = EnemyManager.Singleton.FindTargetInRadius(Position2D, AlertRadius, true);
-                        if (TargetPlayerID != Player.NULL_ID)
+                        if (TargetPlayerID != EnemyManager.INVALID_PLAYER)
                         {
                             Player player = EnemyManager.Singleton.GetPlayer(TargetPlayerID);
                             eyeAnimator.Visible = true;
@@ -359,9 +359,9 @@ namespace Paris.Game.Actor
                         // ShootCooldown plus the length of the launch animation.
                         shootTimer = ShootCooldown;
 
-                        Animator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackBodyAlt;
+                        Animator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackBody;
                         mouthAnimator.Visible = true;
-                        mouthAnimator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthLaunchSeq;
+                        mouthAnimator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthpreshot;
                         mouthAnimator.Replay();
                         Player player = EnemyManager.Singleton.GetPlayer(TargetPlayerID);
                         eyeAnimator.Visible = true;
@@ -378,9 +378,9 @@ namespace Paris.Game.Actor
                         // Alert. The clip check makes sure there is only one shot per visit.
                         if (mouthAnimator.Finished)
                         {
-                            if (mouthAnimator.CurrentAnimation != (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthLaunchLoop)
+                            if (mouthAnimator.CurrentAnimation != (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthshot)
                             {
-                                mouthAnimator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthLaunchLoop;
+                                mouthAnimator.CurrentAnimation = (int)Sp_sentinel01AnimList.SentinelBandeauAttackMouthshot;
 
                                 Player player = EnemyManager.Singleton.GetPlayer(TargetPlayerID);
 

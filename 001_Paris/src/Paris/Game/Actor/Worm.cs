@@ -149,6 +149,11 @@ namespace Paris.Game.Actor
 
         public override bool IsDead { get { return remainingParts <= 0; } }
 
+        /// <summary>
+        /// Plays the spawn and regrow sounds without placing them at the worm.
+        /// </summary>
+        public bool IgnorePositionOnSpawnSound { get; set; }
+
         public override bool HasDynamicBoxes { get { return true; } }
 
         public enum WormStates
@@ -435,7 +440,7 @@ namespace Paris.Game.Actor
             {
                 var curBody = bodyComponents[i];
                 var curAnim = animators[i];                
-                if (!fsm.IsInState((byte)EnemyStates.Fly) && !IsDying && i < remainingParts)
+                if (!fsm.IsInState((byte)WormStates.Fly) && !IsDying && i < remainingParts)
                 {                                        
                     // Update body position based on parent
                     curBody.Displacement.Enabled = BodyComponent.Displacement.Enabled;

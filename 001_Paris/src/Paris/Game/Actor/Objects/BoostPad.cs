@@ -85,7 +85,7 @@ namespace Paris.Game.Actor.Objects
 			BodyComponent.LinkIgnore = true;
 			BodyComponent.CollisionType = CollisionMask.GenericSolid | CollisionMask.Environment;
 			BodyComponent.CollideWith = CollisionMask.Player;
-			BodyComponent.PlayfieldType = Physic.PlayfieldMask.boostPad;
+			BodyComponent.PlayfieldType = PlayfieldMask.boostPad;
 			BodyComponent.CollideWithTiles = 0;
 			// Reset relies on Init having added the side body. It is only a player trigger, with
 			// no collision type or playfield.
@@ -156,7 +156,7 @@ namespace Paris.Game.Actor.Objects
 			Engine.GameObject2d other = otherBody.Owner;
 			if (other != null && otherBody.Owner is Player)
 			{
-				CollisionManager CM = Scene.Scene2d.Active.CollisionManager;
+				CollisionManager CM = Scene2d.Active.CollisionManager;
 				float hDepth = CM.GetHorizontalIntersectionDepth(childBody.Position, childBody.CollisionRect, otherBody.Position, otherBody.CollisionRect);
 				float vDepth = CM.GetVerticalIntersectionDepth(childBody.Position, childBody.CollisionRect, otherBody.Position, otherBody.CollisionRect);
 

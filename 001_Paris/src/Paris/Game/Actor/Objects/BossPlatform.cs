@@ -73,8 +73,8 @@ namespace Paris.Game.Actor.Objects
 		public override void Init()
 		{
 			base.Init();
-			BodyComponent.CollisionType = Physic.CollisionMask.GenericSolid;
-			BodyComponent.PlayfieldType = Physic.PlayfieldMask.solid;
+			BodyComponent.CollisionType = CollisionMask.GenericSolid;
+			BodyComponent.PlayfieldType = PlayfieldMask.solid;
 		}
 
 		protected override void AddMessageLinks()
@@ -169,7 +169,7 @@ namespace Paris.Game.Actor.Objects
 							&& BodyComponent.Enabled)
 						{
 							BodyComponent.Enabled = false;
-							Scene.Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
+							Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
 						}
 						if (Animator.Finished)
 						{
@@ -245,7 +245,7 @@ namespace Paris.Game.Actor.Objects
 							&& !BodyComponent.Enabled)
 						{
 							BodyComponent.Enabled = true;
-							Scene.Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
+							Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
 						}
 						if (Animator.Finished)
 						{

@@ -201,7 +201,7 @@ namespace Paris.Game.Actor.Objects
             // only while launching.
             this.BodyComponent.LinkIgnore = true;
             this.BodyComponent.CollideWith = 0;
-            this.BodyComponent.CollisionType = (CollisionMask)(Global.CollisionMaskConstants.SolidObject | Global.CollisionMaskConstants.InteractiveField);
+            this.BodyComponent.CollisionType = CollisionMask.SolidObject | CollisionMask.InteractiveField;
             this.BodyComponent.CollideWithTiles = PlayfieldMask.Solid;
 
             this.BodyComponent.Displacement.Enabled = false;
@@ -265,7 +265,7 @@ namespace Paris.Game.Actor.Objects
 
         public override CollisionMask GetVulnerabilityType()
         {
-            return (CollisionMask)Global.CollisionMaskConstants.SolidObject;
+            return CollisionMask.SolidObject;
         }
 
         public override Rectangle GetVulnerabilityBox()
@@ -282,7 +282,7 @@ namespace Paris.Game.Actor.Objects
         {
             // Hooks that hit the interactive field bounce off instead of attaching. Other bodies
             // fall through to the base handling.
-            if (otherBody.Owner != null && ((int)otherBody.CollideWith & Global.CollisionMaskConstants.InteractiveField) != 0)
+            if (otherBody.Owner != null && (otherBody.CollideWith & CollisionMask.InteractiveField) != 0)
             {
                 if (otherBody.Owner is HookShot)
                 {

@@ -123,7 +123,7 @@ namespace Paris.Game.Actor.Objects
         {
             get
             {
-                if (Animator.CurrentAnimation == (int)Introoutro_levelsAnimList.AnchorPull)
+                if (Animator.CurrentAnimation == (int)Introoutro_levelsAnimList.AnchorPulledoff)
                 {
                     // The current frame index is clamped into the sixteen pull offsets, so frames
                     // past the table reuse the last entry (-6 up) instead of throwing.
@@ -178,9 +178,9 @@ namespace Paris.Game.Actor.Objects
             beamAbove.Reset();
             beamAbove.StartPosition = Position2D;
             beamAbove.MidAnimator.Visible = true;
-            beamAbove.MidAnimator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorRopefill;
+            beamAbove.MidAnimator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorRope;
             beamAbove.EndAnimator.Visible = true;
-            beamAbove.EndAnimator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorRopeend;
+            beamAbove.EndAnimator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorRopeceilingshadow;
             beamAbove.EndPosition = Position2D * Vector2.UnitX;
             beamAbove.RepeatedAxis = BeamAnimator.Axis.Y;
 
@@ -292,11 +292,11 @@ namespace Paris.Game.Actor.Objects
                 {
                     case 1:
                     default:
-                        BodyPartFX.Spawn(BodyPartFX.PROJECT_TEMPLATE_TEMPORARY_SHORT, LevelIntroAnchor.ANCHOR_DEBRIS, (int)BreakablesAnimList.AnchorBlipsingleSmallMedium, true,
+                        BodyPartFX.Spawn(BodyPartFX.PROJECT_TEMPLATE_TEMPORARY_SHORT, LevelIntroAnchor.ANCHOR_DEBRIS, (int)BreakablesAnimList.Crate01Break03, true,
                             120.0f, 250.0f, pos, angle + 3.1415927f, 1.5707964f, 0f);
                         break;
                     case 2:
-                        BodyPartFX.Spawn(BodyPartFX.PROJECT_TEMPLATE_TEMPORARY_SHORT, LevelIntroAnchor.ANCHOR_DEBRIS, (int)BreakablesAnimList.AnchorBlipsingleSmallColorSmall, true,
+                        BodyPartFX.Spawn(BodyPartFX.PROJECT_TEMPLATE_TEMPORARY_SHORT, LevelIntroAnchor.ANCHOR_DEBRIS, (int)BreakablesAnimList.Crate01Break04, true,
                             120.0f, 250.0f, pos, angle + 3.1415927f, 1.5707964f, 0f);
                         break;
                 }
@@ -552,7 +552,7 @@ namespace Paris.Game.Actor.Objects
                     // General camera shake
                     Scene2d.Active.ApplyGeneralCameraShake(new Vector2(4f, 4f), 0.1f);
 
-                    Animator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorLand;
+                    Animator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorHitground;
                     // Disable body as we don't want the anchor to move while the landing plays
                     BodyComponent.Enabled = false;
                     timer = 0f;
@@ -576,9 +576,9 @@ namespace Paris.Game.Actor.Objects
                     timer += deltaTime;
 
                     // Anchor go back on idle mode at the end
-                    if (Animator.Finished && Animator.CurrentAnimation != (int)Introoutro_levelsAnimList.AnchorIdle)
+                    if (Animator.Finished && Animator.CurrentAnimation != (int)Introoutro_levelsAnimList.AnchorHitgroundIdle)
                     {
-                        Animator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorIdle;
+                        Animator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorHitgroundIdle;
                     }
 
                     // Ground explosion repeat at the end
@@ -601,7 +601,7 @@ namespace Paris.Game.Actor.Objects
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorPull;
+                    Animator.CurrentAnimation = (int)Introoutro_levelsAnimList.AnchorPulledoff;
                     // Body is re-enabled to allow anchor to move
                     BodyComponent.Enabled = true;
                     BodyComponent.CollideWithTiles = PlayfieldMask.None;
@@ -623,7 +623,7 @@ namespace Paris.Game.Actor.Objects
                     }
 
                     // Once pull animation is over, we speed up the moving upward
-                    if (Animator.Finished && Animator.CurrentAnimation == (int)Introoutro_levelsAnimList.AnchorPull)
+                    if (Animator.Finished && Animator.CurrentAnimation == (int)Introoutro_levelsAnimList.AnchorPulledoff)
                     {
                         float gravityMaxDelta = 1.5f;
                         float gravityUpDelta = 4f;

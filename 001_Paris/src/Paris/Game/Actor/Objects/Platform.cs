@@ -563,7 +563,7 @@ namespace Paris.Game.Actor.Objects
             // Forces a beam recompute on the first two frames after a reset.
             forceRefreshFrames = FORCE_REFRESH_FRAMES;
 
-            NormalTexture = (int)SolidProceduralType.Default;
+            NormalTexture = (int)AnimationData.RedblueblockPaletteList.Default;
         }
 
         // Unload
@@ -1513,25 +1513,25 @@ namespace Paris.Game.Actor.Objects
             {
                 if (SpikeLeft == true)
                 {
-                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Left), (int)HazardSpike.Style.Half, PathDirections.Left);
+                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Left), 2, PathDirections.Left);
                     spikePreview.Render();
                 }
 
                 if (SpikeRight == true)
                 {
-                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Right), (int)HazardSpike.Style.Half, PathDirections.Right);
+                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Right), 2, PathDirections.Right);
                     spikePreview.Render();
                 }
 
                 if (SpikeTop == true)
                 {
-                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Up), (int)HazardSpike.Style.Half, PathDirections.Up);
+                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Up), 2, PathDirections.Up);
                     spikePreview.Render();
                 }
 
                 if (SpikeBottom == true)
                 {
-                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Down), (int)HazardSpike.Style.Half, PathDirections.Down);
+                    HazardSpike.ApplyAnimation(spikePreview, GetSpikePosition(Animator.Position2D, PathDirections.Down), 2, PathDirections.Down);
                     spikePreview.Render();
                 }
             }
@@ -1940,7 +1940,7 @@ namespace Paris.Game.Actor.Objects
                     {
                         if (ShouldActivatePlatform() == true)
                         {
-                            Animator.CurrentAnimationTexture = (int)SolidProceduralType.SolidOn;
+                            Animator.CurrentAnimationTexture = (int)AnimationData.RedblueblockPaletteList.Flash;
                             Animator.AnimColor = Color.White;
                         }
                         else

@@ -22,9 +22,9 @@ namespace Paris.Game.Actor.Objects
         private AnimationData.SpawnerAnimList[,] ANIMATIONS;
         private float spawnTimer;
         private int spawnLimit;
-        private List<Platform.Platform> platforms;
-        private Dictionary<Platform.Platform, Platform.Platform> connectionsTo;
-        private Dictionary<Platform.Platform, Platform.Platform> connectionsFrom;
+        private List<Platform> platforms;
+        private Dictionary<Platform, Platform> connectionsTo;
+        private Dictionary<Platform, Platform> connectionsFrom;
         private string templatePath;
         private string actorPath;
         private float platformMoveSpeed;
@@ -33,7 +33,7 @@ namespace Paris.Game.Actor.Objects
         private AnimatedObject2d postAnimatorA;
         private AnimatedObject2d postAnimatorB;
         private AnimatedObject2d endAnimator;
-        private Platform.Platform templatePlatform;
+        private Platform templatePlatform;
         private float freezeTimer = 0f;
 
         [Category("Class"), GameObjectAttributes(GameObjectAttributes.PropertyScope.Definition), Description("The interval with which to spawn new platforms.")]
@@ -135,7 +135,7 @@ namespace Paris.Game.Actor.Objects
         public float InitialDelay { get; set; }
 
         [Category("Instance"), GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance), Description("Switch activation color (for switchable objects).")]
-        public Platform.Platform.ActivationColors ActivationColor { get; set; }
+        public Platform.ActivationColors ActivationColor { get; set; }
 
         public override GameRenderPriority.GamePriority GamePriority
         {
@@ -171,9 +171,9 @@ namespace Paris.Game.Actor.Objects
             postAnimatorA = new AnimatedObject2d();
             postAnimatorB = new AnimatedObject2d();
             endAnimator = new AnimatedObject2d();
-            platforms = new List<Platform.Platform>();
-            connectionsTo = new Dictionary<Platform.Platform, Platform.Platform>();
-            connectionsFrom = new Dictionary<Platform.Platform, Platform.Platform>();
+            platforms = new List<Platform>();
+            connectionsTo = new Dictionary<Platform, Platform>();
+            connectionsFrom = new Dictionary<Platform, Platform>();
             Direction = PathDirections.Right;
             SpawnRange = 500;
         }
@@ -213,7 +213,7 @@ namespace Paris.Game.Actor.Objects
                 try
                 {
                     GameObject2d spawned = GameObjectPoolManager.Singleton.SpawnObject(this.actorPath, Vector3.Zero, Guid.Empty);
-                    this.templatePlatform = spawned as Platform.Platform;
+                    this.templatePlatform = spawned as Platform;
                     this.templatePlatform.SetupPlatform();
                 }
                 catch (Exception)
@@ -462,8 +462,8 @@ namespace Paris.Game.Actor.Objects
             // Right and Down are treated as the directions in which the chain runs opposite to
             // list order, so the to and from maps swap roles.
             bool isOpposite = Direction == PathDirections.Right || Direction == PathDirections.Down;
-            Dictionary<Platform.Platform, Platform.Platform> outgoingConnections = isOpposite ? connectionsFrom : connectionsTo;
-            Dictionary<Platform.Platform, Platform.Platform> incomingConnections = isOpposite ? connectionsTo : connectionsFrom;
+            Dictionary<Platform, Platform> outgoingConnections = isOpposite ? connectionsFrom : connectionsTo;
+            Dictionary<Platform, Platform> incomingConnections = isOpposite ? connectionsTo : connectionsFrom;
             int axis = PathDirectionsHelper.GetX(Direction) != 0 ? 0 : 1;
             // coeff is +1 or -1 along the movement axis. It is multiplied in twice below, so the
             // visibility checks depend only on the sign of the start minus end difference.
@@ -471,7 +471,7 @@ namespace Paris.Game.Actor.Objects
             beam.MidSpacing = BeamMidSpacing;
             for (int i = 0; i < platforms.Count; i++)
             {
-                Platform.Platform platform = platforms[i];
+                Platform platform = platforms[i];
                 bool doRender = true;
                 beam.ClipFromStart = false;
                 beam.NoMiddleRotation = true;
@@ -480,7 +480,7 @@ namespace Paris.Game.Actor.Objects
                 beam.StartAnimator.Visible = false;
                 // A platform with a linked neighbour gets a beam to that neighbour. Otherwise the
                 // beam runs from the spawner side, clipped from its start.
-                if (outgoingConnections.TryGetValue(platform, out Platform.Platform drawTo) && drawTo != null)
+                if (outgoingConnections.TryGetValue(platform, out Platform drawTo) && drawTo != null)
                 {
                     float outgoingA = PathDirectionsHelper.GetY(Direction) != 0 ? BeamOffsetConnectedUpDownA : BeamOffsetConnectedLeftRightA;
                     float outgoingB = PathDirectionsHelper.GetY(Direction) != 0 ? BeamOffsetConnectedUpDownB : BeamOffsetConnectedLeftRightB;
@@ -530,7 +530,7 @@ namespace Paris.Game.Actor.Objects
                 if (doRender)
                     beam.Render();
                 // The last platform in the chain also draws a beam to the far end of the range.
-                if (!incomingConnections.TryGetValue(platform, out Platform.Platform incoming) || incoming == null)
+                if (!incomingConnections.TryGetValue(platform, out Platform incoming) || incoming == null)
                 {
                     doRender = true;
                     float endingA = PathDirectionsHelper.GetY(Direction) != 0 ? BeamOffsetToEndUpDownA : BeamOffsetToEndLeftRightA;
@@ -603,17 +603,17 @@ namespace Paris.Game.Actor.Objects
             base.Render();
         }
 
-        public Platform.Platform.BeamVisuals GetBeamVisual()
+        public Platform.BeamVisuals GetBeamVisual()
         {
             switch (this.Direction)
             {
                 case PathDirections.Right:
                 case PathDirections.Left:
-                    return Platform.Platform.BeamVisuals.LeftRight;
+                    return Platform.BeamVisuals.LeftRight;
                 case PathDirections.Up:
                 case PathDirections.Down:
                 default:
-                    return Platform.Platform.BeamVisuals.UpDown;
+                    return Platform.BeamVisuals.UpDown;
             }
         }
 
@@ -678,7 +678,7 @@ namespace Paris.Game.Actor.Objects
                 return;
             Vector3 normalizedDir = PathDirectionsHelper.ToVector3(Direction);
             // Platforms spawn SpawnOffset along the direction from the given point.
-            var platform = GameObjectPoolManager.Singleton.SpawnObject(actorPath, position + SpawnOffset * normalizedDir, false, false) as Platform.Platform;
+            var platform = GameObjectPoolManager.Singleton.SpawnObject(actorPath, position + SpawnOffset * normalizedDir, false, false) as Platform;
             if (platform != null)
             {
                 // The travel range is reduced by the offset at both ends. Note that SpawnOffset is
@@ -687,19 +687,19 @@ namespace Paris.Game.Actor.Objects
                 switch (Direction)
                 {
                     case PathDirections.Left:
-                        platform.MovePattern = Platform.Platform.MovingPatterns.Horizontal;
+                        platform.MovePattern = Platform.MovingPatterns.Horizontal;
                         platform.ReverseDirection = false;
                         break;
                     case PathDirections.Right:
-                        platform.MovePattern = Platform.Platform.MovingPatterns.Horizontal;
+                        platform.MovePattern = Platform.MovingPatterns.Horizontal;
                         platform.ReverseDirection = true;
                         break;
                     case PathDirections.Up:
-                        platform.MovePattern = Platform.Platform.MovingPatterns.Vertical;
+                        platform.MovePattern = Platform.MovingPatterns.Vertical;
                         platform.ReverseDirection = false;
                         break;
                     case PathDirections.Down:
-                        platform.MovePattern = Platform.Platform.MovingPatterns.Vertical;
+                        platform.MovePattern = Platform.MovingPatterns.Vertical;
                         platform.ReverseDirection = true;
                         break;
                 }
@@ -748,11 +748,11 @@ namespace Paris.Game.Actor.Objects
         {
             switch (ActivationColor)
             {
-                case Platform.Platform.ActivationColors.Red:
+                case Platform.ActivationColors.Red:
                     // The Red and Blue cases assume the active scene's PlayerSpawner is a
                     // PlayerSpawner. Any other colour always counts as active.
                     return ((PlayerSpawner)Scene2d.Active.PlayerSpawner).SwitchColor == RedBlueSwitch.SwitchColor.Red;
-                case Platform.Platform.ActivationColors.Blue:
+                case Platform.ActivationColors.Blue:
 					return ((PlayerSpawner)Scene2d.Active.PlayerSpawner).SwitchColor == RedBlueSwitch.SwitchColor.Blue;
                 default:
                     return true;

@@ -306,7 +306,7 @@ namespace Paris.Game.Actor.Objects
 			}
 
             Random random = GameInfo.Singleton.LevelRandom;
-			DropSequenceEntry drop = DropManager.Singleton.GetFirstDropInChain(random, player != null ? player.Status : null, IsCursed ? DropCategoryType.Curse : DropCategoryType.Buff);
+			DropSequenceEntry drop = DropManager.Singleton.GetFirstDropInChain(random, player != null ? player.Status : null, IsCursed ? DropCategoryType.CursedShrine : DropCategoryType.Shrine);
 
             // A null drop yields InvalidRune; a non-null drop's ForeignIndex is used as a RuneList
             // index unchecked.
@@ -432,15 +432,15 @@ namespace Paris.Game.Actor.Objects
                     {
                         // Starts the break animation and sound once, then switches to the
                         // shattered gem animation after it finishes, where it stays.
-                        if (runeAnim.CurrentAnimation != (int)RuneType.ShrineBrokenAnim &&
-                            runeAnim.CurrentAnimation != (int)RuneType.ShrineGemAnim)
+                        if (runeAnim.CurrentAnimation != (int)AnimationData.ShrinegemsAnimList.GemShineBrockenIntro &&
+                            runeAnim.CurrentAnimation != (int)AnimationData.ShrinegemsAnimList.GemShineBrockenIdle)
                         {
-                            runeAnim.CurrentAnimation = (int)RuneType.ShrineBrokenAnim;
-                            AudioManager.Singleton.PlaySound((int)RuneType.ShrineDestroyedSound, -1);
+                            runeAnim.CurrentAnimation = (int)AnimationData.ShrinegemsAnimList.GemShineBrockenIntro;
+                            AudioManager.Singleton.PlaySound((int)SndID.GEMTurnsStone, -1);
                         }
-                        else if (runeAnim.Finished && runeAnim.CurrentAnimation != (int)RuneType.ShrineGemAnim)
+                        else if (runeAnim.Finished && runeAnim.CurrentAnimation != (int)AnimationData.ShrinegemsAnimList.GemShineBrockenIdle)
                         {
-                            runeAnim.CurrentAnimation = (int)RuneType.ShrineGemAnim;
+                            runeAnim.CurrentAnimation = (int)AnimationData.ShrinegemsAnimList.GemShineBrockenIdle;
                         }
                     }
                     break;

@@ -234,7 +234,7 @@ namespace Paris.Game.Actor.Objects
             pickupAnim.Reset();
             pickupAnim.SetPosition(Position + PickupOffset);
             creditIcon.Reset();
-            creditIcon.CurrentAnimation = (int) FramingAnimList.CreditAppear;
+            creditIcon.CurrentAnimation = (int) PickupsAnimList.CreditAppear;
 
             glassCoverAnim.Reset();
             translucentCoverAnim.Reset();
@@ -244,8 +244,8 @@ namespace Paris.Game.Actor.Objects
             framingLeft.Reset();
             framingRight.Reset();
             itemContainer.Reset();
-            framingLeft.CurrentAnimation = (int) FramingAnimList.ShopLeftBorder;
-            framingRight.CurrentAnimation = (int) FramingAnimList.ShopRightBorder;
+            framingLeft.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenLeft;
+            framingRight.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenRight;
             framingLeft.Visible = false;
             framingRight.Visible = false;
 
@@ -655,13 +655,13 @@ namespace Paris.Game.Actor.Objects
                     // door has opened.
                     if (status.CreditsTotal >= GetRealCreditPrice(status))
                     {
-                        framingLeft.CurrentAnimation = (int) FramingAnimList.ShopLeftBorder;
-                        framingRight.CurrentAnimation = (int) FramingAnimList.ShopRightBorder;
+                        framingLeft.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenLeft;
+                        framingRight.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenRight;
                     }
                     else
                     {
-                        framingLeft.CurrentAnimation = (int)FramingAnimList.ShopLeftNoFund;
-                        framingRight.CurrentAnimation = (int)FramingAnimList.ShopRightNoFund;
+                        framingLeft.CurrentAnimation = (int)FramingAnimList.PickupFramingLeft;
+                        framingRight.CurrentAnimation = (int)FramingAnimList.PickupFramingRight;
                     }
                 }
             }

@@ -55,7 +55,7 @@ namespace Paris.Game.Actor.Pickups
 						// Only tables keyed to items take item entries; other tables are filled
 						// from perks, runes and lore below.
 						if(entry != null && entry.Table != DropTableType.None && entry.Rarity != DropRarity.None
-							&& tables[(int)entry.Table].ForeignKey == DropTableRelationType.Item)
+							&& tables[(int)entry.Table].ForeignKey == DropTableForeignKeyType.Item)
 						{
 							AddSequenceEntry(entry.Table, entry.Rarity, i, entry.AmountDroppedAtOnce, entry.Repeats);
 						}
@@ -68,7 +68,7 @@ namespace Paris.Game.Actor.Pickups
 			{
 				PerkInfo perkInfo = GameInfo.Singleton.Perks[i];
 				// Vindictive perks never enter the perk booster table.
-				if(perkInfo != null && perkInfo.Rarity != DropRarity.None && perkInfo.Category != PerkCategoryType.Vindictive)
+				if(perkInfo != null && perkInfo.Rarity != DropRarity.None && perkInfo.Category != PerkCategory.Curse)
 				{
 					AddSequenceEntry(DropTableType.PerkBooster, perkInfo.Rarity, i, 1, 1);
 				}
@@ -210,7 +210,7 @@ namespace Paris.Game.Actor.Pickups
 				// count nothing.
 				DropTableInfo tableInfo = (int)table >= 0 && (int)table < GameInfo.Singleton.DropTables.Count ?
 					GameInfo.Singleton.DropTables[(int)table] : null;
-				if(tableInfo == null || tableInfo.ForeignKey != DropTableRelationType.Item) { return false; }
+				if(tableInfo == null || tableInfo.ForeignKey != DropTableForeignKeyType.Item) { return false; }
 
 				ItemInfo itemInfo = GameInfo.Singleton.Items[drop.ForeignIndex];
 				if(itemInfo == null) { return false; }
@@ -222,7 +222,7 @@ namespace Paris.Game.Actor.Pickups
 					return false;
 				}
 
-				if(GameInfo.Singleton.BountyType == BountyType.None &&
+				if(GameInfo.Singleton.BountyType == BountyTypes.None &&
 					itemInfo.ItemBehaviour is BlackMarketCoinItemBehaviour)
 				{
 					return false;
@@ -836,7 +836,7 @@ namespace Paris.Game.Actor.Pickups
 		{
 			int dropState = 0;
 			// Status is null for daily and weekly runs, so the drop stat adds nothing there.
-			if(tableInfo != null && tableInfo.DropStat != DropTableDropStat.None && status != null)
+			if(tableInfo != null && tableInfo.DropStat != DropStatType.None && status != null)
 			{
 				dropState = DropStatHandlers.HANDLERS[(int)tableInfo.DropStat].Invoke(status);
 			}

@@ -72,7 +72,7 @@ namespace Paris.Game.Actor.Projectiles
         /// </summary>
         public static ScatterBomb Spawn(Character owner, Xna.Vector3 position, Xna.Vector3 direction, Player target, ProjectileSettingType projectile)
         {
-            if (!GameNetworkingManager.Singleton.IsHost)
+            if (!Engine.System.Networking.NetworkManagerBase.Singleton.IsHost)
                 return null;
 
             ScatterBomb scatterBomb = (ScatterBomb)GameObjectPoolManager.Singleton.SpawnObject("Bullets\\ScatterBomb", position);
