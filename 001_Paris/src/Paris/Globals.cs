@@ -140,9 +140,11 @@ namespace Paris
 		CutsceneSlowmoDisable = 43,
 		CutsceneSlowmoRestore = 44,
 		EndGameGhostGemCollected = 45,
+		TriggerSpawnPlayer = 46,
+		JoinGameMessage = 47,
 		/// <summary>
 		/// Must stay equal to the last message plus one.
 		/// </summary>
-		Count = 46,
+		Count = 48,
 	}
 }

@@ -191,7 +191,7 @@ namespace Paris.Game.Actor.Objects
                     {
                         // Unknown secret stash rooms stay hidden; every other unknown room, and
                         // unknown unvisited rooms of any type, become revealed but unvisited.
-                        if (pair.Value.Discovery == DiscoveryState.UnknownUnvisitedUnvisited ||
+                        if (pair.Value.Discovery == DiscoveryState.UnknownUnvisited ||
                             (pair.Value.Discovery == DiscoveryState.UnknownUnvisited && pair.Value.Type != LevelType.SecretStash))
                         {
                             pair.Value.Discovery = DiscoveryState.RevealedUnvisited;
