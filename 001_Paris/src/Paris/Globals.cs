@@ -140,11 +140,21 @@ namespace Paris
 		CutsceneSlowmoDisable = 43,
 		CutsceneSlowmoRestore = 44,
 		EndGameGhostGemCollected = 45,
-		TriggerSpawnPlayer = 46,
-		JoinGameMessage = 47,
+		BossDuringFight = 46,
+		BossDeath = 47,
+		StopBossMusic = 48,
+		FadeOutBossMusic = 49,
+		EnemyAgro = 50,
+		StopCutsceneSpeech = 51,
+		StopSlowmo = 52,
+		SetDefaultAcidLevel = 53,
+		DrainAcid = 54,
+		SetWeather = 55,
+		TriggerSpawnPlayer = 56,
+		JoinGameMessage = 57,
 		/// <summary>
 		/// Must stay equal to the last message plus one.
 		/// </summary>
-		Count = 48,
+		Count = 58,
 	}
 }
