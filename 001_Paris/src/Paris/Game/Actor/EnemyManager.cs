@@ -144,7 +144,7 @@ namespace Paris.Game.Actor
                     // Tick always have a Room to work with.
                     if (scene.UserdataContext as Room == null)
                     {
-                        scene.UserdataContext = new Room((DirectionFlags)0, LevelType.Traversal, 0, 0);
+                        scene.UserdataContext = new Room(DirectionFlags.None, LevelType.Traversal, 0, 0);
                     }
 
                     //cache dictionaries
