@@ -351,11 +351,11 @@ namespace Paris.Game.Actor
                     {
                         if (Animator.Finished)
                         {
-                            Animator.CurrentAnimation = (uint)Animations.Open;
+                            Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01Puke;
                             AudioManager.Singleton.PlaySound(46);
                         }
                     }
-                    else if (Animator.CurrentAnimation == (uint)Animations.Open)
+                    else if (Animator.CurrentAnimation == (int)AnimationData.Sp_spawner01AnimList.Spawner01Puke)
                     {
                           // One swarm per SwarmSpawnRate seconds while the mouth is open.
                           if (shootTimer >= SwarmSpawnRate && swarmSpawnCurrent < swarmSpawnTotal)
@@ -390,10 +390,10 @@ namespace Paris.Game.Actor
                             }
                             else if (shootTimer >= SwarmSpawnAnimationPause && swarmSpawnCurrent >= swarmSpawnTotal)
                             {
-                                Animator.CurrentAnimation = (uint)Animations.Close;
+                                Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01PukeEnd;
                             }
                     }
-                    else if (Animator.CurrentAnimation == (uint)Animations.Close && Animator.Finished)
+                    else if (Animator.CurrentAnimation == (int)AnimationData.Sp_spawner01AnimList.Spawner01PukeEnd && Animator.Finished)
                     {
                         fsm.ChangeState((byte)States.Idle);
                     }
