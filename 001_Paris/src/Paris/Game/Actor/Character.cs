@@ -632,13 +632,8 @@ namespace Paris.Game.Actor
                     DropLoot();
                     if (ShakeScreenOnDeath && IsVisibleOnScreen)
                         Scene2d.Active.ApplyGeneralCameraShake(new Vector2(2f, 2f), 0.2f);
-                    if (!AnimateOnDeath)
-                    {
-                        Vector3 center = BodyComponent != null ? BodyComponent.GetCollisionAtWorldPos().Center.ToVector3() : Position;
-                        GameFX.Spawn(GameFX.Types.Explosion, center);
-                        if (DisapearOnDeath)
-                            Animator.Visible = false;
-                    }
+                    if (!AnimateOnDeath && DisapearOnDeath)
+                        Animator.Visible = false;
                     if (BodyComponent != null)
                     {
                         if (FallOnDeath && !DisapearOnDeath)

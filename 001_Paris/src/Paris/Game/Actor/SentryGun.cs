@@ -233,7 +233,7 @@ namespace Paris.Game.Actor
         {
             get
             {
-                return GameRenderPriority.GamePriority.World;
+                return GameRenderPriority.GamePriority.Enemy;
             }
         }
         #endregion

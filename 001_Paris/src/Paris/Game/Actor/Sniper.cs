@@ -447,7 +447,7 @@ namespace Paris.Game.Actor
                 // Stops all motion and hides the sprite. An explosion is spawned at the centre of
                 // the world collision box instead.
                 BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
-                Animator.BlinkType = AnimatedObject2d.BlinkTypes.Hide;
+                Animator.BlinkType = AnimatedObject2d.BlinkTypes.None;
                 Animator.Visible = false;
 
                 GameFX.Spawn(GameFX.Types.Explosion, ParisMath.ToVector3(BodyComponent.GetCollisionAtWorldPos().Center));

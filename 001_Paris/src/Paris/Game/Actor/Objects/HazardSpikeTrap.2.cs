@@ -127,7 +127,7 @@ namespace Paris.Game.Actor.Objects
         }
 
         [Description("Width of the spike in tiles.")]
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Default)]
+        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
         [Category("Instance")]
         public int Width
         {
@@ -144,7 +144,7 @@ namespace Paris.Game.Actor.Objects
             }
         }
 
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Default)]
+        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
         [Description("Direction this object is facing.")]
         [Category("Instance")]
         public PathDirections Direction
@@ -224,9 +224,9 @@ namespace Paris.Game.Actor.Objects
             beam.MidAnimator.VerticalFlipped = flip;
             beam.EndAnimator.VerticalFlipped = flip;
 
-            beam.StartSpacing = 12;
-            beam.MidSpacing = 8;
-            beam.EndSpacing = 8;
+            beam.StartSpacing = TILE_SIZE + 4;
+            beam.MidSpacing = TILE_SIZE;
+            beam.EndSpacing = TILE_SIZE;
 
             var info = ANIMATIONS[(int)anim];
 
