@@ -9,7 +9,7 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Engine.System.Networking;
-using Paris.System.FSM;
+using FSM = Paris.System.FSM;
 using Paris.Engine.Audio;
 
 namespace Paris.Game.Actor

@@ -10,7 +10,7 @@ using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Graphics.Playfield;
 using Paris.System;
-using Paris.System.FSM;
+using FSM = Paris.System.FSM;
 using Paris.Engine.Messaging;
 using Paris.Engine.Audio;
 using Paris.Game.Actor.Objects;

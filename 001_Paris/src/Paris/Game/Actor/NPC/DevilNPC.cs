@@ -1,7 +1,7 @@
 using Paris.Engine;
 using Paris.Engine.Scene;
 using Paris.Engine.Graphics.Animations;
-using Paris.System.FSM;
+using FSM = Paris.System.FSM;
 using Paris.Game.Data;
 using Paris.Game.Actor.Pickups;
 using Paris.Game.Actor.Objects;

@@ -5,7 +5,7 @@ using Paris.Engine;
 using Paris.Engine.Scene;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Data;
-using Paris.System.FSM;
+using FSM = Paris.System.FSM;
 using Paris.Engine.Messaging;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;
