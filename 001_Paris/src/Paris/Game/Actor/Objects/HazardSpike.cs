@@ -7,6 +7,7 @@ using Paris.Game.Effects;
 using Microsoft.Xna.Framework;
 using Paris.AnimationData;
 using Paris.Engine.Context;
+using Paris.Engine.Graphics;
 
 namespace Paris.Game.Actor.Objects
 {

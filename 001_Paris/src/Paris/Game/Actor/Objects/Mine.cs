@@ -286,7 +286,7 @@ namespace Paris.Game.Actor.Objects
                           new DamageInfo(owner, 40.0f*k, DamageFlag.Bomb | DamageFlag.Explosion));
 
                         Scene2d.Active.ApplyGeneralCameraShake(new Vector2(5,5) * k, .3f * k);
-                        Scene2d.Active.ApplyPlayfieldFlash(Playfield.Playfield.FlashLayers.All, BACKGROUND_FLASH_COLOR_START, BACKGROUND_FLASH_COLOR_END,
+                        Scene2d.Active.ApplyPlayfieldFlash(Engine.Graphics.Playfield.Playfield.FlashLayers.All, BACKGROUND_FLASH_COLOR_START, BACKGROUND_FLASH_COLOR_END,
                             BACKGROUND_FLASH_COLOR_BLEND_DELAY, BaCKGROUND_OPACITY, BACKGROUND_FLASH_DELAY);
                        
 

@@ -335,9 +335,9 @@ namespace Paris.Game.Actor.Projectiles
                         // Four shots are fired 90 degrees apart, starting at the target angle. For
                         // example, a target angle of 0 gives shots at 0, π, π/2 and -π/2.
                         Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
-                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + MathHelper.Pi) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
-                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
-                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle - MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
+                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + Xna.MathHelper.Pi) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
+                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + Xna.MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
+                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle - Xna.MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
 
                         // The owner is cleared after the shots use it, so the explosion damage
                         // built below is attributed to a null owner.
