@@ -276,7 +276,7 @@ namespace Paris.Game.Actor
                 ray.IgnoreFallThru = true;
             }
 
-            fsm.SetState((byte)EnemyState.Idle);
+            fsm.SetState((byte)States.Idle);
         }
 
         /// <summary>
@@ -311,7 +311,7 @@ namespace Paris.Game.Actor
                 GameObject2d gameObject = gameObjects[h].gameObject;
 
                 // Only consider visible player attacks
-                if (!gameObject.Active || (gameObject.GetAttackBoxType() & Paris.Game.GameManager.AttackType.Enemy) == 0 ||
+                if (!gameObject.Active || (gameObject.GetAttackBoxType() & CollisionMask.Enemy) == 0 ||
                     !gameObject.IsVisibleOnScreen ||
                     gameObject is Player ||
                     gameObject is HookShot)
@@ -433,7 +433,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Idle;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerIdle;
                     BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                     BodyComponent.Displacement.Acceleration = new Vector3(IdleAccel, IdleAccel, 0);
                     moveTimer = IdleDuration;
@@ -522,7 +522,7 @@ namespace Paris.Game.Actor
                 BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                 Animator.BlinkType = AnimatedObject2d.BlinkTypes.NoBlink;
                 Animator.Visible = false;
-                Paris.Game.GameFX.Spawn(Paris.Game.GameFX.Types.Explosion, Position);
+                Paris.Game.Actor.GameFX.Spawn(Paris.Game.Actor.GameFX.Types.Explosion, Position);
             }
         }
 
@@ -535,7 +535,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Idle;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerIdle;
                     moveTimer = (float)ParisMath.GetRandom() * (FlyDurationMax - FlyDurationMin) + FlyDurationMin;
                     lastCollision = Vector3.Zero;
                     break;
@@ -584,7 +584,7 @@ namespace Paris.Game.Actor
 
                     if (moveTimer <= 0)
                     {
-                        fsm.ChangeState((byte)EnemyState.Idle);
+                        fsm.ChangeState((byte)States.Idle);
                     }
                     break;
                 case FSM.StateStep.Exit:
@@ -600,7 +600,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Emerge;
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerTurn;
                     break;
                 case FSM.StateStep.Update:
                     if (Animator.Finished)
@@ -619,8 +619,8 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (byte)EnemyAnimations.Bump;
-                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)GameSound.Type.Enemy_Flinthook_Dodge1, (int)GameSound.Type.Enemy_Flinthook_Dodge2), -1);
+                    Animator.CurrentAnimation = (byte)AnimationData.Sp_flyingdodger01AnimList.FlyingDodgerDodge;
+                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.SP_FlyingDodger01dodge01, (int)SndID.SP_FlyingDodger01dodge02), -1);
                     moveTimer = DodgeDuration;
                     dodgeCooldownTimer = DodgeCooldown;
                     break;
@@ -663,7 +663,7 @@ namespace Paris.Game.Actor
                             else
                                 Animator.HorizontalFlipped = moveDirection.X > 0;
 
-                            fsm.ChangeState((byte)EnemyState.Idle);
+                            fsm.ChangeState((byte)States.Idle);
                         }
                     }
                     break;

@@ -439,7 +439,7 @@ namespace Paris.Game.Actor
                 GameObject2d rGameObject = rObjects[i].gameObject;
 
                 // Check if gameobject is capable of hurting
-                if (!rGameObject.Active || (rGameObject.GetAttackBoxType() & AttackBoxType.Projectile) == 0 || !rGameObject.IsVisibleOnScreen || rGameObject is Player || rGameObject is Objects.HookShot)
+                if (!rGameObject.Active || (rGameObject.GetAttackBoxType() & CollisionMask.Projectile) == 0 || !rGameObject.IsVisibleOnScreen || rGameObject is Player || rGameObject is Objects.HookShot)
                     continue;
 
                 IObjectWithBodyComponent rBodyComponent = rGameObject as IObjectWithBodyComponent;
@@ -747,7 +747,7 @@ namespace Paris.Game.Actor
                             // Calculate direction
                             Vector3 dir = Vector3.Normalize(targetPos - pos) * 75f;
 
-                            AudioManager.Singleton.PlaySound((int)SFX.ShieldyPopup, -1);
+                            AudioManager.Singleton.PlaySound((int)SndID.EnemyMissileFire, -1);
 
                             // Shoot it
                             Shoot(Vector3.Zero, dir.InvertFacing(IsFacingRight), ProjectileSettingType.Seeker);
@@ -849,7 +849,7 @@ namespace Paris.Game.Actor
                                 else
                                 {
                                     Animator.CurrentAnimation = 2;
-                                    AudioManager.Singleton.PlaySound((int)SFX.Teleport, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.SP_FlyingTeleporter_OUT, -1);
                                 }
                             }
                             break;
@@ -894,7 +894,7 @@ namespace Paris.Game.Actor
                                 if (Animator.Finished)
                                 {
                                     Animator.CurrentAnimation = 1;
-                                    AudioManager.Singleton.PlaySound((int)SFX.NPCMBlink, -1);
+                                    AudioManager.Singleton.PlaySound((int)SndID.SP_FlyingTeleporter_IN, -1);
                                 }
                             }
                             break;

@@ -136,7 +136,7 @@ namespace Paris.Game.Actor
                     return PrioritySettings.Priority.AlwaysFront;
                 }
 
-                return global::Paris.Engine.PrioritySettings.Priority.High;
+                return global::Paris.PrioritySettings.Priority.High;
             }
         }
 
@@ -244,8 +244,8 @@ namespace Paris.Game.Actor
             itemContainer.Reset();
             framingLeft.Reset();
             framingRight.Reset();
-            framingLeft.CurrentAnimation = (int)FramingAnimList.Framing_Left;
-            framingRight.CurrentAnimation = (int)FramingAnimList.Framing_Right;
+            framingLeft.CurrentAnimation = (int)FramingAnimList.PickupFramingLeft;
+            framingRight.CurrentAnimation = (int)FramingAnimList.PickupFramingRight;
             shakeFrame = -1;
 
             ApplyItemInfo();
@@ -703,7 +703,7 @@ namespace Paris.Game.Actor
             // goes inactive.
             if (targetPlayer != null) {
                 SendMessageAll(
-                    (int)MessageType.Collected,
+                    (int)MessageType.Pickup,
                     new PickupMessageInfo() {
                         ItemInfo = itemInfo,
                         Player = targetPlayer,

@@ -9,7 +9,7 @@ using Paris.Engine.Graphics.Animations;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Engine.System.Networking;
-using Paris.System.FSM;
+using FSM = Paris.System.FSM;
 using Paris.Engine.Audio;
 
 namespace Paris.Game.Actor
@@ -241,7 +241,7 @@ namespace Paris.Game.Actor
 
             // SetState rather than ChangeState, so a pooled swarm re-enters Idle without running
             // the previous state's end step.
-            this.fsm.SetState((byte)StateEnum.Idle);    //Initial State
+            this.fsm.SetState((byte)States.Idle);    //Initial State
             this.chargeTimer = 0f;
             this.deathTimer = 0f;
             this.chargeDirection = Vector3.Zero;
@@ -276,8 +276,8 @@ namespace Paris.Game.Actor
                 return false;
 
             //Reflect damaging hits back while drifting after the spawn
-            if ((dmg.DamageProperties & DamageProperties.Damaging) != 0 || dmg.RawDamage > 0f)
-                if (this.fsm.IsInState((byte)StateEnum.Idle))
+            if ((dmg.DamageProperties & DamageFlag.Damaging) != 0 || dmg.RawDamage > 0f)
+                if (this.fsm.IsInState((byte)States.Idle))
                 {
                     //Redirect the damage back to owner
                     DeflectDamage(hurtFrom, dmg, GetVulnerabilityBox());
@@ -306,7 +306,7 @@ namespace Paris.Game.Actor
             this.BodyComponent.Enabled = true;
             // ChangeState, so Idle's start step reruns and resets the charge timer for this
             // launch.
-            this.fsm.ChangeState((byte)StateEnum.Idle);
+            this.fsm.ChangeState((byte)States.Idle);
         }
 
         #endregion
@@ -357,7 +357,7 @@ namespace Paris.Game.Actor
                     this.chargeTimer = 0f;
 
                     //Use the walking animation
-                    this.Animator.CurrentAnimation = (uint)Animations.Walk;
+                    this.Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01EggIdle;
 
                     //No blink
                     this.Animator.BlinkType = AnimatedObject2d.BlinkTypes.None;
@@ -435,7 +435,7 @@ namespace Paris.Game.Actor
                     UpdateMovement();
 
                     //Use the charge animation
-                    this.Animator.CurrentAnimation = (uint)Animations.Charge;
+                    this.Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01EggGrowing;
                     // Speed is zeroed after UpdateMovement, so the charge begins from rest and
                     // accelerates toward the new cap.
                     this.BodyComponent.Displacement.Speed = Vector3.Zero;
@@ -451,9 +451,9 @@ namespace Paris.Game.Actor
                     }
                     // The charge animation plays once as a wind-up, then the looping run animation
                     // takes over.
-                    if (Animator.CurrentAnimation == (uint)Animations.Charge && Animator.Finished)
+                    if (Animator.CurrentAnimation == (int)AnimationData.Sp_spawner01AnimList.Spawner01EggGrowing && Animator.Finished)
                     {
-                        Animator.CurrentAnimation = (uint)Animations.Run;
+                        Animator.CurrentAnimation = (int)AnimationData.Sp_spawner01AnimList.Spawner01EggRushing;
                     }
                     // Facing only updates for nonzero horizontal speed, so a purely vertical
                     // moment keeps the last facing.

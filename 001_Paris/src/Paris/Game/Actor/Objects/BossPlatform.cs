@@ -10,7 +10,7 @@ using Paris.System.FSM;
 namespace Paris.Game.Actor.Objects
 {
 	/// <summary>
-	/// Boss cover that closes on ActivatePlatform and reopens on DeactivatePlatform after a 0.5 s
+	/// Boss cover that closes on BossPlatformHide and reopens on BossPlatformRestore after a 0.5 s
 	/// pause. It is solid only while raised.
 	/// </summary>
 	class BossPlatform : Engine.Actor2d
@@ -73,15 +73,15 @@ namespace Paris.Game.Actor.Objects
 		public override void Init()
 		{
 			base.Init();
-			BodyComponent.CollisionType = Physic.CollisionMask.GenericSolid;
-			BodyComponent.PlayfieldType = Physic.PlayfieldMask.solid;
+			BodyComponent.CollisionType = CollisionMask.GenericSolid;
+			BodyComponent.PlayfieldType = PlayfieldMask.solid;
 		}
 
 		protected override void AddMessageLinks()
 		{
 			base.AddMessageLinks();
-			LinkMessage((int)MessageType.ActivatePlatform);
-			LinkMessage((int)MessageType.DeactivatePlatform);
+			LinkMessage((int)MessageType.BossPlatformHide);
+			LinkMessage((int)MessageType.BossPlatformRestore);
 		}
 
 		public override void Reset()
@@ -103,7 +103,7 @@ namespace Paris.Game.Actor.Objects
 			base.ProcessMessage(sender, messageType, param);
 			switch (messageType)
 			{
-				case (int)MessageType.ActivatePlatform:
+				case (int)MessageType.BossPlatformHide:
 					{
 						// With the walk-through-walls cheat on, the cover never changes state.
 						// Repeat signals while it is already closing or closed are ignored.
@@ -116,7 +116,7 @@ namespace Paris.Game.Actor.Objects
 						break;
 					}
 
-				case (int)MessageType.DeactivatePlatform:
+				case (int)MessageType.BossPlatformRestore:
 					{
 						// A deactivate signal that arrives while the cover is raising, raised or
 						// already pausing does nothing.
@@ -140,7 +140,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Raised;
 						break;
 					}
 			}
@@ -156,8 +156,8 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Close;
-						AudioManager.Singleton.PlaySound((int)SoundId.BossCoverClose, -1);
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Closing;
+						AudioManager.Singleton.PlaySound((int)Data.SndID.PlatformBossIN, -1);
 						break;
 					}
 
@@ -169,7 +169,7 @@ namespace Paris.Game.Actor.Objects
 							&& BodyComponent.Enabled)
 						{
 							BodyComponent.Enabled = false;
-							Scene.Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
+							Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
 						}
 						if (Animator.Finished)
 						{
@@ -190,7 +190,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Closed;
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Closed;
 						break;
 					}
 			}
@@ -233,8 +233,8 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Open;
-						AudioManager.Singleton.PlaySound((int)SoundId.BossCoverOpen, -1);
+						Animator.CurrentAnimation = (int)AnimationData.BossplatformAnimList.Raising;
+						AudioManager.Singleton.PlaySound((int)Data.SndID.PlatformBossOUT, -1);
 						break;
 					}
 
@@ -245,7 +245,7 @@ namespace Paris.Game.Actor.Objects
 							&& !BodyComponent.Enabled)
 						{
 							BodyComponent.Enabled = true;
-							Scene.Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
+							Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
 						}
 						if (Animator.Finished)
 						{

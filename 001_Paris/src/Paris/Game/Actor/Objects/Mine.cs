@@ -109,7 +109,7 @@ namespace Paris.Game.Actor.Objects
 
         public void Throw(Vector3 direction, Player owner)
         {
-            AudioManager.Singleton.PlaySound(Sound.each.Player_MineThrow);
+            AudioManager.Singleton.PlaySound((int)SndID.ThrowLowPitch);
             BodyComponent.Displacement.Speed = direction * PlayerSettings.MINE_THROW_DIRECTIONAL_IMPULSE + PlayerSettings.MINE_THROW_EXTRA_IMPULSE;
 
             this.owner = owner;
@@ -271,7 +271,7 @@ namespace Paris.Game.Actor.Objects
             {
                 case FSM.StateStep.Init:
                     {
-                        AudioManager.Singleton.PlaySound(Sound.each.SFX_XplosionMine);
+                        AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall);
                         Animator.Visible = false;
                         BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                         BodyComponent.Displacement.Speed = Vector3.Zero;
@@ -286,7 +286,7 @@ namespace Paris.Game.Actor.Objects
                           new DamageInfo(owner, 40.0f*k, DamageFlag.Bomb | DamageFlag.Explosion));
 
                         Scene2d.Active.ApplyGeneralCameraShake(new Vector2(5,5) * k, .3f * k);
-                        Scene2d.Active.ApplyPlayfieldFlash(Playfield.Playfield.FlashLayers.All, BACKGROUND_FLASH_COLOR_START, BACKGROUND_FLASH_COLOR_END,
+                        Scene2d.Active.ApplyPlayfieldFlash(Engine.Graphics.Playfield.Playfield.FlashLayers.All, BACKGROUND_FLASH_COLOR_START, BACKGROUND_FLASH_COLOR_END,
                             BACKGROUND_FLASH_COLOR_BLEND_DELAY, BaCKGROUND_OPACITY, BACKGROUND_FLASH_DELAY);
                        
 
