@@ -9,6 +9,7 @@ using Paris.System;
 using Paris.System.FSM;
 using Paris.Engine;
 using Paris.Game;
+using Paris.Game.Data;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Cutscenes;
 using Paris.Game.Effects;
@@ -242,15 +243,15 @@ namespace Paris.Game.Actor.InGameCutscene
                             }
 
                             // Quake
-                            if (stateTimer < SHAKE_SOUND_KILL_DELAY && !AudioManager.Singleton.IsSoundPlaying ((int)Constants.Sound.InGameCutsceneGoodQuakeStart))
+                            if (stateTimer < SHAKE_SOUND_KILL_DELAY && !AudioManager.Singleton.IsSoundPlaying ((int)SndID.RumbleLoop))
                             {
-                                AudioManager.Singleton.PlaySound ((int)Constants.Sound.InGameCutsceneGoodQuakeStart, -1);
+                                AudioManager.Singleton.PlaySound ((int)SndID.RumbleLoop, -1);
                             }
                         }
 
-                        if (stateTimer >= SHAKE_SOUND_KILL_DELAY && AudioManager.Singleton.IsSoundPlaying ((int)Constants.Sound.InGameCutsceneGoodQuakeStart))
+                        if (stateTimer >= SHAKE_SOUND_KILL_DELAY && AudioManager.Singleton.IsSoundPlaying ((int)SndID.RumbleLoop))
                         {
-                            AudioManager.Singleton.StopSound ((int)Constants.Sound.InGameCutsceneGoodQuakeStart);
+                            AudioManager.Singleton.StopSound ((int)SndID.RumbleLoop);
                         }
 
                         // Start throwing
@@ -261,7 +262,7 @@ namespace Paris.Game.Actor.InGameCutscene
                                     AnimationType = CutscenePlayerAnimationRequestedMessageInfo.AnimationTypes.Throw,
                                     ShouldLoop = false
                                 });
-                            AudioManager.Singleton.PlaySound ((int)Constants.Sound.InGameCutsceneGoodCompassThrow);
+                            AudioManager.Singleton.PlaySound ((int)SndID.ThrowHiPitch);
                             fsm.ChangeState ((byte)States.Throw);
                         }
                     }
@@ -301,7 +302,7 @@ namespace Paris.Game.Actor.InGameCutscene
                     // crossed.
                     if (stateTimer >= THROW_DURATION && oldStateTimer < THROW_DURATION)
                     {
-                        AudioManager.Singleton.PlaySound ((int)Constants.Sound.InGameCutsceneBounce);
+                        AudioManager.Singleton.PlaySound ((int)SndID.Bounce01);
                         flashDuration = BOUNCE_FLASH_DURATION;
                         flashTimer = BOUNCE_FLASH_DURATION;
                         flashOpacity = BOUNCE_FLASH_OPACITY;
