@@ -3,6 +3,7 @@ using Paris.Engine;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
+using Paris.Engine.System.Helper;
 using Paris.Game;
 using Paris.Game.Actor;
 using Paris.Game.Actor.NPC;

@@ -7,6 +7,7 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
 using Paris.Engine.System;
+using Paris.Engine.System.Helper;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 using Paris.System.FSM;

@@ -9,6 +9,7 @@ using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Messaging;
 using Paris.Engine.Physic;
 using Paris.Engine.Scene;
+using Paris.Engine.System.Helper;
 using Paris.Game.Actor.Projectiles;
 using Paris.Game.Data;
 

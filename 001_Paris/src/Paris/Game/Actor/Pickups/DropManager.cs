@@ -5,6 +5,7 @@ using Microsoft.Xna.Framework;
 
 using Paris.Engine;
 using Paris.Engine.Scene;
+using Paris.Engine.System.Helper;
 using Paris.Game.Data;
 
 namespace Paris.Game.Actor.Pickups
