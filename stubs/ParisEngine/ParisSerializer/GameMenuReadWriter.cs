@@ -7,7 +7,8 @@ using Paris.Engine.Context;
 namespace ParisSerializer
 {
 	/// <summary>
-	/// A menu file is a count of controls, each written as the full name of its class followed
+	/// A menu file holds instances (ParisObject.SerializingInstances is on while it is read or
+	/// written): a count of controls, each written as the full name of its class followed
 	/// by what the read-writer of that class (or of its nearest base class that has one)
 	/// writes.
 	/// </summary>
@@ -25,20 +26,38 @@ namespace ParisSerializer
 				obj = new GameMenu();
 			}
 			GameMenu menu = (GameMenu)obj;
-			int count = reader.ReadInt32();
-			for (int i = 0; i < count; i++)
+			bool instances = ParisObject.SerializingInstances;
+			ParisObject.SerializingInstances = true;
+			try
 			{
-				menu.ObjectList.Add(ReadControl(reader));
+				int count = reader.ReadInt32();
+				for (int i = 0; i < count; i++)
+				{
+					menu.ObjectList.Add(ReadControl(reader));
+				}
+			}
+			finally
+			{
+				ParisObject.SerializingInstances = instances;
 			}
 		}
 
 		public override void Write(BinaryWriter writer, object obj)
 		{
 			GameMenu menu = (GameMenu)obj;
-			writer.Write(menu.ObjectList.Count);
-			foreach (MenuObject control in menu.ObjectList)
+			bool instances = ParisObject.SerializingInstances;
+			ParisObject.SerializingInstances = true;
+			try
 			{
-				WriteControl(writer, control);
+				writer.Write(menu.ObjectList.Count);
+				foreach (MenuObject control in menu.ObjectList)
+				{
+					WriteControl(writer, control);
+				}
+			}
+			finally
+			{
+				ParisObject.SerializingInstances = instances;
 			}
 		}
 

@@ -1,6 +1,5 @@
 // Engine stand-in: MenuObject, the base of every control of a menu.
 using System.Collections.Generic;
-using Microsoft.Xna.Framework;
 using Paris.Engine.Controller;
 
 namespace Paris.Engine
@@ -12,75 +11,19 @@ namespace Paris.Engine
 	/// </summary>
 	public class MenuObject : GameObject2d
 	{
+		private static readonly List<MenuObject> NO_CHILDREN = new List<MenuObject>();
+
 		public MenuObject()
 		{
 			Visible = true;
 		}
 
+		/// <summary>
+		/// The name the menu finds the control by.
+		/// </summary>
 		public string Name { get; set; }
 
-		/// <summary>
-		/// Where the control is drawn; a control in a group moves with it.
-		/// </summary>
-		public virtual Vector3 Position { get; set; }
-
-		/// <summary>
-		/// The position the control was loaded at; Reset puts it back there.
-		/// </summary>
-		public Vector3 InitialPosition { get; set; }
-
-		public Vector2 Position2D
-		{
-			get { return new Vector2(Position.X, Position.Y); }
-			set { Position = new Vector3(value, Position.Z); }
-		}
-
 		public bool Visible { get; set; }
-
-		/// <summary>
-		/// True while the control is selected in the editor.
-		/// </summary>
-		public bool Selected { get; set; }
-
-		public virtual void Tick(float deltaTime)
-		{
-		}
-
-		public virtual void Render()
-		{
-		}
-
-		/// <summary>
-		/// Draws what only the editor shows.
-		/// </summary>
-		public virtual void RenderEditor()
-		{
-		}
-
-		public virtual void Uninit()
-		{
-		}
-
-		public virtual void OnEnterScene()
-		{
-		}
-
-		public virtual void OnLanguageChanged()
-		{
-		}
-
-		/// <summary>
-		/// The area the mouse selects the control in.
-		/// </summary>
-		public virtual Rectangle GetSelectionZone()
-		{
-			return new Rectangle((int)Position.X, (int)Position.Y, 0, 0);
-		}
-
-		public float GetRenderPriority()
-		{
-			return 0f;
-		}
 
 		/// <summary>
 		/// The group this control is in, or null.
@@ -95,22 +38,20 @@ namespace Paris.Engine
 			get { return NO_CHILDREN; }
 		}
 
-		private static readonly List<MenuObject> NO_CHILDREN = new List<MenuObject>();
-
 		/// <summary>
 		/// Takes the position the control was loaded at as its initial one.
 		/// </summary>
-		public virtual void Init()
+		public override void Init()
 		{
+			base.Init();
 			InitialPosition = Position;
 		}
 
 		/// <summary>
-		/// Puts the control back at its initial position.
+		/// Called when the game's language changes, for controls that show text.
 		/// </summary>
-		public virtual void Reset()
+		public virtual void OnLanguageChanged()
 		{
-			Position = InitialPosition;
 		}
 
 		/// <summary>

@@ -33,6 +33,10 @@ namespace Paris.Engine.Context
 			/// </summary>
 			public Vector2 pos;
 			public float frameDuration;
+			/// <summary>
+			/// The area of the frame that hurts, from its origin; empty for none.
+			/// </summary>
+			public Rectangle AttackBox;
 		}
 
 		public class Animation

@@ -6,8 +6,8 @@ using Microsoft.Xna.Framework;
 namespace Paris.Engine.Context
 {
 	/// <summary>
-	/// Texture names, then each animation with its frames: texture index, rectangle, origin and
-	/// duration.
+	/// Texture names, then each animation with its frames: texture index, rectangle, origin,
+	/// duration and attack box.
 	/// </summary>
 	public class AnimatedObject2dDataReadWriter : BinaryReadWriter
 	{
@@ -42,6 +42,7 @@ namespace Paris.Engine.Context
 					frame.rect = new Rectangle(reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32());
 					frame.pos = new Vector2(reader.ReadSingle(), reader.ReadSingle());
 					frame.frameDuration = reader.ReadSingle();
+					frame.AttackBox = new Rectangle(reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32());
 					animation.frame.Add(frame);
 				}
 				data.AnimationList.Add(animation);
@@ -72,6 +73,10 @@ namespace Paris.Engine.Context
 					writer.Write(frame.pos.X);
 					writer.Write(frame.pos.Y);
 					writer.Write(frame.frameDuration);
+					writer.Write(frame.AttackBox.X);
+					writer.Write(frame.AttackBox.Y);
+					writer.Write(frame.AttackBox.Width);
+					writer.Write(frame.AttackBox.Height);
 				}
 			}
 		}

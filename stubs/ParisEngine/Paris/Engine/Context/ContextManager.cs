@@ -109,6 +109,7 @@ namespace Paris.Engine.Context
 
 		public virtual void Init()
 		{
+			savingIcon.Init();
 		}
 
 		/// <summary>
@@ -142,6 +143,11 @@ namespace Paris.Engine.Context
 					fader.Hold(FadeState.Shown);
 					return;
 				case FadeState.Shown:
+					if (loadingAnimation.AnimationData == null)
+					{
+						loadingAnimation.Init();
+					}
+					loadingAnimation.Tick(deltaTime);
 					if (TickCutsceneFinished(deltaTime))
 					{
 						shouldRenderLoading = false;
@@ -192,11 +198,12 @@ namespace Paris.Engine.Context
 		}
 
 		/// <summary>
-		/// Tells whether the loading screen may end; called each tick while it shows.
+		/// Tells whether the loading screen may end; called each tick while it shows. It ends
+		/// when the loading animation has played through, or at once when it is hidden.
 		/// </summary>
 		public virtual bool TickCutsceneFinished(float deltaTime)
 		{
-			return true;
+			return !loadingAnimation.Visible || loadingAnimation.Finished;
 		}
 
 		public virtual void Render()
@@ -224,12 +231,17 @@ namespace Paris.Engine.Context
 		}
 
 		/// <summary>
-		/// Draws the loading screen: the fade colour over the whole screen.
+		/// Draws the loading screen: the fade colour over the whole screen and the loading
+		/// animation.
 		/// </summary>
 		protected virtual void RenderLoading()
 		{
 			Renderer renderer = Renderer.Singleton;
 			renderer.DrawBox(new Rectangle(0, 0, (int)renderer.ScreenSize.X, (int)renderer.ScreenSize.Y), fader.Color);
+			if (loadingAnimation.Visible)
+			{
+				loadingAnimation.Render();
+			}
 		}
 
 		/// <summary>
