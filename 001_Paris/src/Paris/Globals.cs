@@ -150,9 +150,11 @@ namespace Paris
 		SetDefaultAcidLevel = 53,
 		DrainAcid = 54,
 		SetWeather = 55,
+		TriggerSpawnPlayer = 56,
+		JoinGameMessage = 57,
 		/// <summary>
 		/// Must stay equal to the last message plus one.
 		/// </summary>
-		Count = 56,
+		Count = 58,
 	}
 }

@@ -23,7 +23,7 @@ namespace Paris.Game.Actor
         /// </summary>
         enum PufferStates : int
         {
-            Fly = States.Custom,
+            Fly = (int)EnemyStates.Custom,
             Turn,
 
             Count,
@@ -212,7 +212,7 @@ namespace Paris.Game.Actor
             // Captain floaters start in the spawn idle state instead of the normal idle.
             if (this.IsCaptainFloater)
             {
-                this.fsm.ChangeState((byte)EnemyStates.SpawnIdle);
+                this.fsm.ChangeState((byte)EnemyStates.Appear);
             }
             else
             {

@@ -17,11 +17,11 @@ namespace Paris.Game.Actor
     {
         private enum KnifeThrowerStates
         {
-            Preattack = StateType.Custom,
-            Attack = StateType.Custom + 1,
-            Turn = StateType.Custom + 2,
+            Preattack = (int)EnemyStates.Custom,
+            Attack = (int)EnemyStates.Custom + 1,
+            Turn = (int)EnemyStates.Custom + 2,
 
-            Count = StateType.Custom + 3,
+            Count = (int)EnemyStates.Custom + 3,
             Custom = Count,
         }
 
@@ -101,7 +101,7 @@ namespace Paris.Game.Actor
         public override void Reset()
         {
             base.Reset();
-            fsm.SetState(StateType.Initial);
+            fsm.SetState((int)States.Idle);
 
             attackedAlready = false;
             shootTimer = 0;
@@ -133,7 +133,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.INIT:
                     turnTimer = 0;
-                    Animator.CurrentAnimation = EnemyAnimType.Idle;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerIdle01;
                     break;
                 case FSM.StateStep.PLAY:
                     shootTimer += deltaTime;
@@ -196,7 +196,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.INIT:
-                    Animator.CurrentAnimation = EnemyAnimType.PreAttack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerPreattack01;
                     // The timer restarts here, so every delay counts from the start of the windup.
                     shootTimer = 0;
                     AudioManager.Singleton.PlaySound(ParisMath.GetRandom(263, 265), -1);
@@ -206,9 +206,9 @@ namespace Paris.Game.Actor
                     // target. Only after that finishes does the thrower enter the Attack state.
                     if (Animator.Finished)
                     {
-                        if (Animator.CurrentAnimation != EnemyAnimType.Attack)
+                        if (Animator.CurrentAnimation != (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerPreattack02)
                         {
-                            Animator.CurrentAnimation = EnemyAnimType.Attack;
+                            Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerPreattack02;
                             if (UpdateTarget(true))
                             {
                                 Animator.HorizontalFlipped = !IsTargetOnRight();
@@ -230,7 +230,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.INIT:
-                    Animator.CurrentAnimation = EnemyAnimType.Attack2;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerAttack01;
 
                     // where to fire shot towards
                     Player target = EnemyManager.Singleton.GetPlayer(TargetPlayerID);
@@ -256,11 +256,11 @@ namespace Paris.Game.Actor
                         {
                             // knife
                             case 0:
-                                type = i == 1 ? ThrowingKnifeType.Kunai : ThrowingKnifeType.Knife;
+                                type = i == 1 ? ThrowingKnifeType.Axe : ThrowingKnifeType.Knife;
                                 break;
                             // kunai
                             case 1:
-                                type = i == 1 ? ThrowingKnifeType.Knife : ThrowingKnifeType.Kunai;
+                                type = i == 1 ? ThrowingKnifeType.Knife : ThrowingKnifeType.Axe;
                                 break;
                         }
 
@@ -283,7 +283,7 @@ namespace Paris.Game.Actor
                         // Set only when the attack animation completes, so an interrupted first
                         // volley keeps InitialDelay in force.
                         attackedAlready = true;
-                        fsm.ChangeState((int)StateType.Idle);
+                        fsm.ChangeState((int)States.Idle);
                     }
                     break;
                 default:
@@ -296,7 +296,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.INIT:
-                    Animator.CurrentAnimation = EnemyAnimType.Turning;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_knifethrower01AnimList.KnifethrowerTurn01;
                     break;
                 case FSM.StateStep.PLAY:
                     // The shoot timer keeps running during the turn. If it fires mid-turn, the
@@ -315,7 +315,7 @@ namespace Paris.Game.Actor
                         if (Animator.Finished)
                         {
                             Animator.HorizontalFlipped = !Animator.HorizontalFlipped;
-                            fsm.ChangeState((int)StateType.Idle);
+                            fsm.ChangeState((int)States.Idle);
                         }
                     }
                     break;

@@ -7,10 +7,10 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Scene;
 using Paris.Engine.System;
+using Paris.Engine.System.Helper;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 using Paris.System.FSM;
-using RectangleF = Microsoft.Xna.Framework.RectangleF;
 using Vector2 = Microsoft.Xna.Framework.Vector2;
 using System.Linq;
 

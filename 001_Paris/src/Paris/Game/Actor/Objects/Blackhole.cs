@@ -4,6 +4,8 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Physic;
 using Paris.System.FSM;
+using Physic = Paris.Engine.Physic;
+using Scene = Paris.Engine.Scene;
 using System;
 using System.ComponentModel;
 
@@ -82,7 +84,7 @@ namespace Paris.Game.Actor.Objects
 			turnTimer = 0.0f;
 			// Zero damage. The hit exists only so AttackBoxCollided runs and poisons the player.
 			attackBoxDmgInfo = new Damage.DamageInfo(this, 0.0f, Damage.DamageFlag.IndestructibleBy) { DamageID = int.MinValue, };
-			Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+			Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64;
 			fsm.ChangeState((byte)States.Idle);
 		}
 
@@ -220,7 +222,7 @@ namespace Paris.Game.Actor.Objects
 			{
 				case FSM.StateStep.Init:
 					{
-						Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+						Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64;
 						wasInReach = false;
 						if (BodyComponent != null)
 						{
@@ -243,10 +245,10 @@ namespace Paris.Game.Actor.Objects
 						// The flip is applied when the 0.12 s turn animation ends, not when it
 						// starts.
 						if (turnTimer <= 0.0f &&
-							Animator.CurrentAnimation == (int)CurrentAnimations.Turn)
+							Animator.CurrentAnimation == (int)AnimationData.BlackholeAnimList.Size64turn)
 						{
 							Animator.HorizontalFlipped = desiredHorizontalFlip;
-							Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+							Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64;
 						}
 
 						// Horizontal patrollers face their travel direction, so only vertical or
@@ -269,7 +271,7 @@ namespace Paris.Game.Actor.Objects
 									if ((diff.X < 0 && Animator.HorizontalFlipped)
 										|| (diff.X > 0 && !Animator.HorizontalFlipped))
 									{
-										Animator.CurrentAnimation = (int)CurrentAnimations.Turn;
+										Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64turn;
 										desiredHorizontalFlip = diff.X > 0;
 										turnTimer = 0.12f;
 									}
@@ -315,7 +317,7 @@ namespace Paris.Game.Actor.Objects
 									BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed;
 									movingForward = !movingForward;
 									pauseTimer = 0.0f;
-									Animator.CurrentAnimation = (int)CurrentAnimations.Turn;
+									Animator.CurrentAnimation = (int)AnimationData.BlackholeAnimList.Size64turn;
 									// Facing follows the new direction once the turn animation
 									// ends.
 									desiredHorizontalFlip = movingForward;

@@ -201,7 +201,7 @@ namespace Paris.Game.Actor.Objects
             // only while launching.
             this.BodyComponent.LinkIgnore = true;
             this.BodyComponent.CollideWith = 0;
-            this.BodyComponent.CollisionType = (CollisionMask)(Global.CollisionMaskConstants.SolidObject | Global.CollisionMaskConstants.InteractiveField);
+            this.BodyComponent.CollisionType = CollisionMask.SolidObject | CollisionMask.InteractiveField;
             this.BodyComponent.CollideWithTiles = PlayfieldMask.Solid;
 
             this.BodyComponent.Displacement.Enabled = false;
@@ -265,7 +265,7 @@ namespace Paris.Game.Actor.Objects
 
         public override CollisionMask GetVulnerabilityType()
         {
-            return (CollisionMask)Global.CollisionMaskConstants.SolidObject;
+            return CollisionMask.SolidObject;
         }
 
         public override Rectangle GetVulnerabilityBox()
@@ -282,7 +282,7 @@ namespace Paris.Game.Actor.Objects
         {
             // Hooks that hit the interactive field bounce off instead of attaching. Other bodies
             // fall through to the base handling.
-            if (otherBody.Owner != null && ((int)otherBody.CollideWith & Global.CollisionMaskConstants.InteractiveField) != 0)
+            if (otherBody.Owner != null && (otherBody.CollideWith & CollisionMask.InteractiveField) != 0)
             {
                 if (otherBody.Owner is HookShot)
                 {
@@ -312,7 +312,7 @@ namespace Paris.Game.Actor.Objects
             {
                 ((Projectiles.IDeflectable)hurtFrom).Deflect();
                 GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                AudioManager.Singleton.PlaySound(SFX.BEAM_BLAT);
+                AudioManager.Singleton.PlaySound((int)Data.SndID.HeroBulletsHitShield);
                 return false;
             }
 
@@ -481,7 +481,7 @@ namespace Paris.Game.Actor.Objects
                             fxBottom.Animator.Rotation = rotation + (float)Math.PI / 2;
                             fxBottom.Animator.HorizontalFlipped = this.Rotate90;
 
-                            AudioManager.Singleton.PlaySound(SFX.BOSS_DRILL_SNAP);
+                            AudioManager.Singleton.PlaySound((int)Data.SndID.WarningSteam);
                         }
                         break;
                     }
@@ -507,7 +507,7 @@ namespace Paris.Game.Actor.Objects
 
                         this.Animator.CurrentAnimation = 2;
 
-                        AudioManager.Singleton.PlaySound(SFX.BOSS_DRILL_RUN);
+                        AudioManager.Singleton.PlaySound((int)Data.SndID.DrillAttack);
 
                         // The body's collision mask and motion changed in this step, so the cached
                         // collision data is refreshed. Without this the launch would run with the
@@ -534,7 +534,7 @@ namespace Paris.Game.Actor.Objects
                                 this.drillStopped = true;
                                 this.drillStopTimer = 0;
 
-                                AudioManager.Singleton.PlaySound(SFX.BOSS_DRILL_HIT);
+                                AudioManager.Singleton.PlaySound((int)Data.SndID.DrillSmash);
                                 Paris.Engine.Scene.Scene2d.Active.ApplyGeneralCameraShakeInRange(this.Position2D, 800f, DRILL_HIT_IMPACT_SHAKE_OFFSET, DRILL_HIT_IMPACT_SHAKE_DURATION);
 
                                 if (!string.IsNullOrEmpty(this.CrushDebrisAnimationSet))

@@ -127,7 +127,7 @@ namespace Paris.Game.Actor.Objects
         }
 
         [Description("Width of the spike in tiles.")]
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Default)]
+        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
         [Category("Instance")]
         public int Width
         {
@@ -144,7 +144,7 @@ namespace Paris.Game.Actor.Objects
             }
         }
 
-        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Default)]
+        [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
         [Description("Direction this object is facing.")]
         [Category("Instance")]
         public PathDirections Direction
@@ -224,9 +224,9 @@ namespace Paris.Game.Actor.Objects
             beam.MidAnimator.VerticalFlipped = flip;
             beam.EndAnimator.VerticalFlipped = flip;
 
-            beam.StartSpacing = 12;
-            beam.MidSpacing = 8;
-            beam.EndSpacing = 8;
+            beam.StartSpacing = TILE_SIZE + 4;
+            beam.MidSpacing = TILE_SIZE;
+            beam.EndSpacing = TILE_SIZE;
 
             var info = ANIMATIONS[(int)anim];
 
@@ -446,7 +446,7 @@ namespace Paris.Game.Actor.Objects
                 case FSM.StateStep.Init:
                     ApplyAnimation(SpikeTrapAnimTypes.Warning, beam, Position2D, Width, Direction);
                     Scene2d.Active.CollisionManager.InvalidateGameObject(this);
-                    AudioManager.Singleton.PlaySound((int)Sound.ObjectSpikeActivateSet1);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SpikesTrap_pushtrigger);
                     break;
                 case FSM.StateStep.Logic:
                     // Warning lasts until all three pieces finish their animation.
@@ -468,7 +468,7 @@ namespace Paris.Game.Actor.Objects
                     // the first logic step.
                     attackTimer = 0;
                     Scene2d.Active.CollisionManager.InvalidateGameObject(this);
-                    AudioManager.Singleton.PlaySound((int)Sound.ObjectSpikeOutSet1);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SpikesTrap_spikesout);
                     break;
                 case FSM.StateStep.Logic:
                     attackTimer += deltaTime;
@@ -487,7 +487,7 @@ namespace Paris.Game.Actor.Objects
                 case FSM.StateStep.Init:
                     ApplyAnimation(SpikeTrapAnimTypes.Retract, beam, Position2D, Width, Direction);
                     Scene2d.Active.CollisionManager.InvalidateGameObject(this);
-                    AudioManager.Singleton.PlaySound((int)Sound.ObjectSpikeDeactivateSet1);
+                    AudioManager.Singleton.PlaySound((int)Data.SndID.SpikesTrap_spikesin);
                     break;
                 case FSM.StateStep.Logic:
                     // Idle resumes only once every piece has finished retracting.

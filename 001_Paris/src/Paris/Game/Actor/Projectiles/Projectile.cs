@@ -269,7 +269,7 @@ namespace Paris.Game.Actor.Projectiles
                     if (projectileHit.Deflect())
                     {
                         GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                        AudioManager.Singleton.PlaySound((int)MusicSoundType.Sfx.EnemyProjectileDeflect);
+                        AudioManager.Singleton.PlaySound((int)SndID.HeroBulletsHitShield);
                     }
                 }
                 return false;
@@ -602,7 +602,7 @@ namespace Paris.Game.Actor.Projectiles
             }
         }
 
-        public static Projectile Spawn(Character owner, Vector3 position, Vector3 speed, DamageInfo dmgInfo, ProjectileSettingType projectileSetting, BulletFlags extraFlags, bool sendNetwork)
+        public static Projectile Spawn(Character owner, Vector3 position, Vector3 speed, DamageInfo dmgInfo, ProjectileSettingType projectileSetting, BulletFlags extraFlags = BulletFlags.None, bool sendNetwork = false)
         {
             string bulletTemplate = BulletData.GetInfo(projectileSetting).Template;
 
@@ -646,7 +646,7 @@ namespace Paris.Game.Actor.Projectiles
             // and damage.
             if (sendNetwork && NetworkManagerBase.Singleton.IsConnected)
             {
-                NetworkManagerBase.Singleton.PacketMan.Write((byte)NetworkingPackets.Type.ShootProjectile,
+                NetworkManagerBase.Singleton.PacketMan.Write((byte)GamePacketType.ShootProjectile,
                     new ShootProjectileExtraInfo(owner, position, speed, dmgInfo, projectileSetting, extraFlags), false);
             }
 
@@ -1049,7 +1049,7 @@ namespace Paris.Game.Actor.Projectiles
                             {
                                 if (IsFriendly && IsVisibleOnScreen)
                                 {
-                                    AudioManager.Singleton.PlaySound((int)MusicSoundType.Sfx.ProjectileHitWall);
+                                    AudioManager.Singleton.PlaySound((int)SndID.HeroBulletsHitOther);
                                 }
                                 hitWall = true;
                                 Kill();
