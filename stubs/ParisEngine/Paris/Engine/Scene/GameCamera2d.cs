@@ -65,7 +65,7 @@ namespace Paris.Engine.Scene
 		/// <summary>
 		/// The heads-up display of the player this camera shows.
 		/// </summary>
-		public GameHUD HUD { get; set; }
+		public GameObject2d HUD { get; set; }
 
 		/// <summary>
 		/// Added to the target's position to get the point the camera centres on.

@@ -116,7 +116,7 @@ namespace Paris.Engine.Scene
 		/// <summary>
 		/// The heads-up display drawn over the scene.
 		/// </summary>
-		public GameHUD HUD { get; set; }
+		public GameObject2d HUD { get; set; }
 
 		public DamageDisplay DmgDisplay { get; private set; }
 

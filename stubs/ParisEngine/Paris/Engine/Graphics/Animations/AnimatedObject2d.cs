@@ -433,16 +433,32 @@ namespace Paris.Engine.Graphics.Animations
 		}
 
 		/// <summary>
-		/// The attack box of the current frame in the world; the frames of the content carry none.
+		/// The attack box of the current frame in the world, mirrored with the sprite; empty when
+		/// the frame has none.
 		/// </summary>
 		public Rectangle GetAttackBox()
 		{
-			return Rectangle.Empty;
+			AnimatedObject2dData.Frame frame = CurrentFrame;
+			if (frame == null || frame.AttackBox.IsEmpty)
+			{
+				return Rectangle.Empty;
+			}
+			Rectangle box = frame.AttackBox;
+			if (HorizontalFlipped)
+			{
+				box.X = -box.X - box.Width;
+			}
+			if (VerticalFlipped)
+			{
+				box.Y = -box.Y - box.Height;
+			}
+			box.Offset((int)Position.X, (int)Position.Y);
+			return box;
 		}
 
 		/// <summary>
 		/// The vulnerability box of the current frame in the world; the frames of the content
-		/// carry none.
+		/// format carry none, so it is empty.
 		/// </summary>
 		public Rectangle GetVulnerabilityBox()
 		{
@@ -450,7 +466,8 @@ namespace Paris.Engine.Graphics.Animations
 		}
 
 		/// <summary>
-		/// The hook point of the current frame relative to Position; zero for none.
+		/// The hook point of the current frame relative to Position; the frames of the content
+		/// format carry none, so it is zero (no hook point).
 		/// </summary>
 		public Vector2 GetHookPoint()
 		{
