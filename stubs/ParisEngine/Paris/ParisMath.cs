@@ -30,14 +30,14 @@ namespace Paris
 		/// <summary>
 		/// A number from 0 (included) to 1 (excluded).
 		/// </summary>
-		public static double GetRandom()
+		public static float GetRandom()
 		{
-			return defaultRandom.NextDouble();
+			return (float)defaultRandom.NextDouble();
 		}
 
-		public static double GetRandom(Random random)
+		public static float GetRandom(Random random)
 		{
-			return random.NextDouble();
+			return (float)random.NextDouble();
 		}
 
 		/// <summary>
@@ -126,9 +126,9 @@ namespace Paris
 			return from + (to - from) * amount;
 		}
 
-		public static double Lerp(double from, double to, double amount)
+		public static float Lerp(double from, double to, double amount)
 		{
-			return from + (to - from) * amount;
+			return (float)(from + (to - from) * amount);
 		}
 
 		public static Vector2 Lerp(this Vector2 from, Vector2 to, float amount)
@@ -336,12 +336,12 @@ namespace Paris
 		/// <summary>
 		/// The rectangle grown to take in the point.
 		/// </summary>
-		public static Rectangle Union(Rectangle rectangle, Vector2 point)
+		public static Rectangle Union(this Rectangle rectangle, Vector2 point)
 		{
 			return Union(rectangle, point.X, point.Y);
 		}
 
-		public static Rectangle Union(Rectangle rectangle, float x, float y)
+		public static Rectangle Union(this Rectangle rectangle, float x, float y)
 		{
 			int left = Math.Min(rectangle.Left, (int)x);
 			int top = Math.Min(rectangle.Top, (int)y);

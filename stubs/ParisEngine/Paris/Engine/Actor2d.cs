@@ -66,6 +66,19 @@ namespace Paris.Engine
 		}
 
 		/// <summary>
+		/// Set to send the actor's state on the next network update even if it did not change.
+		/// </summary>
+		public bool ForceNetworkSync { get; set; }
+
+		/// <summary>
+		/// Whether a state received from the network may be taken.
+		/// </summary>
+		public virtual bool CanNetworkChangeToState(byte newState)
+		{
+			return true;
+		}
+
+		/// <summary>
 		/// Whether the state goes out in a packet that is sure to arrive.
 		/// </summary>
 		public virtual bool SendReliable

@@ -52,6 +52,8 @@ namespace Paris.Engine
 		/// </summary>
 		protected DamageInfo attackBoxDmgInfo;
 
+		private static readonly List<GameObject2d> NO_CHILDREN = new List<GameObject2d>();
+
 		public GameObject2d()
 		{
 			Id = ++nextId;
@@ -116,6 +118,61 @@ namespace Paris.Engine
 		/// The object this one is attached to or works for, if any.
 		/// </summary>
 		public GameObject2d Link { get; set; }
+
+		/// <summary>
+		/// The objects this one holds (the controls of a group); none for most objects.
+		/// </summary>
+		public virtual List<GameObject2d> Children
+		{
+			get { return NO_CHILDREN; }
+		}
+
+		/// <summary>
+		/// The id of the player the object belongs to, INVALID_ID for none.
+		/// </summary>
+		public virtual byte ObjectPlayerID
+		{
+			get { return INVALID_ID; }
+		}
+
+		/// <summary>
+		/// Whether another machine of a network game drives the object.
+		/// </summary>
+		public virtual bool IsNetworkObject
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// Whether the object ticks while its scene waits for the players to be ready. The
+		/// stand-in's scene is ready from its first tick.
+		/// </summary>
+		public virtual bool IsTickedWhenNotReady
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// Set while the object is active because its group was activated.
+		/// </summary>
+		protected bool WasActivatedByGroup { get; set; }
+
+		/// <summary>
+		/// Whether the object is done leaving with its deactivated group; the scene activates the
+		/// next group of the kind once every leaving object is done.
+		/// </summary>
+		public virtual bool IsDisappearingDone
+		{
+			get { return true; }
+		}
+
+		/// <summary>
+		/// Whether the object is ticked while its group leaves, even once inactive.
+		/// </summary>
+		public virtual bool NeedUpdateOnGroupDisappear
+		{
+			get { return false; }
+		}
 
 		/// <summary>
 		/// The drawing layer of the object's class.
@@ -312,12 +369,23 @@ namespace Paris.Engine
 			return false;
 		}
 
+		/// <summary>
+		/// The object's group became the active one: the object becomes active.
+		/// </summary>
 		public virtual void OnGroupActivated()
 		{
+			Active = true;
+			WasActivatedByGroup = true;
 		}
 
+		/// <summary>
+		/// The object's group stopped being the active one: the object becomes inactive. An object
+		/// that leaves with an effect calls this once the effect is over.
+		/// </summary>
 		public virtual void OnGroupDeactivated()
 		{
+			Active = false;
+			WasActivatedByGroup = false;
 		}
 
 		/// <summary>

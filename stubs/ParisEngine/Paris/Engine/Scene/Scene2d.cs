@@ -43,6 +43,11 @@ namespace Paris.Engine.Scene
 		private PlayfieldFlash flash;
 
 		/// <summary>
+		/// The objects of deactivated groups that are still leaving (IsDisappearingDone false).
+		/// </summary>
+		private readonly List<GameObject2d> disappearing = new List<GameObject2d>();
+
+		/// <summary>
 		/// The template paths of the elite version of objects, by the path of their normal one.
 		/// </summary>
 		public static Dictionary<string, string> NormalToEliteGameObjects { get; private set; }
@@ -50,6 +55,14 @@ namespace Paris.Engine.Scene
 		static Scene2d()
 		{
 			NormalToEliteGameObjects = new Dictionary<string, string>();
+		}
+
+		/// <summary>
+		/// A scene with an empty playfield.
+		/// </summary>
+		public Scene2d()
+			: this(new Playfield())
+		{
 		}
 
 		public Scene2d(Playfield playfield)
@@ -227,6 +240,72 @@ namespace Paris.Engine.Scene
 		}
 
 		/// <summary>
+		/// Makes the scene the active one and initialises its objects.
+		/// </summary>
+		public void Init()
+		{
+			Active = this;
+			foreach (GameObject2d gameObject in GameObject2dList.Select(d => d.gameObject).ToList())
+			{
+				if (!gameObject.Initialized)
+				{
+					gameObject.Init();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Starts the scene again: its placed objects are reset, the pool objects go back to their
+		/// pools, no group is active.
+		/// </summary>
+		public void Reset()
+		{
+			Started = false;
+			ShouldReset = false;
+			DramaticPauseDuration = 0f;
+			SpeedRatio = 1f;
+			pendingGroupSwitches.Clear();
+			disappearing.Clear();
+			EntityGroupIndex = -1;
+			ObstacleGroupIndex = -1;
+			ClearFlash();
+			foreach (GameObjectLayer.GameObjectData data in GameObject2dList.ToList())
+			{
+				if (data.poolObject)
+				{
+					data.gameObject.Active = false;
+					data.gameObject.Disposed = true;
+				}
+				else
+				{
+					data.gameObject.Reset();
+				}
+			}
+			if (UserdataContext != null)
+			{
+				UserdataContext.Reset();
+			}
+		}
+
+		/// <summary>
+		/// Ends the scene: its objects are uninitialised; it stops being the active one.
+		/// </summary>
+		public void Uninit()
+		{
+			foreach (GameObject2d gameObject in GameObject2dList.Select(d => d.gameObject).ToList())
+			{
+				if (gameObject.Initialized)
+				{
+					gameObject.Uninit();
+				}
+			}
+			if (Active == this)
+			{
+				Active = null;
+			}
+		}
+
+		/// <summary>
 		/// Puts an object in the scene's object layer; a pool object is reused, not placed by the level.
 		/// </summary>
 		public GameObjectLayer.GameObjectData AddGameObject(GameObject2d gameObject, bool poolObject)
@@ -370,11 +449,12 @@ namespace Paris.Engine.Scene
 			List<GameObject2d> objects = GameObject2dList.Select(d => d.gameObject).ToList();
 			foreach (GameObject2d gameObject in objects)
 			{
-				if (ShouldProcessGameObject(gameObject))
+				if (ShouldProcessGameObject(gameObject) || (disappearing.Contains(gameObject) && gameObject.NeedUpdateOnGroupDisappear))
 				{
 					gameObject.Tick(sceneTime);
 				}
 			}
+			disappearing.RemoveAll(o => o.IsDisappearingDone);
 			CollisionManager.Update(sceneTime);
 			ProcessAttackBoxes(objects);
 			foreach (GameObject2d gameObject in objects)
@@ -516,52 +596,71 @@ namespace Paris.Engine.Scene
 			return false;
 		}
 
+		/// <summary>
+		/// Deactivates the groups asked to switch; once their objects are done leaving, activates
+		/// the groups asked for.
+		/// </summary>
 		private void ApplyGroupSwitches()
 		{
-			foreach (KeyValuePair<GameObjectGroup.GroupType, int> request in pendingGroupSwitches.ToList())
+			if (pendingGroupSwitches.Count == 0)
 			{
+				return;
+			}
+			foreach (GameObjectGroup.GroupType groupType in pendingGroupSwitches.Keys)
+			{
+				GameObjectGroup current = groupType == GameObjectGroup.GroupType.Entity ? EntityGroup : ObstacleGroup;
+				if (current != null)
+				{
+					foreach (GameObject2d member in current.Members.Values)
+					{
+						if (!member.ShouldPersistGroupSwitch())
+						{
+							member.OnGroupDeactivated();
+							if (!member.IsDisappearingDone)
+							{
+								disappearing.Add(member);
+							}
+						}
+					}
+				}
+				if (groupType == GameObjectGroup.GroupType.Entity)
+				{
+					EntityGroupIndex = -1;
+				}
+				else
+				{
+					ObstacleGroupIndex = -1;
+				}
+			}
+			if (disappearing.Count > 0)
+			{
+				return;
+			}
+			foreach (KeyValuePair<GameObjectGroup.GroupType, int> request in pendingGroupSwitches)
+			{
+				List<GameObjectGroup> groups = request.Key == GameObjectGroup.GroupType.Entity ? EntityGroupList : ObstacleGroupList;
+				int index = request.Value >= 0 && request.Value < groups.Count ? request.Value : -1;
 				if (request.Key == GameObjectGroup.GroupType.Entity)
 				{
-					SwitchGroup(EntityGroup, request.Value, EntityGroupList);
-					EntityGroupIndex = request.Value;
+					EntityGroupIndex = index;
 				}
 				else if (request.Key == GameObjectGroup.GroupType.Obstacle)
 				{
-					SwitchGroup(ObstacleGroup, request.Value, ObstacleGroupList);
-					ObstacleGroupIndex = request.Value;
+					ObstacleGroupIndex = index;
 				}
-			}
-			if (pendingGroupSwitches.Count > 0)
-			{
-				pendingGroupSwitches.Clear();
-				foreach (GameObjectLayer.GameObjectData data in GameObject2dList.ToList())
+				if (index >= 0)
 				{
-					data.gameObject.OnGroupRefresh();
-				}
-			}
-		}
-
-		private static void SwitchGroup(GameObjectGroup current, int index, List<GameObjectGroup> groups)
-		{
-			if (current != null)
-			{
-				foreach (GameObject2d member in current.Members.Values)
-				{
-					if (!member.ShouldPersistGroupSwitch())
+					foreach (GameObject2d member in groups[index].Members.Values)
 					{
-						member.Active = false;
-						member.OnGroupDeactivated();
+						member.Reset();
+						member.OnGroupActivated();
 					}
 				}
 			}
-			if (index >= 0 && index < groups.Count)
+			pendingGroupSwitches.Clear();
+			foreach (GameObjectLayer.GameObjectData data in GameObject2dList.ToList())
 			{
-				foreach (GameObject2d member in groups[index].Members.Values)
-				{
-					member.Reset();
-					member.Active = true;
-					member.OnGroupActivated();
-				}
+				data.gameObject.OnGroupRefresh();
 			}
 		}
 
