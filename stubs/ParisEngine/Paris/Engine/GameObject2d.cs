@@ -309,6 +309,14 @@ namespace Paris.Engine
 		}
 
 		/// <summary>
+		/// The object's position on a minimap drawn at the given scale of the world.
+		/// </summary>
+		protected Vector2 GetMinimapConvertedPos(float scale)
+		{
+			return Position2D * scale;
+		}
+
+		/// <summary>
 		/// The scene was suspended (left for another one) while the object was in it.
 		/// </summary>
 		public virtual void OnSuspendScene()

@@ -5,7 +5,7 @@ namespace Paris.System.FSM
 {
 	/// <summary>
 	/// A list of states, each a handler that is called with the step it is in. States get their id
-	/// from the order they are added. SetState switches at once; ChangeState switches on the next
+	/// (a byte) from the order they are added. SetState switches at once; ChangeState switches on the next
 	/// Tick. Entering a state sends Enter then Entered, leaving it sends Exit then Left, each Tick
 	/// sends Update and each Render sends Render.
 	/// </summary>
@@ -149,9 +149,9 @@ namespace Paris.System.FSM
 		}
 
 		/// <summary>
-		/// The id that means no state.
+		/// The id that means no state; ids are bytes.
 		/// </summary>
-		public const int NoState = -1;
+		public const byte NoState = byte.MaxValue;
 
 		private readonly List<State> states = new List<State>();
 
@@ -160,14 +160,14 @@ namespace Paris.System.FSM
 			Init();
 		}
 
-		public int CurrentState { get; private set; }
+		public byte CurrentState { get; private set; }
 
-		public int PreviousState { get; private set; }
+		public byte PreviousState { get; private set; }
 
 		/// <summary>
 		/// The state a pending ChangeState leads to, NoState when none is pending.
 		/// </summary>
-		public int NextState { get; private set; }
+		public byte NextState { get; private set; }
 
 		/// <summary>
 		/// True when the state changed during the last Tick (or through SetState since).
@@ -212,7 +212,7 @@ namespace Paris.System.FSM
 		/// </summary>
 		public void SetState(int state)
 		{
-			NextState = state;
+			NextState = (byte)state;
 			Switch(0f);
 		}
 
@@ -226,7 +226,7 @@ namespace Paris.System.FSM
 		/// </summary>
 		public void ChangeState(int state)
 		{
-			NextState = state;
+			NextState = (byte)state;
 		}
 
 		public void ChangeState(global::System.Enum state)
@@ -259,7 +259,7 @@ namespace Paris.System.FSM
 
 		private void Switch(float deltaTime)
 		{
-			int next = NextState;
+			byte next = NextState;
 			Leave(deltaTime);
 			PreviousState = CurrentState;
 			CurrentState = next;
@@ -275,9 +275,9 @@ namespace Paris.System.FSM
 			Call(CurrentState, StateStep.Left, deltaTime);
 		}
 
-		private void Call(int state, StateStep step, float deltaTime)
+		private void Call(byte state, StateStep step, float deltaTime)
 		{
-			if (state >= 0 && state < states.Count && states[state] != null && states[state].Handler != null)
+			if (state < states.Count && states[state] != null && states[state].Handler != null)
 			{
 				states[state].Handler(step, deltaTime);
 			}
