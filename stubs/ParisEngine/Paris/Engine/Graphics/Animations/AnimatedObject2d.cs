@@ -238,11 +238,11 @@ namespace Paris.Engine.Graphics.Animations
 		}
 
 		/// <summary>
-		/// Loads the animation set.
+		/// Loads the animation set; with no content manager (no host running) the set is blank.
 		/// </summary>
 		public void Init()
 		{
-			if (AnimationData == null && !string.IsNullOrEmpty(animationSetPath))
+			if (AnimationData == null && !string.IsNullOrEmpty(animationSetPath) && ContextManager.Singleton != null)
 			{
 				AnimationData = ContextManager.Singleton.LoadContent<AnimatedObject2dData>(animationSetPath);
 				AnimationData.LoadTextures(GetFolder(animationSetPath));
