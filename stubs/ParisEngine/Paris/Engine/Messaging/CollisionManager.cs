@@ -1,16 +1,18 @@
 // Engine stand-in: CollisionManager, the physics of a scene: moves bodies, stops them on the playfield, casts rays.
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using Paris.Damage;
 using Paris.Engine.Graphics.Playfield;
 using Paris.Engine.Physic;
 
 namespace Paris.Engine.Messaging
 {
 	/// <summary>
-	/// The bodies of a playfield's game objects (IObjectWithBodyComponent,
-	/// IObjectWithMultipleBodyComponents) and what they meet. Update moves them; the queries
-	/// (RayCast, IsRectCollidingWithPlayfield...) see the bodies as Update last gathered them,
-	/// and an invalidated object or body as it is now.
+	/// The bodies of the active game objects of a playfield (IObjectWithBodyComponent,
+	/// IObjectWithMultipleBodyComponents) and what they meet. Update moves them, tells their
+	/// owners of the bodies they overlap and deals the hits of attack boxes on vulnerability
+	/// boxes. The queries (RayCast, IsRectCollidingWithPlayfield...) see the bodies as Update last
+	/// gathered them, and an invalidated object or body as it is now.
 	/// </summary>
 	public class CollisionManager
 	{
@@ -30,7 +32,10 @@ namespace Paris.Engine.Messaging
 		/// <summary>
 		/// Moves every enabled body by its displacement, playfield bodies first, each carrying the
 		/// bodies linked to it; stops each on the playfield of its CollideWithTiles, and links a
-		/// body that lands on a playfield body that links what it collides with.
+		/// body that lands on a playfield body that links what it collides with. Then calls
+		/// OnCollision for each body on every body it overlaps and meets, DoDamage for each attack
+		/// box on every vulnerability box it overlaps and hits (AttackBoxCollided when the hit is
+		/// taken), and PostCollision for each body.
 		/// </summary>
 		public void Update(float deltaTime)
 		{
@@ -57,6 +62,16 @@ namespace Paris.Engine.Messaging
 			foreach (RigidBody body in bodies)
 			{
 				body.PreviousDisplacement = body.Position - startPositions[body];
+			}
+			RigidBody[] moved = bodies.ToArray();
+			ReportOverlaps(moved);
+			DealHits();
+			foreach (RigidBody body in moved)
+			{
+				if (body.Owner != null && body.Enabled && !body.IsDestroyed)
+				{
+					body.Owner.PostCollision(body);
+				}
 			}
 		}
 
@@ -279,12 +294,166 @@ namespace Paris.Engine.Messaging
 			return distance > 0f ? minDistance - distance : -minDistance - distance;
 		}
 
+		private void ReportOverlaps(RigidBody[] current)
+		{
+			foreach (RigidBody body in current)
+			{
+				foreach (RigidBody other in current)
+				{
+					if (!body.Enabled || body.IsDestroyed || body.Owner == null)
+					{
+						break;
+					}
+					if (other == body || !other.Enabled || other.IsDestroyed || other.Owner == body.Owner
+						|| (body.CollideWith & other.CollisionType) == CollisionMask.None)
+					{
+						continue;
+					}
+					if (body.GetCollisionAtWorldPos().Intersects(other.GetCollisionAtWorldPos()))
+					{
+						body.Owner.OnCollision(body, other);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Each attacker hits each other object once a frame, with the first of its attack boxes
+		/// (the main one, then those of its other bodies) that overlaps one of the other's
+		/// vulnerability boxes, when the attack type and the vulnerability type share a bit.
+		/// </summary>
+		private void DealHits()
+		{
+			List<GameObject2d> objects = GetActiveObjects();
+			List<Hitter> attackers = new List<Hitter>();
+			List<Hitter> victims = new List<Hitter>();
+			foreach (GameObject2d gameObject in objects)
+			{
+				Hitter attacker = new Hitter(gameObject, gameObject.GetAttackBoxType(), true);
+				if (attacker.Types != CollisionMask.None)
+				{
+					attacker.Add(gameObject.GetAttackBox(), gameObject.GetAttackBoxDamageInfo());
+					for (int i = 1; i < CountBodies(gameObject); i++)
+					{
+						attacker.Add(gameObject.GetSecondaryAttackBox(i), gameObject.GetSecondaryAttackBoxDamageInfo(i));
+					}
+					if (attacker.Boxes.Count > 0)
+					{
+						attackers.Add(attacker);
+					}
+				}
+				Hitter victim = new Hitter(gameObject, gameObject.GetVulnerabilityType(), false);
+				if (victim.Types != CollisionMask.None)
+				{
+					victim.Add(gameObject.GetVulnerabilityBox(), null);
+					for (int i = 1; i < CountBodies(gameObject); i++)
+					{
+						victim.Add(gameObject.GetSecondaryVulnerabilityBox(i), null);
+					}
+					if (victim.Boxes.Count > 0)
+					{
+						victims.Add(victim);
+					}
+				}
+			}
+			foreach (Hitter attacker in attackers)
+			{
+				foreach (Hitter victim in victims)
+				{
+					if (victim.Object == attacker.Object || (attacker.Types & victim.Types) == CollisionMask.None)
+					{
+						continue;
+					}
+					DamageInfo damage;
+					if (attacker.Hits(victim, out damage) && victim.Object.DoDamage(attacker.Object, damage))
+					{
+						attacker.Object.AttackBoxCollided(victim.Object);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The boxes of an object taken for attacks or for vulnerability, and their kinds.
+		/// </summary>
+		private class Hitter
+		{
+			public readonly GameObject2d Object;
+
+			public readonly CollisionMask Types;
+
+			public readonly List<Rectangle> Boxes = new List<Rectangle>();
+
+			public readonly List<DamageInfo> Damages = new List<DamageInfo>();
+
+			private readonly bool attacks;
+
+			public Hitter(GameObject2d gameObject, CollisionMask types, bool attacks)
+			{
+				Object = gameObject;
+				Types = types;
+				this.attacks = attacks;
+			}
+
+			/// <summary>
+			/// Keeps a box unless it is empty, or an attack box with no damage to deal.
+			/// </summary>
+			public void Add(Rectangle box, DamageInfo damage)
+			{
+				if (box.Width > 0 && box.Height > 0 && (!attacks || damage != null))
+				{
+					Boxes.Add(box);
+					Damages.Add(damage);
+				}
+			}
+
+			public bool Hits(Hitter victim, out DamageInfo damage)
+			{
+				for (int i = 0; i < Boxes.Count; i++)
+				{
+					foreach (Rectangle box in victim.Boxes)
+					{
+						if (Boxes[i].Intersects(box))
+						{
+							damage = Damages[i];
+							return true;
+						}
+					}
+				}
+				damage = null;
+				return false;
+			}
+		}
+
+		private static int CountBodies(GameObject2d gameObject)
+		{
+			IObjectWithMultipleBodyComponents multiple = gameObject as IObjectWithMultipleBodyComponents;
+			return multiple != null && multiple.BodyComponents != null ? multiple.BodyComponents.Count : 1;
+		}
+
+		/// <summary>
+		/// The objects of the playfield that are active and not back in their pool.
+		/// </summary>
+		private List<GameObject2d> GetActiveObjects()
+		{
+			List<GameObject2d> objects = new List<GameObject2d>();
+			foreach (GameObjectLayer.GameObjectData data in Playfield.GOLayer.GameObjects.ToArray())
+			{
+				GameObject2d gameObject = data.gameObject;
+				if (gameObject != null && gameObject.Active && !gameObject.Disposed)
+				{
+					objects.Add(gameObject);
+				}
+			}
+			return objects;
+		}
+
 		private void GatherBodies()
 		{
 			bodies.Clear();
-			foreach (GameObjectLayer.GameObjectData data in Playfield.GOLayer.GameObjects)
+			foreach (GameObject2d gameObject in GetActiveObjects())
 			{
-				AddBodiesOf(data.gameObject);
+				AddBodiesOf(gameObject);
 			}
 		}
 

@@ -184,11 +184,13 @@ namespace Paris.Engine.Physic
 		Objects = Solid,
 		Friendly = Solid,
 		NoTriggerbox = Solid,
+		SolidObject = Solid,
 
 		Pickups = Pickup,
 
 		DAMAGE = Decorations,
 		Destructible = Decorations,
+		InteractiveField = Decorations,
 		DamageBox = Decorations,
 		ApplicableHurtBlock = Decorations,
 

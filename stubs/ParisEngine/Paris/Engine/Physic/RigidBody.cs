@@ -1,6 +1,7 @@
 // Engine stand-in: RigidBody, an axis-aligned box that moves, meets other bodies and stops on the playfield.
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
+using Paris.Engine.Graphics;
 using Paris.Engine.Types;
 
 namespace Paris.Engine.Physic
@@ -158,6 +159,14 @@ namespace Paris.Engine.Physic
 			{
 				Unlink();
 			}
+		}
+
+		/// <summary>
+		/// Draws the box, for the debug view.
+		/// </summary>
+		public void RenderDebug()
+		{
+			Renderer.Singleton.DrawRectangle(GetCollisionAtWorldPos(), PlayfieldType != PlayfieldMask.None ? Color.Yellow : Color.Lime);
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 // Engine stand-in: TileLayer, a grid of tiles in a playfield; the collision layer is one of them.
 using Microsoft.Xna.Framework;
 using Paris.Engine.Physic;
+using Paris.Engine.Scene;
 
 namespace Paris.Engine.Graphics.Playfield
 {
@@ -23,7 +24,8 @@ namespace Paris.Engine.Graphics.Playfield
 		}
 
 		/// <summary>
-		/// The tile size of layers made without one, and the grid SnapRectToTile uses.
+		/// The tile size of layers made without one, and the grid SnapRectToTile uses when no
+		/// scene is active.
 		/// </summary>
 		public const int DefaultTileScale = 16;
 
@@ -248,7 +250,7 @@ namespace Paris.Engine.Graphics.Playfield
 
 		/// <summary>
 		/// A zone relative to position, with the edges each mode names moved outward onto the
-		/// tile grid, still relative to position.
+		/// grid of the active scene's collision tiles, still relative to position.
 		/// </summary>
 		public static Rectangle SnapRectToTile(Vector3 position, Rectangle rect, SnapMode first, SnapMode second)
 		{
@@ -258,7 +260,7 @@ namespace Paris.Engine.Graphics.Playfield
 			int top = rect.Top + py;
 			int right = rect.Right + px;
 			int bottom = rect.Bottom + py;
-			int scale = DefaultTileScale;
+			int scale = Scene2d.Active != null ? Scene2d.Active.Playfield.CollisionLayer.TileScale : DefaultTileScale;
 			if (first == SnapMode.Horizontal || first == SnapMode.Zone || second == SnapMode.Horizontal || second == SnapMode.Zone)
 			{
 				left = FloorDiv(left, scale) * scale;
