@@ -559,12 +559,13 @@ namespace Paris.Engine.Messaging
 					{
 						continue;
 					}
-					Rectangle rect = other.GetCollisionAtWorldPos();
-					if (rect.Bottom <= top + Epsilon || rect.Top >= bottom - Epsilon)
+					float otherLeft = other.Position.X + other.CollisionRect.Left;
+					float otherTop = other.Position.Y + other.CollisionRect.Top;
+					if (otherTop + other.CollisionRect.Height <= top + Epsilon || otherTop >= bottom - Epsilon)
 					{
 						continue;
 					}
-					float distance = dx > 0f ? rect.Left - right : rect.Right - left;
+					float distance = dx > 0f ? otherLeft - right : otherLeft + other.CollisionRect.Width - left;
 					if (dx > 0f ? distance >= -Epsilon && distance < allowed : distance <= Epsilon && distance > allowed)
 					{
 						allowed = distance;
@@ -631,12 +632,13 @@ namespace Paris.Engine.Messaging
 					{
 						continue;
 					}
-					Rectangle rect = other.GetCollisionAtWorldPos();
-					if (rect.Right <= left + Epsilon || rect.Left >= right - Epsilon)
+					float otherLeft = other.Position.X + other.CollisionRect.Left;
+					float otherTop = other.Position.Y + other.CollisionRect.Top;
+					if (otherLeft + other.CollisionRect.Width <= left + Epsilon || otherLeft >= right - Epsilon)
 					{
 						continue;
 					}
-					float distance = dy > 0f ? rect.Top - bottom : rect.Bottom - top;
+					float distance = dy > 0f ? otherTop - bottom : otherTop + other.CollisionRect.Height - top;
 					if (dy > 0f ? distance >= -Epsilon && distance < allowed : distance <= Epsilon && distance > allowed)
 					{
 						allowed = distance;
