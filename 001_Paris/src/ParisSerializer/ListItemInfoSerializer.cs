@@ -61,7 +61,7 @@ namespace ParisSerializer
             int count = reader.ReadInt32();
             for (int j = 0; j < count; ++j)
             {
-                bool valid = !reader.ReadBoolean();
+                bool valid = reader.ReadBoolean();
                 if (!valid)
                 {
                     list.Add(null);
