@@ -5,6 +5,7 @@ using System.IO;
 using Paris.Game.Data;
 using Paris.Engine;
 using Paris.Engine.Graphics;
+using Paris.Engine.System.Localisation;
 using Microsoft.Xna.Framework;
 #endregion
 
@@ -37,7 +38,7 @@ namespace Paris.Game.Cutscenes
 
         public override string UIDisplay
         {
-            get { return String.Format("{0} '{1}' on '{2}' for {3} seconds", "Set text", LocUtils.GetText(TextID), CastName, Duration); }
+            get { return String.Format("{0} '{1}' on '{2}' for {3} seconds", "Set text", LocManager.Singleton.GetString((int)TextID), CastName, Duration); }
         }
 
         // constructors

@@ -1,5 +1,6 @@
 using Microsoft.Xna.Framework;
 using Paris.Engine.Graphics;
+using Paris.Engine.System.Localisation;
 using Paris.Game.Data;
 using System.ComponentModel;
 using System.IO;
@@ -64,12 +65,12 @@ namespace Paris.Game.Cutscenes
                 if (DropShadow)
                 {
                     Renderer.Singleton.DrawTextAlignedDropShadow((int)Font, Position + parentPosition + Offset, new Vector2(0f, 1f),
-                        LocUtils.GetText(TextID), new Color(TextColor, Alpha), Color.Transparent, new Color(Color.Black, Alpha), Alignment, Scale, renderPriority);
+                        LocManager.Singleton.GetString((int)TextID), new Color(TextColor, Alpha), Color.Transparent, new Color(Color.Black, Alpha), Alignment, Scale, renderPriority);
                 }
                 else
                 {
                     Renderer.Singleton.DrawTextAligned((int)Font, Position + parentPosition + Offset,
-                        LocUtils.GetText(TextID), new Color(TextColor, Alpha), new Color(OutlineColor, Alpha), Alignment, Scale, renderPriority);
+                        LocManager.Singleton.GetString((int)TextID), new Color(TextColor, Alpha), new Color(OutlineColor, Alpha), Alignment, Scale, renderPriority);
                 }
             }
         }
@@ -78,7 +79,7 @@ namespace Paris.Game.Cutscenes
         {
             // Measured unscaled and from Position only, so the editor zone ignores Scale,
             // Alignment and Offset.
-            Vector2 size = Renderer.Singleton.MeasureString((int)Font, LocUtils.GetText(TextID));
+            Vector2 size = Renderer.Singleton.MeasureString((int)Font, LocManager.Singleton.GetString((int)TextID));
 
             return new Rectangle((int)Position.X, (int)Position.Y, (int)size.X, (int)size.Y);
         }

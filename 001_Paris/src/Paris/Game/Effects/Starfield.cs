@@ -475,7 +475,7 @@ namespace Paris.Game.Effects
             // the next frame.
             deltaTime *= scrollSpeed;
 
-            if (CheatManager.Singleton.IsActive(CheatType.BGSpeedup))
+            if (CheatManager.Singleton.IsActive((int)GameCheats.StarfieldCheat))
             {
                 if (InputManager.Singleton.IsKeyJustPressed(Keys.D8))
                 {
