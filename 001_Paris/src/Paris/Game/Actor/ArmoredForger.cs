@@ -9,6 +9,7 @@ using Paris.Engine.Scene;
 using Paris.Damage;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Data;
+using Paris.System.FSM;
 
 namespace Paris.Game.Actor
 {
@@ -92,7 +93,7 @@ namespace Paris.Game.Actor
             /// Numbering starts at the base enum's Count so these values follow the inherited
             /// states; the AddState order below must match.
             /// </summary>
-            Attack = (int)States.Count,
+            Attack = (int)EnemyStates.Count,
             VulnerabilityReveal,
             VulnerabilityExpose,
             VulnerabilityRetract,
@@ -204,7 +205,7 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.Init:
                     BodyComponent.CollisionType &= ~CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.Attack;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.Attack;
                     // Contact with the attack box carries the Death flag.
                     attackBoxDmgInfo = new Damage.DamageInfo(this, RawDamage, Damage.DamageFlag.Death);
                     break;
@@ -224,7 +225,7 @@ namespace Paris.Game.Actor
                     // when Idle is entered again.
                     BodyComponent.CollisionType |= CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.VulnerabilityReveal;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.RingavailableStart;
                     break;
                 case FSM.StateStep.Tick:
                     if (Animator.Finished)
@@ -241,7 +242,7 @@ namespace Paris.Game.Actor
                     localTimer = 0;
                     BodyComponent.CollisionType |= CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.VulnerabilityExpose;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.RingavailableLoop;
                     break;
                 case FSM.StateStep.Tick:
                     localTimer += deltaTime;
@@ -260,7 +261,7 @@ namespace Paris.Game.Actor
                 case FSM.StateStep.Init:
                     BodyComponent.CollisionType |= CollisionMask.Shield;
                     Scene2d.Active.CollisionManager.InvalidateRigidBody(BodyComponent);
-                    Animator.CurrentAnimation = (int)EnemyAnimation.VulnerabilityRetract;
+                    Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.RingavailableEnd;
                     break;
                 case FSM.StateStep.Tick:
                     if (Animator.Finished)
@@ -279,7 +280,7 @@ namespace Paris.Game.Actor
                 // animation plays.
                 BodyComponent.Displacement.Speed = BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
                 Animator.BlinkType = AnimatedObject2d.BlinkTypes.None;
-                Animator.CurrentAnimation = (int)EnemyAnimation.DeathVulnerabilityNoGravity;
+                Animator.CurrentAnimation = (int)AnimationData.Armoredforger01AnimList.Explode;
             }
         }
         #endregion

@@ -28,7 +28,7 @@ namespace Paris.Game.Actor
             /// Custom states are numbered after the base Enemy states, so their ids never clash
             /// with StateID values.
             /// </summary>
-            Turn = StateCount,
+            Turn = (int)EnemyStates.Count,
             Preattack,
             Attack,
 
@@ -170,7 +170,7 @@ namespace Paris.Game.Actor
             StopZoneDamage();
             UpdateAttackZone();
 
-            fsm.SetState((int)StateID.Idle);
+            fsm.SetState((int)States.Idle);
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)BomberAnim.Idle;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberIdle;
                     break;
                 case FSM.StateStep.Update:
                     // The cooldown keeps counting down while patrolling, so the attack can start
@@ -267,7 +267,7 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)BomberAnim.BombPreattack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberPreattack;
                     break;
                 case FSM.StateStep.Update:
 
@@ -286,7 +286,7 @@ namespace Paris.Game.Actor
             {
                 case FSM.StateStep.Enter:
 
-                    Animator.CurrentAnimation = (int)BomberAnim.Attack;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberAttack;
 
                     if (IsGhost)
                     {
@@ -299,7 +299,7 @@ namespace Paris.Game.Actor
                         Shoot(BombSpawnOffset, Vector3.Zero, ProjectileSettingType.Bomber);
                     }
 
-                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom(BomberSnd.BombDrop1, BomberSnd.BombDrop2), -1);
+                    AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SndID.SP_FlyingBomber_puke01, (int)SndID.SP_FlyingBomber_puke02), -1);
                     break;
                 case FSM.StateStep.Update:
 
@@ -316,7 +316,7 @@ namespace Paris.Game.Actor
                         }
                         else
                         {
-                            fsm.ChangeState((int)StateID.Idle);
+                            fsm.ChangeState((int)States.Idle);
                         }
                     }
                     break;
@@ -329,13 +329,13 @@ namespace Paris.Game.Actor
             switch (stateStep)
             {
                 case FSM.StateStep.Enter:
-                    Animator.CurrentAnimation = (int)BomberAnim.Turn;
+                    Animator.CurrentAnimation = (int)AnimationData.Sp_flyingbomber01AnimList.FlyingbomberTurn;
                     break;
                 case FSM.StateStep.Update:
 
                     if (Animator.Finished)
                     {
-                        fsm.ChangeState((int)StateID.Idle);
+                        fsm.ChangeState((int)States.Idle);
                     }
                     break;
                 case FSM.StateStep.Exit:

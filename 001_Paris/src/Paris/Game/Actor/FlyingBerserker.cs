@@ -21,7 +21,7 @@ namespace Paris.Game.Actor
 		#region States
 		protected enum FlyingBerserkerStates
 		{
-			Fly = States.Custom,
+			Fly = (int)EnemyStates.Custom,
 			Turn,
 			Pause,
 			Count,
@@ -188,7 +188,7 @@ namespace Paris.Game.Actor
 		{
 			// Hitting the player counts only while flying; it starts the HurtPlayerDelay wait in
 			// Pause before the berserker may chase again.
-			if (messageType == ((int)Message.EntityCollideWithTarget) &&
+			if (messageType == ((int)MessageType.DidDamage) &&
 					fsm.IsInState((byte)FlyingBerserkerStates.Fly))
 			{
 				waitTimer = HurtPlayerDelay;
@@ -258,12 +258,12 @@ namespace Paris.Game.Actor
 					// applied only once Idle starts again.
 					if (wasChasing)
 					{
-						AudioManager.Singleton.PlaySound( (int) SFXFlinthook.flyingBerserkerUncloak, -1);
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.CloakRecover;
+						AudioManager.Singleton.PlaySound( (int) Data.SndID.SP_Chaser_Cloak, -1);
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Cloak;
 					}
 					else
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Idle;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Idle;
 						Animator.AnimColor = new Color(1f, 1f, 1f, CloakOpacity);
 					}
 					wasChasing = false;
@@ -281,9 +281,9 @@ namespace Paris.Game.Actor
 
 				case FSM.StateStep.Update: {
 					BodyComponent.FallThru = true;
-					if (Animator.Finished && Animator.CurrentAnimation != (int) FlyingBerserkerAnimations.Idle)
+					if (Animator.Finished && Animator.CurrentAnimation != (int) AnimationData.Sp_chaser01AnimList.Chaser01Idle)
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Idle;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Idle;
 						Animator.AnimColor = new Color(1f, 1f, 1f, CloakOpacity);
 					}
 
@@ -331,7 +331,7 @@ namespace Paris.Game.Actor
 				case FSM.StateStep.Enter:
 					if (!wasChasing)
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.CloakReact;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01Uncloak;
 						// Holds off the first steering update until the warning has played, so
 						// MaxSpeed stays zero from Idle and the berserker stays put while
 						// revealing.
@@ -343,8 +343,8 @@ namespace Paris.Game.Actor
 						// ChaseStopDelay; with the defaults the berserker gives up only after
 						// 10.22 seconds unseen.
 						chaseStopTimer = -ChaseWarningDuration;
-						AudioManager.Singleton.PlaySound((ParisMath.GetRandom((int) SFXFlinthook.flyingBerserkerAlert1,
-								(int) SFXFlinthook.flyingBerserkerAlert2)), -1);
+						AudioManager.Singleton.PlaySound((ParisMath.GetRandom((int) Data.SndID.SP_Chaser_UnCloak01,
+								(int) Data.SndID.SP_Chaser_UnCloak02)), -1);
 
 						// Face the last seen spot at once on reveal, without the Turn animation.
 						Vector3 displacement = lastSeen - Position;
@@ -354,7 +354,7 @@ namespace Paris.Game.Actor
 					}
 					else
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Fly;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingIdle;
 						updateDirectionTimer = 0f;
 					}
 					wasChasing = true;
@@ -378,9 +378,9 @@ namespace Paris.Game.Actor
 						lastSeen = GetTargetPlayer().GetVulnerabilityBox().Center.ToVector3();
 					}
 
-					if (Animator.Finished && Animator.CurrentAnimation != (int) FlyingBerserkerAnimations.Fly)
+					if (Animator.Finished && Animator.CurrentAnimation != (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingIdle)
 					{
-						Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.Fly;
+						Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingIdle;
 					}
 
 					if (updateDirectionTimer <= 0f)
@@ -400,7 +400,7 @@ namespace Paris.Game.Actor
                             // when its animation ends.
                             if (displacement.X < 0f && IsFacingRight || displacement.X > 0f &&
                                 !IsFacingRight && Animator.CurrentAnimation !=
-                                (int) FlyingBerserkerAnimations.CloakReact)
+                                (int) AnimationData.Sp_chaser01AnimList.Chaser01Uncloak)
                             {
                                 fsm.ChangeState((byte) FlyingBerserkerStates.Turn);
                                 break;
@@ -468,7 +468,7 @@ namespace Paris.Game.Actor
 			{
 				case FSM.StateStep.Enter:
 					BodyComponent.Displacement.MaxSpeed = Vector3.Zero;
-					Animator.CurrentAnimation = (int) FlyingBerserkerAnimations.ChangeDirection;
+					Animator.CurrentAnimation = (int) AnimationData.Sp_chaser01AnimList.Chaser01ChasingTurn;
 					break;
 
 				case FSM.StateStep.Update:

@@ -140,7 +140,7 @@ namespace Paris.Game.Actor
             /// <summary>
             /// Custom states start after the base class states so the ids do not collide.
             /// </summary>
-            Slowmo = States.Custom,
+            Slowmo = (int)EnemyStates.Custom,
 
             Count,
             Custom = Count
@@ -280,7 +280,7 @@ namespace Paris.Game.Actor
         {
             base.AddMessageLinks();
 
-            LinkMessage((int)Scripting.MessageType.BoostAccepted);
+            LinkMessage((int)MessageType.BoostAccepted);
         }
 
         public override void Reset()
@@ -635,9 +635,9 @@ namespace Paris.Game.Actor
         {
             base.ProcessMessage(sender, messageType, param);
 
-            switch ((Scripting.MessageType)messageType)
+            switch ((MessageType)messageType)
             {
-                case Scripting.MessageType.BoostAccepted:
+                case MessageType.BoostAccepted:
                 {
                     // Only the reply to this chain's own latest request counts; the equality check
                     // compares against the reused message object.
@@ -726,7 +726,7 @@ namespace Paris.Game.Actor
                                 boostMessage.BoostSpeed = RepulseSpeed;
                                 boostSent = true;
 
-                                SendMessage(player, (int)MessageType.BoostRequest, boostMessage);
+                                SendMessage(player, (int)MessageType.Boost, boostMessage);
                             }
                         }
                     }

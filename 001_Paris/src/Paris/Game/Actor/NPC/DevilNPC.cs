@@ -1,7 +1,7 @@
 using Paris.Engine;
 using Paris.Engine.Scene;
 using Paris.Engine.Graphics.Animations;
-using Paris.System.FSM;
+using FSM = Paris.System.FSM;
 using Paris.Game.Data;
 using Paris.Game.Actor.Pickups;
 using Paris.Game.Actor.Objects;
@@ -113,7 +113,7 @@ namespace Paris.Game.Actor.NPC
             {
                 case FSM.FSM.StateStep.Begin:
                     skull.CurrentAnimation = 1;
-                    AudioManager.Singleton.PlaySound(AudioID.DevilBreak);
+                    AudioManager.Singleton.PlaySound((int)SndID.DevilsDeal);
                     break;
 
                 case FSM.FSM.StateStep.Leave:

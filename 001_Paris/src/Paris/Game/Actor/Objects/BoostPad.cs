@@ -85,7 +85,7 @@ namespace Paris.Game.Actor.Objects
 			BodyComponent.LinkIgnore = true;
 			BodyComponent.CollisionType = CollisionMask.GenericSolid | CollisionMask.Environment;
 			BodyComponent.CollideWith = CollisionMask.Player;
-			BodyComponent.PlayfieldType = Physic.PlayfieldMask.boostPad;
+			BodyComponent.PlayfieldType = PlayfieldMask.boostPad;
 			BodyComponent.CollideWithTiles = 0;
 			// Reset relies on Init having added the side body. It is only a player trigger, with
 			// no collision type or playfield.
@@ -138,7 +138,7 @@ namespace Paris.Game.Actor.Objects
 							if (soundTimer <= 0)
 							{
 								soundTimer = 0.2f;
-								AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)SoundId.BoostPadStart, (int)SoundId.BoostPadLoop), -1);
+								AudioManager.Singleton.PlaySound(ParisMath.GetRandom((int)Data.SndID.Woosh, (int)Data.SndID.Woosh2), -1);
 							}
 							if (Animator.CurrentAnimation != 1)
 							{
@@ -156,7 +156,7 @@ namespace Paris.Game.Actor.Objects
 			Engine.GameObject2d other = otherBody.Owner;
 			if (other != null && otherBody.Owner is Player)
 			{
-				CollisionManager CM = Scene.Scene2d.Active.CollisionManager;
+				CollisionManager CM = Scene2d.Active.CollisionManager;
 				float hDepth = CM.GetHorizontalIntersectionDepth(childBody.Position, childBody.CollisionRect, otherBody.Position, otherBody.CollisionRect);
 				float vDepth = CM.GetVerticalIntersectionDepth(childBody.Position, childBody.CollisionRect, otherBody.Position, otherBody.CollisionRect);
 
@@ -188,7 +188,7 @@ namespace Paris.Game.Actor.Objects
 					boostMessage.BoostDirection = boostOrientation;
 					boostMessage.BoostSpeed = BoostSpeed;
                     boostSent = true;
-                    SendMessage(other, (int)MessageType.BoostPlayer, boostMessage);
+                    SendMessage(other, (int)MessageType.Boost, boostMessage);
 					return true;
 				}
 			}
@@ -200,9 +200,9 @@ namespace Paris.Game.Actor.Objects
         {
             base.Tick(deltaTime);
 			soundTimer -= deltaTime;
-			if (Animator.CurrentAnimation == (int)CurrentAnimations.Activate && Animator.Finished)
+			if (Animator.CurrentAnimation == 1 && Animator.Finished)
 			{
-				Animator.CurrentAnimation = (int)CurrentAnimations.Idle;
+				Animator.CurrentAnimation = 4;
 			}
         }
 	}

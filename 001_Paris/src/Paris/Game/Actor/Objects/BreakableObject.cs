@@ -8,6 +8,7 @@ using Paris.Engine.Scene;
 using Paris.Engine.System;
 using Paris.Engine.System.Networking;
 using Paris.Game.Data;
+using Paris.System.FSM;
 using Paris.Engine.Audio;
 using Paris.Engine.Physic;
 using Microsoft.Xna.Framework;
@@ -736,14 +737,14 @@ namespace Paris.Game.Actor.Objects
 
                     if(HasExplosionTrap)
                     {
-                        AudioManager.Singleton.PlaySound((byte)MenuSounds.Explosion, AudioManager.INVALID_AUDIO_INDEX);
+                        AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall, AudioManager.INVALID_AUDIO_INDEX);
 
                         GameFX explosion = GameFX.Spawn(GameFX.Types.Explosion, Position + new Vector3(0f, -20f, 0f));
 
                         // Blast damage is credited to the player who last hit the object, so kills
                         // count for them. Otherwise the breakable itself is the source.
                         GameObject2d dmgDealer = lastHitOwner as Player != null ? lastHitOwner : this;
-                        explosion.Animator.CurrentAnimation = (int)ExplosionList.Explosion;
+                        explosion.Animator.CurrentAnimation = (int)ExplosionsAnimList.ExplosionLarge96;
                         explosion.SetAttackBox(CollisionMask.ENEMY | CollisionMask.PLAYER | CollisionMask.DAMAGE | CollisionMask.OBSTACLE, new DamageInfo(dmgDealer, 20f, (DamageFlag)0x41));
 
                         Scene2d.Active.ApplyGeneralCameraShake(new Vector2(2.0f, 2.0f), HIT_FLASH_DURATION);
@@ -751,7 +752,7 @@ namespace Paris.Game.Actor.Objects
 
                     if(HasPoisonTrap)
                     {
-                        AudioManager.Singleton.PlaySound((byte)MenuSounds.Explosion, AudioManager.INVALID_AUDIO_INDEX);
+                        AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall, AudioManager.INVALID_AUDIO_INDEX);
 
                         PoisonCloud.Spawn(this, Position, false, PoisonCloud.SpawnAnimations.BarrelExplode, true);
 

@@ -234,7 +234,7 @@ namespace Paris.Game.Actor.Objects
             pickupAnim.Reset();
             pickupAnim.SetPosition(Position + PickupOffset);
             creditIcon.Reset();
-            creditIcon.CurrentAnimation = (int) FramingAnimList.CreditAppear;
+            creditIcon.CurrentAnimation = (int) PickupsAnimList.CreditAppear;
 
             glassCoverAnim.Reset();
             translucentCoverAnim.Reset();
@@ -244,8 +244,8 @@ namespace Paris.Game.Actor.Objects
             framingLeft.Reset();
             framingRight.Reset();
             itemContainer.Reset();
-            framingLeft.CurrentAnimation = (int) FramingAnimList.ShopLeftBorder;
-            framingRight.CurrentAnimation = (int) FramingAnimList.ShopRightBorder;
+            framingLeft.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenLeft;
+            framingRight.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenRight;
             framingLeft.Visible = false;
             framingRight.Visible = false;
 
@@ -368,7 +368,7 @@ namespace Paris.Game.Actor.Objects
                                         Pickup.PickupMessageInfo messageInfo = new Pickup.PickupMessageInfo();
                                         messageInfo.Player = player;
                                         messageInfo.ItemInfo = itemInfo;
-                                        SendMessageAll((int)MessageType.Acquire,
+                                        SendMessageAll((int)MessageType.Pickup,
                                             messageInfo);
                                     }
                                 }
@@ -377,9 +377,9 @@ namespace Paris.Game.Actor.Objects
                             {
                                 // The failure sound is not restarted while it is already playing,
                                 // so repeated presses do not stack copies of it.
-                                if (!AudioManager.Singleton.IsSoundPlaying(SoundList.RewardAtmWithdrawFailure))
+                                if (!AudioManager.Singleton.IsSoundPlaying((int)SndID.Buzzer))
                                 {
-                                    AudioManager.Singleton.PlaySound(SoundList.RewardAtmWithdrawFailure);
+                                    AudioManager.Singleton.PlaySound((int)SndID.Buzzer);
                                 }
                                 // Starts a short shake of the overlay and framing. RenderOverlay
                                 // applies it while the timer is positive, and Tick counts it down.
@@ -655,13 +655,13 @@ namespace Paris.Game.Actor.Objects
                     // door has opened.
                     if (status.CreditsTotal >= GetRealCreditPrice(status))
                     {
-                        framingLeft.CurrentAnimation = (int) FramingAnimList.ShopLeftBorder;
-                        framingRight.CurrentAnimation = (int) FramingAnimList.ShopRightBorder;
+                        framingLeft.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenLeft;
+                        framingRight.CurrentAnimation = (int) FramingAnimList.PickupFraminggreenRight;
                     }
                     else
                     {
-                        framingLeft.CurrentAnimation = (int)FramingAnimList.ShopLeftNoFund;
-                        framingRight.CurrentAnimation = (int)FramingAnimList.ShopRightNoFund;
+                        framingLeft.CurrentAnimation = (int)FramingAnimList.PickupFramingLeft;
+                        framingRight.CurrentAnimation = (int)FramingAnimList.PickupFramingRight;
                     }
                 }
             }

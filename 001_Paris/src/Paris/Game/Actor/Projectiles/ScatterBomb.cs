@@ -72,7 +72,7 @@ namespace Paris.Game.Actor.Projectiles
         /// </summary>
         public static ScatterBomb Spawn(Character owner, Xna.Vector3 position, Xna.Vector3 direction, Player target, ProjectileSettingType projectile)
         {
-            if (!GameNetworkingManager.Singleton.IsHost)
+            if (!Engine.System.Networking.NetworkManagerBase.Singleton.IsHost)
                 return null;
 
             ScatterBomb scatterBomb = (ScatterBomb)GameObjectPoolManager.Singleton.SpawnObject("Bullets\\ScatterBomb", position);
@@ -163,14 +163,14 @@ namespace Paris.Game.Actor.Projectiles
                 if (deflectable.IsFriendly && deflectable.Deflect())
                 {
                     GameFX.Spawn(GameFX.Types.HitSolid, hurtFrom.Position);
-                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(SoundCueList.Enemy_Mine_Slam);
+                    global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)SndID.HeroBulletsHitShield);
                 }
 
                 return false;
             }
 
             else
-                SendMessage(hurtFrom, (int)MessageType.Hurt, new DamageExtraInfo(dmg, this));
+                SendMessage(hurtFrom, (int)MessageType.DidDamage, new DamageExtraInfo(dmg, this));
             return true;
         }
 
@@ -306,7 +306,7 @@ namespace Paris.Game.Actor.Projectiles
                         Animator.Delay = time;
                         Animator.CurrentFrameID = curFrame;
 
-                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(SoundCueList.Enemy_Mine_Beep);
+                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)SndID.ProxiMinesDetect);
                     }
                     break;
 
@@ -335,9 +335,9 @@ namespace Paris.Game.Actor.Projectiles
                         // Four shots are fired 90 degrees apart, starting at the target angle. For
                         // example, a target angle of 0 gives shots at 0, π, π/2 and -π/2.
                         Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
-                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + MathHelper.Pi) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
-                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
-                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle - MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
+                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + Xna.MathHelper.Pi) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
+                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle + Xna.MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
+                        Projectile.Spawn(owner, Position, ParisMath.Vector3FromAngle(angle - Xna.MathHelper.PiOver2) * projectileSpeed, owner.GetShootDmg(), projectile, BulletFlags.None, false);
 
                         // The owner is cleared after the shots use it, so the explosion damage
                         // built below is attributed to a null owner.
@@ -354,7 +354,7 @@ namespace Paris.Game.Actor.Projectiles
 
                         Scene2d.Active.ApplyGeneralCameraShake(new Xna.Vector2(2f, 2f), 0.3f);
                         Scene2d.Active.ApplyPlayfieldFlash(Graphics.Playfield.Playfield.FlashLayers.Background, BACKGROUND_FLASH_COLOR_START, BACKGROUND_FLASH_COLOR_END, BACKGROUND_FLASH_COLOR_BLEND_DELAY, BaCKGROUND_OPACITY, BACKGROUND_FLASH_DELAY);
-                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound(SoundCueList.Explosion);
+                        global::Paris.Engine.Audio.AudioManager.Singleton.PlaySound((int)SndID.ExplosionSmall);
                     }
                     break;
             }
