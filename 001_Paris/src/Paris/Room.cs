@@ -12,6 +12,7 @@ using Paris.Game.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Paris.Engine.System.Helper;
 
 namespace Paris
 {

@@ -16,6 +16,7 @@ using Paris.Engine.Graphics;
 using Paris.System.Input;
 using Paris.Engine;
 using Paris.Game.HUD;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game
 {

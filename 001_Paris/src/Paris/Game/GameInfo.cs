@@ -16,6 +16,7 @@ using Paris.Game.Data;
 using Paris.Game.Effects;
 using Microsoft.Xna.Framework.Input;
 using NLog;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game
 {

@@ -9,6 +9,7 @@ using Paris.Game.Data;
 using Paris.Game.HUD;
 using System.Linq;
 using Microsoft.Xna.Framework.Graphics;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game
 {

@@ -15,6 +15,7 @@ using Paris.Game.Actor.Objects;
 using Paris.Game.Data;
 using Paris.Game.Effects;
 using Paris.System.FSM;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.Actor
 {

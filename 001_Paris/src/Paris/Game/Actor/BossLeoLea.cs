@@ -19,6 +19,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.Actor
 {

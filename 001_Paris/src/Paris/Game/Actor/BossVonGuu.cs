@@ -15,6 +15,7 @@ using Paris.Game.Data;
 using Paris.Game.Actor.Objects;
 using Paris.System.FSM;
 using Paris.Game.Actor.Projectiles;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.Actor
 {

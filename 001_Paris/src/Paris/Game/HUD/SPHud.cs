@@ -39,6 +39,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 using NLog;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.HUD
 {

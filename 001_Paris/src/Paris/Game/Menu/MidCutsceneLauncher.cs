@@ -6,6 +6,7 @@ using Paris.Game.Data;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.Menu
 

@@ -7,6 +7,7 @@ using Paris.Engine;
 using Paris.Engine.Scene;
 using Paris.Engine.System.Helper;
 using Paris.Game.Data;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.Actor.Pickups
 {

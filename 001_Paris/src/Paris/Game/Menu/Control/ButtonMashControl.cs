@@ -11,6 +11,7 @@ using Paris.Engine.System.Localisation;
 using Paris.Game.Data;
 using System;
 using System.ComponentModel;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.Menu.Control
 {

@@ -11,7 +11,7 @@ namespace Paris.Engine.System.Helper
 		/// Puts the items in a random order drawn from random (Fisher-Yates), so the same stream
 		/// gives the same order.
 		/// </summary>
-		public static void Shuffle<T>(IList<T> list, Random random)
+		public static void Shuffle<T>(this IList<T> list, Random random)
 		{
 			for (int i = list.Count - 1; i > 0; i--)
 			{

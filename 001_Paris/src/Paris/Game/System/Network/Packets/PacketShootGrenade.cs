@@ -4,6 +4,7 @@ using Paris.Damage;
 using Paris.Engine.System.Networking;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Projectiles;
+using Paris.Engine.System.Helper;
 
 namespace Paris.Game.System.Network.Packets
 {
