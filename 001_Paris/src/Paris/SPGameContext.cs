@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using Paris.Engine.Context;
 using Paris.Engine.Scene;
 using Paris.Game;
+using Paris.Game.Actor.Objects;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 
@@ -289,7 +290,7 @@ namespace Paris
 			}
 			if (travel != PathDirections.None && scene.PlayerSpawner != null)
 			{
-				scene.PlayerSpawner.TeleportTo(travel);
+				((PlayerSpawner)scene.PlayerSpawner).TeleportTo(travel);
 			}
 		}
 

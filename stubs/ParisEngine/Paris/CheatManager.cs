@@ -11,6 +11,30 @@ namespace Paris
 	/// </summary>
 	public class CheatManager
 	{
+		/// <summary>
+		/// The engine's own cheat ids. They are numbered below the game's, which start at LASTBOOTYI.
+		/// </summary>
+		public enum Cheats
+		{
+			FINISHED_GAME = 0,
+			WalkThroughWalls = 1,
+			HELLFIRE = 2,
+			Disable_Hud = 3,
+			LevelUpToLastMission = 4,
+			INSTANT_GAMEOVER = 5,
+			NoAchievements = 6,
+			FoulWeather = 7,
+			/// <summary>
+			/// The control variant, read for mouse players (where the cursor goes) and for gamepad
+			/// players (when a flip is allowed while moving).
+			/// </summary>
+			GravityFlip = 8,
+			/// <summary>
+			/// One past the last engine cheat.
+			/// </summary>
+			LASTBOOTYI = 9,
+		}
+
 		private const string CHEAT_ARGUMENT = "-cheat:";
 
 		private static CheatManager singleton;

@@ -147,7 +147,7 @@ namespace Paris.Game
                             {                                                                  
                                 contextManager.SetLoadingCutscene(GameLoadingCutscene.SaveWarning); 
 
-                                if (CheatManager.Singleton.IsActive(CheatManager.CheatID.FINISHED_GAME))
+                                if (CheatManager.Singleton.IsActive(CheatManager.Cheats.FINISHED_GAME))
                                 {
                                     contextManager.SwitchToContext(GameConstants.PROJECT_MAIN_MENU, 1.0f, Color.Black);
                                 }

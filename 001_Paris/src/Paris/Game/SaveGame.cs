@@ -255,8 +255,24 @@ namespace Paris.Game
                     rewardState[(int)RewardType.GhostSquid] == RewardLockState.UnlockedActive &&
                     rewardState[(int)RewardType.GhostLeoLea] == RewardLockState.UnlockedActive ||
                     !(CheatManager.Singleton.GetValue((int)GameCheats.GhostKeeperCollectedCheat) - 1 <
-                    (int)CheatManager.GeneralSelection.LASTBOOTYI);
+                    (int)CheatManager.Cheats.LASTBOOTYI);
             }
+        }
+
+        /// <summary>
+        /// The daily challenge can be played once the challenges are unlocked in the hub.
+        /// </summary>
+        public bool IsDailyAvailable
+        {
+            get { return hubLockState[(int)Menu.HubItems.Challenges] != LockState.Locked; }
+        }
+
+        /// <summary>
+        /// The weekly challenge can be played once the challenges are unlocked in the hub.
+        /// </summary>
+        public bool IsWeeklyAvailable
+        {
+            get { return hubLockState[(int)Menu.HubItems.Challenges] != LockState.Locked; }
         }
 
         public int[] NpcDialogIndices { get { return npcDialogIndices; } }

@@ -49,7 +49,7 @@ namespace Paris.Game
         [Category("Instance")]
         [Description("Triggerable objects")]
         [GameObjectAttributes(GameObjectAttributes.PropertyScope.Instance)]
-        public List<GameObject.GameObjectHandle> Targets { get; set; }
+        public List<Engine.GameObject.GameObjectHandle> Targets { get; set; }
 
         /// <summary>
         /// Static, so every Trigger shares one depth count. A chain of triggers activating each
@@ -90,7 +90,7 @@ namespace Paris.Game
         {
             ClassZone = new Rectangle(-10, -10, 20, 20);
             InstanceZone = Rectangle.Empty;
-            Targets = new List<GameObject.GameObjectHandle>();
+            Targets = new List<Engine.GameObject.GameObjectHandle>();
         }
 
         
@@ -297,7 +297,7 @@ namespace Paris.Game
         }
         #endregion
         #region Editing
-        public override bool EditProperty(string propertyName, Vector2 mousePos, GameObject.GameObjectHandle linkedObject)
+        public override bool EditProperty(string propertyName, Vector2 mousePos, Engine.GameObject.GameObjectHandle linkedObject)
         {
             // An empty property name counts as "Target". Linking an object that is already linked
             // removes it, and only ITriggerable objects can be added.

@@ -26,6 +26,21 @@ namespace Paris.Engine
 		/// </summary>
 		public const int MESSAGE_DOING_DAMAGE = 1;
 
+		/// <summary>
+		/// The strings of a language were loaded.
+		/// </summary>
+		public const int MESSAGE_LOCALISED = 2;
+
+		/// <summary>
+		/// The strings of a language were let go.
+		/// </summary>
+		public const int MESSAGE_UNLOCALISED = 3;
+
+		/// <summary>
+		/// A scene was asked to load.
+		/// </summary>
+		public const int MESSAGE_SCENE_LOAD_REQUESTED = 4;
+
 		private static int nextId;
 
 		private readonly List<int> processedHits = new List<int>();

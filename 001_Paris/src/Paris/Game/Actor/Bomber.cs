@@ -5,7 +5,6 @@ using Paris.Engine;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
 using Paris.System.FSM;
-using Paris.System.Utilities;
 using Paris.Damage;
 using Paris.Engine.Physic;
 using Paris.Game.Actor.Projectiles;

@@ -328,8 +328,8 @@ namespace Paris.Game.Actor
                             if (deathTimer >= (0.3f + 0.35f * i) && prevDeathTimer < (0.3f + 0.35f * i))
                             {
                                 GameFX.Spawn(GameFX.Types.KeeperAppear, keeperAnimators[i].Position2D.ToVector3());
-                                AudioManager.Singleton.PlayFirstFreeSoundInRange((int)SndID.KeepersAppear,
-                                    (int)SndID.KeepersAppear3);
+                                AudioManager.Singleton.PlayFirstFreeSoundInRange(SndID.KeepersAppear,
+                                    SndID.KeepersAppear3);
                             }
                             // Hide after short delay to bring Gwarlock
                             if (deathTimer >= (0.3f + 0.35f * i + .5f) && prevDeathTimer < (0.3f + 0.35f * i + 0.5f))

@@ -87,7 +87,7 @@ namespace Paris.Game.Actor
 		{
 			public int AnimationID;
 			public int FrameID;
-			public Vector3 Position2D;
+			public Vector2 Position2D;
 			public bool HorizontalFlipped;
 
 			public void Reset()

@@ -992,7 +992,7 @@ namespace Paris.Game.Actor
             innerZone.Inflate(-(int)ScytheAttackExtraInflation.X, -(int)ScytheAttackExtraInflation.Y);
             Renderer.Singleton.DrawRectangle(innerZone, Color.Green);
 
-            Renderer.Singleton.DrawEllipse(scytheAttackZone.Center.ToVector2(), scytheAttackZone.Size() / 2.0f, Color.Magenta);
+            Renderer.Singleton.DrawEllipse(scytheAttackZone.Center.ToVector2(), ParisMath.Size(scytheAttackZone) / 2.0f, Color.Magenta);
         }
 
         /// <summary>

@@ -2216,7 +2216,7 @@ namespace Paris.Game.Actor {
 
 						// With this cheat the intro state is never left. The weather message is
 						// sent once.
-						if ( CheatManager.Singleton.IsActive(Cheats.CheatList.FoulWeather) ) {
+						if ( CheatManager.Singleton.IsActive(CheatManager.Cheats.FoulWeather) ) {
 							if ( !introSentMessage ) {
 								SendMessageAll((byte)MessageType.SetWeather, null);
 								introSentMessage = true;

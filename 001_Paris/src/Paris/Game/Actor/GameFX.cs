@@ -321,7 +321,7 @@ namespace Paris.Game.Actor {
             Scene2d.Active.CollisionManager.InvalidateGameObject( this );
         }
 
-        public virtual void Throw( Vector3 impulse, Vector3 maxSpeed ) {
+        public virtual void Throw( Vector3 impulse, Vector3 maxSpeed = default(Vector3) ) {
             if( BodyComponent != null ) {
                 BodyComponent.Displacement.Speed = impulse;
                 BodyComponent.Displacement.MaxSpeed = maxSpeed;

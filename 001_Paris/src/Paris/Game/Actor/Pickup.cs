@@ -509,7 +509,7 @@ namespace Paris.Game.Actor
 
         }
 
-        public static Pickup SpawnOne(GameObject2d creator, Vector3 position, ItemInfo itemInfo, float angle, float dropBurstSpeedRatio)
+        public static Pickup SpawnOne(GameObject2d creator, Vector3 position, ItemInfo itemInfo, float angle = 0f, float dropBurstSpeedRatio = 0f)
         {
             // May return null when the pool cannot spawn. Callers of SpawnOne must handle a null
             // result, and SpawnMany ignores it.

@@ -646,7 +646,7 @@ namespace Paris.Game.Actor
 			}
 			if (target.AutoInteract)
 			{
-				base.SendMessage(target, 14, null, true, true);
+				base.SendMessage((ParisObject)target, 14, null, true, true);
 				return;
 			}
 			// Among non-auto targets offered in one pass, the closest one to the player keeps the

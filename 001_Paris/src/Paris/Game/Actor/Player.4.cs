@@ -287,7 +287,7 @@ namespace Paris.Game.Actor
 				// Cheat value 0 allows a flip only against a horizontal wall once the weapon
 				// cooldown is over. Value 3 allows it only with a negative vertical collision. Any
 				// other value always allows it.
-				switch (CheatManager.Singleton.GetValue(EasterEggID.GravityFlip))
+				switch (CheatManager.Singleton.GetValue(CheatManager.Cheats.GravityFlip))
 				{
 					case 0:
 						return BodyComponent.PlayfieldCollision.X != 0 && weaponCooldownTimer <= 0f;
@@ -355,7 +355,7 @@ namespace Paris.Game.Actor
 
 			// Push only when touching a non-platform wall while the max speed points into it (sign
 			// opposite to the collision) and not just after a boost.
-			if (BodyComponent.PlayfieldCollision.X != 0 && ((BodyComponent.PlayfieldCollisionType & PlayfieldCollisionType.PlatformSolid) == 0) && Math.Sign(BodyComponent.Displacement.MaxSpeed.X) == -Math.Sign(BodyComponent.PlayfieldCollision.X) && justBoosted == false)
+			if (BodyComponent.PlayfieldCollision.X != 0 && ((BodyComponent.PlayfieldCollisionType & PlayfieldMask.PlatformSolid) == 0) && Math.Sign(BodyComponent.Displacement.MaxSpeed.X) == -Math.Sign(BodyComponent.PlayfieldCollision.X) && justBoosted == false)
 			{
 				endAnim = pushAnim;
 			}

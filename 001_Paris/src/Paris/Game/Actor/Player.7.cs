@@ -20,7 +20,6 @@ namespace Paris.Game.Actor
 	/// </summary>
     [global::System.Xml.Serialization.XmlInclude( typeof( Vector3 ) )]
     [global::System.Xml.Serialization.XmlInclude( typeof( List<PropertyVector2> ) )]
-    [global::System.ComponentModel.TypeConverter( typeof( Paris.GameObject2dConverter ) )]
     [global::System.Xml.Serialization.XmlInclude( typeof( List<Vector2> ) )]
     [global::System.Xml.Serialization.XmlInclude( typeof( List<Rectangle> ) )]
     [global::System.Xml.Serialization.XmlInclude( typeof( Rectangle ) )]

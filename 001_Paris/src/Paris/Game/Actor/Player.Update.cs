@@ -599,6 +599,14 @@ namespace Paris.Game.Actor
             AudioManager.Singleton.PlaySound((int)SndID.HookThrow);
         }
 
+        /// <summary>
+        /// Whether the sector is at most reach sectors away from the player's, on each axis.
+        /// </summary>
+        public bool IsInReachOfSector(Vector2 sector, int reach)
+        {
+            return Math.Abs(sector.X - sectorPos.X) <= reach && Math.Abs(sector.Y - sectorPos.Y) <= reach;
+        }
+
         #endregion
 
         #region Animation

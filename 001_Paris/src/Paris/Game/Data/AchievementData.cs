@@ -27,7 +27,7 @@ namespace Paris.Game.Data
 				return false;
 			// With the NoAchievements cheat active nothing is unlocked, neither the achievement
 			// nor its relic.
-			if (CheatManager.Singleton.IsActive(CheatKeys.NoAchievements))
+			if (CheatManager.Singleton.IsActive(CheatManager.Cheats.NoAchievements))
 				return false;
 			// The platform unlock happens before the relic check, so it is sent even when no save
 			// game is attached to the host player.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Paris.System.Utilities;
 
 namespace Paris.Game.Data
 {

@@ -16,6 +16,11 @@ namespace Paris.Game.Data
         /// Count equals the number of categories (7) and is hidden from property grids.
         /// </summary>
         [Browsable(false)]
-        Count
+        Count,
+
+        /// <summary>
+        /// Items sold in the shop; past Count, so the perk menu never lists them.
+        /// </summary>
+        ShopItem
     }
 }

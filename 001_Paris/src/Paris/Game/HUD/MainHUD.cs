@@ -38,7 +38,7 @@ namespace Paris.Game.HUD
         /// </summary>
         public override bool Paused {
             get {
-                if (PlayerManager.Singleton.Players.Count == 1 && Scene2d.Active.GameCameras.Count == 1 && Scene2d.Active.GameCameras [0].HUD != null && Scene2d.Active.GameCameras [0].HUD.Paused)
+                if (PlayerManager.Singleton.Players.Count == 1 && Scene2d.Active.GameCameras.Count == 1 && Scene2d.Active.GameCameras [0].HUD != null && ((GameHUD)Scene2d.Active.GameCameras [0].HUD).Paused)
                     return true;
 
                 return false;
@@ -51,7 +51,7 @@ namespace Paris.Game.HUD
 
         public override bool ShouldUpdateGameTime {
             get {
-                if (PlayerManager.Singleton.Players.Count == 1 && Scene2d.Active.GameCameras.Count == 1 && Scene2d.Active.GameCameras [0].HUD != null && Scene2d.Active.GameCameras [0].HUD.ShouldUpdateGameTime)
+                if (PlayerManager.Singleton.Players.Count == 1 && Scene2d.Active.GameCameras.Count == 1 && Scene2d.Active.GameCameras [0].HUD != null && ((GameHUD)Scene2d.Active.GameCameras [0].HUD).ShouldUpdateGameTime)
                     return true;
 
                 return false;
@@ -80,9 +80,9 @@ namespace Paris.Game.HUD
         protected override void AddMessageLinks()
         {
             base.AddMessageLinks();
-            LinkMessage((int)MessageType.LOCALISED);
-            LinkMessage((int)MessageType.UNLOCALISED);
-            LinkMessage((int)MessageType.SCENE_LOAD_REQUESTED);
+            LinkMessage(GameObject2d.MESSAGE_LOCALISED);
+            LinkMessage(GameObject2d.MESSAGE_UNLOCALISED);
+            LinkMessage(GameObject2d.MESSAGE_SCENE_LOAD_REQUESTED);
         }
 
         public override void Uninit ()

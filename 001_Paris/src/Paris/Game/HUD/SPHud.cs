@@ -2786,7 +2786,7 @@ namespace Paris.Game.HUD
             }
         }
 
-        public void AddPopup(LocID name, LocID desc, Vector2 itemOffset, String itemAnimationSetPath, Int32 itemAnimationID, String containerAnimationSetPath, Int32 containerAnimationID)
+        public void AddPopup(LocID name, LocID desc, Vector2 itemOffset, String itemAnimationSetPath, Int32 itemAnimationID, String containerAnimationSetPath = "", Int32 containerAnimationID = -1)
         {
             PopupMessageInfo item = null;
             // Reuses the most recently freed info, if there is one, instead of allocating.

@@ -515,7 +515,7 @@ namespace Paris.Game.Menu
                     this.targetMissionContextSwitch = false;
                     this.ApplyTransitionProgress((TitleScreenStates)this.fsm.CurrentState, (TitleScreenStates)this.fsm.CurrentState, 1);
 
-                    if (CheatManager.Singleton.IsActive((int)CheatManager.CheatIndices.LevelUpToLastMission) == false)
+                    if (CheatManager.Singleton.IsActive((int)CheatManager.Cheats.LevelUpToLastMission) == false)
                     {
                         GameInfo.Singleton.ResetBounty(BountyTypes.Tutorial);
                     }
@@ -578,7 +578,7 @@ namespace Paris.Game.Menu
                                 // Unless the LevelUpToLastMission cheat is on, the run state is
                                 // reset again just before the mission is created. This way the
                                 // mission comes from a fresh Tutorial run.
-                                if (CheatManager.Singleton.IsActive((int)CheatManager.CheatIndices.LevelUpToLastMission) == false)
+                                if (CheatManager.Singleton.IsActive((int)CheatManager.Cheats.LevelUpToLastMission) == false)
                                 {
                                     GameInfo.Singleton.RestartRun();
                                     GameInfo.Singleton.ResetBounty(BountyTypes.Tutorial);

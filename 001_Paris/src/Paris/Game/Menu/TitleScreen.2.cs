@@ -483,7 +483,7 @@ namespace Paris.Game.Menu
                 {
                     // With the instant game over cheat, results are skipped and the run and bounty
                     // are reset straight to the title.
-                    if (CheatManager.Singleton.IsActive(CheatsConstants.INSTANT_GAMEOVER))
+                    if (CheatManager.Singleton.IsActive(CheatManager.Cheats.INSTANT_GAMEOVER))
                     {
                         GameInfo.Singleton.Condition = GameInfo.GameCondition.Title;
                         GameInfo.Singleton.RestartRun();

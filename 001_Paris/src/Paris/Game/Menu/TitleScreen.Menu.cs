@@ -463,7 +463,7 @@ namespace Paris.Game.Menu
 				SaveGame savegame5 = (SaveGame)(PlayerManager.Singleton.HostPlayer.Save);
 				// The seed and leaderboard checks are repeated here because the challenge list can
 				// stay open after either one stops holding.
-				if (GameInfo.Singleton.ChallengesSeedValid && this.CanUseLeaderboards && savegame5 != null && this.ChallengeIsAvailable[this.challengePick.GetEventSelection(mouseClick)](savegame5)) {
+				if (GameInfo.Singleton.ChallengesSeedValid && this.CanUseLeaderboards && savegame5 != null && ChallengeIsAvailable[this.challengePick.GetEventSelection(mouseClick)](savegame5)) {
 					AudioManager.Singleton.PlaySound(0xCE);
 					this.destinationPick.ClearItems();
 					// Hard mode can be switched on from the bounty screen and carried through

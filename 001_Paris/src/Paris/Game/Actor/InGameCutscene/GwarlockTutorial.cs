@@ -138,7 +138,7 @@ namespace Paris.Game.Actor.InGameCutscene
 						// This runs once, on the first tick that has at least one player. The
 						// introSentMessage flag stops the messages and the chest drops from
 						// repeating.
-						if (Scene2d.Active.PlayerSpawner.Players.Count > 0 && !introSentMessage)
+						if (((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players.Count > 0 && !introSentMessage)
 						{
 							SendMessageAll((uint)MessageType.CutsceneStart, new CutsceneStartMessageInfo(60));
 

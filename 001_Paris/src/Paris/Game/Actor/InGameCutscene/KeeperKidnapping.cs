@@ -151,7 +151,7 @@ namespace Paris.Game.Actor.InGameCutscene
 					break;
 				case FSM.StateStep.Exec:
 					{
-						if (Scene2d.Active.PlayerSpawner.Players.Count > 0 && !sentIntroMessage)
+						if (((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players.Count > 0 && !sentIntroMessage)
 						{
 							SendMessageAll((uint)MessageType.CutsceneStart, new CutsceneStartMessageInfo(60));
 							// A null target with a 60-unit duration holds the camera in place

@@ -107,7 +107,7 @@ namespace Paris.Game.Actor.Objects
 					{
 						// With the walk-through-walls cheat on, the cover never changes state.
 						// Repeat signals while it is already closing or closed are ignored.
-						if (!CheatManager.Singleton.IsActive((int)CheatManager.Cheat.WalkThroughWalls)
+						if (!CheatManager.Singleton.IsActive((int)CheatManager.Cheats.WalkThroughWalls)
 							&& !fsm.IsInState((byte)States.Closing)
 							&& !fsm.IsInState((byte)States.Closed))
 						{
@@ -120,7 +120,7 @@ namespace Paris.Game.Actor.Objects
 					{
 						// A deactivate signal that arrives while the cover is raising, raised or
 						// already pausing does nothing.
-						if (!CheatManager.Singleton.IsActive((int)CheatManager.Cheat.WalkThroughWalls)
+						if (!CheatManager.Singleton.IsActive((int)CheatManager.Cheats.WalkThroughWalls)
 							&& !fsm.IsInState((byte)States.Raising)
 							&& !fsm.IsInState((byte)States.Raised)
 							&& !fsm.IsInState((byte)States.PauseBeforeRaising))

@@ -192,7 +192,7 @@ namespace Paris.Game.Actor.Objects
             }
         }
         public static void ApplyAnimation(BeamAnimator beam, Vector2 position, int width,
-            PathDirections direction, bool enabled)
+            PathDirections direction, bool enabled = true)
         {
             Vector2 stretch = GetStretchDirection(direction);
             bool flip = GetFlip(direction);

@@ -1331,7 +1331,7 @@ namespace Paris.Game.Actor.Objects
             RenderBoxes(InitialPosition);
 
             if (Creator != null && CheatManager.Singleton.IsActive(CheatManager.Cheats.HELLFIRE))
-                Renderer.Singleton.DrawText(SpriteFont.DEBUG, Position2D, Creator.Id.ToString(), Color.White, Color.Black);
+                Renderer.Singleton.DrawText(0, Position2D, Creator.Id.ToString(), Color.White, Color.Black);
         }
 
         public override void UpdatePriority()

@@ -301,7 +301,7 @@ namespace Paris.Game.Actor.Pickups
 			PlayerStatus status,
 			DropCategoryType type,
 			List<ItemInfo> forceDrops,
-			float baseDropSpeedRatio)
+			float baseDropSpeedRatio = 1f)
 		{
 			DropCategoryInfo dropCategoryInfo = type != DropCategoryType.None ?
 				GameInfo.Singleton.DropCategories[(int)type] : null;

@@ -103,8 +103,8 @@ namespace Paris.Game.Actor.Projectiles
 		}
 
 		public static Rock Spawn(Character owner, RockTypes rockType, 
-            Vector3 position, Vector3 speed, Vector3 maxSpeed, DamageInfo dmg, 
-            bool sendOverNetwork)
+            Vector3 position, Vector3 speed, Vector3 maxSpeed, DamageInfo dmg = null, 
+            bool sendOverNetwork = false)
 		{
 			var ship = GameObjectPoolManager.Singleton.SpawnObject(Rock.PROJECT_TEMPLATE, position, false, false) as Rock;
 			if (ship != null)

@@ -133,7 +133,7 @@ namespace Paris.Game.Actor.Projectiles
             }
         }
 
-        public static ThrowingKnife Spawn(Character owner, Vector3 position, Vector3 speed, DamageInfo dmgInfo, ThrowingKnifeType knifeType, bool sendOverNetwork)
+        public static ThrowingKnife Spawn(Character owner, Vector3 position, Vector3 speed, DamageInfo dmgInfo, ThrowingKnifeType knifeType, bool sendOverNetwork = false)
         {
             ThrowingKnife knife = GameObjectPoolManager.Singleton.SpawnObject(
                 PROJECT_TEMPLATES[(int)knifeType], 

@@ -1,7 +1,9 @@
-// Engine stand-in: Helpers, small list and colour helpers the game shares.
+// Engine stand-in: Helpers, small list, colour and packet helpers the game shares.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Microsoft.Xna.Framework;
+using Paris.Engine.GameObject;
 
 namespace Paris.Engine.System.Helper
 {
@@ -30,6 +32,22 @@ namespace Paris.Engine.System.Helper
 		{
 			Color opaque = new Color(color.R, color.G, color.B, baseColor.A);
 			return Color.Lerp(baseColor, opaque, color.A / 255.0f);
+		}
+
+		/// <summary>
+		/// Writes a link to gameObject (its Id, -1 for none) that ReadObjectLink resolves.
+		/// </summary>
+		public static void WriteObjectLink(BinaryWriter writer, GameObject2d gameObject)
+		{
+			writer.Write(new GameObjectHandle(gameObject).Id);
+		}
+
+		/// <summary>
+		/// The object of the active scene that a link written by WriteObjectLink names, or null.
+		/// </summary>
+		public static GameObject2d ReadObjectLink(BinaryReader reader)
+		{
+			return new GameObjectHandle(reader.ReadInt32()).Object;
 		}
 	}
 }
