@@ -67,33 +67,44 @@ namespace Paris.Engine.Physic
 
 		Foreground = 1 << 13,
 
+		/// <summary>
+		/// Solid playfield bodies: platforms, boxes, shops.
+		/// </summary>
+		Normal = 1 << 14,
+
+		/// <summary>
+		/// Walls and solid playfield bodies.
+		/// </summary>
+		Playfield = Wall | Normal,
+
 		NONE = None,
 		Mask_0 = None,
 		MASK_NONE = None,
 		NoMask = None,
 
-		Playfield = Wall,
 		WALL = Wall,
 		Wall1 = Wall,
-		Normal = Wall,
-		solid = Wall,
-		Block = Wall,
-		Box = Wall,
-		Geometry = Wall,
-		Static = Wall,
-		Type1 = Wall,
-		CollisionLayer = Wall,
-		IntelligentCollision = Wall,
-		Level = Wall,
-		Obstructs = Wall,
-		Ground = Wall,
 		GroundFloating = Wall,
 		FLOOR = Wall,
-		Walkable = Wall,
-		WalkableBlock = Wall,
-		LayerCollision = Wall,
-		Middle = Wall,
-		Mask_4 = Wall,
+
+		solid = Normal,
+		Box = Normal,
+		PlatformSolid = Normal,
+
+		Block = Playfield,
+		Geometry = Playfield,
+		Static = Playfield,
+		Type1 = Playfield,
+		CollisionLayer = Playfield,
+		IntelligentCollision = Playfield,
+		Level = Playfield,
+		Obstructs = Playfield,
+		Ground = Playfield,
+		Walkable = Playfield,
+		WalkableBlock = Playfield,
+		LayerCollision = Playfield,
+		Middle = Playfield,
+		Mask_4 = Playfield,
 
 		FallThrough = JumpThru,
 		Platform = JumpThru,
@@ -129,28 +140,28 @@ namespace Paris.Engine.Physic
 		ABOVESKYHEAVENSPHERE = Foreground,
 
 		/// <summary>
-		/// Walls and one-way platforms.
+		/// Walls, solid playfield bodies and one-way platforms.
 		/// </summary>
-		Solid = Wall | JumpThru,
+		Solid = Playfield | JumpThru,
 		Mask_Floor = Solid,
 		Default = Solid,
 
 		/// <summary>
 		/// What blocks a player.
 		/// </summary>
-		Player = Wall | JumpThru | Invisible,
+		Player = Playfield | JumpThru | Invisible,
 
 		/// <summary>
 		/// What blocks an enemy.
 		/// </summary>
-		PlayfieldForEnemy = Wall | JumpThru | Enemy,
+		PlayfieldForEnemy = Playfield | JumpThru | Enemy,
 
 		/// <summary>
 		/// What blocks a player, one-way platforms left out.
 		/// </summary>
-		PlayfieldForPlayerFocused = Wall | Invisible,
+		PlayfieldForPlayerFocused = Playfield | Invisible,
 
-		ALL = Wall | JumpThru | HalfPlayfield | Destructible | Passable | Enemy | Invisible | HookCutter | Hook | TRIGGER | GOAL | Hole | Background | Foreground,
+		ALL = Playfield | JumpThru | HalfPlayfield | Destructible | Passable | Enemy | Invisible | HookCutter | Hook | TRIGGER | GOAL | Hole | Background | Foreground,
 		E_MASK_ALL_WITH_TILEBASED = ALL,
 		ObstructsAll = ALL,
 	}
