@@ -44,7 +44,7 @@ namespace Paris.Engine.Physic
 		public bool Enabled { get; set; }
 
 		/// <summary>
-		/// The kinds this body is.
+		/// The kinds this body is; at first the kinds its owner is vulnerable to.
 		/// </summary>
 		public CollisionMask CollisionType { get; set; }
 
@@ -132,6 +132,7 @@ namespace Paris.Engine.Physic
 			Displacement = new Vector3Displacement();
 			LinkedChildren = new List<RigidBody>();
 			Enabled = true;
+			CollisionType = owner != null ? owner.GetVulnerabilityType() : CollisionMask.None;
 			CollideWithTiles = PlayfieldMask.Solid;
 			LinkWithCollidedObjects = true;
 		}
