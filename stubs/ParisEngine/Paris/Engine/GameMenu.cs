@@ -99,7 +99,7 @@ namespace Paris.Engine
 			}
 		}
 
-		private static void AddRecursive(List<MenuObject> objects, List<MenuObject> all)
+		private static void AddRecursive(IEnumerable<GameObject2d> objects, List<MenuObject> all)
 		{
 			foreach (MenuObject obj in objects)
 			{

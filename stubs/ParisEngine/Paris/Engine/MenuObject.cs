@@ -1,5 +1,4 @@
 // Engine stand-in: MenuObject, the base of every control of a menu.
-using System.Collections.Generic;
 using Paris.Engine.Controller;
 
 namespace Paris.Engine
@@ -11,17 +10,10 @@ namespace Paris.Engine
 	/// </summary>
 	public class MenuObject : GameObject2d
 	{
-		private static readonly List<MenuObject> NO_CHILDREN = new List<MenuObject>();
-
 		public MenuObject()
 		{
 			Visible = true;
 		}
-
-		/// <summary>
-		/// The name the menu finds the control by.
-		/// </summary>
-		public string Name { get; set; }
 
 		public bool Visible { get; set; }
 
@@ -31,27 +23,12 @@ namespace Paris.Engine
 		public MenuObject Parent { get; internal set; }
 
 		/// <summary>
-		/// The controls this one holds; empty but for groups.
-		/// </summary>
-		public virtual List<MenuObject> Children
-		{
-			get { return NO_CHILDREN; }
-		}
-
-		/// <summary>
 		/// Takes the position the control was loaded at as its initial one.
 		/// </summary>
 		public override void Init()
 		{
 			base.Init();
 			InitialPosition = Position;
-		}
-
-		/// <summary>
-		/// Called when the game's language changes, for controls that show text.
-		/// </summary>
-		public virtual void OnLanguageChanged()
-		{
 		}
 
 		/// <summary>

@@ -37,10 +37,6 @@ namespace Paris.Game.HUD
 			fsm.Tick(deltaTime);
 		}
 
-		public virtual void OnLanguageChanged()
-		{
-		}
-
 		/// <summary>
 		/// Drawn inside the scene with wrapping sampling, under the HUD.
 		/// </summary>

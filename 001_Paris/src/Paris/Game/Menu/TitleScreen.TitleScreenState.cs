@@ -166,7 +166,7 @@ namespace Paris.Game.Menu
                         // Skip all animations in
                         ApplyTransitionProgress((TitleScreenStates)fsm.CurrentState, (TitleScreenStates)fsm.CurrentState, 1f);
                     } break;
-                case FSM.StateStep.Begin:
+                case FSM.StateStep.Update:
                     {
                         var oldTimer = departureIntroTimer;
                         departureIntroTimer += deltaTime;
@@ -312,7 +312,7 @@ namespace Paris.Game.Menu
                 case FSM.StateStep.Setup:
                     resultShowNextTimer = 0f;
                     break;
-                case FSM.StateStep.Begin:
+                case FSM.StateStep.Update:
                     resultShowNextTimer += deltaTime;
                     // Properly saved?
                     if (resultShowNextTimer >= MENU_RESULT_SHOW_NEXT_DELAY && !SaveSystemBase.Singleton.Saving)
@@ -354,7 +354,7 @@ namespace Paris.Game.Menu
                         if (!resultSkipping)
                             AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_Menu_ResultScreen_Impact, -1);
                     } break;
-                case FSM.StateStep.Begin:
+                case FSM.StateStep.Update:
                     {
                         // Primary icon flash
                         if (resultPrimaryIconFlashTimer <= 0f)
@@ -651,7 +651,7 @@ namespace Paris.Game.Menu
                             }
                         }
                     } break;
-                case FSM.StateStep.Begin:
+                case FSM.StateStep.Update:
                     // Buttons are left unchanged while the hud has a menu open.
                     if (!hud.InMenu)
                     {

@@ -903,13 +903,13 @@ namespace Paris.Game.Actor.Objects
 					timeSinceOpened += deltaTime;
 					if (timeSinceOpened >= 5f)
 					{
-						if (ContextManager.Singleton.Fadestate != FadeState.FadedOut && ContextManager.Singleton.Fadestate != FadeState.FadingOut)
+						if (ContextManager.Singleton.Fadestate != FadeState.FadedIn && ContextManager.Singleton.Fadestate != FadeState.FadingIn)
 						{
 							ContextManager.Singleton.RequestFadeOut(2.5f, Color.Black);
 						}
 						// The victory request is sent on every frame while the fade is running,
 						// not only once.
-						if (ContextManager.Singleton.Fadestate == FadeState.FadingOut)
+						if (ContextManager.Singleton.Fadestate == FadeState.FadingIn)
 						{
 							SendMessageAll((int)MessageType.CutscenePlayerVictoryRequested, new CutscenePlayerVictoryRequestedMessageInfo
 							{

@@ -10,10 +10,10 @@ namespace Paris.Engine.Menu.Control
 	/// </summary>
 	public class GroupControl : MenuObject
 	{
-		private readonly List<MenuObject> children = new List<MenuObject>();
+		private readonly List<GameObject2d> children = new List<GameObject2d>();
 		private Vector3 placedAt;
 
-		public override List<MenuObject> Children
+		public override List<GameObject2d> Children
 		{
 			get { return children; }
 		}
