@@ -117,6 +117,44 @@ namespace Paris.Game.Effects
 			midAnimator.Tick(deltaTime);
 			endAnimator.Tick(deltaTime);
 		}
+
+		/// <summary>
+		/// Draws the start part at StartPosition, the mid part every MidSpacing between the start
+		/// and end spacings (laid from the start when ClipFromStart, else from the end), and the end
+		/// part at EndPosition, each turned from RepeatedAxis onto the beam unless its rotation is
+		/// off. A part whose flash is on is drawn from its flash frames in its flash colour.
+		/// </summary>
+		public void Render()
+		{
+			if (!Visible)
+			{
+				return;
+			}
+
+			Vector2 beam = EndPosition - StartPosition;
+			float length = beam.Length();
+			Vector2 direction = length > 0 ? beam / length : (RepeatedAxis == Axis.X ? Vector2.UnitX : Vector2.UnitY);
+			float rotation = (float)global::System.Math.Atan2(direction.Y, direction.X) - (RepeatedAxis == Axis.X ? 0f : MathHelper.PiOver2);
+
+			RenderPart(startAnimator, StartPosition, NoStartRotation ? 0f : rotation, DoStartAnimatorFlash, StartAnimatorFlashColor);
+			if (MidSpacing > 0)
+			{
+				float first = StartSpacing;
+				float last = length - EndSpacing;
+				for (float distance = 0; distance <= last - first; distance += MidSpacing)
+				{
+					float along = ClipFromStart ? first + distance : last - distance;
+					RenderPart(midAnimator, StartPosition + direction * along, NoMiddleRotation ? 0f : rotation, DoMidAnimatorFlash, MidAnimatorFlashColor);
+				}
+			}
+			RenderPart(endAnimator, EndPosition, NoEndRotation ? 0f : rotation, DoEndAnimatorFlash, EndAnimatorFlashColor);
+		}
+
+		private void RenderPart(AnimatedObject2d part, Vector2 position, float rotation, bool flash, Color flashColor)
+		{
+			part.Rotation = rotation;
+			part.Render(position, Priority, part.CurrentAnimation, part.CurrentFrameID, flash ? 1 : 0, part.HorizontalFlipped, false, flash ? flashColor : part.AnimColor);
+		}
 		#endregion
 	}
 }

@@ -152,10 +152,10 @@ namespace Paris.Engine.Scene
 		}
 
 		/// <summary>
-		/// Reads a new object from the template file, initialises it and puts it in the active
-		/// scene as a free pool object; null when the template is not in the content.
+		/// Reads a new object from the template file, through the read-writer of the class the file
+		/// names first; null when the template is not in the content.
 		/// </summary>
-		private GameObject2d CreateFromTemplate(string template)
+		public GameObject2d ReadTemplate(string template)
 		{
 			string root = ContentRoot;
 			if (root == null)
@@ -167,7 +167,6 @@ namespace Paris.Engine.Scene
 			{
 				return null;
 			}
-			GameObject2d gameObject;
 			bool instances = ParisObject.SerializingInstances;
 			ParisObject.SerializingInstances = false;
 			try
@@ -182,13 +181,22 @@ namespace Paris.Engine.Scene
 					}
 					object obj = global::System.Activator.CreateInstance(type);
 					readWriter.Read(reader, ref obj);
-					gameObject = obj as GameObject2d;
+					return obj as GameObject2d;
 				}
 			}
 			finally
 			{
 				ParisObject.SerializingInstances = instances;
 			}
+		}
+
+		/// <summary>
+		/// Reads a new object from the template file, initialises it and puts it in the active
+		/// scene as a free pool object; null when the template is not in the content.
+		/// </summary>
+		private GameObject2d CreateFromTemplate(string template)
+		{
+			GameObject2d gameObject = ReadTemplate(template);
 			if (gameObject == null)
 			{
 				return null;

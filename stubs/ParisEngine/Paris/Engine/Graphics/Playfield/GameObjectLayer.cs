@@ -1,5 +1,6 @@
 // Engine stand-in: GameObjectLayer, the layer of a playfield that holds its game objects.
 using System.Collections.Generic;
+using Paris.Engine.Scene;
 
 namespace Paris.Engine.Graphics.Playfield
 {
@@ -29,6 +30,18 @@ namespace Paris.Engine.Graphics.Playfield
 			{
 				this.gameObject = gameObject;
 				saveable = true;
+			}
+
+			/// <summary>
+			/// An object read from the template at path; init calls its Init.
+			/// </summary>
+			public GameObjectData(string path, bool init)
+				: this(GameObjectPoolManager.Singleton.ReadTemplate(path))
+			{
+				if (init)
+				{
+					gameObject.Init();
+				}
 			}
 		}
 
