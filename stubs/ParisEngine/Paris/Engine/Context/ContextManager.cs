@@ -11,6 +11,9 @@ using Microsoft.Xna.Framework.Media;
 using Paris.Engine.Audio;
 using Paris.Engine.Graphics;
 using Paris.Engine.Graphics.Animations;
+using Paris.Engine.Save;
+using Paris.Engine.System.Networking;
+using Paris.System.Input;
 
 namespace Paris.Engine.Context
 {
@@ -117,7 +120,11 @@ namespace Paris.Engine.Context
 		/// </summary>
 		public void Update(GameTime gameTime)
 		{
-			Tick((float)gameTime.ElapsedGameTime.TotalSeconds);
+			float deltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
+			InputManager.Singleton.Update(deltaTime);
+			SaveSystemBase.Singleton.Update();
+			NetworkManagerBase.Singleton.Update();
+			Tick(deltaTime);
 		}
 
 		/// <summary>

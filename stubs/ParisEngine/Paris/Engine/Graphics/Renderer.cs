@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Paris.Engine.Context;
+using Paris.System.Input;
 
 namespace Paris.Engine.Graphics
 {
@@ -202,6 +203,7 @@ namespace Paris.Engine.Graphics
 			int width = (int)(ScreenSize.X * scale);
 			int height = (int)(ScreenSize.Y * scale);
 			shownArea = new Rectangle((window.Width - width) / 2, (window.Height - height) / 2, width, height);
+			InputManager.Singleton.MouseTransform = Matrix.CreateTranslation(-shownArea.X, -shownArea.Y, 0) * Matrix.CreateScale(ScreenSize.X / width, ScreenSize.Y / height, 1);
 			SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, SamplerState.PointClamp, null, null);
 			SpriteBatch.Draw(screenTarget, shownArea, Color.White);
 			SpriteBatch.End();
