@@ -254,7 +254,7 @@ namespace Paris.Game.Actor.Objects
             connectionsFrom.Clear();
             beam.Reset();
             // The beam repeats along whichever axis the platforms move on.
-            beam.RepeatedAxis = PathDirectionsHelper.GetX(Direction) == 0 ? BeamAnimator.Axis.Vertical : BeamAnimator.Axis.Horizontal;
+            beam.RepeatedAxis = PathDirectionsHelper.GetX(Direction) == 0 ? BeamAnimator.Axis.Y : BeamAnimator.Axis.X;
             beam.StartAnimator.Visible = false;
             beam.MidAnimator.CurrentAnimation = PathDirectionsHelper.GetX(Direction) != 0 ? 24 : 0;
             beam.MidAnimator.Visible = true;
