@@ -70,8 +70,12 @@ namespace Paris.Engine.Context
 			Singleton = this;
 			this.game = game;
 			ContentRoot = FindContentRoot();
-			game.Content.RootDirectory = ContentRoot;
-			new Renderer(game);
+			// Without a game (a headless run, such as the tests) nothing is drawn.
+			if (game != null)
+			{
+				game.Content.RootDirectory = ContentRoot;
+				new Renderer(game);
+			}
 			new AudioManager();
 		}
 
@@ -579,7 +583,7 @@ namespace Paris.Engine.Context
 		{
 			if (type == typeof(Texture2D))
 			{
-				if (blankTexture == null)
+				if (blankTexture == null && game != null)
 				{
 					blankTexture = new Texture2D(game.GraphicsDevice, 1, 1);
 					blankTexture.SetData(new Color[] { Color.Transparent });
