@@ -1,11 +1,11 @@
-// Engine stand-in: ColoredBoxControlReadWriter, a menu box's colour and size.
+// Engine stand-in: ColoredBoxControlReadWriter, a menu box's colour and size, after the controls it holds.
 using System.IO;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Menu;
 
 namespace ParisSerializer
 {
-	public class ColoredBoxControlReadWriter : MenuObjectReadWriter
+	public class ColoredBoxControlReadWriter : GroupControlReadWriter
 	{
 		public override string LinkedClass()
 		{

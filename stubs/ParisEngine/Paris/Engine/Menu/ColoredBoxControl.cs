@@ -1,13 +1,15 @@
-// Engine stand-in: ColoredBoxControl, a filled box of one colour in a menu.
+// Engine stand-in: ColoredBoxControl, a filled box of one colour in a menu, holding the controls drawn on it.
 using Microsoft.Xna.Framework;
 using Paris.Engine.Graphics;
+using Paris.Engine.Menu.Control;
 
 namespace Paris.Engine.Menu
 {
 	/// <summary>
-	/// Fills a box of Size from its position with Color.
+	/// Fills a box of Size from its position with Color, under the controls it holds (placed
+	/// from its position, hidden with it, as in a group).
 	/// </summary>
-	public class ColoredBoxControl : MenuObject
+	public class ColoredBoxControl : GroupControl
 	{
 		public ColoredBoxControl()
 		{
@@ -20,8 +22,8 @@ namespace Paris.Engine.Menu
 
 		public override void Render()
 		{
-			base.Render();
 			Renderer.Singleton.DrawBox(GetSelectionZone(), Color);
+			base.Render();
 		}
 
 		public override Rectangle GetSelectionZone()

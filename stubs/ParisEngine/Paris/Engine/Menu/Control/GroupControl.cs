@@ -6,7 +6,7 @@ namespace Paris.Engine.Menu.Control
 {
 	/// <summary>
 	/// Holds controls whose positions are given from the group's. Moving the group moves them,
-	/// with their initial positions; hiding it hides them.
+	/// with their initial positions; hiding it hides them and stops their ticks.
 	/// </summary>
 	public class GroupControl : MenuObject
 	{
@@ -52,6 +52,10 @@ namespace Paris.Engine.Menu.Control
 		{
 			base.Tick(deltaTime);
 			FollowPosition();
+			if (!Visible)
+			{
+				return;
+			}
 			foreach (MenuObject child in children)
 			{
 				child.Tick(deltaTime);
