@@ -90,7 +90,11 @@ namespace Paris.Game
 			Room,
 		}
 
-		public const string RANDOM_URL = "http://melrazo.com/Random/";
+		/// <summary>
+		/// The address the daily and weekly seed files are fetched from; a server on this machine
+		/// unless set otherwise.
+		/// </summary>
+		public static string RANDOM_URL = "http://localhost/Random/";
 		public const string DAILY_FILE = "Daily.dat";
 		public const string WEEKLY_FILE = "Weekly.dat";
 		public const int GAMEINFO_MAX_NB_PLAYERS = 4;

@@ -50,7 +50,7 @@ namespace Paris.Game
 
         /// <summary>
         /// Stored as plain strings, unlike the collected lists. Read only fills it for save version
-        /// 24 and later.
+        /// 22 and later.
         /// </summary>
         private List<string> randomPerks = new List<string>();
 
@@ -524,8 +524,8 @@ namespace Paris.Game
                 reader.ReadSingle();
             }
 
-            // Saves older than version 24 load with an empty RandomPerks list.
-            if (version >= 24)
+            // Saves older than version 22 load with an empty RandomPerks list.
+            if (version >= 22)
             {
                 int perkCount = reader.ReadInt32();
                 for (int i = 0; i < perkCount; ++i)
@@ -544,8 +544,7 @@ namespace Paris.Game
         /// </param>
         public void Write(BinaryWriter writer)
         {
-            // Write always produces the newest layout, in the same order Read consumes it. The
-            // trailing fields only line up when Read is given a version of 24 or higher.
+            // Write always produces the newest layout, in the same order Read consumes it.
             writer.Write((int)this.BountyType);
             writer.Write(this.IsHardcore);
             writer.Write(this.MissionsCompleted);

@@ -144,16 +144,14 @@ namespace Paris.Game
             if (!ok)
                 return false;
 
-            // This read advances the stream past the stored version so the following fields line
-            // up.
-            int oldversion = reader.ReadInt32();
+            // The stored version is kept until DoneLoading, which resets the key bindings of older
+            // settings.
+            currentVersion = reader.ReadInt32();
 
             MusicVolume = reader.ReadSingle();
             SoundVolume = reader.ReadSingle();
             Language = reader.ReadInt32();
             Fullscreen = reader.ReadBoolean();
-
-            currentVersion = CURRENTVERSION;
 
             return true;
         }
