@@ -35,9 +35,11 @@ namespace Paris.Game.Data
 
 			AchievementInfo info = ACHIEVEMENTINFO[(int)achievement];
 			bool relicLockStateChanged = false;
-			// The host player's save may not be a SaveGame; then the relic and the
+			// The saves are loaded before anyone presses start, so there may be no host player
+			// yet, and the host's save may not be a SaveGame; then the relic and the
 			// all-achievements check are both skipped.
-			SaveGame saveGame = PlayerManager.Singleton.HostPlayer.Save as SaveGame;
+			PlayerInfo host = PlayerManager.Singleton.HostPlayer;
+			SaveGame saveGame = host != null ? host.Save as SaveGame : null;
 			if (saveGame != null)
 			{
 				// Only a Locked relic is changed, so any other lock state is left as it is and
