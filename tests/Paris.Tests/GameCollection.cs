@@ -3,8 +3,8 @@ using Xunit;
 namespace Paris.Tests
 {
 	/// <summary>
-	/// The test classes that touch the game's singletons (GameInfo, the save system, the cheats,
-	/// the leaderboards, the players) run one after another.
+	/// Tests that set up the game's singletons (GameInfo, SaveSystemBase, CheatManager,
+	/// PlayerManager, LocManager ...) run one after another in this collection.
 	/// </summary>
 	[CollectionDefinition("Game")]
 	public class GameCollection
