@@ -72,6 +72,7 @@ namespace Paris.Tests
 				}
 
 				Root = Path.Combine(Path.GetTempPath(), "ParisTests" + Guid.NewGuid().ToString("N"));
+				AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(Root, true);
 				string content = Path.Combine(Root, "Content");
 				Directory.CreateDirectory(Path.Combine(content, "LevelInfo"));
 				WriteList(content, "LevelInfo\\LevelInfo", new List<LevelInfo>
