@@ -19,7 +19,7 @@ namespace Paris.Game
         /// Bump this together with version whenever Write adds fields, and gate the matching reads
         /// in Read on the new number.
         /// </summary>
-        public const int SAVEGAME_CURRENTVERSION = 24;
+        public const int SAVEGAME_CURRENTVERSION = 22;
 
         #region Variables
         private bool hasSavedRunProgression = false;
@@ -27,7 +27,7 @@ namespace Paris.Game
         #endregion
 
         #region Public Variables
-        public int version = 24;
+        public int version = 22;
 
         private PerkLockState[] perkState = new PerkLockState[(int)PerkType.Count];
         private LockState[] loreLockState = new LockState[(int)LoreType.Count];
