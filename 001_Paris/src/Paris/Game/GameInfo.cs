@@ -94,7 +94,7 @@ namespace Paris.Game
 		/// The address the daily and weekly seed files are fetched from; a server on this machine
 		/// unless set otherwise.
 		/// </summary>
-		public static string RANDOM_URL = "http://localhost/Random/";
+		public static string RANDOM_URL = "http://localhost:8000/Random/";
 		public const string DAILY_FILE = "Daily.dat";
 		public const string WEEKLY_FILE = "Weekly.dat";
 		public const int GAMEINFO_MAX_NB_PLAYERS = 4;
