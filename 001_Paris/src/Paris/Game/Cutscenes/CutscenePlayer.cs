@@ -227,7 +227,7 @@ namespace Paris.Game.Cutscenes
         }
 
         /// <summary>
-        /// The Exit step draws the last frame over a full-screen background box.
+        /// The Render step draws the cutscene over a full-screen background box.
         /// </summary>
         private void StatePlaying(FSM.StateStep stateStep, float deltaTime)
         {
@@ -263,7 +263,7 @@ namespace Paris.Game.Cutscenes
 
                     break;
 
-                case FSM.StateStep.Exit:
+                case FSM.StateStep.Render:
                     if(Cutscene != null)
                     {
                         Renderer.Singleton.DrawBox(new Rectangle(0, 0, (int)Constants.GAME_SCREENSIZE.X, (int)Constants.GAME_SCREENSIZE.Y), BackgroundColor);
