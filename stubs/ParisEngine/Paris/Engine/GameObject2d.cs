@@ -511,11 +511,13 @@ namespace Paris.Engine
 		}
 
 		/// <summary>
-		/// This object is hit by hurtFrom; returns whether the hit was taken.
+		/// This object is hit by hurtFrom; returns whether the hit was taken. An object takes a
+		/// hit that deals damage unless it took one with the same damage id already; the
+		/// overrides record the ids of the hits they take.
 		/// </summary>
 		public virtual bool DoDamage(GameObject2d hurtFrom, DamageInfo dmg)
 		{
-			return false;
+			return dmg != null && !HitAlreadyProcessed(dmg.DamageID);
 		}
 
 		/// <summary>

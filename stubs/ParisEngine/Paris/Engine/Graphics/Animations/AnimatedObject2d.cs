@@ -457,12 +457,12 @@ namespace Paris.Engine.Graphics.Animations
 		}
 
 		/// <summary>
-		/// The vulnerability box of the current frame in the world; the frames of the content
-		/// format carry none, so it is empty.
+		/// The vulnerability box of the current frame in the world: the frames of the content
+		/// format carry none, so it is the area the frame covers while it is shown.
 		/// </summary>
 		public Rectangle GetVulnerabilityBox()
 		{
-			return Rectangle.Empty;
+			return Visible ? GetCurrentFrameRect(true) : Rectangle.Empty;
 		}
 
 		/// <summary>
