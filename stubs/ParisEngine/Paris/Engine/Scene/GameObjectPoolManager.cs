@@ -97,7 +97,8 @@ namespace Paris.Engine.Scene
 
 		/// <summary>
 		/// Takes a free object of the template's pool (making the pool if there is none), places
-		/// it at position and starts it: Reset, Load, JustSpawned. Null when none is free.
+		/// it at position and starts it: Init if its scene ended, Reset, Load, JustSpawned. Null
+		/// when none is free.
 		/// </summary>
 		public GameObject2d SpawnObject(string template, Vector3 position, bool sendOverNetwork, bool reliable)
 		{
@@ -113,6 +114,11 @@ namespace Paris.Engine.Scene
 			if (Scene2d.Active != null && !Scene2d.Active.GameObject2dList.Exists(d => d.gameObject == gameObject))
 			{
 				Scene2d.Active.AddGameObject(gameObject, true);
+			}
+			// An object whose scene has ended was uninitialised with it.
+			if (!gameObject.Initialized)
+			{
+				gameObject.Init();
 			}
 			gameObject.Disposed = false;
 			gameObject.InitialPosition = position;

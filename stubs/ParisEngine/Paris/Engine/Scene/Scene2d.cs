@@ -288,16 +288,18 @@ namespace Paris.Engine.Scene
 		}
 
 		/// <summary>
-		/// Ends the scene: its objects are uninitialised; it stops being the active one.
+		/// Ends the scene: its objects are uninitialised, the pool objects go back to their pools;
+		/// it stops being the active one.
 		/// </summary>
 		public void Uninit()
 		{
-			foreach (GameObject2d gameObject in GameObject2dList.Select(d => d.gameObject).ToList())
+			foreach (GameObjectLayer.GameObjectData data in GameObject2dList.ToList())
 			{
-				if (gameObject.Initialized)
+				if (data.gameObject.Initialized)
 				{
-					gameObject.Uninit();
+					data.gameObject.Uninit();
 				}
+				data.gameObject.Disposed |= data.poolObject;
 			}
 			if (Active == this)
 			{
