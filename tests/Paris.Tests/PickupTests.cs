@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Scene;
 using Paris.Engine.System;
@@ -24,16 +25,20 @@ namespace Paris.Tests
 			RunProgression run = GameInfo.Singleton.RunProgression;
 			int collected = run.CreditsCollected;
 			int total = run.CreditsTotal;
+			SaveGame save = GameInfo.Singleton.PlayerStatuses[0].Save;
+			ItemInfo gold = new ItemInfo();
+			gold.EnumName = "GoldA";
+			gold.QuickCollect = true;
+			gold.Stats = null;
+			gold.ItemBehaviour = new CreditItemBehaviour { CreditAmount = 25 };
+			// The item list GameInfo.Init would load, in place of the one it holds until the end.
+			object items = Swap("items", new List<ItemInfo> { gold });
+			object itemIndexByKey = Swap("itemIndexByKey", null);
+			Player player = new Player();
 			using (ContentFolder content = new ContentFolder())
 			{
 				try
 				{
-					ItemInfo gold = new ItemInfo();
-					gold.EnumName = "GoldA";
-					gold.QuickCollect = true;
-					gold.ItemBehaviour = new CreditItemBehaviour { CreditAmount = 25 };
-					content.Write("Items", new ListItemInfoSerializer(), new List<ItemInfo> { gold });
-					GameInfo.Singleton.Init();
 					content.WriteTemplate(PlayerSettings.HOOK_TEMPLATE, new HookShotReadWriter(), new HookShot());
 					content.WriteTemplate(Pickup.BOUNCING_PICKUP_TEMPLATE, new PickupReadWriter(), new Pickup { Bouncing = true, CollisionBox = new Rectangle(-4, -8, 8, 8) });
 
@@ -41,7 +46,6 @@ namespace Paris.Tests
 					PlayerSpawner spawner = new PlayerSpawner();
 					scene.AddGameObject(spawner, false);
 					scene.Init();
-					Player player = new Player();
 					player.Init();
 					player.SetPlayerInfo(new PlayerInfo(0, ParisInputType.Keyboard, null, true));
 					Pickup pickup = Pickup.SpawnOne(spawner, new Vector3(100, 100, 0), GameInfo.Singleton.Items[0]);
@@ -58,10 +62,22 @@ namespace Paris.Tests
 				}
 				finally
 				{
+					player.Uninit();
+					GameInfo.Singleton.PlayerStatuses[0].Save = save;
 					run.CreditsCollected = collected;
 					run.CreditsTotal = total;
+					Swap("items", items);
+					Swap("itemIndexByKey", itemIndexByKey);
 				}
 			}
+		}
+
+		private static object Swap(string name, object value)
+		{
+			FieldInfo field = typeof(GameInfo).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+			object old = field.GetValue(GameInfo.Singleton);
+			field.SetValue(GameInfo.Singleton, value);
+			return old;
 		}
 	}
 }

@@ -27,7 +27,7 @@ namespace Paris.Tests
 			using (ContentFolder content = new ContentFolder())
 			{
 				// A kamikaze explodes as it dies.
-				content.WriteTemplate("FX\\ExplosionFX", new GameFXReadWriter(), new GameFX());
+				content.WriteExplosion();
 				Random levelRandom = GameInfo.Singleton.LevelRandom;
 				GameInfo.Singleton.LevelRandom = new MersenneTwister(7);
 				try
@@ -101,6 +101,37 @@ namespace Paris.Tests
 				finally
 				{
 					GameInfo.Singleton.LevelRandom = levelRandom;
+				}
+			}
+		}
+
+		/// <summary>
+		/// A room ends as the mission leaves it, uninitialising its objects, those spawned from
+		/// pools too; the next room spawns them again from the same pools.
+		/// </summary>
+		[Fact]
+		public void EnemySpawnedFromItsTemplateSpawnsAgainInTheNextRoom()
+		{
+			using (ContentFolder content = new ContentFolder())
+			{
+				Kamikaze template = new Kamikaze();
+				template.CollisionBox = new Rectangle(-8, -16, 16, 16);
+				content.WriteTemplate("Enemies\\Kamikaze", new KamikazeReadWriter(), template);
+				Vector3 start = new Vector3(100, 100, 0);
+				Kamikaze first = null;
+				for (int room = 0; room < 2; room++)
+				{
+					Scene2d scene = new Scene2d();
+					scene.Init();
+					Kamikaze kamikaze = (Kamikaze)GameObjectPoolManager.Singleton.SpawnObject("Enemies\\Kamikaze", start);
+					first = first ?? kamikaze;
+					for (int i = 0; i < 30; i++)
+					{
+						Tick(scene);
+					}
+					Assert.Same(first, kamikaze);
+					Assert.True(kamikaze.Position.Y > start.Y, "The kamikaze did not fall.");
+					scene.Uninit();
 				}
 			}
 		}
