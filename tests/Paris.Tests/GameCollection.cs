@@ -3,8 +3,8 @@ using Xunit;
 namespace Paris.Tests
 {
 	/// <summary>
-	/// The test classes that set the game's singletons (the context manager, GameInfo, the active
-	/// scene, the pool manager...) run one at a time.
+	/// Tests that set up the game's singletons (GameInfo, SaveSystemBase, CheatManager,
+	/// PlayerManager, LocManager ...) run one after another in this collection.
 	/// </summary>
 	[CollectionDefinition("Game")]
 	public class GameCollection
