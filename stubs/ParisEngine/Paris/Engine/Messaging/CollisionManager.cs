@@ -365,9 +365,13 @@ namespace Paris.Engine.Messaging
 						continue;
 					}
 					DamageInfo damage;
-					if (attacker.Hits(victim, out damage) && victim.Object.DoDamage(attacker.Object, damage))
+					if (attacker.Hits(victim, out damage))
 					{
-						attacker.Object.AttackBoxCollided(victim.Object);
+						attacker.Object.SendMessage(attacker.Object, GameObject2d.MESSAGE_DOING_DAMAGE, new DamageExtraInfo(damage, victim.Object));
+						if (victim.Object.DoDamage(attacker.Object, damage))
+						{
+							attacker.Object.AttackBoxCollided(victim.Object);
+						}
 					}
 				}
 			}

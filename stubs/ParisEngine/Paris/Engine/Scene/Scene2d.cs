@@ -458,7 +458,6 @@ namespace Paris.Engine.Scene
 			}
 			disappearing.RemoveAll(o => o.IsDisappearingDone);
 			CollisionManager.Update(sceneTime);
-			ProcessAttackBoxes(objects);
 			foreach (GameObject2d gameObject in objects)
 			{
 				if (ShouldProcessGameObject(gameObject))
@@ -496,106 +495,6 @@ namespace Paris.Engine.Scene
 			{
 				camera.Fader.Render();
 			}
-		}
-
-		private void ProcessAttackBoxes(List<GameObject2d> objects)
-		{
-			foreach (GameObject2d attacker in objects)
-			{
-				if (!ShouldProcessGameObject(attacker))
-				{
-					continue;
-				}
-				CollisionMask attackType = attacker.GetAttackBoxType();
-				if (attackType == CollisionMask.None)
-				{
-					continue;
-				}
-				List<KeyValuePair<Rectangle, Damage.DamageInfo>> attackBoxes = GetAttackBoxes(attacker);
-				if (attackBoxes.Count == 0)
-				{
-					continue;
-				}
-				foreach (GameObject2d victim in objects)
-				{
-					if (victim == attacker || !ShouldProcessGameObject(victim) || !ShouldProcessGameObject(attacker))
-					{
-						continue;
-					}
-					if ((victim.GetVulnerabilityType() & attackType) == CollisionMask.None)
-					{
-						continue;
-					}
-					foreach (KeyValuePair<Rectangle, Damage.DamageInfo> attack in attackBoxes)
-					{
-						if (Intersects(attack.Key, GetVulnerabilityBoxes(victim)))
-						{
-							attacker.SendMessage(attacker, GameObject2d.MESSAGE_DOING_DAMAGE, new Damage.DamageExtraInfo(attack.Value, victim));
-							victim.DoDamage(attacker, attack.Value);
-							attacker.AttackBoxCollided(victim);
-							break;
-						}
-					}
-				}
-			}
-		}
-
-		private static List<KeyValuePair<Rectangle, Damage.DamageInfo>> GetAttackBoxes(GameObject2d gameObject)
-		{
-			List<KeyValuePair<Rectangle, Damage.DamageInfo>> boxes = new List<KeyValuePair<Rectangle, Damage.DamageInfo>>();
-			Rectangle box = gameObject.GetAttackBox();
-			if (!box.IsEmpty)
-			{
-				boxes.Add(new KeyValuePair<Rectangle, Damage.DamageInfo>(box, gameObject.GetAttackBoxDamageInfo()));
-			}
-			IObjectWithMultipleBodyComponents multiple = gameObject as IObjectWithMultipleBodyComponents;
-			if (multiple != null && multiple.BodyComponents != null)
-			{
-				for (int i = 0; i < multiple.BodyComponents.Count; i++)
-				{
-					Rectangle secondary = gameObject.GetSecondaryAttackBox(i);
-					if (!secondary.IsEmpty)
-					{
-						boxes.Add(new KeyValuePair<Rectangle, Damage.DamageInfo>(secondary, gameObject.GetSecondaryAttackBoxDamageInfo(i)));
-					}
-				}
-			}
-			return boxes;
-		}
-
-		private static List<Rectangle> GetVulnerabilityBoxes(GameObject2d gameObject)
-		{
-			List<Rectangle> boxes = new List<Rectangle>();
-			Rectangle box = gameObject.GetVulnerabilityBox();
-			if (!box.IsEmpty)
-			{
-				boxes.Add(box);
-			}
-			IObjectWithMultipleBodyComponents multiple = gameObject as IObjectWithMultipleBodyComponents;
-			if (multiple != null && multiple.BodyComponents != null)
-			{
-				for (int i = 0; i < multiple.BodyComponents.Count; i++)
-				{
-					Rectangle secondary = gameObject.GetSecondaryVulnerabilityBox(i);
-					if (!secondary.IsEmpty)
-					{
-						boxes.Add(secondary);
-					}
-				}
-			}
-			return boxes;
-		}
-
-		private static bool Intersects(Rectangle box, List<Rectangle> boxes)
-		{
-			foreach (Rectangle other in boxes)
-			{
-				if (box.Intersects(other))
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		/// <summary>
