@@ -60,7 +60,7 @@ namespace Paris
 			foreach (string arg in args)
 			{
 				ParamFlag flag;
-				if (arg.Length > 1 && arg[0] == '-' && Enum.TryParse(arg.Substring(1), true, out flag) && Enum.IsDefined(typeof(ParamFlag), flag))
+				if (arg.Length > 1 && arg[0] == '-' && char.IsLetter(arg[1]) && Enum.TryParse(arg.Substring(1), true, out flag) && Enum.IsDefined(typeof(ParamFlag), flag))
 				{
 					flags |= flag;
 				}
