@@ -1,0 +1,330 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Paris.Engine.System;
+using Paris.Engine.System.Leaderboards;
+using Paris.Game;
+using Paris.Game.Data;
+using Paris.Game.Menu;
+using Paris.Game.Menu.Control;
+using Paris.System.FSM;
+using Paris.System.Input;
+using Xunit;
+
+namespace Paris.Tests
+{
+	/// <summary>
+	/// The title screen's own rules, on the game's host: the shipped menu, a host player holding a
+	/// save, and the screen put in the state under test as its transitions leave it.
+	/// </summary>
+	[Collection("Game")]
+	public class TitleScreenTests
+	{
+		private const float FRAME = 1f / 60f;
+
+		private static readonly Type STATES = typeof(TitleScreen).GetNestedType("TitleScreenStates", BindingFlags.NonPublic);
+
+		private readonly GameHost host;
+
+		public TitleScreenTests(GameHost host)
+		{
+			this.host = host;
+		}
+
+		/// <summary>
+		/// The title screen, inited with the shipped menu, for a host player holding save, in state.
+		/// </summary>
+		private static TitleScreen Open(SaveGame save, string state)
+		{
+			PlayerManager.Singleton.Players.Clear();
+			PlayerManager.Singleton.AddPlayer(ParisInputType.MKKeyboard).Save = save;
+			GameInfo.Singleton.RestartRun();
+			TitleScreen title = new TitleScreen();
+			title.Init();
+			Machine(title).SetState((int)Enum.Parse(STATES, state));
+			return title;
+		}
+
+		private static FSM Machine(TitleScreen title)
+		{
+			return (FSM)typeof(MenuBase).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title);
+		}
+
+		private static T Get<T>(TitleScreen title, string name)
+		{
+			return (T)typeof(TitleScreen).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title);
+		}
+
+		/// <summary>
+		/// Moves the pick's selection onto the item for tag, as the arrows would.
+		/// </summary>
+		private static void Select(PickControl pick, int tag)
+		{
+			pick.MainSelection = pick.Items.FindIndex(item => !item.IsSeparator && tag.Equals(item.Tag));
+		}
+
+		private static void Tick(TitleScreen title, float seconds)
+		{
+			for (float time = 0f; time < seconds; time += FRAME)
+			{
+				title.Tick(FRAME);
+			}
+		}
+
+		[Fact]
+		public void PerksAreEquippedWithinTheFreePointsAndRemovedForThem()
+		{
+			host.Run(() =>
+			{
+				List<PerkInfo> perks = new List<PerkInfo>
+				{
+					new PerkInfo { PerksPrice = 2 },
+					new PerkInfo { PerksPrice = 2 },
+					new PerkInfo { PerksPrice = 1 },
+				};
+				using (new GameLists(perks, new List<RewardInfo> { new RewardInfo() }))
+				{
+					SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
+					save.PerkState[0] = PerkLockState.UnlockedInactive;
+					save.PerkState[1] = PerkLockState.JustUnlockedInactive;
+					save.PerkState[2] = PerkLockState.UnlockedInactive;
+					TitleScreen title = Open(save, "Perks");
+					PickControl pick = Get<PickControl>(title, "perkPick");
+
+					// Three points to spend: 2, then 1; a second perk of 2 does not fit.
+					Select(pick, 0);
+					Assert.True(title.ValidatePerkEquip(false, false));
+					Select(pick, 1);
+					Assert.False(title.ValidatePerkEquip(false, false));
+					Select(pick, 2);
+					Assert.True(title.ValidatePerkEquip(false, false));
+					Assert.Equal(new[] { PerkLockState.UnlockedActive, PerkLockState.JustUnlockedInactive, PerkLockState.UnlockedActive }, save.PerkState[0..3]);
+					Assert.Equal(3, save.UsedPP);
+
+					// Removing the first frees its two points for the second.
+					Select(pick, 0);
+					Assert.False(title.ValidatePerkEquip(true, false));
+					Select(pick, 1);
+					Assert.True(title.ValidatePerkEquip(false, false));
+					Assert.Equal(new[] { PerkLockState.UnlockedInactive, PerkLockState.UnlockedActive, PerkLockState.UnlockedActive }, save.PerkState[0..3]);
+					Assert.Equal(3, save.UsedPP);
+				}
+			});
+		}
+
+		[Fact]
+		public void APerkForAFilledSlotTakesThePlaceOfTheOneThere()
+		{
+			host.Run(() =>
+			{
+				List<PerkInfo> perks = new List<PerkInfo>
+				{
+					new PerkInfo { PerksPrice = 1, Slot = EffectSlot.RightShoulder },
+					new PerkInfo { PerksPrice = 1, Slot = EffectSlot.RightShoulder },
+				};
+				using (new GameLists(perks, new List<RewardInfo> { new RewardInfo() }))
+				{
+					SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
+					save.PerkState[0] = PerkLockState.UnlockedInactive;
+					save.PerkState[1] = PerkLockState.UnlockedInactive;
+					TitleScreen title = Open(save, "Perks");
+					PickControl pick = Get<PickControl>(title, "perkPick");
+
+					Select(pick, 0);
+					Assert.True(title.ValidatePerkEquip(false, false));
+					Select(pick, 1);
+					Assert.True(title.ValidatePerkEquip(false, false));
+
+					Assert.Equal(new[] { PerkLockState.UnlockedInactive, PerkLockState.UnlockedActive }, save.PerkState[0..2]);
+					Assert.Equal(1, save.UsedPP);
+					Assert.Same(perks[1], GameInfo.Singleton.PlayerStatuses[0].SlottedEffects[(int)EffectSlot.RightShoulder]);
+				}
+			});
+		}
+
+		[Theory]
+		[InlineData(1, false)]
+		[InlineData(2, true)]
+		public void ThePerkCheatOpensLockedPerksAndFromTwoIgnoresThePoints(int cheat, bool overPoints)
+		{
+			host.Run(() =>
+			{
+				List<PerkInfo> perks = new List<PerkInfo> { new PerkInfo { PerksPrice = 3 }, new PerkInfo { PerksPrice = 1 } };
+				CheatManager.Singleton.Set((int)GameCheats.PerkCheat, cheat);
+				try
+				{
+					using (new GameLists(perks, new List<RewardInfo> { new RewardInfo() }))
+					{
+						SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
+						TitleScreen title = Open(save, "Perks");
+						PickControl pick = Get<PickControl>(title, "perkPick");
+
+						Select(pick, 0);
+						Assert.True(title.ValidatePerkEquip(false, false));
+						Select(pick, 1);
+						Assert.Equal(overPoints, title.ValidatePerkEquip(false, false));
+						Assert.Equal(overPoints ? PerkLockState.UnlockedActive : PerkLockState.Hidden, save.PerkState[1]);
+					}
+				}
+				finally
+				{
+					CheatManager.Singleton.Clear((int)GameCheats.PerkCheat);
+				}
+			});
+		}
+
+		[Theory]
+		// Levels 4 to 7: level 5 gives a gold pack, the others a silver one.
+		[InlineData(3, 7, 0, 0, 10, 1, 3)]
+		// Three locked perks: one gold pack (two perks), then one silver.
+		[InlineData(3, 7, 0, 0, 3, 1, 1)]
+		// Packs still owed are cut to what the locked perks can fill.
+		[InlineData(7, 7, 4, 5, 7, 3, 1)]
+		// Nothing locked: no packs and no minigame.
+		[InlineData(3, 7, 0, 0, 0, 0, 0)]
+		public void LevelsGainedBecomeBoosterPacksForTheLockedPerks(int redeemed, int level, int gold, int silver, int locked, int goldAfter, int silverAfter)
+		{
+			host.Run(() =>
+			{
+				List<PerkInfo> perks = new List<PerkInfo>();
+				for (int i = 0; i < (int)PerkType.Count; i++)
+				{
+					perks.Add(new PerkInfo { PerksPrice = 1 });
+				}
+				using (new GameLists(perks, new List<RewardInfo> { new RewardInfo() }))
+				{
+					SaveGame save = new SaveGame(0) { PerkHelpViewed = true, ExperienceLevel = level };
+					save.LastRedeemedPerkLevel = redeemed;
+					save.UnredeemedGoldPerkPacks = gold;
+					save.UnredeemedSilverPerkPacks = silver;
+					for (int i = 0; i < perks.Count; i++)
+					{
+						save.PerkState[i] = i < locked ? PerkLockState.Hidden : PerkLockState.UnlockedInactive;
+					}
+
+					TitleScreen title = Open(save, "Perks");
+
+					Assert.Equal(level, save.LastRedeemedPerkLevel);
+					Assert.Equal(goldAfter, save.UnredeemedGoldPerkPacks);
+					Assert.Equal(silverAfter, save.UnredeemedSilverPerkPacks);
+					Assert.Equal(locked > 0, Get<bool>(title, "perkBoosterMinigameActive"));
+				}
+			});
+		}
+
+		[Theory]
+		[InlineData(10, RewardLockState.JustStocked, 0, true, 6)]
+		// Not enough coins.
+		[InlineData(3, RewardLockState.Stocked, 0, false, 3)]
+		// Listed by the cheat, but not in stock.
+		[InlineData(10, RewardLockState.Hidden, 1, false, 10)]
+		// Free with the cheat at two.
+		[InlineData(0, RewardLockState.Stocked, 2, true, 0)]
+		// Owned already: put back on for nothing.
+		[InlineData(0, RewardLockState.UnlockedInactive, 0, true, 0)]
+		public void TheBlackMarketSellsAStockedRewardForItsPrice(int coins, RewardLockState state, int cheat, bool bought, int coinsAfter)
+		{
+			host.Run(() =>
+			{
+				RewardInfo reward = new RewardInfo { MarketPrice = 4 };
+				if (cheat > 0)
+				{
+					CheatManager.Singleton.Set((int)GameCheats.BlackMarket, cheat);
+				}
+				try
+				{
+					using (new GameLists(new List<PerkInfo>(), new List<RewardInfo> { reward }))
+					{
+						SaveGame save = new SaveGame(0) { BlackMarketCoins = coins };
+						save.RewardState[0] = state;
+						TitleScreen title = Open(save, "Rewards");
+						Select(Get<PickControl>(title, "rewardsPick"), 0);
+
+						Assert.Equal(bought, title.ValidateRewardEquip(false, false));
+						Assert.Equal(bought ? RewardLockState.UnlockedActive : state, save.RewardState[0]);
+						Assert.Equal(coinsAfter, save.BlackMarketCoins);
+						Assert.Equal(bought, GameInfo.Singleton.PlayerStatuses[0].StartingEffects.Contains(reward));
+					}
+				}
+				finally
+				{
+					CheatManager.Singleton.Clear((int)GameCheats.BlackMarket);
+				}
+			});
+		}
+
+		[Fact]
+		public void HardcoreIsToggledOnABountyOnceItsRewardIsOwned()
+		{
+			host.Run(() =>
+			{
+				BountyInfo bounty = BountyData.BOUNTIES[(int)BountyTypes.BountyA];
+				int slot = Array.IndexOf(BountyData.BOUNTY_ORDER, BountyTypes.BountyA);
+				SaveGame save = new SaveGame(0) { LastBountyOrderIndex = (byte)slot };
+				save.BountyState[0] = BountyLockState.Unlocked;
+				save.BountyState[slot] = BountyLockState.HardcoreUnlocked;
+				TitleScreen title = Open(save, "Bounty");
+				PickControl pick = Get<PickControl>(title, "bountyPick");
+				try
+				{
+					title.MenuActionX();
+					Assert.False(GameInfo.Singleton.IsHardcore);
+
+					save.RewardState[(int)bounty.HardcoreReward] = RewardLockState.UnlockedActive;
+					title.MenuActionX();
+					Assert.True(GameInfo.Singleton.IsHardcore);
+					Assert.True(pick.Items[slot].ShowLargeOverlay);
+					Assert.Equal(bounty.MenuDifficultyHardcore, pick.Items[slot].Difficulty.Value);
+					Assert.Equal(50, GameInfo.Singleton.PlayerStatuses[0].MaxHP);
+
+					title.MenuActionX();
+					Assert.False(GameInfo.Singleton.IsHardcore);
+					Assert.Equal(bounty.MenuDifficulty, pick.Items[slot].Difficulty.Value);
+				}
+				finally
+				{
+					GameInfo.Singleton.IsHardcore = false;
+				}
+			});
+		}
+
+		[Theory]
+		[InlineData(0, BountyTypes.Daily)]
+		[InlineData(1, BountyTypes.Weekly)]
+		public void EachChallengesLeaderboardShowsTheScoresPostedBefore(int selection, BountyTypes challenge)
+		{
+			host.Run(() =>
+			{
+				LeaderboardManagerBase boards = LeaderboardManagerBase.Singleton;
+				// The leaderboards open on their first tab, the best times.
+				LeaderboardBase board = boards.Leaderboards[BountyData.BOUNTIES[(int)challenge].GetLeaderboard(false, LeaderboardData.LeaderboardType.BestTime)];
+				string user = boards.Username;
+				string player = "Player" + Guid.NewGuid().ToString("N");
+				try
+				{
+					boards.Username = "Rival" + player;
+					board.PostScore(300);
+					boards.Username = player;
+					board.PostScore(400);
+
+					TitleScreen title = Open(new SaveGame(0), "Challenges");
+					Get<PickControl>(title, "challengePick").MainSelection = selection;
+					title.MenuActionY();
+					Tick(title, 1f);
+
+					Assert.Equal("Leaderboards", Enum.GetName(STATES, Machine(title).CurrentState));
+					// The display control is internal to the game; its rows are read by name.
+					object display = Get<object>(title, "leaderboardDisplay");
+					List<LeaderboardBase.HighScoreInfo> rows = (List<LeaderboardBase.HighScoreInfo>)display.GetType().GetProperty("Items").GetValue(display);
+					int rival = rows.FindIndex(row => row.name == "Rival" + player && row.value == 300);
+					int mine = rows.FindIndex(row => row.name == player && row.value == 400);
+					Assert.True(rival >= 0 && mine == rival + 1);
+				}
+				finally
+				{
+					boards.Username = user;
+				}
+			});
+		}
+	}
+}
