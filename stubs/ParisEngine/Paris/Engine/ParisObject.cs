@@ -63,11 +63,6 @@ namespace Paris.Engine
 			LinkMessage(global::System.Convert.ToInt32(messageType));
 		}
 
-		public void UnlinkMessage(int messageType)
-		{
-			MessageSystem.Singleton.Unlink(this, messageType);
-		}
-
 		public void SendMessage(ParisObject target, int messageType, MessageExtraInfo param = null, bool sendOverNetwork = false, bool reliable = false)
 		{
 			MessageSystem.Singleton.SendMessage(this, target, messageType, param, sendOverNetwork, reliable);

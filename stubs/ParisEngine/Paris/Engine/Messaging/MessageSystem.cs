@@ -40,15 +40,6 @@ namespace Paris.Engine.Messaging
 			}
 		}
 
-		public void Unlink(ParisObject receiver, int messageType)
-		{
-			List<ParisObject> receivers;
-			if (links.TryGetValue(messageType, out receivers))
-			{
-				receivers.Remove(receiver);
-			}
-		}
-
 		public void UnlinkAll(ParisObject receiver)
 		{
 			foreach (List<ParisObject> receivers in links.Values)

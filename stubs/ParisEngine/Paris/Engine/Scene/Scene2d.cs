@@ -220,14 +220,6 @@ namespace Paris.Engine.Scene
 		public bool DebugGroupEnabled { get; set; }
 
 		/// <summary>
-		/// The special layers asked for since the scene started, in order.
-		/// </summary>
-		public List<SpecialLayerType> SpecialLayerRequests
-		{
-			get { return specialLayerRequests; }
-		}
-
-		/// <summary>
 		/// The area of the world the playfield covers.
 		/// </summary>
 		public Rectangle PlayfieldBounds
@@ -323,13 +315,6 @@ namespace Paris.Engine.Scene
 			return data;
 		}
 
-		public void RemoveGameObject(GameObject2d gameObject)
-		{
-			Playfield.GOLayer.GameObjects.RemoveAll(d => d.gameObject == gameObject);
-			GameCameras.Remove(gameObject as GameCamera2d);
-			CollisionManager.InvalidateGameObject(gameObject);
-		}
-
 		/// <summary>
 		/// Whether the object is in the scene's play: there, active and not back in its pool.
 		/// </summary>
@@ -406,7 +391,8 @@ namespace Paris.Engine.Scene
 		}
 
 		/// <summary>
-		/// Asks for a special layer (lasers, spikes, particles, tiles) to be laid over the scene.
+		/// Asks for a special layer (lasers, spikes, particles, tiles) to be laid over the scene; the
+		/// stand-in draws no special layers, so it only notes the request.
 		/// </summary>
 		public void QueueRequestSpecialLayer(SpecialLayerType layerType)
 		{
