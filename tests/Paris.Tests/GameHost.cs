@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
+using Microsoft.Xna.Framework.Input;
 using Paris.Engine.Audio;
 using Paris.Engine.Context;
 using Paris.Engine.Graphics;
@@ -39,6 +40,8 @@ namespace Paris.Tests
 			typeof(MessageSystem), typeof(NetworkManagerBase), typeof(PlayerManager), typeof(Renderer), typeof(SaveSystemBase),
 			typeof(StatsManagerBase), typeof(SteamWorks), typeof(SettingsSaveGame), typeof(ParisGame), typeof(Scene2d),
 		};
+
+		public const float FRAME = 1f / 60f;
 
 		private readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
 		private Thread thread;
@@ -79,6 +82,31 @@ namespace Paris.Tests
 					Restore(tests);
 				}
 			});
+		}
+
+		/// <summary>
+		/// Ticks the context manager a frame at a time until done or limit seconds; gives the
+		/// seconds ticked.
+		/// </summary>
+		public static float TickUntil(Func<bool> done, float limit)
+		{
+			float time = 0f;
+			for (; !done() && time < limit; time += FRAME)
+			{
+				ContextManager.Singleton.Tick(FRAME);
+			}
+			return time;
+		}
+
+		/// <summary>
+		/// Has the input manager read keys as pressed this frame and not the last, as its Update
+		/// does from the keyboard; no keys releases them. The tests tick the game without Update,
+		/// so the keys stay so until the next call.
+		/// </summary>
+		public static void Press(params Keys[] keys)
+		{
+			typeof(InputManager).GetField("keyboard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new KeyboardState(keys));
+			typeof(InputManager).GetField("previousKeyboard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new KeyboardState());
 		}
 
 		public void Dispose()

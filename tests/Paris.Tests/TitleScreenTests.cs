@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Paris.Engine;
+using Paris.Engine.Context;
+using Paris.Engine.Menu.Control;
+using Paris.Engine.Save;
 using Paris.Engine.System;
 using Paris.Engine.System.Leaderboards;
 using Paris.Game;
@@ -324,6 +328,132 @@ namespace Paris.Tests
 				{
 					boards.Username = user;
 				}
+			});
+		}
+
+		[Theory]
+		// MainMenuItems: Play, Options, Intro, Credits, QuitGame.
+		[InlineData(0, "SelectSlot", false, false)]
+		[InlineData(1, "Options", false, false)]
+		[InlineData(2, "MainMenu", true, false)]
+		[InlineData(3, "Credits", false, false)]
+		[InlineData(4, "MainMenu", false, true)]
+		public void MainMenuItemsOpenTheirScreenTheIntroOrQuit(int item, string state, bool intro, bool quit)
+		{
+			host.Run(() =>
+			{
+				ContextManager manager = ContextManager.Singleton;
+				FieldInfo exit = typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
+				GameHost.TickUntil(() => !manager.Loading, 10f);
+				TitleScreen title = Open(null, "MainMenu");
+				Get<SelectionMenuControl>(title, "mainMenu").Selection = item;
+				try
+				{
+					title.Accept(false);
+					Tick(title, 1f);
+
+					Assert.Equal(state, Enum.GetName(STATES, Machine(title).CurrentState));
+					Assert.Equal(quit, exit.GetValue(host.Game));
+					Assert.Equal(intro, manager.Loading);
+					if (intro)
+					{
+						GameHost.TickUntil(() => manager.CurrentContext.GetType().Name == "IntroCutscene", 5f);
+						Assert.Equal("IntroCutscene", manager.CurrentContext.GetType().Name);
+					}
+				}
+				finally
+				{
+					exit.SetValue(host.Game, false);
+				}
+			});
+		}
+
+		[Theory]
+		[InlineData(BountyLockState.Locked, "LighthouseIntro")]
+		[InlineData(BountyLockState.Unlocked, "Hub")]
+		public void ChosenSlotIsLoadedForTheHostAndLeadsANewPlayerToTheLighthouseElseToTheHub(BountyLockState tutorialDone, string next)
+		{
+			host.Run(() =>
+			{
+				SaveGame slot = (SaveGame)SaveSystemBase.Singleton.Saves[2];
+				try
+				{
+					TitleScreen title = Open(null, "SelectSlot");
+					Tick(title, FRAME);
+					Get<SelectionMenuControl>(title, "saveSelectMenu").Selection = 0;
+					slot.BountyState[(int)BountyTypes.BountyA] = tutorialDone;
+					title.Accept(false);
+
+					Assert.Same(slot, PlayerManager.Singleton.HostPlayer.Save);
+					Assert.True(slot.RequestLoad);
+					// The transition holds halfway until the save system has loaded the slot.
+					Tick(title, 1f);
+					Assert.Equal("Transition", Enum.GetName(STATES, Machine(title).CurrentState));
+					SaveSystemBase.Singleton.Update();
+					Tick(title, 1f);
+					Assert.Equal(next, Enum.GetName(STATES, Machine(title).CurrentState));
+				}
+				finally
+				{
+					slot.RequestSave = false;
+					slot.Used = false;
+					slot.Reset();
+				}
+			});
+		}
+
+		[Theory]
+		[InlineData("Lore", GameCheats.LoreCheat)]
+		[InlineData("Relic", GameCheats.RelicCheat)]
+		public void BrowserMasksLockedEntriesUnlessCheatedAndClearsTheNewFlagWhenLeft(string state, GameCheats cheat)
+		{
+			host.Run(() =>
+			{
+				SaveGame save = new SaveGame(0) { LastSelectedLore = -1, LastSelectedRelic = -1 };
+				LockState[] locks = state == "Lore" ? save.LoreLockState : save.RelicLockState;
+				locks[3] = LockState.NewUnlock;
+				locks[4] = LockState.Seen;
+				TitleScreen title = Open(save, state);
+				PickControl pick = Get<PickControl>(title, "lorePick");
+				Func<int, PickControl.PickItem> entry = i => pick.Items.Find(item => !item.IsSeparator && i.Equals(item.Tag));
+
+				Assert.True(entry(3).IsNew);
+				Assert.False(entry(4).IsNew);
+				Assert.NotEqual(LocID.bountyUnknown, entry(4).Name);
+				Assert.Equal(LocID.bountyUnknown, entry(5).Name);
+				// The new entry is shown first; leaving marks it seen and asks for a save.
+				Assert.Equal(3, pick.DisplaySelectionItemTag);
+				title.Cancel();
+				Tick(title, 1f);
+				Assert.Equal(LockState.Seen, locks[3]);
+				Assert.True(save.RequestSave);
+
+				CheatManager.Singleton.Set((int)cheat, 1);
+				try
+				{
+					Machine(title).SetState((int)Enum.Parse(STATES, state));
+					Assert.NotEqual(LocID.bountyUnknown, entry(5).Name);
+				}
+				finally
+				{
+					CheatManager.Singleton.Clear((int)cheat);
+				}
+			});
+		}
+
+		[Fact]
+		public void LighthouseIntroLoadsTheTutorialMissionInTheGameContext()
+		{
+			host.Run(() =>
+			{
+				TitleScreen title = Open(new SaveGame(0), "LighthouseIntro");
+				Tick(title, 5.5f);
+
+				Assert.Equal(BountyTypes.Tutorial, GameInfo.Singleton.BountyType);
+				Assert.Equal(MissionTypes.Tutorial, GameInfo.Singleton.CurrentMission.Info.Type);
+				GameHost.TickUntil(() => ContextManager.Singleton.CurrentContext is SPGameContext, 20f);
+				SPGameContext mission = Assert.IsType<SPGameContext>(ContextManager.Singleton.CurrentContext);
+				Assert.Equal(LevelLayoutData.TUTORIAL.Length, mission.RoomGrid.Count);
 			});
 		}
 	}
