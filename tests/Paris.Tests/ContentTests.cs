@@ -65,6 +65,12 @@ namespace Paris.Tests
 				}
 				Assert.Equal(PerkType.Dash, ((PerkCardItemBehaviour)info.Items[(int)ItemType.PerkCardDash].ItemBehaviour).Perk);
 				Assert.Equal(LocID.perkDoubleJump, info.Perks[(int)PerkType.DoubleJump].Name);
+
+				// A story run draws its destinations from the shipped variants.
+				info.RestartRun();
+				info.ResetBounty(BountyTypes.BountyA);
+				info.CreateCurrentMissions();
+				Assert.NotEmpty(info.RunProgression.CurrentMissions);
 			}
 			finally
 			{

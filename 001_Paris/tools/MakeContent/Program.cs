@@ -207,19 +207,27 @@ namespace MakeContent
 			}
 			Write("Relics", relics);
 
+			// Every variant is drawn in every environment and in daily runs, at Common, Uncommon and
+			// Rare in turn, except those GameInfo adds itself; the Cursed variant is the curse.
 			List<MissionVariantInfo> variants = new List<MissionVariantInfo>();
+			DropRarity[] rarities = { DropRarity.Common, DropRarity.Uncommon, DropRarity.Rare };
 			foreach (MissionVariant type in Ids<MissionVariant>())
 			{
+				bool forced = type == MissionVariant.BridgeCards || type == MissionVariant.LessTreasure || type == MissionVariant.GhostShip;
+				DropRarity rarity = forced ? DropRarity.None : rarities[variants.Count % rarities.Length];
 				MissionVariantInfo variant = new MissionVariantInfo
 				{
 					EnumName = type.ToString(),
 					Stats = new MissionVariantStats(),
 					VariantEffectDescription = Loc("variant" + type),
-					RarityRunDaily = DropRarity.None,
+					Environment = EnvironmentTypeFlags.All,
+					AvailableInDaily = !forced,
+					HasCurse = type == MissionVariant.Cursed,
+					RarityRunDaily = rarity,
 				};
 				for (int i = 0; i < variant.RarityPerEnvironment.Length; i++)
 				{
-					variant.RarityPerEnvironment[i] = DropRarity.None;
+					variant.RarityPerEnvironment[i] = rarity;
 				}
 				variants.Add(variant);
 			}
