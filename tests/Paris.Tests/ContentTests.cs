@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using Paris.Engine.Context;
+using Paris.Engine.Scene;
 using Paris.Game;
 using Paris.Game.Data;
 using Xunit;
@@ -27,10 +28,24 @@ namespace Paris.Tests
 			{
 				object value = field.GetValue(info);
 				saved[field] = value is Array ? ((Array)value).Clone() : value;
-				// The index maps are built once from the lists they first see.
+				// The index maps are built once from the lists they first see, and Init adds the
+				// variants to the rarity buckets it finds: both start empty here.
 				if (field.FieldType == typeof(Dictionary<string, int>))
 				{
 					field.SetValue(info, null);
+				}
+				else if (field.FieldType == typeof(List<MissionVariantInfo>[]))
+				{
+					field.SetValue(info, Array.ConvertAll((List<MissionVariantInfo>[])value, l => new List<MissionVariantInfo>()));
+				}
+				else if (value is Dictionary<EnvironmentTypes, List<MissionVariantInfo>[]>)
+				{
+					Dictionary<EnvironmentTypes, List<MissionVariantInfo>[]> buckets = new Dictionary<EnvironmentTypes, List<MissionVariantInfo>[]>();
+					foreach (KeyValuePair<EnvironmentTypes, List<MissionVariantInfo>[]> pair in (Dictionary<EnvironmentTypes, List<MissionVariantInfo>[]>)value)
+					{
+						buckets[pair.Key] = Array.ConvertAll(pair.Value, l => new List<MissionVariantInfo>());
+					}
+					field.SetValue(info, buckets);
 				}
 			}
 			PropertyInfo singleton = typeof(ContextManager).GetProperty("Singleton");
