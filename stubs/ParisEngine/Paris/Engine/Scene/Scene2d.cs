@@ -15,8 +15,9 @@ namespace Paris.Engine.Scene
 	/// collision manager that moves their bodies, the cameras that show it, and the groups of
 	/// objects (enemy waves, obstacle sets) it activates one at a time. Tick runs the active
 	/// objects, moves the bodies, meets attack boxes with vulnerability boxes (DoDamage and
-	/// AttackBoxCollided) and runs PostTick; Render draws the active objects by render priority
-	/// through the current camera. The scene being played is Active.
+	/// AttackBoxCollided), runs PostTick and ticks the cameras' HUDs; Render draws the active objects
+	/// by render priority through the current camera, then the cameras' HUDs on the screen. The scene
+	/// being played is Active.
 	/// </summary>
 	public class Scene2d
 	{
@@ -452,6 +453,13 @@ namespace Paris.Engine.Scene
 				}
 			}
 			DmgDisplay.Tick(deltaTime);
+			foreach (GameCamera2d camera in GameCameras)
+			{
+				if (camera.HUD != null)
+				{
+					camera.HUD.Tick(deltaTime);
+				}
+			}
 		}
 
 		/// <summary>
@@ -476,6 +484,16 @@ namespace Paris.Engine.Scene
 				gameObject.RenderOverlay();
 			}
 			DmgDisplay.Render();
+			renderer.End();
+			// Each camera's HUD is drawn over the world, on the screen, under the camera's fade.
+			renderer.Begin(false, Vector2.Zero);
+			foreach (GameCamera2d hudCamera in GameCameras)
+			{
+				if (hudCamera.HUD != null)
+				{
+					hudCamera.HUD.Render();
+				}
+			}
 			renderer.End();
 			if (camera != null)
 			{
