@@ -75,7 +75,7 @@ namespace Paris.Engine.Save
 			{
 				singleton = this;
 			}
-			Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Paris");
+			Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "Paris");
 		}
 
 		/// <summary>
