@@ -80,6 +80,13 @@ namespace Paris
 					SwitchToFinalRoom();
 				}
 			}
+
+			if (roomSwitchDirection != PathDirections.None)
+			{
+				PathDirections travel = roomSwitchDirection;
+				roomSwitchDirection = PathDirections.None;
+				LoadRoom(ActiveRoomPosition + Offset(travel), travel);
+			}
 		}
 
 		public override void Render()
@@ -105,6 +112,15 @@ namespace Paris
 		public void RequestFinalRoomSwitch(float delay)
 		{
 			finalRoomSwitchTimer = Math.Max(delay, 0f);
+		}
+
+		/// <summary>
+		/// Once the room's frame is over, moves the players through the active room's door on that
+		/// side into the neighbouring room.
+		/// </summary>
+		public void RequestRoomSwitch(PathDirections direction)
+		{
+			roomSwitchDirection = direction;
 		}
 
 		/// <summary>
@@ -403,5 +419,6 @@ namespace Paris
 		private Scene2d scene;
 		private MainHUD hud;
 		private float finalRoomSwitchTimer = -1f;
+		private PathDirections roomSwitchDirection;
 	}
 }

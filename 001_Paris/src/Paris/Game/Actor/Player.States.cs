@@ -4,6 +4,7 @@ using Paris.AnimationData;
 using Paris.Damage;
 using Paris.Engine;
 using Paris.Engine.Audio;
+using Paris.Engine.Context;
 using Paris.Engine.Scene;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Cutscenes;
@@ -479,6 +480,12 @@ namespace Paris.Game.Actor
                     hookPullRelease = false;
                     hookPullPostReleaseTimer = PlayerSettings.HOOK_PULL_TUG_DURATION;
                     PlayAnimation(Anims.HookPull, false);
+                    // Pulling an open door takes the player through it.
+                    door = Hook.GameObjectTarget as Door;
+                    if (CanUseDoor())
+                    {
+                        fsm.ChangeState((byte)PlayerStates.ExitRoom);
+                    }
                     break;
                 case FSM.StateStep.Update:
                     bool inAir = ShouldFall();
@@ -541,6 +548,20 @@ namespace Paris.Game.Actor
                     if (Hook != null)
                     {
                         Hook.HideImmediately();
+                    }
+                    localTimer = 0f;
+                    door.ExitRoom();
+                    if (PersonalHUD != null)
+                    {
+                        PersonalHUD.ScreenWipeOut(door.Direction, PlayerSettings.WIPE_OUT_DURATION, 0f, PlayerSettings.WIPE_OUT_HOLD);
+                    }
+                    break;
+                case FSM.StateStep.Update:
+                    // Once the screen is wiped out, the mission moves on to the room behind the door.
+                    localTimer += deltaTime;
+                    if (localTimer >= PlayerSettings.WIPE_OUT_DELAY && ContextManager.Singleton.CurrentContext is SPGameContext)
+                    {
+                        ((SPGameContext)ContextManager.Singleton.CurrentContext).RequestRoomSwitch(door.Direction);
                     }
                     break;
                 case FSM.StateStep.Exit:
