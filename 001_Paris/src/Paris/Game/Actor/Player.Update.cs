@@ -8,6 +8,7 @@ using Paris.Engine.Scene;
 using Paris.Engine.System;
 using Paris.Game.Actor.FXs;
 using Paris.Game.Actor.Objects;
+using Paris.Game.Controller;
 using Paris.Game.Data;
 using Paris.Game.HUD;
 using Paris.System.Input;
@@ -102,6 +103,18 @@ namespace Paris.Game.Actor
 
             previousPos = Position;
             base.Tick(deltaTime);
+
+            // Play has begun once the player is out of the load wait, the cutscenes and any
+            // intro: its HUD is shown, which lets the mission clock run.
+            if (PersonalHUD != null && !IsInCutscene && LevelIntroAnchorObject == null)
+            {
+                PersonalHUD.Visible = true;
+            }
+            // The pause key opens the pause menu of the player's HUD.
+            if (PersonalHUD != null && !InMenu && ((PlayerController)Controller).PressedPause())
+            {
+                PersonalHUD.Paused = true;
+            }
 
             UpdatePendingPickupItems(deltaTime);
             if (Controller != null && Controller.GetControllerType() == ParisInputType.Keyboard)

@@ -1,0 +1,164 @@
+using System;
+using System.Reflection;
+using Microsoft.Xna.Framework.Input;
+using Paris.Engine.Context;
+using Paris.Engine.Scene;
+using Paris.Engine.System;
+using Paris.Game;
+using Paris.Game.Actor;
+using Paris.Game.Actor.Objects;
+using Paris.Game.Data;
+using Paris.Game.HUD;
+using Paris.Game.Menu;
+using Paris.System.FSM;
+using Paris.System.Input;
+using ParisSerializer;
+using Xunit;
+
+namespace Paris.Tests
+{
+	/// <summary>
+	/// A mission on the game's host, played from the keys: a player spawned in its first room (the
+	/// room holds a player spawner, as a room's scene does), its HUD, the pause menu and the
+	/// mission clock.
+	/// </summary>
+	[Collection("Game")]
+	public class MissionTests
+	{
+		private readonly GameHost host;
+
+		public MissionTests(GameHost host)
+		{
+			this.host = host;
+		}
+
+		/// <summary>
+		/// Starts a mission for a host player on the keyboard, on the shipped content.
+		/// </summary>
+		private static SPGameContext Start()
+		{
+			PlayerManager.Singleton.Players.Clear();
+			PlayerManager.Singleton.AddPlayer(ParisInputType.MKKeyboard).Save = new SaveGame(0) { Loaded = true };
+			GameInfo.Singleton.RestartRun();
+			GameInfo.Singleton.ResetBounty(BountyTypes.BountyA);
+			Context before = ContextManager.Singleton.CurrentContext;
+			GameInfo.Singleton.LoadMission(GameInfo.Singleton.CreateMission());
+			GameHost.TickUntil(() => ContextManager.Singleton.CurrentContext != before, 5f);
+			return Assert.IsType<SPGameContext>(ContextManager.Singleton.CurrentContext);
+		}
+
+		/// <summary>
+		/// Puts a player spawner in the mission's room, its pools made from the templates written
+		/// in content (the rest is read from the shipped content), and ticks the game until the
+		/// player it spawns plays.
+		/// </summary>
+		private static void Spawn(ContentFolder content, string shipped)
+		{
+			ContextManager.Singleton.ContentRoot = shipped;
+			content.WriteTemplate("Jupiter", new PlayerReadWriter(), new Player());
+			content.WriteTemplate("GameCamera\\GameCamera", new GameObject2dReadWriter(), new GameCamera2d());
+			content.WriteTemplate(PlayerSettings.HOOK_TEMPLATE, new HookShotReadWriter(), new HookShot());
+			PlayerSpawner spawner = new PlayerSpawner();
+			Scene2d.Active.AddGameObject(spawner, false);
+			spawner.Init();
+			GameObjectPoolManager.Singleton.ContentRoot = shipped;
+			spawner.Reset();
+			GameHost.TickUntil(() => Hud().Visible, 5f);
+			Assert.Single(spawner.Players);
+			Assert.True(Hud().Visible);
+		}
+
+		/// <summary>
+		/// Ends the mission for the title screen, where the other tests on the host start.
+		/// </summary>
+		private static void Leave()
+		{
+			ContextManager.Singleton.SwitchToContextImmediately(GameConstants.PROJECT_MAIN_MENU);
+			ContextManager.Singleton.Tick(GameHost.FRAME);
+		}
+
+		private static SPHud Hud()
+		{
+			return ((MainHUD)Scene2d.Active.HUD).PlayerHUD[0];
+		}
+
+		/// <summary>
+		/// The name of the state the HUD or the title screen is in.
+		/// </summary>
+		private static string State(object menu)
+		{
+			bool hud = menu is GameHUD;
+			FSM fsm = (FSM)(hud ? typeof(GameHUD) : typeof(MenuBase)).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+			return Enum.GetName(menu.GetType().GetNestedType(hud ? "States" : "TitleScreenStates", BindingFlags.NonPublic), fsm.CurrentState);
+		}
+
+		/// <summary>
+		/// Presses key for a frame, then lets it go for a frame.
+		/// </summary>
+		private static void Key(Keys key)
+		{
+			GameHost.Press(key);
+			ContextManager.Singleton.Tick(GameHost.FRAME);
+			GameHost.Press();
+			ContextManager.Singleton.Tick(GameHost.FRAME);
+		}
+
+		[Fact]
+		public void ThePauseKeyOpensThePauseMenuWhoseBackToHubEntryLeadsToTheHub()
+		{
+			host.Run(() =>
+			{
+				Start();
+				string shipped = ContextManager.Singleton.ContentRoot;
+				using (ContentFolder content = new ContentFolder())
+				{
+					Spawn(content, shipped);
+					Key(Keys.Escape);
+					Assert.Equal("Paused", State(Hud()));
+
+					// Once the menu has slid in: down to "back to hub", then "yes" in the confirmation.
+					GameHost.TickUntil(() => false, 0.5f);
+					Key(Keys.Down);
+					Key(Keys.Down);
+					Key(Keys.Down);
+					Key(Keys.Enter);
+					Key(Keys.Up);
+					Key(Keys.Enter);
+					GameHost.TickUntil(() => ContextManager.Singleton.CurrentContext is TitleScreen, 5f);
+					TitleScreen title = Assert.IsType<TitleScreen>(ContextManager.Singleton.CurrentContext);
+					Assert.Equal("Results", State(title));
+					// The results take their confirm on L, which the button renderer reads from the
+					// keyboard itself: the title screen is told it, as the key would.
+					GameHost.TickUntil(() => false, 3f);
+					title.Accept(false);
+					GameHost.TickUntil(() => State(title) == "Hub", 2f);
+					Assert.Equal("Hub", State(title));
+				}
+			});
+		}
+
+		[Fact]
+		public void MissionTimeCountsWhileThePlayerPlaysAndStopsWhilePaused()
+		{
+			host.Run(() =>
+			{
+				SPGameContext mission = Start();
+				string shipped = ContextManager.Singleton.ContentRoot;
+				using (ContentFolder content = new ContentFolder())
+				{
+					Spawn(content, shipped);
+					float start = mission.TotalMissionTime;
+					GameHost.TickUntil(() => false, 1f);
+					Assert.InRange(mission.TotalMissionTime - start, 0.9f, 1.1f);
+
+					Key(Keys.Escape);
+					Assert.Equal("Paused", State(Hud()));
+					float paused = mission.TotalMissionTime;
+					GameHost.TickUntil(() => false, 1f);
+					Assert.Equal(paused, mission.TotalMissionTime);
+					Leave();
+				}
+			});
+		}
+	}
+}
