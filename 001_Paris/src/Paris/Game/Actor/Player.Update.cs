@@ -37,7 +37,8 @@ namespace Paris.Game.Actor
             Status = GameInfo.Singleton.PlayerStatuses[playerInfo.PlayerID];
             Status.Save = CurrentSave;
 
-            if (Hook == null)
+            // A hook whose scene has ended went back to its pool with it.
+            if (Hook == null || Hook.Disposed)
             {
                 Hook = (HookShot)GameObjectPoolManager.Singleton.SpawnObject(PlayerSettings.HOOK_TEMPLATE, Position, false, false);
             }
