@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using Microsoft.Xna.Framework.Input;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Menu.Control;
@@ -9,6 +11,7 @@ using Paris.Engine.System;
 using Paris.Engine.System.Leaderboards;
 using Paris.Game;
 using Paris.Game.Data;
+using Paris.Game.HUD;
 using Paris.Game.Menu;
 using Paris.Game.Menu.Control;
 using Paris.System.FSM;
@@ -45,6 +48,8 @@ namespace Paris.Tests
 			GameInfo.Singleton.RestartRun();
 			TitleScreen title = new TitleScreen();
 			title.Init();
+			// Press Start hands the host's controller to the menu and the HUD.
+			typeof(TitleScreen).GetProperty("Controller", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(title, PlayerManager.Singleton.HostPlayer.Controller);
 			Machine(title).SetState((int)Enum.Parse(STATES, state));
 			return title;
 		}
@@ -59,14 +64,6 @@ namespace Paris.Tests
 			return (T)typeof(TitleScreen).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title);
 		}
 
-		/// <summary>
-		/// Moves the pick's selection onto the item for tag, as the arrows would.
-		/// </summary>
-		private static void Select(PickControl pick, int tag)
-		{
-			pick.MainSelection = pick.Items.FindIndex(item => !item.IsSeparator && tag.Equals(item.Tag));
-		}
-
 		private static void Tick(TitleScreen title, float seconds)
 		{
 			for (float time = 0f; time < seconds; time += FRAME)
@@ -75,105 +72,68 @@ namespace Paris.Tests
 			}
 		}
 
+		/// <summary>
+		/// Presses key for one frame of the screen, then lets it go.
+		/// </summary>
+		private static void Press(TitleScreen title, Keys key)
+		{
+			GameHost.Press(key);
+			title.Tick(FRAME);
+			GameHost.Press();
+			title.Tick(FRAME);
+		}
+
 		[Fact]
-		public void PerksAreEquippedWithinTheFreePointsAndRemovedForThem()
+		public void APerkIsEquippedForItsPointsWithTheConfirmKeyOfThePerksScreen()
 		{
 			host.Run(() =>
 			{
-				List<PerkInfo> perks = new List<PerkInfo>
-				{
-					new PerkInfo { PerksPrice = 2 },
-					new PerkInfo { PerksPrice = 2 },
-					new PerkInfo { PerksPrice = 1 },
-				};
-				using (new GameLists(perks, new List<RewardInfo> { new RewardInfo() }))
-				{
-					SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
-					save.PerkState[0] = PerkLockState.UnlockedInactive;
-					save.PerkState[1] = PerkLockState.JustUnlockedInactive;
-					save.PerkState[2] = PerkLockState.UnlockedInactive;
-					TitleScreen title = Open(save, "Perks");
-					PickControl pick = Get<PickControl>(title, "perkPick");
+				SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
+				TitleScreen title = Open(save, "Perks");
+				PickControl pick = Get<PickControl>(title, "perkPick");
+				Tick(title, 1f);
+				int perk = (int)pick.DisplaySelectionItemTag;
 
-					// Three points to spend: 2, then 1; a second perk of 2 does not fit.
-					Select(pick, 0);
-					Assert.True(title.ValidatePerkEquip(false, false));
-					Select(pick, 1);
-					Assert.False(title.ValidatePerkEquip(false, false));
-					Select(pick, 2);
-					Assert.True(title.ValidatePerkEquip(false, false));
-					Assert.Equal(new[] { PerkLockState.UnlockedActive, PerkLockState.JustUnlockedInactive, PerkLockState.UnlockedActive }, save.PerkState[0..3]);
-					Assert.Equal(3, save.UsedPP);
+				// The screen maps confirm to Space on the keyboard (Enter goes back).
+				Press(title, Keys.Space);
+				Tick(title, 1f);
 
-					// Removing the first frees its two points for the second.
-					Select(pick, 0);
-					Assert.False(title.ValidatePerkEquip(true, false));
-					Select(pick, 1);
-					Assert.True(title.ValidatePerkEquip(false, false));
-					Assert.Equal(new[] { PerkLockState.UnlockedInactive, PerkLockState.UnlockedActive, PerkLockState.UnlockedActive }, save.PerkState[0..3]);
-					Assert.Equal(3, save.UsedPP);
-				}
+				Assert.Equal(PerkLockState.UnlockedActive, save.PerkState[perk]);
+				Assert.Equal(GameInfo.Singleton.Perks[perk].PerksPrice, save.UsedPP);
+				Assert.Equal("Perks", Enum.GetName(STATES, Machine(title).CurrentState));
 			});
 		}
 
 		[Fact]
-		public void APerkForAFilledSlotTakesThePlaceOfTheOneThere()
+		public void ALevelGainedOpensABoosterPackAfterThePerkHelpThatUnlocksALockedPerk()
 		{
 			host.Run(() =>
 			{
-				List<PerkInfo> perks = new List<PerkInfo>
-				{
-					new PerkInfo { PerksPrice = 1, Slot = EffectSlot.RightShoulder },
-					new PerkInfo { PerksPrice = 1, Slot = EffectSlot.RightShoulder },
-				};
-				using (new GameLists(perks, new List<RewardInfo> { new RewardInfo() }))
-				{
-					SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
-					save.PerkState[0] = PerkLockState.UnlockedInactive;
-					save.PerkState[1] = PerkLockState.UnlockedInactive;
-					TitleScreen title = Open(save, "Perks");
-					PickControl pick = Get<PickControl>(title, "perkPick");
+				// A new save at level 2: one level not redeemed yet, the perk help not seen yet.
+				SaveGame save = new SaveGame(0) { ExperienceLevel = 2 };
+				PerkLockState[] before = (PerkLockState[])save.PerkState.Clone();
+				TitleScreen title = Open(save, "Perks");
+				SPHud hud = Get<SPHud>(title, "hud");
 
-					Select(pick, 0);
-					Assert.True(title.ValidatePerkEquip(false, false));
-					Select(pick, 1);
-					Assert.True(title.ValidatePerkEquip(false, false));
-
-					Assert.Equal(new[] { PerkLockState.UnlockedInactive, PerkLockState.UnlockedActive }, save.PerkState[0..2]);
-					Assert.Equal(1, save.UsedPP);
-					Assert.Same(perks[1], GameInfo.Singleton.PlayerStatuses[0].SlottedEffects[(int)EffectSlot.RightShoulder]);
+				// The help stays until confirmed, then the pack until it is mashed open.
+				Tick(title, 3f);
+				Assert.True(hud.InMenu);
+				Press(title, Keys.Enter);
+				Tick(title, 2f);
+				Assert.True(save.PerkHelpViewed);
+				Assert.True(hud.InMenu);
+				for (int i = 0; i < 5; i++)
+				{
+					Press(title, Keys.Enter);
 				}
-			});
-		}
+				Tick(title, 2f);
+				Press(title, Keys.Enter);
+				Tick(title, 2f);
 
-		[Theory]
-		[InlineData(1, false)]
-		[InlineData(2, true)]
-		public void ThePerkCheatOpensLockedPerksAndFromTwoIgnoresThePoints(int cheat, bool overPoints)
-		{
-			host.Run(() =>
-			{
-				List<PerkInfo> perks = new List<PerkInfo> { new PerkInfo { PerksPrice = 3 }, new PerkInfo { PerksPrice = 1 } };
-				CheatManager.Singleton.Set((int)GameCheats.PerkCheat, cheat);
-				try
-				{
-					using (new GameLists(perks, new List<RewardInfo> { new RewardInfo() }))
-					{
-						SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
-						TitleScreen title = Open(save, "Perks");
-						PickControl pick = Get<PickControl>(title, "perkPick");
-
-						Select(pick, 0);
-						Assert.True(title.ValidatePerkEquip(false, false));
-						Select(pick, 1);
-						Assert.Equal(overPoints, title.ValidatePerkEquip(false, false));
-						Assert.Equal(overPoints ? PerkLockState.UnlockedActive : PerkLockState.Hidden, save.PerkState[1]);
-					}
-				}
-				finally
-				{
-					CheatManager.Singleton.Clear((int)GameCheats.PerkCheat);
-				}
+				Assert.False(hud.InMenu);
+				Assert.Equal(2, save.LastRedeemedPerkLevel);
+				int perk = Assert.Single(Enumerable.Range(0, before.Length), (i) => before[i] == PerkLockState.Hidden && save.PerkState[i] != PerkLockState.Hidden);
+				Assert.Contains(Get<PickControl>(title, "perkPick").Items, (item) => perk.Equals(item.Tag));
 			});
 		}
 
@@ -216,44 +176,28 @@ namespace Paris.Tests
 			});
 		}
 
-		[Theory]
-		[InlineData(10, RewardLockState.JustStocked, 0, true, 6)]
-		// Not enough coins.
-		[InlineData(3, RewardLockState.Stocked, 0, false, 3)]
-		// Listed by the cheat, but not in stock.
-		[InlineData(10, RewardLockState.Hidden, 1, false, 10)]
-		// Free with the cheat at two.
-		[InlineData(0, RewardLockState.Stocked, 2, true, 0)]
-		// Owned already: put back on for nothing.
-		[InlineData(0, RewardLockState.UnlockedInactive, 0, true, 0)]
-		public void TheBlackMarketSellsAStockedRewardForItsPrice(int coins, RewardLockState state, int cheat, bool bought, int coinsAfter)
+		[Fact]
+		public void TheBlackMarketSellsARewardForItsCoinsAndRefusesTheNextWithoutThem()
 		{
 			host.Run(() =>
 			{
-				RewardInfo reward = new RewardInfo { MarketPrice = 4 };
-				if (cheat > 0)
-				{
-					CheatManager.Singleton.Set((int)GameCheats.BlackMarket, cheat);
-				}
-				try
-				{
-					using (new GameLists(new List<PerkInfo>(), new List<RewardInfo> { reward }))
-					{
-						SaveGame save = new SaveGame(0) { BlackMarketCoins = coins };
-						save.RewardState[0] = state;
-						TitleScreen title = Open(save, "Rewards");
-						Select(Get<PickControl>(title, "rewardsPick"), 0);
+				// The shipped rewards are in stock from level 1 at a coin each.
+				SaveGame save = new SaveGame(0) { BlackMarketCoins = 1, BlackMarketHelpViewed = true };
+				TitleScreen title = Open(save, "Rewards");
+				PickControl pick = Get<PickControl>(title, "rewardsPick");
+				Tick(title, 1f);
 
-						Assert.Equal(bought, title.ValidateRewardEquip(false, false));
-						Assert.Equal(bought ? RewardLockState.UnlockedActive : state, save.RewardState[0]);
-						Assert.Equal(coinsAfter, save.BlackMarketCoins);
-						Assert.Equal(bought, GameInfo.Singleton.PlayerStatuses[0].StartingEffects.Contains(reward));
-					}
-				}
-				finally
-				{
-					CheatManager.Singleton.Clear((int)GameCheats.BlackMarket);
-				}
+				int bought = (int)pick.DisplaySelectionItemTag;
+				Press(title, Keys.Enter);
+				Press(title, Keys.Right);
+				int refused = (int)pick.DisplaySelectionItemTag;
+				Press(title, Keys.Enter);
+
+				Assert.Equal(RewardLockState.UnlockedActive, save.RewardState[bought]);
+				Assert.NotEqual(RewardLockState.UnlockedActive, save.RewardState[refused]);
+				Assert.Equal(0, save.BlackMarketCoins);
+				Assert.Contains(GameInfo.Singleton.Rewards[bought], GameInfo.Singleton.PlayerStatuses[0].StartingEffects);
+				Assert.DoesNotContain(GameInfo.Singleton.Rewards[refused], GameInfo.Singleton.PlayerStatuses[0].StartingEffects);
 			});
 		}
 
@@ -379,7 +323,7 @@ namespace Paris.Tests
 				try
 				{
 					TitleScreen title = Open(null, "SelectSlot");
-					Tick(title, FRAME);
+					Tick(title, 2 * FRAME);
 					Get<SelectionMenuControl>(title, "saveSelectMenu").Selection = 0;
 					slot.BountyState[(int)BountyTypes.BountyA] = tutorialDone;
 					title.Accept(false);

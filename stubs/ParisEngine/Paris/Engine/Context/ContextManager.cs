@@ -145,8 +145,6 @@ namespace Paris.Engine.Context
 
 		public virtual void Tick(float deltaTime)
 		{
-			Renderer.Singleton.ButtonRender.Tick();
-
 			switch (fader.Fadestate)
 			{
 				case FadeState.ShowingFull:

@@ -79,8 +79,6 @@ namespace Paris.Engine.Graphics
 		private static readonly Keys[] DEFAULT_KEYS = new Keys[] { Keys.None, Keys.Enter, Keys.Escape, Keys.X, Keys.Z, Keys.Q, Keys.E, Keys.None, Keys.E, Keys.Left, Keys.Right };
 
 		private readonly Keys[] shownKeys = new Keys[BUTTON_COUNT];
-		private KeyboardState keyboard;
-		private KeyboardState previousKeyboard;
 
 		public ButtonRender()
 		{
@@ -106,15 +104,6 @@ namespace Paris.Engine.Graphics
 		/// Mouse buttons shown for the game's button actions, indexed by action.
 		/// </summary>
 		public MouseActions[] OverrideMouseActions { get; private set; }
-
-		/// <summary>
-		/// Reads the keyboard for the override checks; the context manager calls it each tick.
-		/// </summary>
-		public void Tick()
-		{
-			previousKeyboard = keyboard;
-			keyboard = Keyboard.GetState();
-		}
 
 		public void ClearKeyboardOverrides()
 		{
@@ -158,13 +147,12 @@ namespace Paris.Engine.Graphics
 
 		public bool IsKeyboardOverridePressed(BaseController controller, BRButtons button)
 		{
-			return HasKeyboardOverride(controller, button) && keyboard.IsKeyDown(OverrideKeyboardMapping[(int)button]);
+			return HasKeyboardOverride(controller, button) && InputManager.Singleton.IsKeyPressed(OverrideKeyboardMapping[(int)button]);
 		}
 
 		public bool IsKeyboardOverrideJustPressed(BaseController controller, BRButtons button)
 		{
-			Keys key = OverrideKeyboardMapping[(int)button];
-			return HasKeyboardOverride(controller, button) && keyboard.IsKeyDown(key) && !previousKeyboard.IsKeyDown(key);
+			return HasKeyboardOverride(controller, button) && InputManager.Singleton.IsKeyJustPressed(OverrideKeyboardMapping[(int)button]);
 		}
 
 		/// <summary>

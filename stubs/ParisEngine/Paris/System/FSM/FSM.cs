@@ -7,7 +7,9 @@ namespace Paris.System.FSM
 	/// A list of states, each a handler that is called with the step it is in. States get their id
 	/// (a byte) from the order they are added. SetState switches at once; ChangeState switches on the next
 	/// Tick. Entering a state sends Enter then Entered, leaving it sends Exit then Left, each Tick
-	/// sends Update and each Render sends Render.
+	/// sends Update and each Render sends Render. The first Tick of a state (the one that
+	/// enters it, or the next one after SetState) sends no Update, so what its Enter started elsewhere
+	/// is ticked once before the state reads it.
 	/// </summary>
 	public class FSM
 	{
@@ -155,6 +157,11 @@ namespace Paris.System.FSM
 
 		private readonly List<State> states = new List<State>();
 
+		/// <summary>
+		/// True from entering a state until the next Tick, which then sends no Update.
+		/// </summary>
+		private bool entered;
+
 		public FSM()
 		{
 			Init();
@@ -183,6 +190,7 @@ namespace Paris.System.FSM
 			PreviousState = NoState;
 			NextState = NoState;
 			HasChanged = false;
+			entered = false;
 		}
 
 		/// <summary>
@@ -240,7 +248,8 @@ namespace Paris.System.FSM
 		}
 
 		/// <summary>
-		/// Switches to the pending state if there is one, then updates the current state.
+		/// Switches to the pending state if there is one, then updates the current state unless it
+		/// was entered since the last Tick.
 		/// </summary>
 		public void Tick(float deltaTime)
 		{
@@ -249,7 +258,14 @@ namespace Paris.System.FSM
 			{
 				Switch(deltaTime);
 			}
-			Call(CurrentState, StateStep.Update, deltaTime);
+			if (entered)
+			{
+				entered = false;
+			}
+			else
+			{
+				Call(CurrentState, StateStep.Update, deltaTime);
+			}
 		}
 
 		public void Render()
@@ -265,6 +281,7 @@ namespace Paris.System.FSM
 			CurrentState = next;
 			NextState = NoState;
 			HasChanged = true;
+			entered = true;
 			Call(CurrentState, StateStep.Enter, deltaTime);
 			Call(CurrentState, StateStep.Entered, deltaTime);
 		}

@@ -489,10 +489,24 @@ namespace Paris.Game.Menu.Control
 			{
 				FlipPageRight();
 			}
-			else if (controller.Accept() && ToggleItems && ToggleWithAccept)
+			else if (Accepted(controller) && ToggleItems && ToggleWithAccept)
 			{
 				Toggle(false);
 			}
+		}
+
+		/// <summary>
+		/// Confirm as the screen maps it: a key the screen gives the confirm prompt stands in for
+		/// the controller's accept, as in the menu's own input.
+		/// </summary>
+		private static bool Accepted(BaseController controller)
+		{
+			ButtonRender buttonRender = Renderer.Singleton.ButtonRender;
+			if (buttonRender.HasKeyboardOverride(controller, ButtonRender.BRButtons.PRIMARY_ACTION))
+			{
+				return buttonRender.IsKeyboardOverrideJustPressed(controller, ButtonRender.BRButtons.PRIMARY_ACTION);
+			}
+			return controller.Accept();
 		}
 
 		/// <summary>
