@@ -99,14 +99,18 @@ namespace Paris.Tests
 		}
 
 		/// <summary>
-		/// Has the input manager read keys as pressed this frame and not the last, as its Update
-		/// does from the keyboard; no keys releases them. The tests tick the game without Update,
-		/// so the keys stay so until the next call.
+		/// Has the input manager, and the button prompts for the keys a screen maps to them, read
+		/// keys as pressed this frame and not the last, as their updates do from the keyboard; no
+		/// keys releases them. The tests tick the game without Update, so the keys stay so until
+		/// the next call.
 		/// </summary>
 		public static void Press(params Keys[] keys)
 		{
-			typeof(InputManager).GetField("keyboard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new KeyboardState(keys));
-			typeof(InputManager).GetField("previousKeyboard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new KeyboardState());
+			foreach (object reader in new object[] { InputManager.Singleton, Renderer.Singleton.ButtonRender })
+			{
+				reader.GetType().GetField("keyboard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(reader, new KeyboardState(keys));
+				reader.GetType().GetField("previousKeyboard", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(reader, new KeyboardState());
+			}
 		}
 
 		public void Dispose()

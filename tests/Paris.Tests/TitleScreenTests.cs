@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using Microsoft.Xna.Framework.Input;
 using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Menu.Control;
@@ -323,6 +325,58 @@ namespace Paris.Tests
 					int rival = rows.FindIndex(row => row.name == "Rival" + player && row.value == 300);
 					int mine = rows.FindIndex(row => row.name == player && row.value == 400);
 					Assert.True(rival >= 0 && mine == rival + 1);
+				}
+				finally
+				{
+					boards.Username = user;
+				}
+			});
+		}
+
+		[Fact]
+		public void ABountysPostedScoreAndTimeShowAsTheBestRunWhenItsLeaderboardsOpen()
+		{
+			host.Run(() =>
+			{
+				LeaderboardManagerBase boards = LeaderboardManagerBase.Singleton;
+				BountyInfo bounty = BountyData.BOUNTIES[(int)BountyTypes.BountyB];
+				LeaderboardBase highScore = boards.Leaderboards[bounty.GetLeaderboard(false, LeaderboardData.LeaderboardType.HighScore)];
+				string user = boards.Username;
+				string player = "Player" + Guid.NewGuid().ToString("N");
+				try
+				{
+					// A rival's higher score ranks first: the player's own row is the one shown.
+					boards.Username = "Rival" + player;
+					highScore.PostScore(9000);
+					boards.Username = player;
+					highScore.PostScore(3080);
+					boards.Leaderboards[bounty.GetLeaderboard(false, LeaderboardData.LeaderboardType.BestTime)].PostScore(3725);
+
+					int slot = Array.IndexOf(BountyData.BOUNTY_ORDER, BountyTypes.BountyB);
+					SaveGame save = new SaveGame(0) { LastBountyOrderIndex = (byte)slot };
+					for (int i = 0; i <= slot; i++)
+					{
+						save.BountyState[i] = BountyLockState.Unlocked;
+					}
+					TitleScreen title = Open(save, "Bounty");
+					// The bounty screen maps its leaderboards prompt to L.
+					GameHost.Press(Keys.L);
+					Tick(title, FRAME);
+					GameHost.Press();
+					Tick(title, 1f);
+
+					Assert.Equal("Leaderboards", Enum.GetName(STATES, Machine(title).CurrentState));
+					// The dialog keeps its text as wrapped lines of coloured segments.
+					string shown = string.Empty;
+					foreach (object line in (IList)typeof(Dialog).GetField("lines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Get<DialogControl>(title, "leaderboardBestStats").Dlg))
+					{
+						foreach (object segment in (IList)line.GetType().GetField("Segments").GetValue(line))
+						{
+							shown += segment.GetType().GetField("Text").GetValue(segment);
+						}
+						shown += "\n";
+					}
+					Assert.StartsWith("Your Best Time 01:02:05\nYour High Score 3080\n", shown);
 				}
 				finally
 				{

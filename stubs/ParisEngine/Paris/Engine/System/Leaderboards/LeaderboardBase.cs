@@ -7,7 +7,8 @@ namespace Paris.Engine.System.Leaderboards
 	/// <summary>
 	/// One board, named by Key. The scores posted to it are kept by the LeaderboardManagerBase;
 	/// a query answers at once from them, filling HighScores, UserPositions and LastRefreshs for its
-	/// filter. Ranks start at 1; a user position of 0 means the user has no score on the board.
+	/// filter and for AroundUser. Ranks start at 1; a user position of 0 means the user has no
+	/// score on the board.
 	/// </summary>
 	public class LeaderboardBase
 	{
@@ -153,11 +154,13 @@ namespace Paris.Engine.System.Leaderboards
 			HighScoreInfo best = ranked.Find(s => s.name == user);
 			int userRank = best != null ? best.rank : 0;
 
-			List<HighScoreInfo> rows;
+			// Every query also answers the rows around the user, where the title screen reads the
+			// user's own rank and value and how old its boards are, whatever filter it asked for.
+			List<HighScoreInfo> rows = userRank == 0 ? new List<HighScoreInfo>() : ranked.FindAll(s => s.rank >= userRank + MinRange && s.rank <= userRank + MaxRange);
+			Answer(LeaderboardManagerBase.FilterType.AroundUser, rows, userRank);
 			switch (info.Filter)
 			{
 				case LeaderboardManagerBase.FilterType.AroundUser:
-					rows = userRank == 0 ? new List<HighScoreInfo>() : ranked.FindAll(s => s.rank >= userRank + MinRange && s.rank <= userRank + MaxRange);
 					break;
 				case LeaderboardManagerBase.FilterType.Friends:
 					rows = ranked.FindAll(s => s.name == user);
