@@ -127,10 +127,9 @@ namespace Paris.Tests
 					GameHost.TickUntil(() => ContextManager.Singleton.CurrentContext is TitleScreen, 5f);
 					TitleScreen title = Assert.IsType<TitleScreen>(ContextManager.Singleton.CurrentContext);
 					Assert.Equal("Results", State(title));
-					// The results take their confirm on L, which the button renderer reads from the
-					// keyboard itself: the title screen is told it, as the key would.
+					// The results take their confirm on L.
 					GameHost.TickUntil(() => false, 3f);
-					title.Accept(false);
+					Key(Keys.L);
 					GameHost.TickUntil(() => State(title) == "Hub", 2f);
 					Assert.Equal("Hub", State(title));
 				}
