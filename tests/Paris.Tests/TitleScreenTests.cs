@@ -85,21 +85,27 @@ namespace Paris.Tests
 		}
 
 		[Fact]
-		public void APerkIsEquippedForItsPointsWithTheConfirmKeyOfThePerksScreen()
+		public void APerkIsEquippedForItsPointsWithTheConfirmKeyOfThePerksScreenAndTheNextRefusedWithoutThem()
 		{
 			host.Run(() =>
 			{
 				SaveGame save = new SaveGame(0) { PerkHelpViewed = true };
 				TitleScreen title = Open(save, "Perks");
 				PickControl pick = Get<PickControl>(title, "perkPick");
+				// Points for the first perk alone.
+				GameInfo.Singleton.PlayerStatuses[0].MaxPP = 1;
 				Tick(title, 1f);
 				int perk = (int)pick.DisplaySelectionItemTag;
 
 				// The screen maps confirm to Space on the keyboard (Enter goes back).
 				Press(title, Keys.Space);
+				Press(title, Keys.Right);
+				int refused = (int)pick.DisplaySelectionItemTag;
+				Press(title, Keys.Space);
 				Tick(title, 1f);
 
 				Assert.Equal(PerkLockState.UnlockedActive, save.PerkState[perk]);
+				Assert.NotEqual(PerkLockState.UnlockedActive, save.PerkState[refused]);
 				Assert.Equal(GameInfo.Singleton.Perks[perk].PerksPrice, save.UsedPP);
 				Assert.Equal("Perks", Enum.GetName(STATES, Machine(title).CurrentState));
 			});
