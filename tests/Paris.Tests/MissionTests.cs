@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Paris.Engine.Context;
 using Paris.Engine.Scene;
@@ -153,8 +154,12 @@ namespace Paris.Tests
 					Key(Keys.Escape);
 					Assert.Equal("Paused", State(Hud()));
 					float paused = mission.TotalMissionTime;
+					Player player = Hud().Player;
+					Vector2 position = player.Position2D;
 					GameHost.TickUntil(() => false, 1f);
 					Assert.Equal(paused, mission.TotalMissionTime);
+					// The room stands still under the pause menu.
+					Assert.Equal(position, player.Position2D);
 					Leave();
 				}
 			});

@@ -62,7 +62,18 @@ namespace Paris
 		public override void Tick(float deltaTime)
 		{
 			base.Tick(deltaTime);
-			if (scene != null)
+			if (scene != null && hud.Paused)
+			{
+				// The pause menus stop the room: only the players' HUDs run.
+				foreach (GameCamera2d camera in scene.GameCameras)
+				{
+					if (camera.HUD != null)
+					{
+						camera.HUD.Tick(deltaTime);
+					}
+				}
+			}
+			else if (scene != null)
 			{
 				scene.Tick(deltaTime);
 			}
