@@ -67,6 +67,7 @@ namespace Paris.Tests
 			GameHost.TickUntil(() => Hud().Visible, 5f);
 			Assert.Single(spawner.Players);
 			Assert.True(Hud().Visible);
+			Assert.Same(GameInfo.Singleton.PlayerStatuses[0], Hud().Status);
 		}
 
 		/// <summary>

@@ -308,8 +308,9 @@ namespace Paris
 			scene.UserdataContext = room;
 			scene.HUD = hud;
 			scene.Init();
-			scene.Reset();
+			// The HUD is reset before the scene spawns the players into it.
 			hud.Reset();
+			scene.Reset();
 
 			if (room != null)
 			{

@@ -50,6 +50,7 @@ namespace Paris.Game.Actor
                 PersonalHUD = mainHUD.PlayerHUD[playerInfo.PlayerID];
                 PersonalHUD.Player = this;
                 PersonalHUD.Controller = Controller;
+                PersonalHUD.Status = Status;
             }
 
             if (Camera != null)
