@@ -289,9 +289,10 @@ namespace MakeContent
 						Control<SelectionMenuControl>("SaveSlotSelection", 324, 130)),
 					Control<MenuTextControl>("MainMenuHeading", 240, 110),
 					// A screen to the right: the options slide the middle banner's group a screen left.
+					// The controls screen stands beside the options list, which it hides.
 					Group("OptionsMenuGroup", 480, 0,
-						Control<SelectionMenuControl>("OptionsMenuSelectionControl", 100, 100),
-						Control<InlineMenuControl>("ViewControls", 240, 100))),
+						Control<SelectionMenuControl>("OptionsMenuSelectionControl", 100, 100)),
+					Control<InlineMenuControl>("ViewControls", 720, 100)),
 				Group("BottomBannerMenuGroup", 0, 230,
 					Control<MenuTextureControl>("BottomBannerResultsPreview", 0, 0)),
 				Control<MenuTextControl>("GameCopyright", 8, 266),
@@ -404,8 +405,8 @@ namespace MakeContent
 					Control<AnimatedObjectControl>("StatusPortrait", 40, 140),
 					Control<MenuTextureControl>("StatusBottomBanner", 0, 230)),
 				Group("OptionsMenu", 0, 0,
-					Control<SelectionMenuControl>("OptionsMenuSelectionControl", 100, 100),
-					Control<InlineMenuControl>("ViewControls", 240, 100)),
+					Control<SelectionMenuControl>("OptionsMenuSelectionControl", 100, 100)),
+				Control<InlineMenuControl>("ViewControls", 240, 100),
 				Dialog("ExitConfirmDialog", 136, 100),
 				Control<SelectionMenuControl>("ExitConfirmSelection", 240, 150)));
 
