@@ -349,10 +349,16 @@ namespace Paris.Tests
 				FieldInfo exit = typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
 				GameHost.TickUntil(() => !manager.Loading, 10f);
 				TitleScreen title = Open(null, "MainMenu");
-				Get<SelectionMenuControl>(title, "mainMenu").Selection = item;
+				// The menu opens on its first item.
+				Get<SelectionMenuControl>(title, "mainMenu").Selection = 0;
 				try
 				{
-					title.Accept(false);
+					Tick(title, 2 * FRAME);
+					for (int i = 0; i < item; i++)
+					{
+						Press(title, Keys.Down);
+					}
+					Press(title, Keys.Enter);
 					Tick(title, 1f);
 
 					Assert.Equal(state, Enum.GetName(STATES, Machine(title).CurrentState));
