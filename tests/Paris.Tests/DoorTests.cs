@@ -100,7 +100,7 @@ namespace Paris.Tests
 		/// Has the input manager read the mouse as still, its right button pressed this frame or
 		/// up, as its Update does; the tests tick the game without Update.
 		/// </summary>
-		private static void Click(bool right)
+		internal static void Click(bool right)
 		{
 			typeof(InputManager).GetField("mouseWindowDelta", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, Vector2.Zero);
 			typeof(InputManager).GetField("mouse", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new MouseState(0, 0, 0, ButtonState.Released, ButtonState.Released, right ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, ButtonState.Released));

@@ -36,7 +36,7 @@ namespace Paris.Tests
 		/// <summary>
 		/// Starts a mission for a host player on the keyboard, on the shipped content.
 		/// </summary>
-		private static SPGameContext Start()
+		internal static SPGameContext Start()
 		{
 			PlayerManager.Singleton.Players.Clear();
 			PlayerManager.Singleton.AddPlayer(ParisInputType.MKKeyboard).Save = new SaveGame(0) { Loaded = true };
@@ -53,7 +53,7 @@ namespace Paris.Tests
 		/// in content (the rest is read from the shipped content), and ticks the game until the
 		/// player it spawns plays.
 		/// </summary>
-		private static void Spawn(ContentFolder content, string shipped)
+		internal static void Spawn(ContentFolder content, string shipped)
 		{
 			ContextManager.Singleton.ContentRoot = shipped;
 			content.WriteTemplate("Jupiter", new PlayerReadWriter(), new Player());
@@ -73,13 +73,13 @@ namespace Paris.Tests
 		/// <summary>
 		/// Ends the mission for the title screen, where the other tests on the host start.
 		/// </summary>
-		private static void Leave()
+		internal static void Leave()
 		{
 			ContextManager.Singleton.SwitchToContextImmediately(GameConstants.PROJECT_MAIN_MENU);
 			ContextManager.Singleton.Tick(GameHost.FRAME);
 		}
 
-		private static SPHud Hud()
+		internal static SPHud Hud()
 		{
 			return ((MainHUD)Scene2d.Active.HUD).PlayerHUD[0];
 		}

@@ -491,6 +491,13 @@ namespace Paris.Game.Actor
                     bool inAir = ShouldFall();
                     UpdateGroundDetection(deltaTime, inAir);
                     BodyComponent.Displacement.MaxSpeed = new Vector3(0f, BodyComponent.Displacement.MaxSpeed.Y, 0f);
+                    // The pull ends at once: its target takes the pull (a barrier pops) and the
+                    // hook lets go; the tug plays out before the player is free again.
+                    if (Hook.LatchedOn)
+                    {
+                        SendMessage(Hook.GameObjectTarget, (int)MessageType.HookPullEnd, null);
+                        Hook.ReturnToPlayer();
+                    }
                     if (!Hook.LatchedOn)
                     {
                         hookPullRelease = true;
