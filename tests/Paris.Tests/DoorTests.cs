@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Paris.Engine;
 using Paris.Engine.Context;
 using Paris.Engine.Scene;
 using Paris.Engine.System;
@@ -13,7 +11,6 @@ using Paris.Game.Actor;
 using Paris.Game.Actor.Objects;
 using Paris.Game.Data;
 using Paris.System.Input;
-using ParisSerializer;
 using Xunit;
 
 namespace Paris.Tests
@@ -41,57 +38,58 @@ namespace Paris.Tests
 		{
 			host.Run(() =>
 			{
-				string pools = Path.Combine(Path.GetTempPath(), "paris-doors-" + Guid.NewGuid().ToString("N"));
 				// The scenes are handed to the content loader as if read from the rooms' paths.
 				Dictionary<string, object> cache = (Dictionary<string, object>)typeof(ContextManager).GetField("globalContent", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ContextManager.Singleton);
 				Func<int, string> key = i => typeof(Scene2d).FullName + "|" + (SPGameContext.SCENE_ROOT + LevelLayoutData.TUTORIAL[i].Level.Path).Replace('\\', '/').ToLowerInvariant();
 				Door[] doors = new Door[2];
-				try
+				string shipped = ContextManager.Singleton.ContentRoot;
+				using (ContentFolder content = new ContentFolder())
 				{
-					// The player, its camera and its hook are pooled from their templates.
-					GameObjectPoolManager.Singleton.ContentRoot = pools;
-					WriteTemplate(pools, "Jupiter", new PlayerReadWriter(), new Player { CollisionBox = new Rectangle(-6, -24, 12, 24) });
-					WriteTemplate(pools, "GameCamera\\GameCamera", new GameObject2dReadWriter(), new GameCamera2d());
-					WriteTemplate(pools, PlayerSettings.HOOK_TEMPLATE, new HookShotReadWriter(), new HookShot());
-					GameObjectPoolManager.Singleton.AddPool("Jupiter", 1);
-					GameObjectPoolManager.Singleton.AddPool("GameCamera\\GameCamera", 1);
-					GameObjectPoolManager.Singleton.AddPool(PlayerSettings.HOOK_TEMPLATE, 1);
-					GameObjectPoolManager.Singleton.ContentRoot = null;
-					for (int i = 0; i < 2; i++)
+					try
 					{
-						Scene2d.Active = new Scene2d();
-						Scene2d.Active.AddGameObject(new PlayerSpawner { InitialPosition = new Vector3(100, 100, 0), FaceRightOnStart = true }, false);
-						doors[i] = new Door { InitialPosition = new Vector3(180 - 160 * i, 100, 0), InteractionArea = new Rectangle(-32, -64, 64, 128), Direction = i == 0 ? PathDirections.Right : PathDirections.Left };
-						Scene2d.Active.AddGameObject(doors[i], false);
-						cache[key(i)] = Scene2d.Active;
+						// The player, its camera and its hook are pooled from their templates.
+						MissionTests.WritePlayerTemplates(content);
+						GameObjectPoolManager.Singleton.AddPool("Jupiter", 1);
+						GameObjectPoolManager.Singleton.AddPool("GameCamera\\GameCamera", 1);
+						GameObjectPoolManager.Singleton.AddPool(PlayerSettings.HOOK_TEMPLATE, 1);
+						ContextManager.Singleton.ContentRoot = shipped;
+						GameObjectPoolManager.Singleton.ContentRoot = shipped;
+						for (int i = 0; i < 2; i++)
+						{
+							Scene2d.Active = new Scene2d();
+							Scene2d.Active.AddGameObject(new PlayerSpawner { InitialPosition = new Vector3(100, 100, 0), FaceRightOnStart = true }, false);
+							doors[i] = new Door { InitialPosition = new Vector3(180 - 160 * i, 100, 0), InteractionArea = new Rectangle(-32, -64, 64, 128), Direction = i == 0 ? PathDirections.Right : PathDirections.Left };
+							Scene2d.Active.AddGameObject(doors[i], false);
+							cache[key(i)] = Scene2d.Active;
+						}
+
+						// A new save starts the tutorial; the tutorial's hook pickup lifts its hook restriction.
+						Click(false);
+						PlayerManager.Singleton.Players.Clear();
+						PlayerManager.Singleton.AddPlayer(ParisInputType.MKKeyboard).Save = new SaveGame(0) { Loaded = true };
+						GameInfo.Singleton.RestartRun();
+						GameInfo.Singleton.ResetBounty(BountyTypes.Tutorial);
+						GameInfo.Singleton.LoadMission(GameInfo.Singleton.CreateMission());
+						GameHost.TickUntil(() => ContextManager.Singleton.CurrentContext is SPGameContext && Scene2d.Active.Started, 20f);
+						SPGameContext mission = Assert.IsType<SPGameContext>(ContextManager.Singleton.CurrentContext);
+						Player player = ((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players[0];
+						new TutorialUnlockItemBehaviour { RemoveRestriction = TutorialRestrictionType.HookDisable }.ApplyInGame(player);
+
+						// The hook goes the way the player faces.
+						Click(true);
+						GameHost.TickUntil(() => mission.ActiveRoomPosition != Vector2.Zero, 3f);
+						Assert.Equal(Vector2.UnitX, mission.ActiveRoomPosition);
+						Assert.Same(player, ((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players[0]);
+						Assert.Equal(doors[1].EntryPosition, player.Position2D);
+						Assert.True(doors[1].IsEntering);
+						MissionTests.Leave();
 					}
-
-					// A new save starts the tutorial; the tutorial's hook pickup lifts its hook restriction.
-					Click(false);
-					PlayerManager.Singleton.Players.Clear();
-					PlayerManager.Singleton.AddPlayer(ParisInputType.MKKeyboard).Save = new SaveGame(0) { Loaded = true };
-					GameInfo.Singleton.RestartRun();
-					GameInfo.Singleton.ResetBounty(BountyTypes.Tutorial);
-					GameInfo.Singleton.LoadMission(GameInfo.Singleton.CreateMission());
-					GameHost.TickUntil(() => ContextManager.Singleton.CurrentContext is SPGameContext && Scene2d.Active.Started, 20f);
-					SPGameContext mission = Assert.IsType<SPGameContext>(ContextManager.Singleton.CurrentContext);
-					Player player = ((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players[0];
-					new TutorialUnlockItemBehaviour { RemoveRestriction = TutorialRestrictionType.HookDisable }.ApplyInGame(player);
-
-					// The hook goes the way the player faces.
-					Click(true);
-					GameHost.TickUntil(() => mission.ActiveRoomPosition != Vector2.Zero, 3f);
-					Assert.Equal(Vector2.UnitX, mission.ActiveRoomPosition);
-					Assert.Same(player, ((PlayerSpawner)Scene2d.Active.PlayerSpawner).Players[0]);
-					Assert.Equal(doors[1].EntryPosition, player.Position2D);
-					Assert.True(doors[1].IsEntering);
-				}
-				finally
-				{
-					Click(false);
-					cache.Remove(key(0));
-					cache.Remove(key(1));
-					Directory.Delete(pools, true);
+					finally
+					{
+						Click(false);
+						cache.Remove(key(0));
+						cache.Remove(key(1));
+					}
 				}
 			});
 		}
@@ -105,20 +103,6 @@ namespace Paris.Tests
 			typeof(InputManager).GetField("mouseWindowDelta", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, Vector2.Zero);
 			typeof(InputManager).GetField("mouse", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new MouseState(0, 0, 0, ButtonState.Released, ButtonState.Released, right ? ButtonState.Pressed : ButtonState.Released, ButtonState.Released, ButtonState.Released));
 			typeof(InputManager).GetField("previousMouse", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new MouseState());
-		}
-
-		private static void WriteTemplate(string root, string path, BinaryReadWriter readWriter, GameObject2d obj)
-		{
-			string file = Path.Combine(root, path.Replace('\\', '/')) + ".bin";
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			bool instances = ParisObject.SerializingInstances;
-			ParisObject.SerializingInstances = false;
-			using (BinaryWriter writer = new BinaryWriter(File.Create(file)))
-			{
-				writer.Write(obj.GetType().FullName);
-				readWriter.Write(writer, obj);
-			}
-			ParisObject.SerializingInstances = instances;
 		}
 	}
 }

@@ -56,9 +56,7 @@ namespace Paris.Tests
 		internal static void Spawn(ContentFolder content, string shipped)
 		{
 			ContextManager.Singleton.ContentRoot = shipped;
-			content.WriteTemplate("Jupiter", new PlayerReadWriter(), new Player());
-			content.WriteTemplate("GameCamera\\GameCamera", new GameObject2dReadWriter(), new GameCamera2d());
-			content.WriteTemplate(PlayerSettings.HOOK_TEMPLATE, new HookShotReadWriter(), new HookShot());
+			WritePlayerTemplates(content);
 			PlayerSpawner spawner = new PlayerSpawner();
 			Scene2d.Active.AddGameObject(spawner, false);
 			spawner.Init();
@@ -68,6 +66,16 @@ namespace Paris.Tests
 			Assert.Single(spawner.Players);
 			Assert.True(Hud().Visible);
 			Assert.Same(GameInfo.Singleton.PlayerStatuses[0], Hud().Status);
+		}
+
+		/// <summary>
+		/// The templates a player spawner pools from: the player, its camera and its hook.
+		/// </summary>
+		internal static void WritePlayerTemplates(ContentFolder content)
+		{
+			content.WriteTemplate("Jupiter", new PlayerReadWriter(), new Player { CollisionBox = new Rectangle(-6, -24, 12, 24) });
+			content.WriteTemplate("GameCamera\\GameCamera", new GameObject2dReadWriter(), new GameCamera2d());
+			content.WriteTemplate(PlayerSettings.HOOK_TEMPLATE, new HookShotReadWriter(), new HookShot());
 		}
 
 		/// <summary>
