@@ -124,15 +124,15 @@ namespace Paris.Game.Actor
                 return false;
 
             /// Deflect projectiles
-            if(((dmg.DamageProperties & DamageFlag.Projectile) !=0) || (dmg.RawDamage > 0))
+            if(((dmg.DamageProperties & DamageFlag.Projectile) !=0) || (dmg.RawDamage <= 0))
             {
-                // Projectiles and any hit with raw damage above zero are deflected and never kill
-                // it.
+                // Projectiles and any hit without raw damage above zero are deflected and never
+                // kill it.
                 DeflectDamage(hurtFrom, dmg, GetVulnerabilityBox());
                 return false;
             }
 
-            // Only a zero-damage, non-projectile hit that lands while Shield is set is lethal, and
+            // Only a damaging, non-projectile hit that lands while Shield is set is lethal, and
             // it kills in one go.
             if ((BodyComponent.CollisionType & CollisionMask.Shield) == 0)
                 return false;
