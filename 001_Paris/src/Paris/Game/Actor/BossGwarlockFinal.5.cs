@@ -534,7 +534,7 @@ namespace Paris.Game.Actor
 					if (playerSpawner != null && Scene2d.Active != null && playerSpawner.Players.Count > 0)
 					{
 						player = playerSpawner.Players[0];
-						if (Math.Abs(InitialPosition.X - player.Position.X) > FACE_PLAYER_OFFSET_RANGE)
+						if (player != null && Math.Abs(InitialPosition.X - player.Position.X) > FACE_PLAYER_OFFSET_RANGE)
 						{
 							player.Animator.HorizontalFlipped = InitialPosition.X > player.Position.X ? false : true;
 						}
@@ -551,8 +551,8 @@ namespace Paris.Game.Actor
 						}
 					}
 
-					// This reads player.CurrentSave directly, unlike the guarded checks above.
-					this.deathGoodEnding = player.CurrentSave.HasGoodEndingRequirements;
+					// This reads player.CurrentSave with the same guards as the checks above.
+					this.deathGoodEnding = player != null && player.CurrentSave != null && player.CurrentSave.HasGoodEndingRequirements;
 					
 					if (this.deathGoodEnding)
 					{
