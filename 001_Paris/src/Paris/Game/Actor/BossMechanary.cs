@@ -1442,10 +1442,10 @@ namespace Paris.Game.Actor {
 					// The cage opens only after at least 0.5 s and once both drills have reached
 					// the centre.
 					if ( tantrumTimer > 0.5f && drillLeftStopped && drillRightStopped ) {
+						fsm.SetState((byte)BossMechanaryStates.CageOpenIdle);
 						if ( freezeDuringSwitchPullTimer > 0f ) {
 							Freeze(freezeDuringSwitchPullTimer, true);
 						}
-						fsm.ChangeState((byte)BossMechanaryStates.CageOpenIdle);
 					}
 					break;
 				}
