@@ -62,6 +62,7 @@ namespace Paris.Game.Actor.Deco
                     // used again.
                     if (Animator.Finished)
                     {
+                        AudioManager.Singleton.StopSound((int)Data.SndID.arcadeWizorb);
                         player.PersonalHUD.DefaultVolumeRatio = 1.0f;
                         fsm.ChangeState((byte)States.Idle);
                     }
