@@ -121,7 +121,7 @@ namespace Paris.Game.Actor
 
                         if (mTimer > ELECTROCUTE_DURATION)
                         {
-                            if (mBulletCount == BULLET_COUNT)
+                            if (mBulletCount >= BULLET_COUNT)
                             {
                                 Animator.CurrentAnimation = 2;
                             }
