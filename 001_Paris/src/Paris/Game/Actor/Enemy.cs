@@ -617,6 +617,7 @@ public abstract class Enemy : Character, IFreezable
                         // A freeze replaces any stun that is running. The stun timer is cleared so
                         // both timers never run together.
                         stunTimer = 0;
+                        StopZoneDamage();
                     }
                 }
             }
@@ -702,8 +703,8 @@ public abstract class Enemy : Character, IFreezable
                 }
             }
 
-            // Contact damage is checked even while frozen or stunned. Stun calls StopZoneDamage,
-            // but a freeze does not.
+            // Contact damage is checked even while frozen or stunned. Stun and freeze both call
+            // StopZoneDamage.
             if (!IsDead && HP > 0 && BodyComponent != null && BodyComponent.Enabled)
                 ProcessZoneDamage();
 
@@ -982,7 +983,15 @@ public abstract class Enemy : Character, IFreezable
                     // Only the host counts the timer down. Clients leave this state through state
                     // changes from the network.
                     if (NetworkManagerBase.Singleton.IsHost)
+                    {
                         localTimer -= deltaTime;
+                        if (localTimer <= 0 && IsOutsideOfViewToRespawn())
+                        {
+                            int left = respawnsLeft;
+                            Reset();
+                            respawnsLeft = left;
+                        }
+                    }
                     break;
                 case FSM.StateStep.End:
                     // The body is re-enabled here without a null check, even though Start checks
