@@ -141,6 +141,7 @@ namespace Paris.Game.Actor
 			base.AddStates();
 			fsm.AddState(new FSM.State(StateFly));
 			fsm.AddState(new FSM.State(StateTurn));
+			fsm.AddState(new FSM.State(StatePause));
 		}
 
 		public override void Init()
