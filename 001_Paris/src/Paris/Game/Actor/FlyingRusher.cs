@@ -209,7 +209,7 @@ namespace Paris.Game.Actor
             smokeTimer = 0.0f;
             smokeIndex = 0;
             // The first attack waits InitialDelay. Later attacks wait ChargeDelay, which Idle sets
-            // whenever it has no target.
+            // when it starts a charge or has no target.
             attackTimer = InitialDelay;
             previousDirection = PathDirections.None;
 
@@ -390,6 +390,7 @@ namespace Paris.Game.Actor
                         attackTimer -= deltaTime;
                         if (attackTimer <= 0.0f)
                         {
+                            attackTimer = ChargeDelay;
                             fsm.ChangeState((byte)FlyingRusherStates.PreCharge);
                         }
                     }
