@@ -161,6 +161,7 @@ namespace Paris.Game.Actor.InGameCutscene
 
 		private float						goodBannerTimer;
 		private float						victoryTimer;
+		private bool						victoryMessageSent;
 		private bool						starfieldSetupMessageSent;
 		private float						moveTimer;
 
@@ -289,6 +290,7 @@ namespace Paris.Game.Actor.InGameCutscene
 
 			goodBannerTimer = 0;
 			victoryTimer = 0;
+			victoryMessageSent = false;
 			moveTimer = 0;
 			starfieldSetupMessageSent = false;
 
@@ -482,11 +484,12 @@ namespace Paris.Game.Actor.InGameCutscene
 
 			// Send victory message when time is up.
 			victoryTimer += deltaTime;
-			// Unlike the starfield message, this has no sent flag: once victoryTimer reaches
-			// VictoryDelay, Victory goes out on every following tick.
-			if (victoryTimer >= VictoryDelay)
+			// Like the starfield message, this has a sent flag: once victoryTimer reaches
+			// VictoryDelay, Victory goes out once until Reset clears the flag.
+			if (victoryTimer >= VictoryDelay && !victoryMessageSent)
 			{
 				SendMessageAll(Messages.Victory);
+				victoryMessageSent = true;
 			}
 
 			// Displace ship from starting position
