@@ -284,8 +284,8 @@ namespace Paris.Game.Actor.InGameCutscene
             {
                 case FSM.StateStep.Enter:
                     gwarlockTauntAnim.Visible = false;
-                    // A null ship is tolerated here, but Update reads ship.BodyComponent after 0.5
-                    // s without a check.
+                    // A null ship is tolerated here and in Update, which then skips the
+                    // steepening.
                     ship = GameObjectPoolManager.Singleton.SpawnObject("InGameCutscene\\GwarlockShipTutorial", Position + ShipLaunchOffset) as GwarlockShip;
                     if (ship != null)
                     {
@@ -305,7 +305,7 @@ namespace Paris.Game.Actor.InGameCutscene
                     // After half a second the cap is steepened to -50 degrees so the ship climbs
                     // away. This is reapplied every tick after that point, which has no further
                     // effect.
-                    if (shipLaunchTimer >= 0.5f)
+                    if (shipLaunchTimer >= 0.5f && ship != null)
                     {
                         RigidBody sbody = ship.BodyComponent;
                         sbody.Displacement.MaxSpeed = ParisMath.Vector3FromAngle(ParisMath.DegreeToRadian(-50.0f)) * SHIP_FLY_SPEED;
