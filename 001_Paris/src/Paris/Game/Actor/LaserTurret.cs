@@ -434,9 +434,10 @@ namespace Paris.Game.Actor
 			Vector2 position = Vector2.Zero;
 			if (Scene2d.Active.CollisionManager.RayCast(ray, out position, out body)) {
 				if (body != null && body.Owner is Player) {
-					// The player only counts as hit if nearer than the current beam end. A player
-					// standing beyond a blocking body is not hit, and the end position is left as
-					// it was.
+					// The cast returns the nearest body, so nothing blocks the beam before the
+					// player. The beam end falls back to the wall end, and the player is hit if
+					// nearer than it.
+					laserEndPosition = playfieldLaserEnd;
 					if ((position - ray.Start).LengthSquared() <= (laserEndPosition - ray.Start).LengthSquared()) {
 						return true;
 					}
