@@ -716,7 +716,7 @@ namespace Paris.Game.Actor
                             ? Vector2.Normalize(distToGo)
                             : Vector2.Zero;
                         Position2D += normDist * maxLen;
-                        d -= maxLen;
+                        d -= distToGo != Vector2.Zero ? maxLen : d;
                         if (targetReached)
                         {
                             target = GetNextTargetPosition(Position2D, true);
