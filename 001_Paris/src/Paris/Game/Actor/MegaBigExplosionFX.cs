@@ -150,7 +150,10 @@ namespace Paris.Game.Actor
 								{
 									fx.Animator.CurrentAnimation = 4;
 								}
-								fx.Animator.CurrentAnimation = ParisMath.GetRandom(0, 5) == 0 ? 1 : 0;
+								else
+								{
+									fx.Animator.CurrentAnimation = ParisMath.GetRandom(0, 5) == 0 ? 1 : 0;
+								}
 
 								if (overlay != null)
 								{
