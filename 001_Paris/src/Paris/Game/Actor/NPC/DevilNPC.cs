@@ -53,6 +53,7 @@ namespace Paris.Game.Actor.NPC
         {
             base.Reset();
             skull.CurrentAnimation = 0;
+            skull.Visible = true;
         }
         protected override void AddStates()
         {
