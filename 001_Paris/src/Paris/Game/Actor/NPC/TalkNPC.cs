@@ -402,9 +402,8 @@ namespace Paris.Game.Actor.NPC
 						talkTime += deltaTime;
 						if (talkTime >= TalkMaxTime)
 						{
-							// Timing out goes to Inactive, whose entry goes back into Talk, so
-							// talkTime restarts and the same line is shown again.
-							fsm.ChangeState((byte)States.Inactive);
+							// Timing out goes back to Idle, and leaving Talk hides the bubble.
+							fsm.ChangeState((byte)States.Idle);
 							return;
 						}
 					}
