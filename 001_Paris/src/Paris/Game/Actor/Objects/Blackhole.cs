@@ -22,6 +22,7 @@ namespace Paris.Game.Actor.Objects
 		private float pauseTimer;
 		private float turnTimer;
 		private bool movingForward;
+		private bool startMovingForward;
 		private bool facingForward;
 		private bool desiredHorizontalFlip;
 		private float freezeTimer;
@@ -52,8 +53,8 @@ namespace Paris.Game.Actor.Objects
 		[Description("Whether it should start moving forwards or backwards.")]
 		public bool StartMovingForward
 		{
-			get { return movingForward; }
-			set { movingForward = value; }
+			get { return startMovingForward; }
+			set { startMovingForward = value; movingForward = value; }
 		}
 
 		private Vector3 MovementAxis { get { return MovingVertical ? Vector3.UnitY : Vector3.UnitX; } }
@@ -76,8 +77,7 @@ namespace Paris.Game.Actor.Objects
 		{
 			base.Reset();
 			wasInReach = false;
-			// movingForward is the backing field of StartMovingForward, so this only repeats the
-			// configured start direction.
+			// Patrol direction goes back to the configured start direction.
 			movingForward = StartMovingForward;
 			facingForward = movingForward;
 			pauseTimer = 0.0f;
