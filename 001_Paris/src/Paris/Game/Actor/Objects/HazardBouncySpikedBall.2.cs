@@ -183,7 +183,8 @@ namespace Paris.Game.Actor.Objects
                 // base.Tick is skipped while the timer is positive, so the state machine does not
                 // run. The tick that takes the timer to zero or below still skips it.
                 freezeTimer -= deltaTime;
-                BodyComponent.Displacement.Enabled = freezePreviousRigidBodyState; //reapply old rigidbody state.
+                if (freezeTimer <= 0)
+                    BodyComponent.Displacement.Enabled = freezePreviousRigidBodyState; //reapply old rigidbody state.
             }
             else
             {
