@@ -207,7 +207,10 @@ namespace Paris.Game.Actor.Objects
             if(this.freezeTimer > 0.0f)
             {
                 this.freezeTimer -= deltaTime;
-                this.BodyComponent.Displacement.Enabled = this.freezePreviousRigidBodyState;
+                if (this.freezeTimer <= 0.0f)
+                {
+                    this.BodyComponent.Displacement.Enabled = this.freezePreviousRigidBodyState;
+                }
             }
             else
             {
