@@ -169,9 +169,9 @@ namespace Paris.Game.Actor.Objects
                 // Maps the angle to one of eight 45° sectors, rounding to the nearest. Adding π/2
                 // makes angle −π/2 land on index 0, so (−π/2 + π/2)·8/2π + 0.5 = 0.5 → 0. Angle 0
                 // gives 2 + 0.5 → 2. The final %8 folds the rounding of the last half sector back
-                // to 0. Angles below −π/2 give a negative remainder, and the cast truncates that
-                // toward zero.
-                int index = (int) (((rotation + Math.PI/2.0f)%(2*Math.PI))*8.0/(2*Math.PI) + 0.5f)%8;
+                // to 0. Adding 2π before a second remainder keeps the value non-negative for
+                // angles below −π/2.
+                int index = (int) ((((rotation + Math.PI/2.0f)%(2*Math.PI) + 2*Math.PI)%(2*Math.PI))*8.0/(2*Math.PI) + 0.5f)%8;
 
                 // The animator is reset before the animation is swapped, so the new direction
                 // starts from its first frame. Every assignment to Rotation does this, including
