@@ -492,9 +492,8 @@ namespace Paris.Game.Actor.Objects
                 currentSpawnedPlayers++;
                 int playerToSpawnIndex = this.FindFirstNonPlayingPlayer(playerLookupStartPos);
                 playerLookupStartPos = playerToSpawnIndex + 1;
-                // FindFirstNonPlayingPlayer returns 1 as its "none found" value, so the player at
-                // index 1 can never be spawned through this path.
-                if (playerToSpawnIndex != 1)
+                // FindFirstNonPlayingPlayer returns -1 as its "none found" value.
+                if (playerToSpawnIndex != -1)
                 {
                     PlayerInfo ply = PlayerManager.Singleton.Players[playerToSpawnIndex];
                     // A network save that has not loaded yet stops this player's spawn and starts
@@ -621,7 +620,7 @@ namespace Paris.Game.Actor.Objects
 
         /// <summary>
         /// Returns the first index from the start position whose net ID matches no spawned player.
-        /// If none matches it returns 1, which the caller treats as "none".
+        /// If none matches it returns -1, which the caller treats as "none".
         /// </summary>
         private int FindFirstNonPlayingPlayer(int playerLookupStartPos)
         {
@@ -640,7 +639,7 @@ namespace Paris.Game.Actor.Objects
                     return i;
                 }
             }
-            return 1;
+            return -1;
         }
         /// <summary>
         /// Removes a player from the game play field, deactivates it and disposes it.
