@@ -366,6 +366,10 @@ namespace Paris.Game.Actor.Objects
 			if (BodyComponent.Displacement.MaxSpeed == Vector3.Zero)
 			{
 				BodyComponent.Displacement.MaxSpeed = desiredDirection*MovementSpeed;
+				if (BodyComponent.Displacement.MaxSpeed == Vector3.Zero)
+				{
+					return;
+				}
 			}
 
 			// Clamp
