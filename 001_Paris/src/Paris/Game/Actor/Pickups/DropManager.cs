@@ -400,7 +400,7 @@ namespace Paris.Game.Actor.Pickups
 					ItemInfo itemInfo = forceDrops[i];
 					// A forced key is skipped when the player holds a master key; with no status
 					// every forced drop spawns.
-					if((status != null && status.Stats.MasterKey <= 0) || itemInfo != GameInfo.Singleton.Items[GameInfo.Singleton.ItemIndexByKey["Key"]])
+					if((status == null || status.Stats.MasterKey <= 0) || itemInfo != GameInfo.Singleton.Items[GameInfo.Singleton.ItemIndexByKey["Key"]])
 					{
 						Pickup pickup = GameObjectPoolManager.Singleton.SpawnObject("Pickup\\Pickup", position) as Pickup;
 						pickup.Creator = creator;
@@ -683,7 +683,7 @@ namespace Paris.Game.Actor.Pickups
 		/// <summary>
 		/// A drop sequence with no items.
 		/// </summary>
-		public DropSequence() : this(null, new List<DropSequenceEntry>[1]) { }
+		public DropSequence() : this(null, new List<DropSequenceEntry>[]{ new List<DropSequenceEntry>() }) { }
 
 		/// <summary>
 		/// A drop sequence with items.
@@ -772,7 +772,7 @@ namespace Paris.Game.Actor.Pickups
 					// Entries are saved by key, not by index, so a save survives changes to the
 					// data tables.
 					string key = reader.ReadString();
-					entryIndexOrder[i][t] = DropTableRelationMappers.DATA[(int)tableInfo.ForeignKey].DeserializeKeyToIndex(key);
+					entryIndexOrder[i][t] = tableInfo != null ? DropTableRelationMappers.DATA[(int)tableInfo.ForeignKey].DeserializeKeyToIndex(key) : -1;
 				}
 			}
 			DropCycle tempCycle = null;
