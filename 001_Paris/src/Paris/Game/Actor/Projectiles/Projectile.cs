@@ -517,8 +517,8 @@ namespace Paris.Game.Actor.Projectiles
             }
             else
             {
-                // This branch reads BodyComponent without a null check, unlike the branch above.
-                BodyComponent.CollideWithTiles = PlayfieldMask.Playfield | PlayfieldMask.JumpThru;
+                // Like the branch above, this branch sets tile collision only when there is a body.
+                if (BodyComponent != null) BodyComponent.CollideWithTiles = PlayfieldMask.Playfield | PlayfieldMask.JumpThru;
                 displacement.Acceleration = Vector3.Zero;
                 displacement.MaxSpeed = speed;
             }
