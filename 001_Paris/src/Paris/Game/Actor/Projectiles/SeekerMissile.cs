@@ -246,8 +246,8 @@ namespace Paris.Game.Actor.Projectiles
                     {
                         FindTarget();
                         // MaxSpeed is zero after Start, so without a homing target the wanted
-                        // heading is usually the zero vector, which gives an angle of 0.
-                        Vector3 end = base.BodyComponent.Displacement.MaxSpeed != Vector3.Zero ? Vector3.Normalize(base.BodyComponent.Displacement.MaxSpeed) : Vector3.Zero;
+                        // heading falls back to the launch direction.
+                        Vector3 end = base.BodyComponent.Displacement.MaxSpeed != Vector3.Zero ? Vector3.Normalize(base.BodyComponent.Displacement.MaxSpeed) : (this.initialSpeed != Vector3.Zero ? Vector3.Normalize(this.initialSpeed) : Vector3.Zero);
                         if (((this.Flags & BulletFlags.Homing) != BulletFlags.None) && target != null)
                         {
                             end = (target.GetVulnerabilityBox().Center.ToVector3() - this.Position);
@@ -287,9 +287,9 @@ namespace Paris.Game.Actor.Projectiles
                 case FSM.StateStep.Start:
                     base.Animator.CurrentAnimation = 1;
                     FindTarget();
-                    // Normalizing a zero MaxSpeed yields NaN, so a non-homing missile whose
-                    // MaxSpeed is zero here gets an invalid velocity.
-                    Vector3 vector = Vector3.Normalize(this.BodyComponent.Displacement.MaxSpeed);
+                    // Normalizing a zero MaxSpeed yields NaN, so a zero MaxSpeed here falls
+                    // back to the launch direction.
+                    Vector3 vector = (this.BodyComponent.Displacement.MaxSpeed.LengthSquared() > 0f) ? Vector3.Normalize(this.BodyComponent.Displacement.MaxSpeed) : ((this.initialSpeed.LengthSquared() > 0f) ? Vector3.Normalize(this.initialSpeed) : Vector3.Zero);
                     if (((this.Flags & BulletFlags.Homing) != BulletFlags.None) && (target != null))
                     {
                         vector = target.GetVulnerabilityBox().Center.ToVector3() - this.Position;
