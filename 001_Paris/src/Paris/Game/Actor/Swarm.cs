@@ -320,7 +320,7 @@ namespace Paris.Game.Actor
         {
             // Re-aims around the current charge heading, rotated by a random share of
             // DirectionRandomSpread (given in degrees and converted to radians).
-            Vector3 newSpeed = ParisMath.Vector3FromAngle(ParisMath.Angle(chargeDirection) + (float)(ParisMath.GetRandom() - ParisMath.GetRandom() * 2) /2 * ParisMath.DegreeToRadian(DirectionRandomSpread));
+            Vector3 newSpeed = ParisMath.Vector3FromAngle(ParisMath.Angle(chargeDirection) + (float)(ParisMath.GetRandom() * 2 - 1) /2 * ParisMath.DegreeToRadian(DirectionRandomSpread));
             BodyComponent.Displacement.Acceleration = new Vector3(ChargeAccel, ChargeAccel, 0f);
             // Current speed magnitude is kept and only its direction turns, so a re-aim never
             // resets the swarm's pace.
