@@ -370,8 +370,8 @@ namespace Paris.Game.Actor
                                 if (swarmSpawnList.Count < swarmSpawnMax)
                                 {
                                     //Determine speed
-                                    Vector3 speed = new Vector3((this.IsFacingRight ? 1 : -1) * ((float)swarmSpawnCurrent / (float)(swarmSpawnTotal - 1) * SwarmSpawnBarfSpread.X) + SwarmSpawnBarfBase.X,
-                                        (1 - (float)(((float)swarmSpawnCurrent - (float)(swarmSpawnTotal / 2)) / (float)(swarmSpawnTotal - 1))) * (swarmSpawnCurrent % 2 == 0 ? -1 : 1) * SwarmSpawnBarfSpread.Y + SwarmSpawnBarfBase.Y,
+                                    Vector3 speed = new Vector3((this.IsFacingRight ? 1 : -1) * ((float)swarmSpawnCurrent / (float)Math.Max(1, swarmSpawnTotal - 1) * SwarmSpawnBarfSpread.X) + SwarmSpawnBarfBase.X,
+                                        (1 - (float)(((float)swarmSpawnCurrent - (float)(swarmSpawnTotal / 2)) / (float)Math.Max(1, swarmSpawnTotal - 1))) * (swarmSpawnCurrent % 2 == 0 ? -1 : 1) * SwarmSpawnBarfSpread.Y + SwarmSpawnBarfBase.Y,
                                         0f);
 
                                     //Spawn 
