@@ -172,8 +172,7 @@ namespace Paris.Game.Actor
 
             hoverTimer = 0.0f;
 
-            // Shoot is entered straight from Idle, so InitialDelay only takes effect on the first
-            // pass through Alert.
+            // Idle hands over to Alert, so InitialDelay is the wait before the first shot.
             shootTimer = InitialDelay;
             alertCooldownTimer = 0.0f;
         }
@@ -286,7 +285,8 @@ namespace Paris.Game.Actor
                     if (TargetPlayerID != EnemyManager.INVALID_PLAYER)
                     {
                         hoverTimer = 0.0f;
-                        fsm.ChangeState((int)WatcherStates.Shoot);
+                        shootTimer = InitialDelay;
+                        fsm.ChangeState((int)WatcherStates.Alert);
                     }
                     break;
             }
