@@ -588,7 +588,7 @@ namespace Paris.Game.Actor
             // Only parts still attached deal contact damage. The head is processed separately with
             // its own facing.
             for (var i = 1; i < remainingParts; i++)
-                ProcessSingleZoneDamage(GetDamageZone(animators[i].HorizontalFlipped, bodyComponents[i].Position));            
+                ProcessSingleZoneDamage(GetDamageZone(!animators[i].HorizontalFlipped, bodyComponents[i].Position));            
         }
 
         /// <summary>
