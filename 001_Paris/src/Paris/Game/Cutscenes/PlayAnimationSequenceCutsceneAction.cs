@@ -50,7 +50,8 @@ namespace Paris.Game.Cutscenes
             animations.Clear();
             // Every comma-separated entry goes through Convert.ToInt32, so a blank or non-numeric
             // entry throws here; "2,5,7" becomes [2, 5, 7].
-            animations.AddRange(Animations.Split(',').Select(x => Convert.ToInt32(x)));
+            if (!String.IsNullOrEmpty(Animations))
+                animations.AddRange(Animations.Split(',').Select(x => Convert.ToInt32(x)));
             AnimationCutsceneCast animCast = cast as AnimationCutsceneCast;
             // With an empty list or a non-animation cast nothing is assigned, and the index keeps
             // whatever the previous run left.
@@ -95,7 +96,7 @@ namespace Paris.Game.Cutscenes
         public override void Write(BinaryWriter writer)
         {
             base.Write(writer);
-            writer.Write(Animations);
+            writer.Write(Animations ?? String.Empty);
         }
     }
 }
