@@ -103,7 +103,7 @@ namespace Paris.Game.Cutscenes
         {
             base.Write(writer);
 
-            writer.Write(TexturePath);
+            writer.Write(TexturePath ?? string.Empty);
             writer.Write(IsWrapped);
         }
         #endregion
