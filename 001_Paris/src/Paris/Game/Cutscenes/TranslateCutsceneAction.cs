@@ -49,8 +49,14 @@ namespace Paris.Game.Cutscenes
         {
             base.Start(cast);
             // A constant velocity that covers the distance in Duration seconds, e.g. from (0,0) to
-            // (100,50) over 2 s gives (50,25) per second. A Duration of 0 divides by zero.
-            speed = (Target - cast.Position) / Duration;
+            // (100,50) over 2 s gives (50,25) per second. A Duration of 0 places the cast at Target.
+            if (Duration > 0)
+                speed = (Target - cast.Position) / Duration;
+            else
+            {
+                speed = Vector2.Zero;
+                CastInstance.Position = Target;
+            }
             timer = 0;
         }
 
