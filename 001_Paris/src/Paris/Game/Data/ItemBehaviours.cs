@@ -200,7 +200,7 @@ namespace Paris.Game.Data
             //If the perk increases the max hp, we first recalculate what the max HP will be and then
             // heal the player with the added amount, maximizing it to the max hp, just in case the perk
             // decreases the hp too.
-            if (perk.Stats.MaxHPPercentage != 0)
+            if (status != null && perk.Stats.MaxHPPercentage != 0)
             {
                 int oldMaxHP = status.MaxHP;
                 // Scales the max HP by a percentage, and the int cast truncates. Example: 100 with
