@@ -97,7 +97,8 @@ namespace Paris.Game.Data
 
 		/// <summary>
 		/// Requires EnumName and Stats to be non-null; either being null throws here. Stats is
-		/// deep-copied, while the other members keep what MemberwiseClone gives them.
+		/// deep-copied and the rarity array is copied, while the other members keep what
+		/// MemberwiseClone gives them.
 		/// </summary>
 		public object Clone()
 		{
@@ -105,6 +106,7 @@ namespace Paris.Game.Data
 
 			copy.EnumName = new string(this.EnumName.ToCharArray());
 			copy.Stats = (MissionVariantStats)Stats.Clone();
+			copy.raritesPerEnvironment = this.raritesPerEnvironment == null ? null : (DropRarity[])this.raritesPerEnvironment.Clone();
 
 			return copy;
 		}
