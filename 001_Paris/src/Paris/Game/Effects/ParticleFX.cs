@@ -351,6 +351,7 @@ namespace Paris.Game.Effects
             }
 
             BackgroundAnimator.AnimColor = BackgroundTint;
+            Animator.AnimColor = Tint;
             BackgroundAnimator.Render(PrioritySettings.GetRenderPriority(PrioritySettings.Priority.PickupFX));
 
             // Alpha falls linearly from 1 to 0 over the fade. For example, a fade starting at 1.5
