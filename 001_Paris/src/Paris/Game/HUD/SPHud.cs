@@ -3075,9 +3075,9 @@ namespace Paris.Game.HUD
                             // without that offset. Without a player or scene, the spotlight falls
                             // back to the screen centre.
                             playerPosition = (player.Position2D - activeCamera.Position2D) + PlayerSettings.CAMERA_LOOK_OFFSET;
-                        }
 
-                        deathPlayerAnim.SetPosition(player.Position2D - activeCamera.Position2D);
+                            deathPlayerAnim.SetPosition(player.Position2D - activeCamera.Position2D);
+                        }
                     }
 
                     // The whole screen fades to white, becoming opaque as the transition
