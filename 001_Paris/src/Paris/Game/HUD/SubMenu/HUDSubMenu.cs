@@ -127,10 +127,11 @@ namespace Paris.Game.HUD.SubMenu
 
 		protected void MoveConfirmDialog(Vector2 i_vNewPos)
 		{
-			// offset is computed but never applied, so only the window moves here.
+			// offset keeps the selection list at the same place relative to the window.
 			Vector2 offset = this.confirmSelection.Position2D - this.confirmWindow.Position2D;
 
 			this.confirmWindow.Position2D = i_vNewPos;
+			this.confirmSelection.Position2D = i_vNewPos + offset;
 		}
 
 		public virtual void Show(Paris.Game.Actor.Player i_player)
