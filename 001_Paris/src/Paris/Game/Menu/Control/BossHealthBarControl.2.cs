@@ -274,8 +274,12 @@ namespace Paris.Game.Menu.Control
 		{
 			base.Init();
 
-			// Only the fill textures are reloaded here; empty textures rely on their path setters
-			// having loaded them.
+			// Both the empty and the fill textures are reloaded here, since path setters do not
+			// load them while serializing.
+			emptyLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyLinePath);
+			emptyHLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyHLinePath);
+			emptyTriangleLeftTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyTriangleLeftPath);
+			emptyTriangleRightTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyTriangleRightPath);
 			fillLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(fillLinePath);
 			fillHLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(fillHLinePath);
 			fillTriangleLeftTexture = ContextManager.Singleton.LoadContent<Texture2D>(fillTriangleLeftPath);
