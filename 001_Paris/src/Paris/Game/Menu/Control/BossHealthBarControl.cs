@@ -203,7 +203,7 @@ namespace Paris.Game.Menu.Control
 			{
 				emptyLinePath = value;
 				// While the context is serializing, only the path is stored and no texture is
-				// loaded. Init reloads the fill textures but not the empty ones.
+				// loaded. Init reloads both the fill and the empty textures.
 				if (!ContextManager.Singleton.Serializing)
 				{
 					emptyLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyLinePath);
@@ -384,12 +384,15 @@ namespace Paris.Game.Menu.Control
 		}
 
 		/// <summary>
-		/// Only the four fill textures are reloaded here. The empty-frame textures exist only if
-		/// their setters ran outside serialization.
+		/// The four empty-frame textures and the four fill textures are reloaded here.
 		/// </summary>
 		public override void Init()
 		{
 			base.Init();
+			emptyLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyLinePath);
+			emptyHLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyHLinePath);
+			emptyTriangleLeftTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyTriangleLeftPath);
+			emptyTriangleRightTexture = ContextManager.Singleton.LoadContent<Texture2D>(emptyTriangleRightPath);
 			fillLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(fillLinePath);
 			fillHLineTexture = ContextManager.Singleton.LoadContent<Texture2D>(fillHLinePath);
 			fillTriangleLeftTexture = ContextManager.Singleton.LoadContent<Texture2D>(fillTriangleLeftPath);
