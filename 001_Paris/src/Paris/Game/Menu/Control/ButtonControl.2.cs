@@ -184,8 +184,12 @@ namespace Paris.Game.Menu.Control
 		{
 			float width = GetWidth();
 
-			Vector2 textSize = Renderer.Singleton.MeasureString((int)TextFont,
+			Vector2 textSize = Vector2.Zero;
+			if (locId != LocID.Count)
+			{
+				textSize = Renderer.Singleton.MeasureString((int)TextFont,
 							LocManager.Singleton.GetString((int)Text));
+			}
 
 
 			// The zone starts one text height above Position and takes its height from the button
