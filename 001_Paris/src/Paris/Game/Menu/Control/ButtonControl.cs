@@ -158,7 +158,7 @@ namespace Paris.Game.Menu.Control
 		public override Rectangle GetSelectionZone()
 		{
 			float textWidth = GetWidth();
-			Vector2 textHeight = Paris.Engine.Graphics.Renderer.Singleton.MeasureString((int)TextFont, LocManager.Singleton.GetString((int)Text));
+			Vector2 textHeight = Text != LocId.Count ? Paris.Engine.Graphics.Renderer.Singleton.MeasureString((int)TextFont, LocManager.Singleton.GetString((int)Text)) : Vector2.Zero;
 			Rectangle rect = new Rectangle((int)Position.X, (int)(Position.Y - textHeight.Y),
 				(int)textWidth, (int)Renderer.Singleton.ButtonRender.MeasureButton(Renderer.Singleton.ButtonRender.CurrentPadType, Button, (int)TextFont).Y);
 
