@@ -265,7 +265,7 @@ namespace Paris.Game.Menu.Control
                     buttonIcon = BRButtons.AccessA;
                     break;
                 case ButtonType.Cancel:
-                    buttonCheck = controller.PressedMenuActionX;
+                    buttonCheck = controller.Cancel;
                     buttonIcon = BRButtons.AccessB;
                     break;
                 case ButtonType.MenuActionX:
