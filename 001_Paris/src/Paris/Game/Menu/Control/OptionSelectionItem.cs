@@ -322,7 +322,7 @@ namespace Paris.Game.Menu.Control
             if (ArrowTexture != null)
             {
                 //Where we draw it depends on the alignment.
-                if(hasShadow)
+                if(ShowArrows)
                 {
                     Vector2 ArrowRender = Position;
                     if(AlignOptions == Alignment.Center)
