@@ -484,6 +484,7 @@ namespace Paris.Game.Menu
                         if (this.changedFilter || this.showingLeaderBoard != this.nextLeaderboard)
                         {
                             LeaderboardManagerBase.Singleton.Refresh();
+                            this.changedFilter = false;
                         }
                         else if (requestedBaseRank >= LeaderboardManagerBase.Singleton.Leaderboards[(int)this.nextLeaderboard].FetchedBaseRank)
                         {
@@ -503,6 +504,7 @@ namespace Paris.Game.Menu
                         // Idle.
                         if (!LeaderboardManagerBase.Singleton.Leaderboards[(int)this.nextLeaderboard].Refreshing)
                         {
+                            this.showingLeaderBoard = this.nextLeaderboard;
                             this.fsm.ChangeState((byte)States.Idle);
                         } // end if
 
