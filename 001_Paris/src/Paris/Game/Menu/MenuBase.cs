@@ -88,11 +88,11 @@ namespace Paris.Game.Menu
             buttonDisplay.ActiveButtons = activeButtons;
 
             RenderProjection = Matrix.Identity;
-            // The secondary target is made at the game's base size, but Render draws it stretched
-            // to the current screen size. Render only creates it when it is still null.
+            // The secondary target is made at the current screen size, matching how Render draws
+            // it. Render only creates it when it is still null.
             if (SecondaryTarget == null)
             {
-                SecondaryTarget = new RenderTarget2D(Renderer.Singleton.GraphicsDevice, (int)Constants.GAME_SCREENSIZE.X, (int)Constants.GAME_SCREENSIZE.Y);
+                SecondaryTarget = new RenderTarget2D(Renderer.Singleton.GraphicsDevice, (int)Renderer.Singleton.ScreenSize.X, (int)Renderer.Singleton.ScreenSize.Y);
             }
         }
 
