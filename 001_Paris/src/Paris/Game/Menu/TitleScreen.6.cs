@@ -154,11 +154,12 @@ namespace Paris.Game.Menu
                     menu.Focus = null;
                     // The item on screen at exit is checked again here, so it is marked read even
                     // if no read event reached Core for it.
-                    saveGame.LastSelectedLore = lorePick.DisplaySelection;
+                    if ( saveGame != null )
+                        saveGame.LastSelectedLore = lorePick.DisplaySelection;
 
                     var ftag = lorePick.DisplaySelectionItemTag;
                     int flockStateIndex = (ftag != null) ? (int)ftag : -1;
-                    if (flockStateIndex >= 0 && saveGame.LoreLockState[flockStateIndex] == LockState.JustUnlocked)
+                    if (flockStateIndex >= 0 && saveGame != null && saveGame.LoreLockState[flockStateIndex] == LockState.JustUnlocked)
                     {
                         saveGame.LoreLockState[flockStateIndex] = LockState.Unlocked;
                         lorePick.Items[lorePick.DisplaySelection].IsNew = false;
@@ -170,7 +171,8 @@ namespace Paris.Game.Menu
                     {
                         // newLoreRead is a field, so it is cleared after requesting the save and
                         // the next visit starts clean.
-                        saveGame.RequestSave = true;
+                        if ( saveGame != null )
+                            saveGame.RequestSave = true;
                         newLoreRead = false;
                     }
                     break;
