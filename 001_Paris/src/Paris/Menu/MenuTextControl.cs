@@ -170,7 +170,7 @@ namespace Paris.Menu
             }
             // A DropShadowOffset of (0,0) means no visible shadow, as the property description
             // states.
-            renderer.DrawTextAlignedDropShadow((int)this.TextFont, this.Position2D, this.DropShadowOffset, text, this.TextColor, this.OutlineColor, this.DropShadowColor, this.TextAlignement, 1.0f, 0.0f);
+            renderer.DrawTextAlignedDropShadow((int)this.TextFont, this.Position2D, this.DropShadowOffset, text, this.TextColor, this.OutlineColor, this.DropShadowColor, this.TextAlignement, this.Scale, 0.0f);
         }
     }
 }
