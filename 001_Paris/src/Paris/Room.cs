@@ -360,7 +360,7 @@ namespace Paris
                 {
                     int index = FindClosestGroupIndexByDifficulty(Scene2d.Active.ObstacleGroupList,
                         obstacleGroupIndices, baseDifficulty);
-                    Scene2d.Active.RequestGroupSwitch(GameObjectGroup.GroupType.Obstacle, obstacleGroupIndices[index]);
+                    Scene2d.Active.RequestGroupSwitch(GameObjectGroup.GroupType.Obstacle, index >= 0 ? obstacleGroupIndices[index] : -1);
                 }
 
                 if (Scene2d.Active.TypeOfLevel == Scene2d.LevelType.Map2_GenerationRoom)
@@ -404,6 +404,10 @@ namespace Paris
                         int comparedDifficulty = waveDifficultyModifiers[wave];
                         int index = FindClosestGroupIndexByDifficulty(Scene2d.Active.EntityGroupList,
                               entityGroupIndices, Math.Max(baseDifficulty + comparedDifficulty, minimumDifficulty));
+                        if (index < 0)
+                        {
+                            break;
+                        }
                         waveOrder.Add(entityGroupIndices[index]);
                         // The list already holds the sorted rolls from indices 0 to wavesLeft-1,
                         // and these appends come after them. RenderDebug reads the entry at
