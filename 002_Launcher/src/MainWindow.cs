@@ -217,6 +217,11 @@ namespace Launcher
         /// </summary>
         private void LaunchClick(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (this.exePath.Length == 0)
+            {
+                return;
+            }
+
             Process process = new Process();
             process.StartInfo.FileName = this.exePath;
             process.StartInfo.Arguments = this.m_extraParams.Text;
