@@ -38,6 +38,7 @@ namespace Paris.Game.Actor.InGameCutscene
 		private bool hasFloorOffset;
 		private float goodBannerTimer;
 		private float victoryTimer;
+		private bool victoryMessageSent;
 		private bool starfieldSetupMessageSent;
 		private float moveTimer;
 
@@ -224,6 +225,7 @@ namespace Paris.Game.Actor.InGameCutscene
 
 			goodBannerTimer = 0.0f;
 			victoryTimer    = 0.0f;
+			victoryMessageSent = false;
 			moveTimer       = 0.0f;
 			starfieldSetupMessageSent = false;
 			
@@ -397,11 +399,11 @@ namespace Paris.Game.Actor.InGameCutscene
 			}
 			
 			victoryTimer += deltaTime;
-			// Once VictoryDelay has passed, SceneMissionEnded is sent again on every tick, because
-			// victoryTimer is never reset or latched outside Reset.
-			if( victoryTimer >= VictoryDelay )
+			// Once VictoryDelay has passed, the victory request is sent once; Reset clears the flag.
+			if( victoryTimer >= VictoryDelay && !victoryMessageSent )
 			{
 				SendMessageAll((int)MessageType.CutscenePlayerVictoryRequested, null);
+				victoryMessageSent = true;
 			}
 			
 			moveTimer += deltaTime;
