@@ -1,4 +1,9 @@
+using System;
 using Microsoft.Xna.Framework;
+using Paris.Damage;
+using Paris.Engine;
+using Paris.Engine.Context;
+using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Actor;
 using Xunit;
@@ -36,6 +41,30 @@ namespace Paris.Tests
 
 				Assert.Equal(60, near.HP);
 				Assert.Equal(100, far.HP);
+			}
+		}
+
+		[Fact]
+		public void ArmoredForgerDiesToAShotOnItsOpenWeakSpot()
+		{
+			using (new ContentFolder())
+			{
+				Scene2d scene = new Scene2d();
+				scene.Init();
+				Enemy forger = (Enemy)Activator.CreateInstance(ContextManager.FindType("Paris.Game.Actor.ArmoredForger"), true);
+				forger.CollisionBox = new Rectangle(-8, -16, 16, 16);
+				forger.MaxHP = 100;
+				forger.InitialPosition = new Vector3(100, 100, 0);
+				scene.AddGameObject(forger, false);
+				forger.Init();
+				forger.Reset();
+				GameObject2d shooter = new GameObject2d();
+
+				// Closed, it takes no hit; open (the Shield bit), a player's shot kills it.
+				Assert.False(forger.DoDamage(shooter, new DamageInfo(shooter, 10f)));
+				forger.BodyComponent.CollisionType |= CollisionMask.Shield;
+				Assert.True(forger.DoDamage(shooter, new DamageInfo(shooter, 10f)));
+				Assert.Equal(0, forger.HP);
 			}
 		}
 
