@@ -445,7 +445,7 @@ namespace Paris.Game.Actor
 						// Random offset added to the heading in radians, scaled by
 						// DirectionRandomSpread given in degrees.
 						float angle = ParisMath.Angle(displacement) +
-								((float)(ParisMath.GetRandom() - ParisMath.GetRandom() * 2))/2f *
+								((float)(ParisMath.GetRandom() * 2 - 1))/2f *
 								ParisMath.DegreeToRadian(DirectionRandomSpread);
 						displacement = ParisMath.Vector3FromAngle(angle);
 
