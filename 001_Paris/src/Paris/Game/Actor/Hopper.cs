@@ -418,10 +418,10 @@ namespace Paris.Game.Actor
                                 }
                             }
                             v.Normalize();
-                            // The random term spans -1 to +1 (a - 2b with a, b in [0,1)), halved
+                            // The random term spans -1 to +1 (2a - 1 with a in [0,1)), halved
                             // to -0.5..+0.5 and scaled by the spread in radians, so a spread of 45
                             // deflects the heading by up to 22.5 degrees either way.
-                            float angle= ParisMath.Angle(v) + (float)(ParisMath.GetRandom() - ParisMath.GetRandom() * 2) / 2 *
+                            float angle= ParisMath.Angle(v) + (float)(ParisMath.GetRandom() * 2 - 1) / 2 *
                                 ParisMath.DegreeToRadian(DirectionRandomSpread);
                             v= ParisMath.Vector3FromAngle(angle);
                             BodyComponent.Displacement.MaxSpeed= v * FlySpeed;
