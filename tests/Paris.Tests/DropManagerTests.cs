@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Paris.Engine;
@@ -68,6 +70,29 @@ namespace Paris.Tests
 			drops.DropAllItems(spawner, null, Vector3.Zero, status, DropCategoryType.EnemySmall, null);
 
 			Assert.Equal(dropped, spawner.Spawned.Count);
+		}
+
+		[Fact]
+		public void SaveWithMoreSequencesThanTablesIsReadToItsEnd()
+		{
+			// A save from a game with twice the tables: the extra sequences are read past.
+			MemoryStream saved = new MemoryStream();
+			drops.Write(new BinaryWriter(saved));
+			byte[] written = saved.ToArray();
+			int count = BitConverter.ToInt32(written, 0);
+			byte[] sequences = written.Skip(sizeof(int)).ToArray();
+			MemoryStream save = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(save);
+			writer.Write(count * 2);
+			writer.Write(sequences);
+			writer.Write(sequences);
+			writer.Write(12345);
+
+			save.Position = 0;
+			BinaryReader reader = new BinaryReader(save);
+			drops.Read(reader, SaveGame.SAVEGAME_CURRENTVERSION);
+
+			Assert.Equal(12345, reader.ReadInt32());
 		}
 	}
 }
