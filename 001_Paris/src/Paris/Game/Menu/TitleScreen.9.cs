@@ -19,8 +19,8 @@ namespace Paris.Game.Menu
   {
     public void StateLore(FSM.StateStep stateStep, float deltaTime)
     {
-      // The cast yields null when the host save is not a SaveGame; Start guards for that, but
-      // Update and End dereference save without a check.
+      // The cast yields null when the host save is not a SaveGame; Start and End guard for that.
+      // Update reads save only for an entry marked new, and only a save marks one.
       SaveGame save = PlayerManager.Singleton.HostPlayer.Save as SaveGame;
 
       switch (stateStep)
@@ -146,12 +146,13 @@ namespace Paris.Game.Menu
 
           // DisplaySelection is a list position, the same kind of value MainSelection takes on the
           // next Start.
-          save.LastSelectedLore = lorePick.DisplaySelection;
+          if (save != null)
+            save.LastSelectedLore = lorePick.DisplaySelection;
 
           // The entry still shown on exit counts as read, because the read flag may not have fired
           // before leaving.
           int displaySelectItem = lorePick.DisplaySelectionItemTag != null ? (int)lorePick.DisplaySelectionItemTag : -1;
-          if (displaySelectItem >= 0 && save.LoreLockState[displaySelectItem] == LockState.NewUnlock)
+          if (displaySelectItem >= 0 && save != null && save.LoreLockState[displaySelectItem] == LockState.NewUnlock)
           {
             save.LoreLockState[displaySelectItem] = LockState.JustSeenInMenu;
             lorePick.Items[lorePick.DisplaySelection].IsNew = false;
