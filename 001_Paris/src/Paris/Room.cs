@@ -436,6 +436,10 @@ namespace Paris
 
                         int index = FindClosestGroupIndexByDifficulty(Scene2d.Active.EntityGroupList,
                               entityGroupIndices, comparedDifficulty);
+                        if (index < 0)
+                        {
+                            break;
+                        }
                         waveOrder.Add(entityGroupIndices[index]);
                         // The value is only shown by the debug overlay, because final battle waves
                         // use absolute difficulties and not modifiers.
