@@ -451,6 +451,18 @@ namespace Paris.Tests
 		}
 
 		[Fact]
+		public void LoreIsLeftForTheHubWithNoSaveLoaded()
+		{
+			host.Run(() =>
+			{
+				TitleScreen title = Open(null, "Lore");
+				title.Cancel();
+				Tick(title, 1f);
+				Assert.Equal("Hub", Enum.GetName(STATES, Machine(title).CurrentState));
+			});
+		}
+
+		[Fact]
 		public void LighthouseIntroLoadsTheTutorialMissionInTheGameContext()
 		{
 			host.Run(() =>
