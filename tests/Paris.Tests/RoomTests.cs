@@ -105,6 +105,22 @@ namespace Paris.Tests
 			}
 		}
 
+		[Fact]
+		public void GenerationRoomWhoseGroupsAllowNoneOfTheEnvironmentHasNoWave()
+		{
+			Scene2d scene = new Scene2d();
+			scene.TypeOfLevel = Scene2d.LevelType.Map2_GenerationRoom;
+			// With no mission the room's environment is the default one, which these groups leave out.
+			scene.ObstacleGroupList.Add(new GameObjectGroup { Type = GameObjectGroup.GroupType.Obstacle, ValidEnvironments = EnvironmentTypeFlags.Desert });
+			scene.EntityGroupList.Add(new GameObjectGroup { Type = GameObjectGroup.GroupType.Entity, ValidEnvironments = EnvironmentTypeFlags.Desert });
+			Room room = new Room(DirectionFlags.Left | DirectionFlags.Right, LevelType.Battle, 0, 0);
+			scene.UserdataContext = room;
+			scene.Init();
+			scene.Reset();
+
+			Assert.Empty(room.WaveOrder);
+		}
+
 		/// <summary>
 		/// A room ends as the mission leaves it, uninitialising its objects, those spawned from
 		/// pools too; the next room spawns them again from the same pools.
