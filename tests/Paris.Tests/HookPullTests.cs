@@ -8,6 +8,7 @@ using Paris.Engine.Scene;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Objects;
 using Paris.System.FSM;
+using Paris.System.Input;
 using ParisSerializer;
 using Xunit;
 
@@ -60,6 +61,33 @@ namespace Paris.Tests
 					// Idle, or falling (the room has no floor), no longer pulling.
 					FSM fsm = (FSM)typeof(Actor2d).GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
 					Assert.Contains(fsm.CurrentState, new byte[] { 0, 2 });
+					MissionTests.Leave();
+				}
+			});
+		}
+
+		/// <summary>
+		/// The player aims the hook to the left and a little up with the mouse and throws it: the
+		/// hook flies that way, its head drawn pointing left.
+		/// </summary>
+		[Fact]
+		public void AHookAimedLeftAndSlightlyUpIsThrownPointingLeft()
+		{
+			host.Run(() =>
+			{
+				MissionTests.Start();
+				string shipped = ContextManager.Singleton.ContentRoot;
+				using (ContentFolder content = new ContentFolder())
+				{
+					MissionTests.Spawn(content, shipped);
+					Player player = MissionTests.Hud().Player;
+
+					DoorTests.Click(true);
+					typeof(InputManager).GetField("mouseWindowDelta", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(InputManager.Singleton, new Vector2(-60, -10));
+					GameHost.TickUntil(() => player.Hook.Animator.Visible, 1f);
+					DoorTests.Click(false);
+					Assert.True(player.Hook.Animator.Visible);
+					Assert.Equal((int)AnimationData.HooksAnimList.AnchorDegree270, player.Hook.Animator.CurrentAnimation);
 					MissionTests.Leave();
 				}
 			});
