@@ -357,20 +357,20 @@ namespace Paris.Game.Actor.Objects
             }
             // Flash strength goes from 1 down to 0 over flashDuration, scaled by the fade so a
             // fading barrier flashes less.
-            float num2 = ((this.flashDuration > 0f) ? ParisMath.Clamp(this.flashTimer / this.flashDuration, 0f, 1f) : 0f) * amount;
+            float flash = ((this.flashDuration > 0f) ? ParisMath.Clamp(this.flashTimer / this.flashDuration, 0f, 1f) : 0f) * amount;
             this.backgroundAnim.SetPosition(base.Position);
             // Background is at most alpha 172 and becomes fully clear at full flash (e.g. flash
             // 0.5 gives 86).
-            this.backgroundAnim.AnimColor = new Microsoft.Xna.Framework.Color(0xff, 0xff, 0xff, (int) (172f * (1f - num2)));
+            this.backgroundAnim.AnimColor = new Microsoft.Xna.Framework.Color(0xff, 0xff, 0xff, (int) (172f * (1f - flash)));
             // Background draws 0.1 above the foreground priority and uses the foreground frame so
             // both layers stay in step.
             this.backgroundAnim.Render(this.backgroundAnim.Position2D, PrioritySettings.GetRenderPriority(base.Link.ObjectPriority) + GameRenderPriority.GetRenderPriority(this.GamePriority) + this.ExtraRenderPriority + 0.1f, this.backgroundAnim.CurrentAnimation, base.Animator.CurrentFrameID, 0, false, false, this.backgroundAnim.AnimColor);
             base.Animator.AnimColor = new Microsoft.Xna.Framework.Color(0xff, 0xff, 0xff, (int) (255f * amount));
             base.Animator.Render(PrioritySettings.GetRenderPriority(base.Link.ObjectPriority) + GameRenderPriority.GetRenderPriority(this.GamePriority) + this.ExtraRenderPriority);
-            if (num2 > 0f)
+            if (flash > 0f)
             {
                 // Extra pass in render mode 1 draws the flash overlay on top.
-                Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(0xff, 0xff, 0xff, (int) (255f * num2));
+                Microsoft.Xna.Framework.Color color = new Microsoft.Xna.Framework.Color(0xff, 0xff, 0xff, (int) (255f * flash));
                 base.Animator.Render(PrioritySettings.GetRenderPriority(base.Link.ObjectPriority) + GameRenderPriority.GetRenderPriority(this.GamePriority) + this.ExtraRenderPriority, base.Animator.CurrentAnimation, base.Animator.CurrentFrameID, 1, color);
             }
         }
