@@ -64,11 +64,11 @@ namespace Paris.Game.Actor.Objects
             PlayerSpawner playerSpawner = (PlayerSpawner) Scene2d.Active.PlayerSpawner;
             if (playerSpawner != null)
             {
-                bool flag = playerSpawner.IsObjectInPlayerReach(this.sectorPos);
+                bool inReach = playerSpawner.IsObjectInPlayerReach(this.sectorPos);
                 // Collision data is only invalidated when reach changes, not every frame.
-                if (flag != this.wasInReach)
+                if (inReach != this.wasInReach)
                 {
-                    this.wasInReach = flag;
+                    this.wasInReach = inReach;
                     Scene2d.Active.CollisionManager.InvalidateGameObject(this);
                 }
             }
