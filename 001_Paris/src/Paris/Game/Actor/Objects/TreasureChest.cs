@@ -399,13 +399,13 @@ namespace Paris.Game.Actor.Objects
 			}
 			else if (ChestType == ChestTypes.BossChest)
 			{
-				// The flag decides whether the next bounty card is dropped. It is false when there
+				// dropCard decides whether the next bounty card is dropped. It is false when there
 				// is no bounty, no host player, or the bounty is Epic.
-				bool flag = true;
+				bool dropCard = true;
 				BountyTypes bountyType = GameInfo.Singleton.BountyType;
 				if (bountyType == BountyTypes.None)
 				{
-					flag = false;
+					dropCard = false;
 				}
 				// BountyD acts as a mid-boss reward unless the current mission is BountyD's own
 				// mission or one of the two endings. The same branch is taken when there is no
@@ -420,21 +420,21 @@ namespace Paris.Game.Actor.Objects
 				{
 					if (PlayerManager.Singleton.HostPlayer == null || bountyType == BountyTypes.Epic)
 					{
-						flag = false;
+						dropCard = false;
 					}
 					if (bountyType != BountyTypes.None)
 					{
 						DropCategory = BountyData.BOUNTIES[(int)bountyType].BossChestDropCategory;
 						MinigameBonusItemCategory = BountyData.BOUNTIES[(int)bountyType].BossMinigameDropCategory;
 					}
-					if (flag)
+					if (dropCard)
 					{
-						// The card is skipped when the unlock order returns 12 or when that bounty
+						// The card is skipped when the unlock order returns None or when that bounty
 						// has no card item.
-						int num = (int)BountyData.NextInUnlockOrder(bountyType);
-						if (num != 12 && !string.IsNullOrEmpty(BountyData.BOUNTIES[num].BountyCardItem))
+						int nextBounty = (int)BountyData.NextInUnlockOrder(bountyType);
+						if (nextBounty != (int)BountyTypes.None && !string.IsNullOrEmpty(BountyData.BOUNTIES[nextBounty].BountyCardItem))
 						{
-							string key = BountyData.BOUNTIES[num].BountyCardItem;
+							string key = BountyData.BOUNTIES[nextBounty].BountyCardItem;
 							ForceDrops.Add(GameInfo.Singleton.Items[GameInfo.Singleton.ItemIndexByKey[key]]);
 						}
 					}
