@@ -351,9 +351,9 @@ namespace Paris.Game.HUD {
         /// </summary>
         public void ApplySineEaseInOutPath (GameObject2d obj, Vector2 start, Vector2 end, float timer, float duration)
         {
-            float num = ParisMath.Clamp (timer / duration, 0f, 1f);
-            num = (float)Math.Sin (num * Math.PI / 2.0);
-            obj.Position2D = (end - start) * num + start;
+            float progress = ParisMath.Clamp (timer / duration, 0f, 1f);
+            progress = (float)Math.Sin (progress * Math.PI / 2.0);
+            obj.Position2D = (end - start) * progress + start;
         }
 
         /// <summary>

@@ -768,12 +768,12 @@ namespace Paris.Game.Menu
             // With no wipe or a zero duration, progress is 1 (0 when reversed). Including the hold
             // stretches the span: duration 1 and hold 0.5 give 0.67 at 1 s, against 1.0 without
             // the hold.
-            float num = ((this.wipeDirection == PathDirections.None) || (this.wipeDuration == 0f)) ? 1f : ParisMath.Clamp(this.wipeTimer / (this.wipeDuration + (includeHoldTime ? this.wipeHold : 0f)), 0f, 1f);
+            float progress = ((this.wipeDirection == PathDirections.None) || (this.wipeDuration == 0f)) ? 1f : ParisMath.Clamp(this.wipeTimer / (this.wipeDuration + (includeHoldTime ? this.wipeHold : 0f)), 0f, 1f);
             if (this.wipeReverse)
             {
-                num = 1f - num;
+                progress = 1f - progress;
             }
-            return num;
+            return progress;
         }
 
         private void UpdateScreenWipe(float deltaTime)
