@@ -700,7 +700,7 @@ namespace Paris.Game.HUD
         /// <param name="end">Ending position</param>
         /// <param name="timer">Animation timer</param>
         /// <param name="duration">Full animation's duration</param>
-        public void ApplySineEaseInOutPath(GameObject2d obj, Vector2 start, Vector2 end, float timer, float duration)
+        public void ApplySineEaseOutPath(GameObject2d obj, Vector2 start, Vector2 end, float timer, float duration)
         {
             // Clamping holds the object at start while the timer is negative, which is how the
             // states delay a slide (a slideTimer of -1.5, or slideTimer minus a pause). The curve
@@ -995,19 +995,19 @@ namespace Paris.Game.HUD
                     
                     // Example: at 0.2 s of the 0.4 s slide, sin(π/4) ≈ 0.707, so the heading is
                     // still about 0.29 of a screen width from its rest point.
-                    ApplySineEaseInOutPath(minigameHeadingGroup,
+                    ApplySineEaseOutPath(minigameHeadingGroup,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         Vector2.Zero,
                         slideTimer,
                         MINIGAME_HUD_SLIDE_IN_DURATION);
                     
-                    ApplySineEaseInOutPath(minigameItemGroup,
+                    ApplySineEaseOutPath(minigameItemGroup,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitX + minigameIconOffset,
                         minigameIconOffset,
                         slideTimer,
                         MINIGAME_HUD_SLIDE_IN_DURATION);
                     
-                    ApplySineEaseInOutPath(minigameButtonMashGroup,
+                    ApplySineEaseOutPath(minigameButtonMashGroup,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         Vector2.Zero,
                         slideTimer,
@@ -1091,13 +1091,13 @@ namespace Paris.Game.HUD
                 case FSM.StateStep.LoopIn:
                     minigameFinishTimer += deltaTime;
 
-                    ApplySineEaseInOutPath(minigameHeadingGroup,
+                    ApplySineEaseOutPath(minigameHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
                         MINIGAME_HUD_SLIDE_OUT_DURATION);
 
-                    ApplySineEaseInOutPath(minigameButtonMashGroup,
+                    ApplySineEaseOutPath(minigameButtonMashGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
@@ -1177,13 +1177,13 @@ namespace Paris.Game.HUD
                 case FSM.StateStep.LoopIn:
                     hudHideTimer += deltaTime;
 
-                    ApplySineEaseInOutPath(minigameHeadingGroup,
+                    ApplySineEaseOutPath(minigameHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
                         MINIGAME_HUD_SLIDE_OUT_DURATION);
 
-                    ApplySineEaseInOutPath(minigameButtonMashGroup,
+                    ApplySineEaseOutPath(minigameButtonMashGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
@@ -1197,7 +1197,7 @@ namespace Paris.Game.HUD
 
                     // The pearl rises one full screen height to its rest point, 10 px above
                     // centre, over 1.5 s.
-                    ApplySineEaseInOutPath(pearlConfirmItem,
+                    ApplySineEaseOutPath(pearlConfirmItem,
                         Constants.GAME_SCREENSIZE / 2f - Vector2.UnitY * (PEARL_APPEAR_PEARL_START_OFFSET_Y - Constants.GAME_SCREENSIZE.Y),
                         Constants.GAME_SCREENSIZE / 2f - Vector2.UnitY * PEARL_APPEAR_PEARL_START_OFFSET_Y,
                         slideTimer,
@@ -1296,13 +1296,13 @@ namespace Paris.Game.HUD
 
                     hudHideTimer += deltaTime;
 
-                    ApplySineEaseInOutPath(minigameHeadingGroup,
+                    ApplySineEaseOutPath(minigameHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
                         MINIGAME_HUD_SLIDE_OUT_DURATION);
 
-                    ApplySineEaseInOutPath(minigameButtonMashGroup,
+                    ApplySineEaseOutPath(minigameButtonMashGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
@@ -1314,13 +1314,13 @@ namespace Paris.Game.HUD
                         minigameButtonMashGroup.Visible = false;
                     }
 
-                    ApplySineEaseInOutPath(pearlConfirmItem,
+                    ApplySineEaseOutPath(pearlConfirmItem,
                         Constants.GAME_SCREENSIZE / 2f - Vector2.UnitY * PEARL_APPEAR_PEARL_START_OFFSET_Y,
                         Constants.GAME_SCREENSIZE / 2f - Vector2.UnitY * PEARL_APPEAR_PEARL_END_OFFSET_Y,
                         slideTimer - PEARL_APPEAR_PEARL_PAUSE_DURATION,
                         PEARL_APPEAR_PEARL_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         Vector2.Zero,
                         slideTimer - PEARL_APPEAR_PEARL_PAUSE_DURATION,
@@ -1399,7 +1399,7 @@ namespace Paris.Game.HUD
                     // (0.5 s), while the magnet animation waits for
                     // COMPASS_APPEAR_COMPASS_SLIDE_DURATION (0.8 s). EndGame rests 100 px below
                     // centre; the other types rest 118 px below.
-                    ApplySineEaseInOutPath(pearlConfirmCompass,
+                    ApplySineEaseOutPath(pearlConfirmCompass,
                         new Vector2(Constants.GAME_SCREENSIZE.X/ 2, Constants.GAME_SCREENSIZE.Y + 200),
                         Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * (minigameType == MiniGameTypes.EndGame ? COMPASS_OFFSET_END_GAME_FEEDING_Y : COMPASS_OFFSET_Y),
                         slideTimer,
@@ -1551,13 +1551,13 @@ namespace Paris.Game.HUD
                     break;
 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2,
                         slideTimer,
                         COMPASS_HIDE_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(pearlConfirmCompass,
+                    ApplySineEaseOutPath(pearlConfirmCompass,
                         Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * COMPASS_OFFSET_Y,
                         new Vector2(Constants.GAME_SCREENSIZE.X / 2f, Constants.GAME_SCREENSIZE.Y + 200),
                         slideTimer,
@@ -1617,7 +1617,7 @@ namespace Paris.Game.HUD
                     break;
                 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2,
                         slideTimer,
@@ -1626,7 +1626,7 @@ namespace Paris.Game.HUD
                     // Outside EndGame the compass moves from 118 px to 118 - 59 = 59 px below
                     // centre. That is COMPASS_OFFSET_Y / 2, the spot StatePearlCompassFoundHide
                     // later slides from.
-                    ApplySineEaseInOutPath(pearlConfirmCompass,
+                    ApplySineEaseOutPath(pearlConfirmCompass,
                         Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * (minigameType == MiniGameTypes.EndGame ? COMPASS_OFFSET_END_GAME_FEEDING_Y : COMPASS_OFFSET_Y),
                         Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * (minigameType == MiniGameTypes.EndGame ? COMPASS_OFFSET_END_GAME_REVEALING_Y : (COMPASS_OFFSET_Y-59)),
                         slideTimer,
@@ -1736,7 +1736,7 @@ namespace Paris.Game.HUD
                     var finalOffset = new Vector2(ParisMath.GetRandom(-offsetTimer, offsetTimer), ParisMath.GetRandom(-offsetTimer, offsetTimer));
 
                     slideTimer += deltaTime;
-                    ApplySineEaseInOutPath(pearlConfirmCompass,
+                    ApplySineEaseOutPath(pearlConfirmCompass,
                         Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * COMPASS_OFFSET_Y / 2f + finalOffset,
                         new Vector2(Constants.GAME_SCREENSIZE.X / 2f, Constants.GAME_SCREENSIZE.Y + 200) + finalOffset,
                         slideTimer,
@@ -1810,7 +1810,7 @@ namespace Paris.Game.HUD
                     break;
 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         Vector2.Zero,
                         slideTimer,
@@ -1888,13 +1888,13 @@ namespace Paris.Game.HUD
                     break;
 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2,
                         slideTimer,
                         COMPASS_HIDE_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(pearlConfirmCompass,
+                    ApplySineEaseOutPath(pearlConfirmCompass,
                         Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * COMPASS_OFFSET_Y / 2f,
                         new Vector2(Constants.GAME_SCREENSIZE.X / 2f, Constants.GAME_SCREENSIZE.Y + 200),
                         slideTimer,
@@ -2016,13 +2016,13 @@ namespace Paris.Game.HUD
 
                     hudHideTimer += deltaTime;
 
-                    ApplySineEaseInOutPath(minigameHeadingGroup,
+                    ApplySineEaseOutPath(minigameHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
                         MINIGAME_HUD_SLIDE_OUT_DURATION);
 
-                    ApplySineEaseInOutPath(minigameButtonMashGroup,
+                    ApplySineEaseOutPath(minigameButtonMashGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
@@ -2037,38 +2037,38 @@ namespace Paris.Game.HUD
                     // The cards wait 0.3 s, then slide for 0.2 s and settle at 0.5 s. The banner,
                     // name, description and heading slide over the first 0.3 s.
                     var time = slideTimer - BOOSTER_CARD_APPEAR_PEARL_PAUSE_DURATION;
-                    ApplySineEaseInOutPath(boosterConfirmCardGroup,
+                    ApplySineEaseOutPath(boosterConfirmCardGroup,
                         Vector2.UnitY * BOOSTER_CARD_APPEAR_START_OFFSET_Y,
                         Vector2.UnitY * BOOSTER_CARD_APPEAR_END_OFFSET_Y,
                         time,
                         BOOSTER_CARD_APPEAR_ITEM_SLIDE_DURATION);
                     
-                    ApplySineEaseInOutPath(boosterConfirmSecondCardGroup,
+                    ApplySineEaseOutPath(boosterConfirmSecondCardGroup,
                         Vector2.UnitY * BOOSTER_CARD_APPEAR_START_OFFSET_Y,
                         Vector2.UnitY * BOOSTER_CARD_APPEAR_END_OFFSET_Y,
                         time,
                         BOOSTER_CARD_APPEAR_ITEM_SLIDE_DURATION);
 
                     // Slide down the banner
-                    ApplySineEaseInOutPath(boosterConfirmBanner,
+                    ApplySineEaseOutPath(boosterConfirmBanner,
                         boosterConfirmBanner.InitialPosition.ToVector2() + Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         boosterConfirmBanner.InitialPosition.ToVector2(),
                         slideTimer,
                         BOOSTER_CARD_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmCardNameGroup,
+                    ApplySineEaseOutPath(boosterConfirmCardNameGroup,
                         Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         Vector2.Zero,
                         slideTimer,
                         BOOSTER_CARD_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmCardDescriptionGroup,
+                    ApplySineEaseOutPath(boosterConfirmCardDescriptionGroup,
                         Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         Vector2.Zero,
                         slideTimer,
                         BOOSTER_CARD_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmHeadingGroup,
+                    ApplySineEaseOutPath(boosterConfirmHeadingGroup,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         Vector2.Zero,
                         slideTimer,
@@ -2287,37 +2287,37 @@ namespace Paris.Game.HUD
                     break;
 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(boosterConfirmHeadingGroup,
+                    ApplySineEaseOutPath(boosterConfirmHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2,
                         slideTimer,
                         BOOSTER_HIDE_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmCardGroup,
+                    ApplySineEaseOutPath(boosterConfirmCardGroup,
                         Vector2.UnitY * BOOSTER_CARD_APPEAR_END_OFFSET_Y,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY,
                         slideTimer,
                         BOOSTER_HIDE_ITEM_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmSecondCardGroup,
+                    ApplySineEaseOutPath(boosterConfirmSecondCardGroup,
                         Vector2.UnitY * BOOSTER_CARD_APPEAR_END_OFFSET_Y,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY,
                         slideTimer,
                         BOOSTER_HIDE_ITEM_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmBanner,
+                    ApplySineEaseOutPath(boosterConfirmBanner,
                         boosterConfirmBanner.InitialPosition.ToVector2(),
                         boosterConfirmBanner.InitialPosition.ToVector2() + Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         slideTimer,
                         BOOSTER_HIDE_ITEM_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmCardNameGroup,
+                    ApplySineEaseOutPath(boosterConfirmCardNameGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         slideTimer,
                         BOOSTER_HIDE_ITEM_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(boosterConfirmCardDescriptionGroup,
+                    ApplySineEaseOutPath(boosterConfirmCardDescriptionGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         slideTimer,
@@ -2371,13 +2371,13 @@ namespace Paris.Game.HUD
                     break;
 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         Vector2.Zero,
                         slideTimer,
                         MINIGAME_HUD_SLIDE_IN_DURATION);
 
-                    ApplySineEaseInOutPath(pearlConfirmCompass,
+                    ApplySineEaseOutPath(pearlConfirmCompass,
                         new Vector2(Constants.GAME_SCREENSIZE.X / 2, Constants.GAME_SCREENSIZE.Y + 200),
                         Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * COMPASS_OFFSET_Y,
                         slideTimer,
@@ -2434,7 +2434,7 @@ namespace Paris.Game.HUD
                             // when it finishes.
                             slideTimer += deltaTime;
 
-                            ApplySineEaseInOutPath(pearlConfirmCompass,
+                            ApplySineEaseOutPath(pearlConfirmCompass,
                                 Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * COMPASS_OFFSET_Y,
                                 Constants.GAME_SCREENSIZE / 2f + Vector2.UnitY * COMPASS_OFFSET_Y / 2,
                                 slideTimer,
@@ -2528,7 +2528,7 @@ namespace Paris.Game.HUD
                     // known-card subheading until StateBountyCardHide.
                     hudHideTimer += deltaTime;
 
-                    ApplySineEaseInOutPath(minigameButtonMashGroup,
+                    ApplySineEaseOutPath(minigameButtonMashGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
@@ -2541,7 +2541,7 @@ namespace Paris.Game.HUD
 
                     slideTimer += deltaTime;
 
-                    ApplySineEaseInOutPath(bountyCardGroup,
+                    ApplySineEaseOutPath(bountyCardGroup,
                         Constants.GAME_SCREENSIZE * Vector2.UnitY,
                         Vector2.Zero,
                         slideTimer,
@@ -2579,19 +2579,19 @@ namespace Paris.Game.HUD
                     break;
                 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(minigameHeadingGroup,
+                    ApplySineEaseOutPath(minigameHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2,
                         slideTimer,
                         BOUNTY_CARD_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(minigameItemGroup,
+                    ApplySineEaseOutPath(minigameItemGroup,
                         minigameIconOffset,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX + minigameIconOffset,
                         slideTimer,
                         BOUNTY_CARD_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(bountyCardGroup,
+                    ApplySineEaseOutPath(bountyCardGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitY,
                         slideTimer,
@@ -2665,13 +2665,13 @@ namespace Paris.Game.HUD
                 case FSM.StateStep.LoopIn:
                     hudHideTimer += deltaTime;
 
-                    ApplySineEaseInOutPath(minigameHeadingGroup,
+                    ApplySineEaseOutPath(minigameHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
                         MINIGAME_HUD_SLIDE_OUT_DURATION);
 
-                    ApplySineEaseInOutPath(minigameButtonMashGroup,
+                    ApplySineEaseOutPath(minigameButtonMashGroup,
                         Vector2.Zero,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX,
                         hudHideTimer,
@@ -2684,7 +2684,7 @@ namespace Paris.Game.HUD
                     }
 
                     // The heading waits for the 0.4 s pause, on top of any drop delay.
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2f,
                         Vector2.Zero,
                         slideTimer - PEARL_APPEAR_PEARL_PAUSE_DURATION,
@@ -2722,13 +2722,13 @@ namespace Paris.Game.HUD
                     break;
                 
                 case FSM.StateStep.LoopIn:
-                    ApplySineEaseInOutPath(pearlConfirmHeadingGroup,
+                    ApplySineEaseOutPath(pearlConfirmHeadingGroup,
                         Vector2.Zero,
                         -Constants.GAME_SCREENSIZE * Vector2.UnitY / 2,
                         slideTimer,
                         PEARL_APPEAR_HEADING_SLIDE_DURATION);
 
-                    ApplySineEaseInOutPath(minigameItemGroup,
+                    ApplySineEaseOutPath(minigameItemGroup,
                         minigameIconOffset,
                         Constants.GAME_SCREENSIZE * Vector2.UnitX + minigameIconOffset,
                         slideTimer,

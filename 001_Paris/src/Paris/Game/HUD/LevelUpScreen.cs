@@ -345,11 +345,11 @@ namespace Paris.Game.HUD {
         }
 
         /// <summary>
-        /// Despite the name, this is a sine ease-out: progress is clamped to 0..1 and then mapped
+        /// A sine ease-out: progress is clamped to 0..1 and then mapped
         /// through sin(t·π/2). At half the duration the object is sin(π/4) ≈ 0.71 of the way from
         /// start to end.
         /// </summary>
-        public void ApplySineEaseInOutPath (GameObject2d obj, Vector2 start, Vector2 end, float timer, float duration)
+        public void ApplySineEaseOutPath (GameObject2d obj, Vector2 start, Vector2 end, float timer, float duration)
         {
             float progress = ParisMath.Clamp (timer / duration, 0f, 1f);
             progress = (float)Math.Sin (progress * Math.PI / 2.0);
@@ -405,8 +405,8 @@ namespace Paris.Game.HUD {
                 // The heading slides down from one screen height above, and the content slides up
                 // from one screen height below, both meeting at the origin. The 0.2 literal
                 // matches SLIDE_IN_DURATION.
-                ApplySineEaseInOutPath (headingGroup, -Constants.GAME_SCREENSIZE * Vector2.UnitY, Vector2.Zero, slideTimer, 0.2f);
-                ApplySineEaseInOutPath (contentGroup, Constants.GAME_SCREENSIZE * Vector2.UnitY, Vector2.Zero, slideTimer, 0.2f);
+                ApplySineEaseOutPath (headingGroup, -Constants.GAME_SCREENSIZE * Vector2.UnitY, Vector2.Zero, slideTimer, 0.2f);
+                ApplySineEaseOutPath (contentGroup, Constants.GAME_SCREENSIZE * Vector2.UnitY, Vector2.Zero, slideTimer, 0.2f);
                 // The position is applied before the timer advances, so the first frame draws the
                 // start position.
                 slideTimer += deltaTime;
@@ -450,8 +450,8 @@ namespace Paris.Game.HUD {
                 }
                 break;
             case FSM.StateStep.Tick:
-                ApplySineEaseInOutPath (headingGroup, Vector2.Zero, -Constants.GAME_SCREENSIZE * Vector2.UnitY, slideTimer, 0.2f);
-                ApplySineEaseInOutPath (contentGroup, Vector2.Zero, Constants.GAME_SCREENSIZE * Vector2.UnitY, slideTimer, 0.2f);
+                ApplySineEaseOutPath (headingGroup, Vector2.Zero, -Constants.GAME_SCREENSIZE * Vector2.UnitY, slideTimer, 0.2f);
+                ApplySineEaseOutPath (contentGroup, Vector2.Zero, Constants.GAME_SCREENSIZE * Vector2.UnitY, slideTimer, 0.2f);
                 slideTimer += deltaTime;
                 // A strict > check, so the out-slide always reaches at least one tick at or past
                 // the full 0.2 s before the state switches.

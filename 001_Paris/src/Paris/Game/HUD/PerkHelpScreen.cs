@@ -201,7 +201,7 @@ namespace Paris.Game.HUD
             }
         }
 
-        public void ApplySineEaseInOutPath(GameObject2d obj, Vector2 start, Vector2 end,  float timer, float duration)
+        public void ApplySineEaseOutPath(GameObject2d obj, Vector2 start, Vector2 end,  float timer, float duration)
         {
             float easeRatio = ParisMath.Clamp(timer / duration, 0.0f, 1.0f);
             // Quarter sine is an ease-out: fast start, slow stop. 0.5 of the duration gives about
@@ -267,7 +267,7 @@ namespace Paris.Game.HUD
 
                 case FSM.StateStep.Tick:
                     transitionTimer += deltaTime;
-                    ApplySineEaseInOutPath(headingGroup, -Constants.GAME_SCREENSIZE * Vector2.UnitY / 3.0f,
+                    ApplySineEaseOutPath(headingGroup, -Constants.GAME_SCREENSIZE * Vector2.UnitY / 3.0f,
                         Vector2.Zero, transitionTimer,
                         SLIDE_IN_DURATION);
 
@@ -337,7 +337,7 @@ namespace Paris.Game.HUD
 
                 case FSM.StateStep.Tick:
                     transitionTimer += deltaTime;
-                    ApplySineEaseInOutPath(headingGroup, Vector2.Zero, -Constants.GAME_SCREENSIZE * Vector2.UnitY / 3.0f, transitionTimer,
+                    ApplySineEaseOutPath(headingGroup, Vector2.Zero, -Constants.GAME_SCREENSIZE * Vector2.UnitY / 3.0f, transitionTimer,
                         SLIDE_OUT_DURATION);
 
                     for (int a = 0; a < COLUMN_COUNT; a++)
