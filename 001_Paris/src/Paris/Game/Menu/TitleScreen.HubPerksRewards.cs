@@ -143,12 +143,12 @@ namespace Paris.Game.Menu
                 {
                     // This counts the perks still locked, because the packs can only hand out that
                     // many perks.
-                    int num = 0;
+                    int lockedPerks = 0;
                     for (int i = 0; i < save.PerkState.Length; i++)
                     {
                         if (save.PerkState[i] == PerkLockState.Hidden)
                         {
-                            num++;
+                            lockedPerks++;
                         }
                     }
 
@@ -173,13 +173,13 @@ namespace Paris.Game.Menu
                     // A gold pack is capped at half the locked perks and silver takes what is left
                     // after two per gold pack. For example, 7 locked perks with 4 gold and 5
                     // silver owed gives gold = min(4, 3) = 3 and silver = min(5, 7 - 6) = 1.
-                    save.UnredeemedGoldPerkPacks = Math.Min(save.UnredeemedGoldPerkPacks, num / 2);
-                    save.UnredeemedSilverPerkPacks = Math.Min(save.UnredeemedSilverPerkPacks, num - save.UnredeemedGoldPerkPacks * 2);
+                    save.UnredeemedGoldPerkPacks = Math.Min(save.UnredeemedGoldPerkPacks, lockedPerks / 2);
+                    save.UnredeemedSilverPerkPacks = Math.Min(save.UnredeemedSilverPerkPacks, lockedPerks - save.UnredeemedGoldPerkPacks * 2);
 
                     // The level counters and the clamps above are already written to the save at
                     // this point. With no locked perks left, both pack counts clamp to 0 and no
                     // minigame starts.
-                    if(num > 0)
+                    if(lockedPerks > 0)
                     {
                         // Menu focus, tab input and the button prompts are turned off while the
                         // booster minigame owns the screen.
