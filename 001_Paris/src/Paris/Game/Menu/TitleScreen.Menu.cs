@@ -326,15 +326,15 @@ namespace Paris.Game.Menu
 						if (mouseClick && !this.hubPick.HoverActive) {
 							return base.Accept(mouseClick);
 						}
-						int num = (this.hubPick.GetEventSelectionItemTag(mouseClick) != null) ? ((int)this.hubPick.GetEventSelectionItemTag(mouseClick)) : -1;
+						int hubItem = (this.hubPick.GetEventSelectionItemTag(mouseClick) != null) ? ((int)this.hubPick.GetEventSelectionItemTag(mouseClick)) : -1;
 						// Count is the "no transition" sentinel; cases that open a lockout popup
 						// return early and leave it unset.
 						TitleScreenStates state = TitleScreenStates.Count;
-						// num is -1 when the clicked item has no tag, and it is then used directly
+						// hubItem is -1 when the clicked item has no tag, and it is then used directly
 						// as the index into HubIsUnlocked.
-						if (HubIsUnlocked[num](savegame2)) {
+						if (HubIsUnlocked[hubItem](savegame2)) {
 							AudioManager.Singleton.PlaySound(206);
-							switch (num) {
+							switch (hubItem) {
 								case 0: // Departure
 									if (savegame2 != null && savegame2.HasSavedRunProgression) {
 										// should already be current bounty type
@@ -387,8 +387,8 @@ namespace Paris.Game.Menu
 					return base.Accept(mouseClick);
 				}
 				SaveGame savegame3 = (SaveGame)(PlayerManager.Singleton.HostPlayer.Save);
-				int num2 = (int)this.bountyPick.GetEventSelectionItemTag(mouseClick);
-				BountyTypes bounty = BountyData.BOUNTY_ORDER[num2];
+				int bountyIndex = (int)this.bountyPick.GetEventSelectionItemTag(mouseClick);
+				BountyTypes bounty = BountyData.BOUNTY_ORDER[bountyIndex];
 
 				this.bountyPick.MainSelection = this.bountyPick.GetEventSelection(mouseClick);
 				this.hud.BountyOverride = BountyTypes.None;
