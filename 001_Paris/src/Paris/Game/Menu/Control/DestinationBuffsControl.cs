@@ -210,7 +210,7 @@ namespace Paris.Game.Menu.Control
 
 					if (ContextManager.Singleton.EditorMode && Selected)
 					{
-						renderer.DrawRectangle(new Rectangle((int)varStart.X, (int)varStart.Y, iconWidth, (int)16).OffsetExt(frame.pos), Color.Red);
+						renderer.DrawRectangle(new Rectangle((int)varStart.X, (int)varStart.Y, iconWidth, 16).OffsetExt(frame.pos), Color.Red);
 					}
 					varStart.X = (varStart.X + iconWidth + frame.pos.X + SPACING);
 				}
