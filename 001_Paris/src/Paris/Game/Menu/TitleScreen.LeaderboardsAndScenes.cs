@@ -72,14 +72,14 @@ namespace Paris.Game.Menu
                     if (this.bountyBestInfoDirty)
                     {
                         bool isHard = GameInfo.Singleton.IsHardcore;
-                        // The name says max time, but this is the HighScore board. Its value is
+                        // This is the HighScore board, not a time board. Its value is
                         // shown below as the best score, not as a time.
-                        int bestMaxTime = BountyData.BOUNTIES[(int)this.leaderboardCurrentBounty].GetLeaderboard(isHard, LeaderboardData.LeaderboardType.HighScore);
+                        int bestScore = BountyData.BOUNTIES[(int)this.leaderboardCurrentBounty].GetLeaderboard(isHard, LeaderboardData.LeaderboardType.HighScore);
                         int bestTime = BountyData.BOUNTIES[(int)this.leaderboardCurrentBounty].GetLeaderboard(isHard, LeaderboardData.LeaderboardType.BestTime);
-                        if (bestMaxTime != LeaderboardManagerBase.INVALID_LEADERBOARD &&
+                        if (bestScore != LeaderboardManagerBase.INVALID_LEADERBOARD &&
                             bestTime != LeaderboardManagerBase.INVALID_LEADERBOARD &&
-                            LeaderboardManagerBase.Singleton.Leaderboards[bestMaxTime].Refreshing == false &&
-                            LeaderboardManagerBase.Singleton.Leaderboards[bestMaxTime].NeedsRefresh == false &&
+                            LeaderboardManagerBase.Singleton.Leaderboards[bestScore].Refreshing == false &&
+                            LeaderboardManagerBase.Singleton.Leaderboards[bestScore].NeedsRefresh == false &&
                             LeaderboardManagerBase.Singleton.Leaderboards[bestTime].Refreshing == false &&
                             LeaderboardManagerBase.Singleton.Leaderboards[bestTime].NeedsRefresh == false)
                         {
@@ -95,7 +95,7 @@ namespace Paris.Game.Menu
                             else
                             {
                                 LeaderboardBase bestTimeLB = LeaderboardManagerBase.Singleton.Leaderboards[bestTime];
-                                LeaderboardBase bestMaxTimeLB = LeaderboardManagerBase.Singleton.Leaderboards[bestMaxTime];
+                                LeaderboardBase bestScoreLB = LeaderboardManagerBase.Singleton.Leaderboards[bestScore];
 
 
                                 // If the player has no entry whose rank matches their user
@@ -118,9 +118,9 @@ namespace Paris.Game.Menu
                                     }
                                 }
 
-                                foreach (LeaderboardBase.HighScoreInfo hs in bestMaxTimeLB.HighScores[0])
+                                foreach (LeaderboardBase.HighScoreInfo hs in bestScoreLB.HighScores[0])
                                 {
-                                    if (hs.rank == bestMaxTimeLB.UserPositions[0])
+                                    if (hs.rank == bestScoreLB.UserPositions[0])
                                     {
                                         bestRunMax = hs.value;
                                         break;
