@@ -240,10 +240,10 @@ namespace Paris.Game.Actor
         {
             ray.Start = Position2D;
             ray.End = Position2D + LATCH_DIRECTIONS[0];
-            // The search limit is half the larger box side plus LATCH_DISTANCE, in pixels; it is a
-            // plain distance despite the name. Example: a 16x24 box gives 12 + 32 = 44, and each
+            // The search limit is half the larger box side plus LATCH_DISTANCE, in pixels, a
+            // plain distance. Example: a 16x24 box gives 12 + 32 = 44, and each
             // accepted hit shrinks it so only nearer walls replace the choice.
-            float nearestHitDistanceSquared = Math.Max(BodyComponent.CollisionRect.Width / 2, BodyComponent.CollisionRect.Height / 2) + LATCH_DISTANCE;            
+            float nearestHitDistance = Math.Max(BodyComponent.CollisionRect.Width / 2, BodyComponent.CollisionRect.Height / 2) + LATCH_DISTANCE;            
             foundLatchingPos = false;
 
             Vector2 overshoot;
@@ -266,7 +266,7 @@ namespace Paris.Game.Actor
                         alternativeDirection.X = direction.X + pixelsOver * 4;
                     }
                     getting = Vector2.Zero;
-                    overshoot = alternativeDirection * nearestHitDistanceSquared;
+                    overshoot = alternativeDirection * nearestHitDistance;
                     ray.End = Position2D + overshoot;
                     // Only the axes the ray actually moves along are tested; a purely vertical ray
                     // skips horizontal tile edges.
@@ -276,7 +276,7 @@ namespace Paris.Game.Actor
                     if (Scene2d.Active.CollisionManager.RayCast(ray, out getting))
                     {
                         difference = getting - Position2D;
-                        if (difference.Length() < nearestHitDistanceSquared)
+                        if (difference.Length() < nearestHitDistance)
                         {
                             // Only the component along the base direction is kept, so the latch
                             // point lies straight out from the centre even when the skewed ray
@@ -284,7 +284,7 @@ namespace Paris.Game.Actor
                             initialLatchOnPos.X = Position2D.X + Math.Abs(direction.X) * difference.X;
                             initialLatchOnPos.Y = Position2D.Y + Math.Abs(direction.Y) * difference.Y;
                             currentLatchDir = direction;
-                            nearestHitDistanceSquared = difference.Length();
+                            nearestHitDistance = difference.Length();
                             foundLatchingPos = true;
                         }
                     }
