@@ -3198,17 +3198,17 @@ namespace Paris.Game.HUD
                 String descriptionText = (popupCurrentMessage.Description != LocID.Count ? LocManager.Singleton.GetString((Int32)popupCurrentMessage.Description) : "");
                 Vector2 nameSize = Renderer.Singleton.MeasureString(fontId, nameText);
 
-                // The name is drawn at descriptionPos, and the description lines at namePos, 4 px
+                // The name is drawn at namePos, and the description lines at descriptionPos, 4 px
                 // right of the name. Both start 16 px past the wider of the item and container
                 // frames.
-                Vector2 descriptionPos = popupOffset + new Vector2(16f + ((popupContainerAnimator.Visible && ParisMath.Size(containerAABB).X > ParisMath.Size(itemAABB).X) ? ParisMath.Size(containerAABB).X : ParisMath.Size(itemAABB).X), -12f);
-                Vector2 namePos = new Vector2(descriptionPos.X + (nameSize.X > 0f ? nameSize.X + 4f : 0f), descriptionPos.Y);
+                Vector2 namePos = popupOffset + new Vector2(16f + ((popupContainerAnimator.Visible && ParisMath.Size(containerAABB).X > ParisMath.Size(itemAABB).X) ? ParisMath.Size(containerAABB).X : ParisMath.Size(itemAABB).X), -12f);
+                Vector2 descriptionPos = new Vector2(namePos.X + (nameSize.X > 0f ? nameSize.X + 4f : 0f), namePos.Y);
 
                 if (popupWrapShouldUpdate) {
                     popupWrapDescLines.Clear();
                     // The wrap width shrinks as the name grows, since the description starts after
                     // it.
-                    Renderer.Singleton.WrapString(fontId, descriptionText, 0, 354 - (Int32)namePos.X, popupWrapDescLines);
+                    Renderer.Singleton.WrapString(fontId, descriptionText, 0, 354 - (Int32)descriptionPos.X, popupWrapDescLines);
                 }
 
                 Int32 fontLineSpacing = 10;
@@ -3217,19 +3217,19 @@ namespace Paris.Game.HUD
                 // Multi-line descriptions move up by half their extra height to stay centred.
                 // Three lines move (3 - 1) × 10 / 2 = 10 px; the division is integer, so two lines
                 // move 5 px.
-                descriptionPos.Y -= (descLineCount - 1) * fontLineSpacing / 2;
                 namePos.Y -= (descLineCount - 1) * fontLineSpacing / 2;
+                descriptionPos.Y -= (descLineCount - 1) * fontLineSpacing / 2;
 
                 // A black copy 1 px lower acts as the shadow under the gold name.
-                Renderer.Singleton.DrawText(fontId, descriptionPos + Vector2.UnitY, nameText, Color.Black, Color.Transparent);
-                Renderer.Singleton.DrawText(fontId, descriptionPos, nameText, FlinthookColors.Gold, Color.Transparent);
+                Renderer.Singleton.DrawText(fontId, namePos + Vector2.UnitY, nameText, Color.Black, Color.Transparent);
+                Renderer.Singleton.DrawText(fontId, namePos, nameText, FlinthookColors.Gold, Color.Transparent);
 
                 // And then description.
                 for (Int32 i = 0; i < popupWrapDescLines.Count; ++i) {
                     String textPart = popupWrapDescLines[i];
 
-                    Renderer.Singleton.DrawText(fontId, namePos + Vector2.UnitY * fontLineSpacing * i, textPart, Color.Black, Color.Transparent);
-                    Renderer.Singleton.DrawText(fontId, namePos + Vector2.UnitY * fontLineSpacing * i, textPart, Color.White, Color.Transparent);
+                    Renderer.Singleton.DrawText(fontId, descriptionPos + Vector2.UnitY * fontLineSpacing * i, textPart, Color.Black, Color.Transparent);
+                    Renderer.Singleton.DrawText(fontId, descriptionPos + Vector2.UnitY * fontLineSpacing * i, textPart, Color.White, Color.Transparent);
                 }
 
                 // The animations sit 8 px in, past the container's anchor (or the item's when
