@@ -137,20 +137,20 @@ namespace Paris.Game.Menu.Control
 		{
 			var variants = GameInfo.Singleton.MissionVariants;
 
-			// Despite its name, isFirst becomes true after the first entry, so " / " is only
+			// pastFirst becomes true after the first entry, so " / " is only
 			// placed between descriptions.
-			bool isFirst = false;
+			bool pastFirst = false;
 			builder.Clear();
 			wrappedVariantStrings.Clear();
 
 			foreach (int variant in activeVariants)
 			{
-				if (isFirst)
+				if (pastFirst)
 				{
 					builder.Append(" / ");
 				}
 				builder.Append(LocManager.Singleton.GetString((int)variants[variant].VariantEffectDescription));
-				isFirst = true;
+				pastFirst = true;
 			}
 
 			Renderer.Singleton.WrapString((int)fontType, builder.ToString(), 0, MAX_WIDTH, wrappedVariantStrings);
