@@ -1,0 +1,58 @@
+using System;
+using System.Threading.Tasks;
+using Microsoft.Xna.Framework;
+using Paris.Engine.Graphics.Playfield;
+using Paris.Engine.Physic;
+using Paris.Engine.Scene;
+using Paris.Game.Actor;
+using Paris.Game.Actor.Objects;
+using Xunit;
+
+namespace Paris.Tests
+{
+	/// <summary>
+	/// Enemies moving through a room of collision tiles, with a player in sight.
+	/// </summary>
+	[Collection("Game")]
+	public class EnemyTests
+	{
+		private const float FRAME = 1f / 60f;
+
+		[Fact]
+		public void LooperWhoseCrawlTargetIsWhereItStandsGoesOn()
+		{
+			using (new ContentFolder())
+			{
+				// A room of 6 x 4 tiles walled all round, the looper on its floor facing right.
+				// Its crawl finds no corner ahead and aims at the map's corner (0, 0); from there
+				// its next target is where it already stands.
+				Scene2d scene = new Scene2d(new Playfield(8, 6));
+				scene.Playfield.CollisionLayer.SetTilesId(new Rectangle(0, 0, 128, 96), (int)CollisionLayer.CollisionTileTypes.Wall);
+				scene.Playfield.CollisionLayer.SetTilesId(new Rectangle(16, 16, 96, 64), (int)CollisionLayer.CollisionTileTypes.Empty);
+				PlayerSpawner spawner = new PlayerSpawner();
+				scene.AddGameObject(spawner, false);
+				scene.Init();
+				// The player stands in the room, its frame drawn where it stands.
+				Player player = new Player { Active = true, Position = new Vector3(88, 64, 0) };
+				player.Init();
+				player.Animator.Position = player.Position;
+				spawner.Players.Add(player);
+				Looper looper = new Looper { CollisionBox = new Rectangle(-8, -8, 16, 16), FaceRightOnStart = true };
+				looper.InitialPosition = new Vector3(40, 72, 0);
+				scene.AddGameObject(looper, false);
+				looper.Init();
+				looper.Reset();
+
+				Task run = Task.Run(() =>
+				{
+					for (float time = 0f; time < 5f; time += FRAME)
+					{
+						scene.Tick(FRAME);
+					}
+				});
+
+				Assert.True(run.Wait(TimeSpan.FromSeconds(5)), "The looper's crawl did not end.");
+			}
+		}
+	}
+}
