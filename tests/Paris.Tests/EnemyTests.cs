@@ -11,7 +11,7 @@ using Xunit;
 namespace Paris.Tests
 {
 	/// <summary>
-	/// Enemies moving through a room of collision tiles, with a player in sight.
+	/// Enemies placed in a room with a player, run by the scene's ticks.
 	/// </summary>
 	[Collection("Game")]
 	public class EnemyTests
@@ -52,6 +52,37 @@ namespace Paris.Tests
 				});
 
 				Assert.True(run.Wait(TimeSpan.FromSeconds(5)), "The looper's crawl did not end.");
+			}
+		}
+
+		[Fact]
+		public void KilledEnemyComesBackAfterItsRespawnTimeOutOfThePlayersView()
+		{
+			using (ContentFolder content = new ContentFolder())
+			{
+				content.WriteExplosion();
+				Scene2d scene = new Scene2d();
+				PlayerSpawner spawner = new PlayerSpawner();
+				scene.AddGameObject(spawner, false);
+				scene.Init();
+				spawner.Players.Add(new Player { Position = new Vector3(1000, 100, 0) });
+				FlyingBerserker berserker = new FlyingBerserker();
+				berserker.CollisionBox = new Rectangle(-8, -16, 16, 16);
+				berserker.MaxHP = 100;
+				berserker.InitialPosition = new Vector3(100, 100, 0);
+				scene.AddGameObject(berserker, false);
+				berserker.Init();
+				berserker.Reset();
+				Assert.True(berserker.HasRespawn);
+
+				berserker.Kill();
+				for (float time = 0f; time < berserker.RespawnTime + 1f; time += FRAME)
+				{
+					scene.Tick(FRAME);
+				}
+
+				Assert.False(berserker.IsDead);
+				Assert.Equal(100, berserker.HP);
 			}
 		}
 	}
