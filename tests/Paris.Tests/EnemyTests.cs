@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Paris.Engine.Graphics.Playfield;
@@ -6,6 +7,8 @@ using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Objects;
+using Paris.Game.Actor.Projectiles;
+using ParisSerializer;
 using Xunit;
 
 namespace Paris.Tests
@@ -83,6 +86,51 @@ namespace Paris.Tests
 
 				Assert.False(berserker.IsDead);
 				Assert.Equal(100, berserker.HP);
+			}
+		}
+
+		[Fact]
+		public void GrenadeThrowerThrowsEveryGrenadeOfAVolleyUpToItsMaximumSpeed()
+		{
+			using (ContentFolder content = new ContentFolder())
+			{
+				content.WriteExplosion();
+				content.WriteTemplate("Objects\\Grenade", new GrenadeReadWriter(), new Grenade { CollisionBox = new Rectangle(-4, -4, 8, 8) });
+				Scene2d scene = new Scene2d();
+				PlayerSpawner spawner = new PlayerSpawner();
+				scene.AddGameObject(spawner, false);
+				scene.Init();
+				// The player stands 400 away, past the thrower's maximum of 300, its frame drawn
+				// where it stands.
+				Player player = new Player { Active = true, Position = new Vector3(500, 100, 0) };
+				player.Init();
+				player.Animator.Position = player.Position;
+				spawner.Players.Add(player);
+				GrenadeGordon thrower = new GrenadeGordon { CollisionBox = new Rectangle(-8, -16, 16, 16), FaceRightOnStart = true };
+				thrower.GrenadeCount = 2;
+				thrower.GrenadeHSpeedMin = 50;
+				thrower.GrenadeHSpeedMax = 300;
+				thrower.ShootDelay = 10;
+				thrower.InitialPosition = new Vector3(100, 100, 0);
+				scene.AddGameObject(thrower, false);
+				thrower.Init();
+				thrower.Reset();
+
+				// Only the thrower runs, so each grenade is seen at the speed it was thrown with.
+				Dictionary<Grenade, float> thrown = new Dictionary<Grenade, float>();
+				for (float time = 0f; time < 5f && thrown.Count < 2; time += FRAME)
+				{
+					thrower.Tick(FRAME);
+					foreach (Grenade grenade in scene.GetGameObjectsOfType<Grenade>())
+					{
+						if (grenade.Active && !thrown.ContainsKey(grenade))
+						{
+							thrown[grenade] = grenade.BodyComponent.Displacement.Speed.X;
+						}
+					}
+				}
+
+				Assert.Equal(new[] { 300f, 300f }, thrown.Values);
 			}
 		}
 	}

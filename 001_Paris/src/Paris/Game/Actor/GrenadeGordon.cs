@@ -37,8 +37,10 @@ namespace Paris.Game.Actor
             viewDistance.X = -500;
             viewDistance.Y = -400;
 
-            // Default grenade damage when the design data does not set one.
+            // Default grenade damage and maximum horizontal speed when the design data does not
+            // set them.
             GrenadeDamage = 20;
+            GrenadeHSpeedMax = 230;
         }
 
         public override bool FacePlayerOnStart { get { return true; } }
@@ -217,8 +219,6 @@ namespace Paris.Game.Actor
                             grenadeThrowSpeed.X = ParisMath.Clamp(
                                 Math.Abs(Position.X - GetTargetPlayer().Position.X) - GrenadeAimShift, 
                                 GrenadeHSpeedMin, GrenadeHSpeedMax);
-
-                            GrenadeHSpeedMax = 230; //this value seem to work just fine.
 
                             // The offset and the speed are mirrored for the facing, so a positive
                             // X always throws forward.
