@@ -92,10 +92,10 @@ namespace Paris.Game.Actor {
 			// Order must match BodySegments: Main, Ball, Head, TimeShield. The Ball box starts
 			// empty and is filled from the attack box each tick.
 			bodyComponents.Add(BodyComponent);
+			bodyComponents.Add(new RigidBody(this, Rectangle.Empty));
 			// The Head body copies the main collision rect at Init time. Later changes to the main
 			// rect are not carried over.
 			bodyComponents.Add(new RigidBody(this, BodyComponent.CollisionRect));
-			bodyComponents.Add(new RigidBody(this, Rectangle.Empty));
 			bodyComponents.Add(new RigidBody(this, TimeShieldCollisionBox));
 
 			for (int i = 0; i < bodyComponents.Count; ++i) {
