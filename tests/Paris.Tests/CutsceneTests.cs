@@ -68,5 +68,39 @@ namespace Paris.Tests
 				Assert.Equal(LocID.Count, cast.TextID);
 			}
 		}
+
+		[Fact]
+		public void EasingTranslateWrittenThenLoadedMovesItsCastWithItsEasing()
+		{
+			using (ContentFolder content = new ContentFolder())
+			{
+				TextCutsceneCast caption = new TextCutsceneCast();
+				caption.Id = Guid.NewGuid();
+				caption.Name = "Caption";
+				CutsceneChapter chapter = new CutsceneChapter();
+				chapter.Name = "Opening";
+				chapter.Actions.Add(new EasingTranslationAction { Cast = caption.Id, Target = new Vector2(100f, 0f), Duration = 1f, EaseType = EasingType.Quadratic, IsBlocking = true });
+				Cutscene written = new Cutscene();
+				written.Chapters.Add(chapter);
+				written.Casting.Add(caption);
+				content.Write("Cutscenes\\Easing", new CutsceneSerializer(), written);
+
+				CutscenePlayer player = new CutscenePlayer();
+				player.CutscenePath = "Cutscenes\\Easing";
+				player.Init();
+				player.StartActive = false;
+				player.Reset();
+
+				EasingTranslationAction action = Assert.IsType<EasingTranslationAction>(Assert.Single(player.Cutscene.Chapters[0].Actions));
+				Assert.Equal(EasingType.Quadratic, action.EaseType);
+
+				// The first tick enters the playing state and starts the action, the second
+				// moves the cast a quarter of the way in time: an eighth of the way in space.
+				player.Start();
+				player.Tick(0.25f);
+				player.Tick(0.25f);
+				Assert.Equal(12.5f, Assert.Single(player.Cutscene.Casting).Position.X, 3);
+			}
+		}
 	}
 }

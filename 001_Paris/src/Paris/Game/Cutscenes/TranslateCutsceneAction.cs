@@ -149,11 +149,11 @@ namespace Paris.Game.Cutscenes
         public override void Read(BinaryReader reader)
         {
             base.Read(reader);
-            // EaseType is not serialized; after loading it keeps its default, Lerp.
             Duration = reader.ReadSingle();
             float x = reader.ReadSingle();
             float y = reader.ReadSingle();
             Target = new Vector2(x, y);
+            EaseType = (EasingType)reader.ReadByte();
         }
 
         public override void Write(BinaryWriter writer)
@@ -162,6 +162,7 @@ namespace Paris.Game.Cutscenes
             writer.Write(Duration);
             writer.Write(Target.X);
             writer.Write(Target.Y);
+            writer.Write((byte)EaseType);
         }
     }
 }
