@@ -173,5 +173,35 @@ namespace Paris.Tests
 				}
 			});
 		}
+
+		[Fact]
+		public void ACoreShellMashedOpenWithCoresLeftOnTheBountyCountsTheMissionsCoresOnce()
+		{
+			host.Run(() =>
+			{
+				Start();
+				string shipped = ContextManager.Singleton.ContentRoot;
+				using (ContentFolder content = new ContentFolder())
+				{
+					Spawn(content, shipped);
+					int cores = GameInfo.Singleton.CoresCollected;
+					Hud().StartCoreCollectMinigame(CoreShellData.Type.CoreShell01);
+
+					// Once the meter has slid in, Enter mashes it full; the compass then takes the
+					// core and shows the card, which Enter confirms.
+					GameHost.TickUntil(() => false, 1f);
+					for (int i = 0; i < 8; i++)
+					{
+						Key(Keys.Enter);
+					}
+					GameHost.TickUntil(() => false, 8f);
+					Key(Keys.Enter);
+					GameHost.TickUntil(() => State(Hud()) == "Idle", 3f);
+					Assert.Equal("Idle", State(Hud()));
+					Assert.Equal(cores + GameInfo.Singleton.CurrentMission.Cores, GameInfo.Singleton.CoresCollected);
+					Leave();
+				}
+			});
+		}
 	}
 }

@@ -1605,15 +1605,6 @@ namespace Paris.Game.HUD
                     pearlConfirmCompass.Animator.CurrentAnimation = 7; // Start closing
 
                     slideTimer = 0f;
-                    if (minigameType == MiniGameTypes.EndGame)
-                    {
-                        break;
-                    }
-                    else
-                    {
-                        AudioManager.Singleton.PlaySound((int)SndID.PlaceholderSound_PickupOtherItems);
-                        GameInfo.Singleton.AddCoreCollected();
-                    }
                     break;
                 
                 case FSM.StateStep.LoopIn:
