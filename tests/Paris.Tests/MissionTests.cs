@@ -203,5 +203,29 @@ namespace Paris.Tests
 				}
 			});
 		}
+
+		[Fact]
+		public void TheGhostGemFedToTheCompassAtTheEndOfTheGameOpensThePassage()
+		{
+			host.Run(() =>
+			{
+				Start();
+				string shipped = ContextManager.Singleton.ContentRoot;
+				using (ContentFolder content = new ContentFolder())
+				{
+					Spawn(content, shipped);
+					object minigame = typeof(SPHud).GetField("buttonMashMinigame", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Hud());
+					FSM fsm = (FSM)minigame.GetType().GetField("fsm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(minigame);
+					Func<string> state = () => Enum.GetName(minigame.GetType().GetNestedType("States", BindingFlags.NonPublic), fsm.CurrentState);
+					Hud().StartEndGameFeedGhostGem();
+
+					// The gem rises and the compass comes up and takes it; it then closes and opens the
+					// passage, where hiding at once would end the sequence.
+					GameHost.TickUntil(() => state() == "EndGamePearlCompassPassageOpened" || state() == "CompassHide", 10f);
+					Assert.Equal("EndGamePearlCompassPassageOpened", state());
+					Leave();
+				}
+			});
+		}
 	}
 }

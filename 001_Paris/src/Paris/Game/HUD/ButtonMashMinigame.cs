@@ -1431,8 +1431,8 @@ namespace Paris.Game.HUD
 
         /// <summary>
         /// State to go into the compass's mouth and wait until the animation finishes.
-        /// Afterwards go to either the compass idle animation or the hide state (in the
-        /// end-game cutscene version) depending on whether any pearls remain.
+        /// Afterwards go to either the compass idle animation or, when no pearls remain
+        /// outside the end-game cutscene version, the hide state.
         /// </summary>
         public void StatePearlCompassFeed(FSM.StateStep stateStep, float deltaTime)
         {
@@ -1467,10 +1467,11 @@ namespace Paris.Game.HUD
                         }
                         else if (pearlConfirmCompass.Animator.Finished)
                         {
-                            // With no cores remaining, or in EndGame, the compass closes straight
+                            // With no cores remaining, outside EndGame, the compass closes straight
                             // away with no card reveal. Otherwise the sequence runs CompassIdle,
-                            // CompassClosing, then CompassRevealCard.
-                            if (pearlConfirmSubheading.Value == 0 || minigameType == MiniGameTypes.EndGame)
+                            // CompassClosing, then CompassRevealCard, or in EndGame the passage
+                            // opening.
+                            if (pearlConfirmSubheading.Value == 0 && minigameType != MiniGameTypes.EndGame)
                             {
                                 fsm.ChangeState((byte)States.CompassHide);
                             }
