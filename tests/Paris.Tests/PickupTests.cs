@@ -1,11 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Paris.Engine;
+using Paris.Engine.Context;
 using Paris.Engine.Scene;
 using Paris.Engine.System;
 using Paris.Game;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Objects;
+using Paris.Game.Actor.Pickups;
 using Paris.Game.Data;
 using Paris.System.Input;
 using ParisSerializer;
@@ -14,7 +18,8 @@ using Xunit;
 namespace Paris.Tests
 {
 	/// <summary>
-	/// A pickup dropped in a level, taken by the player who interacts with it.
+	/// A pickup dropped in a level, or an item sold by a vending machine, taken by the player who
+	/// interacts with it.
 	/// </summary>
 	[Collection("Game")]
 	public class PickupTests
@@ -68,6 +73,62 @@ namespace Paris.Tests
 					run.CreditsTotal = total;
 					Swap("items", items);
 					Swap("itemIndexByKey", itemIndexByKey);
+				}
+			}
+		}
+
+		[Fact]
+		public void PlayerWhoInteractsAgainWithAUsedVendingMachinePaysOnce()
+		{
+			// Every shop draws from items 1 to 6 of these lists; here each costs 40.
+			GameData.Load();
+			DropManager.Singleton.RefreshUnlocks(null);
+			RunProgression run = GameInfo.Singleton.RunProgression;
+			int total = run.CreditsTotal;
+			SaveGame save = GameInfo.Singleton.PlayerStatuses[0].Save;
+			for (int i = 1; i <= 6; i++)
+			{
+				GameInfo.Singleton.Items[i].CreditPrice = 40;
+			}
+			Player player = new Player();
+			using (ContentFolder content = new ContentFolder())
+			{
+				try
+				{
+					content.WriteTemplate(PlayerSettings.HOOK_TEMPLATE, new HookShotReadWriter(), new HookShot());
+
+					Scene2d scene = new Scene2d();
+					PlayerSpawner spawner = new PlayerSpawner();
+					scene.AddGameObject(spawner, false);
+					scene.Init();
+					player.Init();
+					player.SetPlayerInfo(new PlayerInfo(0, ParisInputType.Keyboard, null, true));
+					Actor2d machine = (Actor2d)Activator.CreateInstance(ContextManager.FindType("Paris.Game.Actor.Objects.VendingMachine"), true);
+					machine.InitialPosition = new Vector3(100, 100, 0);
+					scene.AddGameObject(machine, false);
+					machine.Init();
+					machine.Reset();
+					scene.Tick(1f / 60f);
+					player.CreditsTotal = 1000;
+
+					player.SendMessage(machine, MessageType.PlayerInteract);
+					scene.Tick(1f / 60f);
+					int paid = 1000 - player.CreditsTotal;
+					player.SendMessage(machine, MessageType.PlayerInteract);
+					scene.Tick(1f / 60f);
+
+					Assert.True(paid >= 40, "The item cost nothing.");
+					Assert.Equal(1000 - paid, player.CreditsTotal);
+				}
+				finally
+				{
+					player.Uninit();
+					GameInfo.Singleton.PlayerStatuses[0].Save = save;
+					run.CreditsTotal = total;
+					for (int i = 1; i <= 6; i++)
+					{
+						GameInfo.Singleton.Items[i].CreditPrice = 0;
+					}
 				}
 			}
 		}

@@ -354,14 +354,12 @@ namespace Paris.Game.Actor.Objects
                             // this, it is computed again for the deduction rather than stored.
                             if (player.CreditsTotal >= GetRealCreditPrice(player.Status))
                             {
-                                // Credits are deducted before the host, Active and state checks. A
-                                // purchase that fails those checks still costs the player the
-                                // credits.
-                                player.CreditsTotal -= GetRealCreditPrice(player.Status);
-                                // Only the host dispenses the item. The Used check stops a second
-                                // Acquire from being sent while the machine is already used.
+                                // Only the host sells the item: it takes the credits and dispenses
+                                // it. The Used check stops a second sale, and a second charge,
+                                // while the machine is already used.
                                 if (NetworkManagerBase.Singleton.IsHost && Active && fsm.CurrentState != (int)VendingMachine.States.Used)
                                 {
+                                    player.CreditsTotal -= GetRealCreditPrice(player.Status);
                                     fsm.ChangeState((int)VendingMachine.States.Used);
                                     if (player != null)
                                     {
