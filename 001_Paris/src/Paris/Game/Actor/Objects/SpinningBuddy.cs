@@ -213,10 +213,6 @@ namespace Paris.Game.Actor.Objects
 				distance += speed * deltaTime;
 				angle += rotationSpeed * ParisMath.Deg2Rad * deltaTime;
 
-				// Time is subtracted here and again below, so the 10 seconds set on entry last
-				// about 5 seconds of play.
-				timeLeft -= deltaTime;
-
 				// The spiral is always rebuilt around InitialPosition, so the origin set in Throw
 				// is overwritten on the first step.
 				origin = InitialPosition;
