@@ -1,4 +1,6 @@
 using Microsoft.Xna.Framework;
+using Paris.Engine.Graphics.Playfield;
+using Paris.Engine.Physic;
 using Paris.Engine.Scene;
 using Paris.Game.Actor;
 using Paris.Game.Actor.Objects;
@@ -10,8 +12,8 @@ using Xunit;
 namespace Paris.Tests
 {
 	/// <summary>
-	/// Shots in flight: a seeker missile placed in a scene, with no player to home on, and a
-	/// thrown orb.
+	/// Shots in flight: a seeker missile placed in a scene, with no player to home on, a bouncing
+	/// shot and a thrown orb.
 	/// </summary>
 	[Collection("Game")]
 	public class ProjectileTests
@@ -42,6 +44,29 @@ namespace Paris.Tests
 				float speed = BulletData.GetInfo(ProjectileSettingType.Seeker).Speed;
 				Assert.Equal(new Vector3(speed, 0, 0), missile.BodyComponent.Displacement.Speed);
 				Assert.True(missile.Position.X > 100f + speed * 0.5f, "The missile did not fly on.");
+			}
+		}
+
+		[Fact]
+		public void BouncingShotGoingLeftKeepsGoingLeftAfterAFarFloorBounce()
+		{
+			using (ContentFolder content = new ContentFolder())
+			{
+				content.WriteTemplate(BulletData.ENEMY_BULLET_PROJECT, new ProjectileReadWriter(), new Projectile { CollisionBox = new Rectangle(-4, -4, 8, 8) });
+				// A room of 40 x 10 tiles with a floor at 128.
+				Scene2d scene = new Scene2d(new Playfield(40, 10));
+				scene.Playfield.CollisionLayer.SetTilesId(new Rectangle(0, 128, 640, 32), (int)CollisionLayer.CollisionTileTypes.Wall);
+				scene.Init();
+				// Down and to the left: it meets the floor about 260 units away.
+				Projectile shot = Projectile.Spawn(null, new Vector3(560, 40, 0), new Vector3(-300, 100, 0), null, ProjectileSettingType.Patrol, BulletFlags.Bounce);
+
+				for (float time = 0f; time < 2f && shot.BodyComponent.Displacement.Speed.Y >= 0; time += FRAME)
+				{
+					scene.Tick(FRAME);
+				}
+
+				Assert.True(shot.BodyComponent.Displacement.Speed.Y < 0, "The shot did not bounce off the floor.");
+				Assert.True(shot.BodyComponent.Displacement.Speed.X < 0, "The shot turned back to the right.");
 			}
 		}
 

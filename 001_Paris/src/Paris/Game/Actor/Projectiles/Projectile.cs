@@ -994,11 +994,11 @@ namespace Paris.Game.Actor.Projectiles
                                     {
                                         float xSign = currentSpeed.X != 0 ? Math.Sign(currentSpeed.X) : (ParisMath.GetRandom() < 0.5 ? 0.5f : -0.5f);
                                         // After more than 200 units of travel, a downward rebound
-                                        // gets a flatter horizontal speed of 150 plus up to 100
+                                        // gets a flatter horizontal speed of 150 plus up to 100,
                                         // times the sign.
                                         if (TravelledDistance > 200 && newYspeed.Y > 0)
                                         {
-                                            newYspeed.X = xSign * ((float)ParisMath.GetRandom() * 100) + 150;
+                                            newYspeed.X = xSign * ((float)ParisMath.GetRandom() * 100 + 150);
                                         }
                                         else
                                         {
