@@ -253,7 +253,7 @@ namespace Paris.Game.Actor.Objects
                     ret.Width = realAttBox.Height;
                     ret.Height = realAttBox.Width;
                     ret.X = realAttBox.Y;
-                    ret.Y = realAttBox.X;
+                    ret.Y = -realAttBox.X - realAttBox.Width;
                     break;
             }
             return ret;
