@@ -82,6 +82,18 @@ namespace Paris.Tests
 			}
 		}
 
+		[Fact]
+		public void SpoutTurnedDownHitsWhereItsTurnedSpriteShows()
+		{
+			using (ContentFolder content = new ContentFolder())
+			{
+				// Facing up, it hits above the nozzle and to its right; turned down, below it and to its left.
+				Hazard spout = PlaceSpout(content, 2);
+
+				Assert.Equal(new Rectangle(94, 100, 4, 10), spout.GetAttackBox());
+			}
+		}
+
 		/// <summary>
 		/// A spout at (100, 100) turned the given quarter turns clockwise, whose every frame hits
 		/// 2 to 6 right of its nozzle and up to 10 above it.

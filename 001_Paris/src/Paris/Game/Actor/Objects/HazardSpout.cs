@@ -246,7 +246,8 @@ namespace Paris.Game.Actor.Objects
                     ret.Y = realAttBox.X;
                     break;
                 case Directions.Down:
-                    // Down mirrors the box vertically only; X and width stay unchanged.
+                    // A half turn mirrors the box on both axes; width and height stay unchanged.
+                    ret.X = -ret.X - ret.Width;
                     ret.Y = -ret.Y - ret.Height;
                     break;
                 case Directions.Left:
