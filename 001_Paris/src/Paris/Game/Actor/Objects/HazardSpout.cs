@@ -246,14 +246,15 @@ namespace Paris.Game.Actor.Objects
                     ret.Y = realAttBox.X;
                     break;
                 case Directions.Down:
-                    // Down mirrors the box vertically only; X and width stay unchanged.
+                    // A half turn mirrors the box on both axes; width and height stay unchanged.
+                    ret.X = -ret.X - ret.Width;
                     ret.Y = -ret.Y - ret.Height;
                     break;
                 case Directions.Left:
                     ret.Width = realAttBox.Height;
                     ret.Height = realAttBox.Width;
                     ret.X = realAttBox.Y;
-                    ret.Y = realAttBox.X;
+                    ret.Y = -realAttBox.X - realAttBox.Width;
                     break;
             }
             return ret;
